@@ -1,0 +1,36 @@
+namespace Commons.API.Common
+{
+    using System;
+
+    /// <summary>
+    /// Built from a RegionInfo. Two countries are equal when both the display name and the
+    /// three-letter ISO code match.
+    /// </summary>
+    public class Country : ICountry
+    {
+        public Country(System.Globalization.RegionInfo ri)
+        {
+            Name = ri.DisplayName;
+            ThreeLetterISOCode = ri.ThreeLetterISORegionName;
+            TwoLetterISOCode = ri.TwoLetterISORegionName;
+        }
+
+        public string Name { get; }
+
+        public string ThreeLetterISOCode { get; }
+
+        public string TwoLetterISOCode { get; }
+
+        /// <summary>
+        /// Equals casts obj to Country without a type check, so comparing against any other
+        /// ICountry implementation throws InvalidCastException.
+        /// </summary>
+        public override bool Equals(object obj) => obj != null && Name.Equals(((Country)obj).Name) && ThreeLetterISOCode.Equals(((Country)obj).ThreeLetterISOCode);
+
+        /// <summary>
+        /// Hashes the same two fields that Equals compares, which keeps the equality check in
+        /// Populate consistent.
+        /// </summary>
+        public override int GetHashCode() => Name.GetHashCode() ^ ThreeLetterISOCode.GetHashCode();
+    }
+}

@@ -1,0 +1,15 @@
+namespace Commons
+{
+    /// <summary>
+    /// Says whether the BVG amount is an expected figure or a retroactive one.
+    /// </summary>
+    public enum BvgCalculationType
+    {
+       
+        [LocalizedDescription("BvgCalculationType_VORAUSSICHTLICH", typeof(Properties.Resources))]
+        VORAUSSICHTLICH = 0,
+       
+        [LocalizedDescription("BvgCalculationType_RÜCKWIRKEND", typeof(Properties.Resources))]
+        RÜCKWIRKEND = 1
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace Commons.Exceptions
+{
+    public class BerechnungErrorException : Exception
+    {
+        /// <summary>
+        /// The base Message stays the default exception text. The error code and details live only
+        /// in these properties.
+        /// </summary>
+        public BerechnungErrorException(BerechnungErrors error, string details = null)
+        {
+            BerechnungError = error;
+            Details = details;
+        }
+
+        public BerechnungErrors BerechnungError { get; }
+
+        public string Details { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Commons
+{
+	/// <summary>
+	/// A single error entry, giving its source and its text.
+	/// </summary>
+	public interface IErrorLog
+	{
+		string Source { get;  }
+		string Error { get;  }
+	}
+}

@@ -1,0 +1,30 @@
+namespace Commons
+{
+    /// <summary>
+    /// the type of the bank account of a <see cref="Bank"/>
+    /// </summary>
+    public enum KontoArt
+    {
+        // constants are stored in db (do NOT CHANGE)
+        [LocalizedDescription("KontoArt_Bar", typeof(Properties.Resources))]
+        Bar = 1,
+
+        /// <summary>
+        /// The values start at 1, so 0 is not a stored account type.
+        /// </summary>
+        [LocalizedDescription("KontoArt_Bank", typeof(Properties.Resources))]
+        Bank = 2,
+
+        [LocalizedDescription("KontoArt_Post", typeof(Properties.Resources))]
+        Post = 3,
+
+        [LocalizedDescription("KontoArt_Check", typeof(Properties.Resources))]
+        Check = 4,
+
+        /// <summary>
+        /// Added last as 5. New types must take numbers above 5, since existing values are stored.
+        /// </summary>
+        [LocalizedDescription("KontoArt_Iso20022", typeof(Properties.Resources))]
+        Iso20022 = 5
+    }
+}

@@ -1,0 +1,111 @@
+namespace Commons
+{
+    /// <summary>
+    /// the lohncode of a person
+    /// </summary>
+    public enum LohncodePerson
+    {
+        /// <summary>
+        /// -1 means no code, so 0 is not a valid code either.
+        /// </summary>
+        [LocalizedDescription("LohncodePerson_LCP_Keine", typeof(Properties.Resources))]
+        Keine = -1,
+
+        /// <summary>
+        /// Person wage codes are in the 5000 range. Numbers are not always in order of declaration,
+        /// and 5012 and 5019 are not used.
+        /// </summary>
+        [LocalizedDescription("LohncodePerson_AHV", typeof(Properties.Resources))]
+        AHV = 5001,
+
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        NBU = 5002,
+
+        [LocalizedDescription("LohncodePerson_BVG", typeof(Properties.Resources))]
+        BVG = 5003,
+
+        [LocalizedDescription("LohncodePerson_PK", typeof(Properties.Resources))]
+        PK = 5004,
+
+        /// <summary>
+        /// The name ends in 1, but the resource key does not, to pair with KTG2.
+        /// </summary>
+        [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
+        KTG1 = 5005,
+
+        [LocalizedDescription("LohncodePerson_KK", typeof(Properties.Resources))]
+        KK = 5006,
+
+        [LocalizedDescription("LohncodePerson_SA", typeof(Properties.Resources))]
+        SA = 5007,
+
+        [LocalizedDescription("LohncodePerson_MSV", typeof(Properties.Resources))]
+        MSV = 5008,
+
+        [LocalizedDescription("LohncodePerson_VORGABE", typeof(Properties.Resources))]
+        VORGABE = 5009,
+
+        [LocalizedDescription("LohncodePerson_QST", typeof(Properties.Resources))]
+        QST = 5010,
+
+        [LocalizedDescription("LohncodePerson_FAK", typeof(Properties.Resources))]
+        FAK = 5011,
+
+        [LocalizedDescription("LohncodePerson_SPRACHE", typeof(Properties.Resources))]
+        SPRACHE = 5013,
+
+        /// <summary>
+        /// 5500 is reserved, so new codes in the 5000 range must avoid it.
+        /// </summary>
+        [LocalizedDescription("LohncodePerson_RESLC", typeof(Properties.Resources))]
+        RESLC = 5500, //Reserviert für LC
+
+        /// <summary>
+        /// 5014 to 5018 follow after the reserved value in the source, but their numbers lie below
+        /// it.
+        /// </summary>
+        [LocalizedDescription("LohncodePerson_UVGZ", typeof(Properties.Resources))]
+        UVGZ1 = 5014,
+
+        [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
+        BVG2 = 5015,
+
+        [LocalizedDescription("LohncodePerson_UVGZ2", typeof(Properties.Resources))]
+        UVGZ2 = 5016,
+
+        [LocalizedDescription("LohncodePerson_KTG2", typeof(Properties.Resources))]
+        KTG2 = 5017,
+
+        [LocalizedDescription("LohncodePerson_SUVA", typeof(Properties.Resources))]
+        SUVA = 5018,
+
+        [LocalizedDescription("LohncodePerson_FAKVERB", typeof(Properties.Resources))]
+        FAKVERB = 5020,
+
+        /// <summary>
+        /// QSTSONDERFALL uses 5100, separate from the regular QST code 5010.
+        /// </summary>
+        [LocalizedDescription("LohncodePerson_QSTSONDERFALL", typeof(Properties.Resources))]
+        QSTSONDERFALL = 5100,
+
+        /// <summary>
+        /// The 7000 range holds the status settings that are not insurance codes.
+        /// </summary>
+        [LocalizedDescription("LohncodePerson_LOHNSTATUS", typeof(Properties.Resources))]
+        LOHNSTATUS = 7001,
+
+        [LocalizedDescription("LohncodePerson_ANZAHLLOHNZAHLUNGEN", typeof(Properties.Resources))]
+        ANZAHLLOHNZAHLUNGEN = 7002,
+
+        /// <summary>
+        /// The value's meaning: 0 means once during the year, 1 means monthly during the year, 2
+        /// means yearly.
+        /// </summary>
+        [LocalizedDescription("LohncodePerson_ANSTELLUNGSSTATUS", typeof(Properties.Resources))]
+        ANSTELLUNGSSTATUS = 7003,   // x = 0 unterjährig einmalig, 1 unterjährig monatlich, 2 jahresweise
+
+        [LocalizedDescription("LohncodePerson_NETTOAUFRECHNUNG", typeof(Properties.Resources))]
+        NETTOAUFRECHNUNG = 7004,
+
+    }
+}

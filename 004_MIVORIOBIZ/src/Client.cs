@@ -1,0 +1,12 @@
+/*
+ * Carries the client's optional identifier; null means none is stored.
+ */
+using System;
+
+namespace MIVORIO.BIZ
+{
+    public class Client: MIVORIO.IClient
+    {
+        public Guid? GUID { get; set; }
+    }
+}

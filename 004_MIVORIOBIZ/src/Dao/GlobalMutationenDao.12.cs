@@ -1,0 +1,220 @@
+using Commons;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using Payroll.DataAccess;
+using Payroll.Model;
+using MIVORIO.BIZ.Model;
+using StructureMap;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace MIVORIO.BIZ.Dao
+{
+	/// <summary>
+	/// Data access object for "Globale Mutationen".
+	/// </summary>
+	[Singleton]
+	public partial class GlobalMutationenDao
+	{
+		#region Public Methods
+
+		/// <summary>
+		/// Lists the selected employees together with their reserve wage codes, insurance, pension
+		/// fund and deduction data. The trainee flag is derived from the organisational unit, which
+		/// also selects the connection string. The result is a deferred query, so the rows are only
+		/// mapped when it is enumerated.
+		/// </summary>
+		public IEnumerable<MitarbeiterMitLc> GetMitarbeiterWithReserveLohncodes(List<PersBrowserStruct> selectedMitarbeiter, OrganisationsEinheitEnum organisationseinheitEnum)
+		{
+			// Get data
+			var uow = new UnitOfWork(XpoDefault.GetDataLayer(DbConnectionProvider.DEFAULT_CONNECTION_STRINGS_BY_CONTEXT[(int)organisationseinheitEnum], AutoCreateOption.None));
+			// The unit of work created here is never disposed. It has to outlive this method,
+			// because the returned query is evaluated lazily against these rows.
+			var rows = _reportDataDao.GetGlobaleMutationen(selectedMitarbeiter, organisationseinheitEnum == OrganisationsEinheitEnum.TRAINEE, uow);
+			// Values are read by column name through this map rather than by position, so a
+			// reordering of columns in the result does not shift the fields. A missing column name
+			// fails with a lookup error during enumeration, not here.
+			var columnNames = GetColumnNames(rows);
+
+			return from row in rows
+				   let keyMitarbeiter = (int)row.Values[columnNames["KeyMitarbeiter"]]
+				   let persNr = (string)row.Values[columnNames["PersNr"]]
+				   let name = (string)row.Values[columnNames["Name"]]
+				   let vorname = (string)row.Values[columnNames["Vorname"]]
+				   let gebdatum = (DateTime?)row.Values[columnNames["Gebdatum"]]
+				   let kuerzel = (string)row.Values[columnNames["Kuerzel"]]
+				   let geschlecht = (string)row.Values[columnNames["Geschlecht"]]
+				   let abteilungDE = (string)row.Values[columnNames["AbteilungDE"]]
+				   let abteilungFR = (string)row.Values[columnNames["AbteilungFR"]]
+				   let abteilungEN = (string)row.Values[columnNames["AbteilungEN"]]
+				   let abteilungIT = (string)row.Values[columnNames["AbteilungIT"]]
+				   let ort = (string)row.Values[columnNames["Ort"]]
+				   let plz = (string)row.Values[columnNames["Plz"]]
+				   let lohncodeDE = (string)row.Values[columnNames["LohncodeDE"]]
+				   let lohncodeFR = (string)row.Values[columnNames["LohncodeFR"]]
+				   let lohncodeEN = (string)row.Values[columnNames["LohncodeEN"]]
+				   let lohncodeIT = (string)row.Values[columnNames["LohncodeIT"]]
+				   let versicherungDE = (string)row.Values[columnNames["VersicherungDE"]]
+				   let versicherungFR = (string)row.Values[columnNames["VersicherungFR"]]
+				   let versicherungEN = (string)row.Values[columnNames["VersicherungEN"]]
+				   let versicherungIT = (string)row.Values[columnNames["VersicherungIT"]]
+				   let lohncodeHistKey = (int?)row.Values[columnNames["Key_LohncodeHist"]]
+				   let lohncodeHistVon = (DateTime?)row.Values[columnNames["LHVon"]]
+				   let lohncodeHistBis = (DateTime?)row.Values[columnNames["LHBis"]]
+				   let bvgPKBezeichnungDE = (string)row.Values[columnNames["BvgPKBezeichnungDE"]]
+				   let bvgPKBezeichnungFR = (string)row.Values[columnNames["BvgPKBezeichnungFR"]]
+				   let bvgPKBezeichnungEN = (string)row.Values[columnNames["BvgPKBezeichnungEN"]]
+				   let bvgPKBezeichnungIT = (string)row.Values[columnNames["BvgPKBezeichnungIT"]]
+				   let bvgPKCode = (string)row.Values[columnNames["BvgPKCode"]]
+				   let abzugsartDE = (string)row.Values[columnNames["AbzugsartDE"]]
+				   let abzugsartFR = (string)row.Values[columnNames["AbzugsartFR"]]
+				   let abzugsartEN = (string)row.Values[columnNames["AbzugsartEN"]]
+				   let abzugsartIT = (string)row.Values[columnNames["AbzugsartIT"]]
+				   let versCode = (string)row.Values[columnNames["VersCode"]]
+				   select new MitarbeiterMitLc
+				   {
+					   // Text columns are passed through SecureTrim while dates, keys and ids are
+					   // copied unchanged, so nullable columns such as the wage code history key
+					   // stay null when there is no history row.
+					   KeyMitarbeiter = keyMitarbeiter,
+					   PersNr = Extensions.SecureTrim(persNr),
+					   Name = Extensions.SecureTrim(name),
+					   Vorname = Extensions.SecureTrim(vorname),
+					   Gebdatum = gebdatum,
+					   Kuerzel = Extensions.SecureTrim(kuerzel),
+					   Geschlecht = Extensions.SecureTrim(geschlecht),
+					   AbteilungDE = Extensions.SecureTrim(abteilungDE),
+					   AbteilungFR = Extensions.SecureTrim(abteilungFR),
+					   AbteilungEN = Extensions.SecureTrim(abteilungEN),
+					   AbteilungIT = Extensions.SecureTrim(abteilungIT),
+					   Ort = Extensions.SecureTrim(ort),
+					   Plz = Extensions.SecureTrim(plz),
+					   LohncodeDE = Extensions.SecureTrim(lohncodeDE),
+					   LohncodeFR = Extensions.SecureTrim(lohncodeFR),
+					   LohncodeEN = Extensions.SecureTrim(lohncodeEN),
+					   LohncodeIT = Extensions.SecureTrim(lohncodeIT),
+					   VersicherungDE = Extensions.SecureTrim(versicherungDE),
+					   VersicherungFR = Extensions.SecureTrim(versicherungFR),
+					   VersicherungIT = Extensions.SecureTrim(versicherungIT),
+					   VersicherungEN = Extensions.SecureTrim(versicherungEN),
+					   LohncodeHistoryKey = lohncodeHistKey,
+					   LohncodeHistoryVon = lohncodeHistVon,
+					   LohncodeHistoryBis = lohncodeHistBis,
+					   BvgPKBezeichnungDE = Extensions.SecureTrim(bvgPKBezeichnungDE),
+					   BvgPKBezeichnungFR = Extensions.SecureTrim(bvgPKBezeichnungFR),
+					   BvgPKBezeichnungIT = Extensions.SecureTrim(bvgPKBezeichnungIT),
+					   BvgPKBezeichnungEN = Extensions.SecureTrim(bvgPKBezeichnungEN),
+					   BvgPKCode = Extensions.SecureTrim(bvgPKCode),
+					   AbzugsartDE = Extensions.SecureTrim(abzugsartDE),
+					   AbzugsartFR = Extensions.SecureTrim(abzugsartFR),
+					   AbzugsartEN = Extensions.SecureTrim(abzugsartEN),
+					   AbzugsartIT = Extensions.SecureTrim(abzugsartIT),
+					   VersicherungCode = Extensions.SecureTrim(versCode)
+				   };
+		}
+
+		/// <summary>
+		/// Same pattern as the reserve wage code listing, but it returns family-allowance data: the
+		/// canton and the allowance type key, which is null when the employee has none.
+		/// </summary>
+		public IEnumerable<MitarbeiterFak> GetMitarbeiterWithFakAndReserveLohncodes(List<PersBrowserStruct> selectedMitarbeiter, OrganisationsEinheitEnum organisationseinheitEnum)
+		{
+			// Get data
+			var uow = new UnitOfWork(XpoDefault.GetDataLayer(DbConnectionProvider.DEFAULT_CONNECTION_STRINGS_BY_CONTEXT[(int)organisationseinheitEnum], AutoCreateOption.None));
+			var rows = _reportDataDao.GetFakGlobaleMutationen(selectedMitarbeiter, organisationseinheitEnum == OrganisationsEinheitEnum.TRAINEE, uow);
+			var columnNames = GetColumnNames(rows);
+			return from row in rows
+				   let keyMitarbeiter = (int)row.Values[columnNames["KeyMitarbeiter"]]
+				   let persNr = (string)row.Values[columnNames["PersNr"]]
+				   let name = (string)row.Values[columnNames["Name"]]
+				   let vorname = (string)row.Values[columnNames["Vorname"]]
+				   let gebdatum = (DateTime?)row.Values[columnNames["Gebdatum"]]
+				   let kuerzel = (string)row.Values[columnNames["Kuerzel"]]
+				   let geschlecht = (string)row.Values[columnNames["Geschlecht"]]
+				   let abteilungDE = (string)row.Values[columnNames["AbteilungDE"]]
+				   let abteilungFR = (string)row.Values[columnNames["AbteilungFR"]]
+				   let abteilungEN = (string)row.Values[columnNames["AbteilungEN"]]
+				   let abteilungIT = (string)row.Values[columnNames["AbteilungIT"]]
+				   let ort = (string)row.Values[columnNames["Ort"]]
+				   let plz = (string)row.Values[columnNames["Plz"]]
+				   let lohncodeDE = (string)row.Values[columnNames["LohncodeDE"]]
+				   let lohncodeFR = (string)row.Values[columnNames["LohncodeFR"]]
+				   let lohncodeEN = (string)row.Values[columnNames["LohncodeEN"]]
+				   let lohncodeIT = (string)row.Values[columnNames["LohncodeIT"]]
+				   let FAKCanton = (string)row.Values[columnNames["FAKCanton"]]
+				   let FAKId = (int?)row.Values[columnNames["Key_FakArt"]]
+				   select new MitarbeiterFak
+				   {
+					   KeyMitarbeiter = keyMitarbeiter,
+					   PersNr = Extensions.SecureTrim(persNr),
+					   Name = Extensions.SecureTrim(name),
+					   Vorname = Extensions.SecureTrim(vorname),
+					   Gebdatum = gebdatum,
+					   Kuerzel = Extensions.SecureTrim(kuerzel),
+					   Geschlecht = Extensions.SecureTrim(geschlecht),
+					   AbteilungDE = Extensions.SecureTrim(abteilungDE),
+					   AbteilungFR = Extensions.SecureTrim(abteilungFR),
+					   AbteilungEN = Extensions.SecureTrim(abteilungEN),
+					   AbteilungIT = Extensions.SecureTrim(abteilungIT),
+					   Ort = Extensions.SecureTrim(ort),
+					   Plz = Extensions.SecureTrim(plz),
+					   LohncodeDE = Extensions.SecureTrim(lohncodeDE),
+					   LohncodeFR = Extensions.SecureTrim(lohncodeFR),
+					   LohncodeEN = Extensions.SecureTrim(lohncodeEN),
+					   LohncodeIT = Extensions.SecureTrim(lohncodeIT),
+					   FAKCanton = Extensions.SecureTrim(FAKCanton),
+					   FAKId = FAKId
+				   };
+		}
+
+		/// <summary>
+		/// Applies the optional changes to each selected employee's current position inside one
+		/// unit of work, so nothing is written to the database until the commit after the loop. A
+		/// null lohnauszahlungenProJahr leaves the number of pay runs untouched; a null or empty
+		/// lohncodes list leaves the reserve wage codes untouched. If both are absent, the loop
+		/// only reports progress.
+		/// </summary>
+		public void SaveMutationen(List<PersBrowserStruct> selectedMitarbeiter, int? lohnauszahlungenProJahr, OrganisationsEinheitEnum organisationseinheitEnum, List<ReserveLohncode> lohncodes, Action<int?, string> notifyProgress)
+		{
+			using (var uow = new UnitOfWork(XpoDefault.GetDataLayer(DbConnectionProvider.DEFAULT_CONNECTION_STRINGS_BY_CONTEXT[(int)organisationseinheitEnum], AutoCreateOption.None)))
+			{
+				// Progress is reported as a zero-based count of employees already processed,
+				// before the current one is handled. For three selected employees the callback
+				// receives 0, 1 and 2, and never the total.
+				int progressStep = 0;
+				foreach (var item in selectedMitarbeiter)
+				{
+					// The position is looked up before anything is written, because both the
+					// pay-run count and the reserve wage codes are attached to the current
+					// position rather than to the employee record.
+					var matStell = _mitarbeiterstelleDao.GetAktuelleStelle(item.key_mitarbeiter, uow);
+					notifyProgress?.Invoke(progressStep, "[" + item.PersNr + "] " + item.Name + ", " + item.Vorname);
+					if (lohnauszahlungenProJahr != null)
+					{
+						Logger.Debug(string.Format("Setting lohnauszahlungen Pro Jahr:{0}", lohnauszahlungenProJahr));
+						// Only the value is assigned here; Save marks the position for persistence
+						// in this unit of work, and the database write happens at the commit
+						// below.
+						matStell.FK_AnzLohnzahlungen = lohnauszahlungenProJahr.Value;
+						matStell.Save();
+					}
+					if (lohncodes.IsNotNullOrEmpty())
+					{
+						Logger.Debug("Setting reserve lohncodes");
+						// The reserve wage codes are keyed by the position key, so the same list
+						// is applied to every selected employee's current position.
+						_mitarbeiterResLohncodeDao.InsertOrUpdate(uow, lohncodes, matStell.Key_MaStelle);
+					}
+					progressStep++;
+				}
+				// This single commit covers every employee, so an exception anywhere in the loop
+				// leaves all earlier changes uncommitted and they are discarded when the unit of
+				// work is disposed.
+				uow.CommitChanges();
+			}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,249 @@
+using Commons;
+using NLog;
+using Payroll.Model;
+using Payroll.Model.Info;
+using Ramp.Lohnausweis.BIZ;
+using MIVORIO.Types.DtoLohnausweis;
+using StructureMap;
+using System.Collections.Generic;
+using System.Linq;
+using static MIVORIO.BIZ.Dao.IsozertifikatDao;
+
+namespace MIVORIO.BIZ.Dao
+{
+    public partial class GlobalMutationenDao
+    {
+        /// <summary>
+        /// Builds the SQL for GetUvgzKtgMitarbeiter. The enum value is written into the text as its
+        /// integer, so the only variable part of the statement is that number.
+        /// </summary>
+        private string Mitarbeiter_UVG_KTG_Query(LohncodePerson lc)
+        {
+            // The period date comes from the sal_firmaLohnlaeufe row with aktiv = 1 and
+            // lohnlauftyp = 0. Those subselects are scalar, so more than one matching row makes
+            // the statement fail. With no matching row every comparison against the date is
+            // unknown, and no wage code history joins.
+            return "SELECT " +
+                  "  key_mitarbeiter AS KeyMitarbeiter, " +
+                  "  sal_mitarbeiter.persnr AS PersNr, " +
+                  "  sal_mitarbeiter.NAME as Name, " +
+                  "  sal_mitarbeiter.vorname as Vorname, " +
+                  "  sal_mitarbeiter.gebdatum as Gebdatum, " +
+                  "  sal_mitarbeiter.kuerzel as Kuerzel, " +
+                  "  sal_anreden.geschlecht as Geschlecht, " +
+                  "  sal_abteilungen.bezeichnung0 AS AbteilungDE, " +
+                  "  sal_abteilungen.bezeichnung1 AS AbteilungFR, " +
+                  "  sal_abteilungen.bezeichnung2 AS AbteilungEN, " +
+                  "  sal_abteilungen.bezeichnung3 AS AbteilungIT, " +
+                  "  sal_ortschaften.ort as Ort, " +
+                  "  sal_ortschaften.plz as Plz, " +
+                  "  sal_lohncodes.bezeichnung0 AS LohncodeDE, " +
+                  "  sal_lohncodes.bezeichnung1 AS LohncodeFR, " +
+                  "  sal_lohncodes.bezeichnung2 AS LohncodeEN, " +
+                  "  sal_lohncodes.bezeichnung3 AS LohncodeIT, " +
+                  "  sal_lohncodeHist.key_lohncodeHist AS LohncodeHistoryKey, " +
+                  "  sal_lohncodeHist.Von as LohncodeVon, " +
+                  "  sal_lohncodeHist.Bis as LohncodeBis, " +
+                  "   sal_versicherungen.Bezeichnung0 as VersicherungDE, " +
+                  "  sal_versicherungen.Bezeichnung1 as VersicherungFR, " +
+                  "  sal_versicherungen.Bezeichnung2 as VersicherungEN, " +
+                  "  sal_versicherungen.Bezeichnung3 as VersicherungIT, " +
+                  " sal_dynahv.Bezeichnung0 as LohncodeVersDE, " +
+                  "  sal_dynahv.Bezeichnung1 as LohncodeVersFR, " +
+                  "  sal_dynahv.Bezeichnung2 as LohncodeVersEN, " +
+                  "  sal_dynahv.Bezeichnung3 as LohncodeVersIT, " +
+                  "  sal_dynahv.Code AS Code, " +
+                  " sal_firmaversicherungen.Bezeichnung0 as BetriebsteilDE, " +
+                  "  sal_firmaversicherungen.Bezeichnung1 as BetriebsteilFR, " +
+                  "  sal_firmaversicherungen.Bezeichnung2 as BetriebsteilEN, " +
+                  "  sal_firmaversicherungen.Bezeichnung3 as BetriebsteilIT, " +
+                  "  sal_firmaversicherungen.PG AS VersCode " +
+                  "FROM " +
+                  "  sal_mitarbeiter " +
+                  "  INNER JOIN sal_anreden ON sal_anreden.key_anrede = sal_mitarbeiter.fk_anrede " +
+                  "  LEFT JOIN sal_xxmitarbeiterstelle ON sal_mitarbeiter.key_mitarbeiter = sal_xxmitarbeiterstelle.fk_mitarbeiter " +
+                  "  LEFT JOIN sal_abteilungen ON sal_abteilungen.key_abteilung = sal_xxmitarbeiterstelle.fk_abteilung " +
+                  "  LEFT JOIN sal_burstelle ON sal_burstelle.fk_stelle_key = sal_xxmitarbeiterstelle.key_mastelle " +
+                  "  LEFT JOIN sal_bur ON sal_bur.bur_id = sal_burstelle.fk_bur " +
+                  "  LEFT JOIN sal_ortschaften ON sal_ortschaften.key_plzortnr = sal_bur.plzort_id " +
+                  "  LEFT JOIN sal_lohncodes ON sal_xxmitarbeiterstelle.fk_lohnstatus = sal_lohncodes.lohncodenr " +
+                  "  AND sal_lohncodes.fk_lohncode = 7001 " +
+                  "  LEFT JOIN sal_lohncodeHist ON sal_lohncodeHist.fk_mitarbeiter = key_mitarbeiter " +
+                  "  AND sal_lohncodeHist.Von <= ( " +
+                  "    SELECT " +
+                  "      abrechnungsdatum " +
+                  "    FROM " +
+                  "      sal_firmaLohnlaeufe " +
+                  "    where " +
+                  "      aktiv = 1 and lohnlauftyp = 0 " +
+                  " ) " +
+                  "  AND ( " +
+                  "    Bis is null " +
+                  "    or Bis >= ( " +
+                  "      SELECT " +
+                  "        abrechnungsdatum " +
+                  "      FROM " +
+                  "        sal_firmaLohnlaeufe " +
+                  "      where " +
+                  "        aktiv = 1 and lohnlauftyp = 0 " +
+                  "   ) " +
+                  " ) " +
+                  "  LEFT JOIN sal_LohncodeMAHistMapping ON sal_LohncodeMAHistMapping.fk_lchist = sal_lohncodeHist.key_lohncodeHist " +
+                  ("  AND sal_LohncodeMAHistMapping.VersCtrl = " + ((int)lc)) + " " +
+                  "  LEFT JOIN sal_versicherungen ON sal_LohncodeMAHistMapping.fk_versich = sal_versicherungen.key_versicherung " +
+                  "  LEFT JOIN sal_firmaversicherungen on sal_firmaversicherungen.fk_versicherung = sal_LohncodeMAHistMapping.fk_firmaVersichfk_versicherung " +
+                  "  and sal_firmaversicherungen.codenummer = sal_LohncodeMAHistMapping.fk_firmaVersichcodenummer " +
+                  "   LEFT JOIN sal_versicherungenHist as vhist ON vhist.key_versicherungshist = " +
+                  "   ( " +
+                  "   select TOP 1 key_versicherungshist from sal_versicherungenHist " +
+                  "       where sal_versicherungenHist.fk_versicherung = sal_LohncodeMAHistMapping.fk_versich " +
+                  "       and sal_versicherungenHist.Von <= (SELECT abrechnungsdatum FROM sal_firmaLohnlaeufe where aktiv = 1 and lohnlauftyp = 0) " +
+                  "       order by sal_versicherungenHist.Von DESC " +
+                  "   ) " +
+                  "  LEFT JOIN sal_dynahv ON sal_dynahv.Key_dynahv = " +
+                  "   ( " +
+                  "   select Key_dynahv from sal_dynahv " +
+                  "       where sal_dynahv.fk_versichhist = vhist.key_versicherungshist " +
+                  "       and RTRIM(sal_dynahv.Code) = RTRIM(sal_LohncodeMAHistMapping.VersCode)) " +
+                  "WHERE " +
+                  "   sal_mitarbeiter.template = 0 " +
+                  "  AND sal_mitarbeiter.fk_firma = 1 " +
+                  "  AND ( " +
+                  "    sal_burstelle.burstell_id IS NULL " +
+                  "    OR sal_burstelle.burstell_id = ( " +
+                  "      SELECT " +
+                  "        TOP 1 burstell_id " +
+                  "      FROM " +
+                  "        sal_burstelle " +
+                  "      WHERE " +
+                  "        fk_stelle_key = sal_xxmitarbeiterstelle.key_mastelle " +
+                  "      ORDER BY " +
+                  "        sal_burstelle.von DESC " +
+                  "   ) " +
+                  " ) " +
+                  "  AND ( " +
+                  "    Year( " +
+                  "      sal_xxmitarbeiterstelle.stelle_eintritt " +
+                  "    ) < Year( " +
+                  "      ( " +
+                  "        SELECT " +
+                  "          sal_firmalohnlaeufe.abrechnungsdatum " +
+                  "        FROM " +
+                  "          sal_firmalohnlaeufe " +
+                  "          LEFT JOIN sal_firmalohnlaufjahr ON sal_firmalohnlaeufe.fk_jahr = sal_firmalohnlaufjahr.key_jahr " +
+                  "        WHERE " +
+                  "          sal_firmalohnlaeufe.aktiv = 1 " +
+                  "          AND sal_firmalohnlaufjahr.fk_firma = sal_mitarbeiter.fk_firma " +
+                  "     ) " +
+                  "   ) " +
+                  "    OR ( " +
+                  "      Month( " +
+                  "        sal_xxmitarbeiterstelle.stelle_eintritt " +
+                  "      ) <= Month( " +
+                  "        ( " +
+                  "          SELECT " +
+                  "            sal_firmalohnlaeufe.abrechnungsdatum " +
+                  "          FROM " +
+                  "            sal_firmalohnlaeufe " +
+                  "            LEFT JOIN sal_firmalohnlaufjahr ON sal_firmalohnlaeufe.fk_jahr = sal_firmalohnlaufjahr.key_jahr " +
+                  "          WHERE " +
+                  "            sal_firmalohnlaeufe.aktiv = 1 " +
+                  "            AND sal_firmalohnlaufjahr.fk_firma = sal_mitarbeiter.fk_firma " +
+                  "       ) " +
+                  "      ) " +
+                  "       AND Year( " +
+                  "        sal_xxmitarbeiterstelle.stelle_eintritt " +
+                  "      ) = Year( " +
+                  "        ( " +
+                  "          SELECT " +
+                  "            sal_firmalohnlaeufe.abrechnungsdatum " +
+                  "          FROM " +
+                  "            sal_firmalohnlaeufe " +
+                  "            LEFT JOIN sal_firmalohnlaufjahr ON sal_firmalohnlaeufe.fk_jahr = sal_firmalohnlaufjahr.key_jahr " +
+                  "          WHERE " +
+                  "            sal_firmalohnlaeufe.aktiv = 1 " +
+                  "            AND sal_firmalohnlaufjahr.fk_firma = sal_mitarbeiter.fk_firma " +
+                  "       ) " +
+                  "      ) " +
+                  "    ) " +
+                  "  ) " +
+                  "  AND ( " +
+                  "    ( " +
+                  "      sal_xxmitarbeiterstelle.stelle_austritt IS NULL " +
+                  "      OR sal_xxmitarbeiterstelle.austrittaufheben = 1 " +
+                  "   ) " +
+                  "    OR Year( " +
+                  "      sal_xxmitarbeiterstelle.stelle_austritt " +
+                  "    ) > Year( " +
+                  "      ( " +
+                  "        SELECT " +
+                  "          sal_firmalohnlaeufe.abrechnungsdatum " +
+                  "        FROM " +
+                  "          sal_firmalohnlaeufe " +
+                  "          LEFT JOIN sal_firmalohnlaufjahr ON sal_firmalohnlaeufe.fk_jahr = sal_firmalohnlaufjahr.key_jahr " +
+                  "        WHERE " +
+                  "          sal_firmalohnlaeufe.aktiv = 1 " +
+                  "          AND sal_firmalohnlaufjahr.fk_firma = sal_mitarbeiter.fk_firma " +
+                  "     ) " +
+                  "   ) " +
+                  "    OR ( " +
+                  "      Month( " +
+                  "        sal_xxmitarbeiterstelle.stelle_austritt " +
+                  "      ) >= Month( " +
+                  "        ( " +
+                  "          SELECT " +
+                  "            sal_firmalohnlaeufe.abrechnungsdatum " +
+                  "          FROM " +
+                  "            sal_firmalohnlaeufe " +
+                  "            LEFT JOIN sal_firmalohnlaufjahr ON sal_firmalohnlaeufe.fk_jahr = sal_firmalohnlaufjahr.key_jahr " +
+                  "          WHERE " +
+                  "            sal_firmalohnlaeufe.aktiv = 1 " +
+                  "            AND sal_firmalohnlaufjahr.fk_firma = sal_mitarbeiter.fk_firma " +
+                  "       ) " +
+                  "      ) " +
+                  "       AND Year( " +
+                  "        sal_xxmitarbeiterstelle.stelle_austritt " +
+                  "      ) = Year( " +
+                  "        ( " +
+                  "          SELECT " +
+                  "            sal_firmalohnlaeufe.abrechnungsdatum " +
+                  "          FROM " +
+                  "            sal_firmalohnlaeufe " +
+                  "            LEFT JOIN sal_firmalohnlaufjahr ON sal_firmalohnlaeufe.fk_jahr = sal_firmalohnlaufjahr.key_jahr " +
+                  "          WHERE " +
+                  "            sal_firmalohnlaeufe.aktiv = 1 " +
+                  "            AND sal_firmalohnlaufjahr.fk_firma = sal_mitarbeiter.fk_firma " +
+                  "       ) " +
+                  "      ) " +
+                  "    ) " +
+                  "  ) " +
+                  "  AND ( " +
+                  "    sal_xxmitarbeiterstelle.stelle_aktiv = 1 " +
+                  "  )";
+        }
+        /// <summary>
+        /// Returns the employees for one kind of KTG or UVG contribution. Only the four employer
+        /// and employee contribution kinds run the query; any other value returns a new empty list
+        /// and never reaches the database.
+        /// </summary>
+        public List<MitarbeiterMitLc> GetUvgzKtgMitarbeiter(LohncodePerson lc)
+        {
+            // Each case passes its own value through, so the VersCtrl filter always equals the
+            // requested kind.
+            switch (lc)
+            {
+                case LohncodePerson.KTGArbeitgeberbeitrag:
+                    return GetKtgUvgzMitarbeiter(Mitarbeiter_UVG_KTG_Query(LohncodePerson.KTGArbeitgeberbeitrag));
+                case LohncodePerson.KTGArbeitnehmerbeitrag:
+                    return GetKtgUvgzMitarbeiter(Mitarbeiter_UVG_KTG_Query(LohncodePerson.KTGArbeitnehmerbeitrag));
+                case LohncodePerson.UVGArbeitgeberbeitrag:
+                    return GetKtgUvgzMitarbeiter(Mitarbeiter_UVG_KTG_Query(LohncodePerson.UVGArbeitgeberbeitrag));
+                case LohncodePerson.UVGArbeitnehmerbeitrag:
+                    return GetKtgUvgzMitarbeiter(Mitarbeiter_UVG_KTG_Query(LohncodePerson.UVGArbeitnehmerbeitrag));
+                // An empty list, not null, so callers can enumerate the result without a check.
+                default:
+                    return new List<MitarbeiterMitLc>();
+            }
+        }        
+    }
+}

@@ -1,0 +1,31 @@
+using Newtonsoft.Json;
+
+namespace MIVORIO.BIZ.DeSerializer
+{
+    internal class JsonDeSerializer<T> : IStringDeSerializer<T>
+    {
+        private readonly JsonSerializerSettings _settings = new JsonSerializerSettings
+        {
+            TypeNameHandling = TypeNameHandling.All
+        };
+
+        public string Serialize(T toBeSerialized)
+        {
+            if (toBeSerialized != null)
+            {
+                return JsonConvert.SerializeObject(toBeSerialized, Formatting.Indented, _settings);
+            }
+
+            return null;
+        }
+
+        public T Deserialize(string toBeDeSerialized)
+        {
+            if (!string.IsNullOrWhiteSpace(toBeDeSerialized))
+            {
+                return JsonConvert.DeserializeObject<T>(toBeDeSerialized, _settings);
+            }
+            return default(T);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using MIVORIO.BIZ.Fibu.REST;
+using DEV.Topal.Rest.Model.Data;
+
+namespace MIVORIO.BIZ.Fibu
+{
+  public class FibuConnection
+  {
+    public string ErrorMessage { get; set; }
+    public ConnectionError? Error { get; set; }
+    public object Handle { get; set; }
+    /// <summary>
+    /// Only Error decides failure; an ErrorMessage with no Error set still reports no error.
+    /// </summary>
+    public bool HasError => Error != null;
+  }
+}

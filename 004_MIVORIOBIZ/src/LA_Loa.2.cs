@@ -1,0 +1,63 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Serialization;
+
+using DataAccess = Payroll.DataAccess;
+using Lib = Payroll.Lib;
+
+using Commons;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using NLog;
+using Payroll.Apis;
+using Payroll.Commons;
+using Payroll.DataAccess.Dao;
+using Payroll.DataAccess.Exceptions;
+using Payroll.Functions;
+using Payroll.Model;
+using Payroll.Model.Commons;
+using Payroll.Model.Lohnausweis;
+using Payroll.Model.ReferenceData;
+using Payroll.Model.Reporting;
+using Payroll.Model.Reporting.LohnausweisAllgemein;
+using Payroll.Model.Rest;
+using Payroll.Sal;
+using Payroll.Saxon.Adapter.Xml.Saxon;
+using Payroll.Saxon.Model;
+using Payroll.Serializers;
+using Payroll.Serializers.Taxes;
+using Payroll.Services.Rest.ReferenceData;
+using Payroll.Services.Rest.Taxes;
+using Payroll.Services.Saxon.Lohnausweis;
+using Payroll.Swissdec;
+using Payroll.Topal.Shared.Model.V2.Reporting;
+using MIVORIO.BIZ.Model;
+using System.Windows.Forms;
+using System.Data.SqlClient;
+using System.Data.Common;
+using Payroll.Model.Lohnausweis.HelpersAutoCreateLohnausweis;
+using Payroll.Helpers;
+using Payroll.Extensions.Validation;
+
+namespace MIVORIO.BIZ
+{
+	/// <summary>
+	/// Reads the stored salary certificate entries for one employee and hands them back as display
+	/// rows.
+	/// </summary>
+	public class LA_Loa : LauweisLoaDaoBase
+	{
+		public List<LohnausweisStruct> ReadByFK(int employeeId)
+		{
+			// Filters on the fk_employee column matching the given id exactly.
+			FilterCondition filter = new FilterCondition("fk_employee", OperatorType.Equal, employeeId);
+			ICollection lauweisLoaList = ReadByFilterConditions(filter, null);
+
+			// OfType skips entries of any other type instead of throwing. OrderBy is stable, so
+			// entries with the same wage type keep the order the filter returned them in. An
+			// employee with no entries gets an empty list.
+			return lauweisLoaList.OfType<sal_lauweis_loa>().OrderBy(x => x.fk_loa).Select(y => new LohnausweisStruct(y)).ToList();
+		}
+	}
+}

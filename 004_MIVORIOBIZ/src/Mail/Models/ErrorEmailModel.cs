@@ -1,0 +1,20 @@
+/*
+ * Carries the values the error mail templates can fill in: application, name, task and error text.
+ */
+using Commons;
+
+namespace MIVORIO.BIZ.Mail.Models
+{
+    public class ErrorEmailModel
+    {
+
+        public string Application { get; set; }
+
+        public string Name { get; set; }
+
+        public string Task { get; set; }
+
+        public string Error { get; set; }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace MIVORIO.BIZ.Manager
+{
+    public enum Wizard
+    {
+        Mitarbeiter, Stelle
+    }
+}

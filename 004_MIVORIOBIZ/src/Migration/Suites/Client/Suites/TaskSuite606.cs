@@ -1,0 +1,24 @@
+/*
+ * Defines the suite for 6.06 with version 2.2.1.1002 and 1.1.0. Only SchemaTasks is set, to one
+ * SqlMigrationTask over Client_Schema_606 with the formatted message.
+ */
+using MIVORIO.BIZ.Properties;
+using System.Collections.Generic;
+
+using MigrationService.API;
+using MigrationService.Impl;
+
+namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
+{
+    public class TaskSuite606 : TaskSuiteBaseDouble
+    {
+
+        public TaskSuite606() : base(6.06, new System.Version(2, 2, 1, 1002), new System.Version(1, 1, 0))
+        {
+            SchemaTasks = new List<IMigrationTask>()
+            {
+                new SqlMigrationTask(Resources.Client_Schema_606, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
+            };
+        }
+    }
+}

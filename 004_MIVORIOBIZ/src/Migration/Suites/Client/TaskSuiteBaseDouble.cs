@@ -1,0 +1,32 @@
+#region
+
+using System;
+using MigrationService.Impl;
+
+#endregion
+
+namespace MIVORIO.BIZ.Migration.Suites.Client
+{
+	/// <summary>
+	/// This suite resembles a migration suite containing double versions
+	/// </summary>
+	public abstract class TaskSuiteBaseDouble: MigrationTaskSuite<double>
+	{
+		/// <summary>
+		/// Client suites are versioned by a double such as 8.01, and each records the application
+		/// and master database versions that go with it.
+		/// </summary>
+		public TaskSuiteBaseDouble(double version, Version assemblyVersion, Version masterDBVersion) : base(VersionRenderer)
+		{
+			Version = version;
+			AssemblyVersion = assemblyVersion;
+			MasterDBVersion = masterDBVersion;
+		}
+
+		/// <summary>
+		/// Invariant culture makes 8.01 always render as "8.01", never "8,01", whatever the
+		/// machine's locale.
+		/// </summary>
+		protected static Func<double, string> VersionRenderer = (v) => v.ToString(System.Globalization.CultureInfo.InvariantCulture);
+	}
+}

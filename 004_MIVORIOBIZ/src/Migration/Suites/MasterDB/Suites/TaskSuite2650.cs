@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using MigrationService.API;
+using MigrationService.Impl;
+using MIVORIO.BIZ.Properties;
+
+namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites {
+    public class TaskSuite2650 : TaskSuiteBaseVersion {
+        public TaskSuite2650() : base(new System.Version(2, 6, 5, 0), new System.Version(3, 7, 9, 1001)) {
+            Tasks = new List<IMigrationTask> {
+                new SqlMigrationTask(Resources.MasterDb_Update_2650, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
+            };
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MIVORIO.BIZ.Validation.FkChecker
+{
+    /// <summary>
+    /// Checks a foreign key that may be null and returns a success flag and a list of values.
+    /// </summary>
+    public interface IFkChecker
+    {
+        (bool success, System.Collections.Generic.List<string> values) CheckFk(int? fk);
+    }
+}

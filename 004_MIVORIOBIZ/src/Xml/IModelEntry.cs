@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace MIVORIO.BIZ.Xml
+{
+    public interface IModelEntry: IProcessor, IAttribute
+    {
+        List<IAttribute> GetAttributes();
+
+        void SetParent(IModelEntry parent);
+        List<IModelEntry> GetChildren();
+        IModelEntry AddChild(IModelEntry entry);
+        IModelEntry AddChildren(List<IModelEntry> entries);
+        IModelEntry InsertChild(int pos, IModelEntry entry);
+        int Count();
+    }
+}

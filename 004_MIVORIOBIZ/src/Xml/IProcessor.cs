@@ -1,0 +1,7 @@
+namespace MIVORIO.BIZ.Xml
+{
+    public interface IProcessor
+    {
+        void Process();
+    }
+}
