@@ -1,6 +1,7 @@
 using System.IO;
 using System.Text;
-using iText.Kernel.Pdf;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
 
 namespace Commons.Pdf
 {
@@ -15,27 +16,18 @@ namespace Commons.Pdf
         {
             // Passwords are turned into bytes with ASCII encoding before they go into the
             // encryption settings.
-            var userPasswort = Encoding.ASCII.GetBytes(passwordUser ?? string.Empty);
-            var ownerPassword = Encoding.ASCII.GetBytes(passwordOwner ?? string.Empty);
-            var reader = new PdfReader(inputfile);
-
-            var p = new WriterProperties();
-            p.SetStandardEncryption(
-                userPasswort,
-                ownerPassword,
-                2052, 10);
+            var userPasswort = Encoding.ASCII.GetString(Encoding.ASCII.GetBytes(passwordUser ?? string.Empty));
+            var ownerPassword = Encoding.ASCII.GetString(Encoding.ASCII.GetBytes(passwordOwner ?? string.Empty));
+            var pdfDoc = PdfReader.Open(inputfile, PdfDocumentOpenMode.Modify);
+            SetEncryption(pdfDoc, userPasswort, ownerPassword);
 
             // using a memory stream allows to write output files over same input files
             using (var ms = new MemoryStream())
             {
                 // The encrypted document is built fully in memory, so outputfile may be the same
-                // path as inputfile. The file is written only after Close has finished the
-                // document.
-                var writer = new PdfWriter(ms, p);
-                var pdfDoc = new PdfDocument(reader, writer);
+                // path as inputfile. The file is written only after the document is saved.
+                pdfDoc.Save(ms, false);
                 pdfDoc.Close();
-                // MemoryStream.ToArray still works after the stream is closed, so reading the
-                // bytes after pdfDoc.Close is valid.
                 File.WriteAllBytes(outputfile, ms.ToArray());
             }
         }
@@ -46,24 +38,35 @@ namespace Commons.Pdf
         public static MemoryStream EncryptPDFwithPassword(MemoryStream streamIn, string passwordUser,
             string passwordOwner)
         {
-            var userPasswort = Encoding.ASCII.GetBytes(passwordUser ?? string.Empty);
-            var ownerPassword = Encoding.ASCII.GetBytes(passwordOwner ?? string.Empty);
-            var reader = new PdfReader(streamIn);
-
-            var p = new WriterProperties();
-            p.SetStandardEncryption(
-                userPasswort,
-                ownerPassword,
-                2052, 10);
+            var userPasswort = Encoding.ASCII.GetString(Encoding.ASCII.GetBytes(passwordUser ?? string.Empty));
+            var ownerPassword = Encoding.ASCII.GetString(Encoding.ASCII.GetBytes(passwordOwner ?? string.Empty));
+            var pdfDoc = PdfReader.Open(streamIn, PdfDocumentOpenMode.Modify);
+            SetEncryption(pdfDoc, userPasswort, ownerPassword);
 
             var returnStream = new MemoryStream();
-            var writer = new PdfWriter(returnStream, p);
-            // Keeps returnStream open after pdfDoc.Close so it can be returned. Its position is
+            // Keeps returnStream open after saving so it can be returned. Its position is
             // where writing stopped, so callers may need to rewind it before reading.
-            writer.SetCloseStream(false);
-            var pdfDoc = new PdfDocument(reader, writer);
+            pdfDoc.Save(returnStream, false);
             pdfDoc.Close();
             return returnStream;
+        }
+
+        /// <summary>
+        /// AES 128 bit without encrypting the metadata; printing is the only permission.
+        /// </summary>
+        private static void SetEncryption(PdfDocument pdfDoc, string userPassword, string ownerPassword)
+        {
+            var security = pdfDoc.SecuritySettings;
+            security.UserPassword = userPassword;
+            security.OwnerPassword = ownerPassword;
+            pdfDoc.SecurityHandler.SetEncryptionToV4UsingAES(false);
+            security.PermitPrint = true;
+            security.PermitFullQualityPrint = true;
+            security.PermitModifyDocument = false;
+            security.PermitExtractContent = false;
+            security.PermitAnnotations = false;
+            security.PermitFormsFill = false;
+            security.PermitAssembleDocument = false;
         }
     }
 }

@@ -11,6 +11,14 @@ namespace Commons.Properties
   }
 
   /// <summary>
+  /// Indicates that the value of the marked element could never be <c>null</c>.
+  /// </summary>
+  [AttributeUsage(AttributeTargets.All)]
+  public sealed class NotNullAttribute : Attribute
+  {
+  }
+
+  /// <summary>
   /// Indicates that marked element should be localized or not.
   /// </summary>
   [AttributeUsage(AttributeTargets.All)]

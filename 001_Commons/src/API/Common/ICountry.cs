@@ -1,0 +1,9 @@
+namespace Commons.API.Common
+{
+    public interface ICountry
+    {
+        string Name { get; }
+        string ThreeLetterISOCode { get; }
+        string TwoLetterISOCode { get; }
+    }
+}
