@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Commons;
 using Commons.Exceptions;
-using Commons.Message;
 using DevExpress.LookAndFeel;
 using DevExpress.Skins;
 using DevExpress.Utils.Menu;

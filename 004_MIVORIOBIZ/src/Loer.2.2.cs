@@ -6,7 +6,6 @@ using System.Data;
 using Commons;
 using Commons.Domains;
 using Commons.Exceptions;
-using Commons.Extensions;
 using Commons.Service;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;

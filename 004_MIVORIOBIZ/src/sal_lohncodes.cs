@@ -2,7 +2,7 @@ using Commons;
 using MIVORIO.BIZ.Dao;
 using DevExpress.Xpo;
 using Commons.API.i18n;
-using Commons.API.Data;
+using static Commons.API.Data;
 
 namespace MIVORIO.BIZ
 {

@@ -1,8 +1,8 @@
 using System;
+using Commons;
 using System.Collections.Generic;
 using System.Linq;
 using Commons.API.Model;
-using Commons.API.Storage;
 using MigrationService.API;
 using NLog;
 

@@ -1,5 +1,5 @@
 using Commons.Exceptions;
-using Commons.Extensions;
+using Commons;
 using DevExpress.Xpo;
 using NLog;
 using Payroll.DataAccess.Extensions;

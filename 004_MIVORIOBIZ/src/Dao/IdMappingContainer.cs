@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Commons;
-using Commons.API.Data;
+using static Commons.API.Data;
 
 namespace MIVORIO.BIZ.Dao
 {

@@ -1,5 +1,5 @@
 using Commons;
-using Commons.API.Data;
+using static Commons.API.Data;
 
 namespace MIVORIO.BIZ.Dao
 {

@@ -1,4 +1,5 @@
 using System;
+using Commons;
 using DevExpress.Xpo;
 using MigrationService.API;
 using NLog;

@@ -1,4 +1,5 @@
 using System;
+using Commons;
 using System.Collections.Generic;
 using DevExpress.Xpo;
 using MigrationService.API;

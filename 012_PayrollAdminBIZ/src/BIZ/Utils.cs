@@ -6,16 +6,9 @@ static class Utils
     {
             
             /// <summary>
-            /// Null and empty strings are returned unchanged; anything else loses leading and
-            /// trailing white space.
+            /// Same as Commons.Extensions.SecureTrim, which the extension calls use.
             /// </summary>
-            public static string SecureTrim(this string s)
-            {
-                if (string.IsNullOrEmpty(s))
-                    return s;
-
-                return s.Trim();
-           }
+            public static string SecureTrim(string s) => Commons.Extensions.SecureTrim(s);
 
             /// <summary>
             /// Two hex digits per byte, e.g. {0x0A, 0xFF} gives "0aff" or "0AFF"; null stays null.

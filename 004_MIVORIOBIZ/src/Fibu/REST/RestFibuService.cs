@@ -5,7 +5,6 @@ using Commons;
 using Commons.API.i18n;
 using DevExpress.Xpo;
 using Commons.Exceptions;
-using Commons.Extensions;
 using DevExpress.Xpo.DB;
 using NLog;
 using Payroll.EmailService.API;

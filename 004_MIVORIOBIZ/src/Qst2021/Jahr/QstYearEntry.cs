@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Commons;
-using Commons.Extensions;
 using NLog;
 using MIVORIO.BIZ.Qst2021.API;
 using MIVORIO.BIZ.Qst2021.Impl;

@@ -1,5 +1,5 @@
 using System;
-using Commons.Extensions;
+using Commons;
 using JetBrains.Annotations;
 using NLog;
 using MIVORIO.BIZ.Qst2021.API;

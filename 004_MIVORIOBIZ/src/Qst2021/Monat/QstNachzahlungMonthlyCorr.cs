@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using Commons.Exceptions;
-using Commons.Extensions;
 using JetBrains.Annotations;
 using NLog;
 using QstTarifService.API.Model;

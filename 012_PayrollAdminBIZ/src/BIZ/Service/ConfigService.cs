@@ -1,4 +1,5 @@
 using NLog;
+using Commons;
 using Commons.API.DAL;
 using Commons.API.Service;
 using PayrollAdminBIZ.API.Service;

@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Commons;
-using Commons.API.Data;
+using static Commons.API.Data;
 using DevExpress.Xpo;
 using NLog;
 using MIVORIO.BIZ.Dao;
