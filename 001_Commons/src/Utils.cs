@@ -31,7 +31,7 @@ namespace Commons
         /// <summary>
         /// The description of an enum member in the given language.
         /// </summary>
-        public static string DescriptionInLanguage(Enum value, Language language)
+        public static string DescriptionInLanguage(this Enum value, Language language)
         {
             if (value == null)
                 return string.Empty;

@@ -9,7 +9,6 @@ using DevExpress.Data.Filtering;
 using MIVORIO.BIZ;
 using Commons;
 using Commons.Model;
-using Commons.Reports;
 using Commons.Service;
 using Payroll.Model;
 using Payroll.Model.Taxes;

@@ -1,6 +1,5 @@
 using Commons;
 using Commons.API.i18n;
-using Commons.Dao;
 using Commons.Exceptions;
 using Commons.Service;
 using MIVORIO.BIZ.Connection;

@@ -14,7 +14,6 @@ using System.Linq;
 using Commons;
 using Commons.API.i18n;
 using Commons.Exceptions;
-using Commons.Interface;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Model;

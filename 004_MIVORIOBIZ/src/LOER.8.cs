@@ -19,7 +19,6 @@ using MIVORIO.BIZ.License;
 using MIVORIO.BIZ.Model;
 using QstService.Dialog;
 using Newtonsoft.Json;
-using Commons.Swissdec.Json;
 using MIVORIO.BIZ.Qst2021.API;
 using MIVORIO.BIZ.Qst2021;
 using Payroll.Base;

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Data;
 using Commons;
-using Commons.Domains;
 using Commons.Exceptions;
 using Commons.Service;
 using DevExpress.Data.Filtering;

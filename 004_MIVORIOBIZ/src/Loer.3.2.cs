@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using Commons.API.i18n;
-using Commons.Database;
 using Commons.Exceptions;
-using Commons.log;
 using Commons.Service;
 using DevExpress.Xpo;
 using NLog;
@@ -15,7 +13,6 @@ using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Loa.Strategy.Individual;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
-using Commons.DAL.Dao;
 using Payroll.DataAccess.Dao;
 using Payroll.DataAccess.Dao.SalFirmaAbteilungHerk;
 

@@ -11,7 +11,6 @@ using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
 using MIVORIO.DAL;
 using NLog;
-using Commons.Managers;
 
 namespace MIVORIO.BIZ
 {

@@ -1,7 +1,6 @@
 #region
 
 using Commons;
-using Commons.Enumerations;
 using Commons.Exceptions;
 using DataObjects;
 using DevExpress.Data.Filtering;

@@ -1,9 +1,7 @@
 #pragma warning disable 1591
 namespace MIVORIO.BIZ {
 	using Commons;
-	using Commons.API.License;
 	using Commons.API.i18n;
-	using Commons.API.Translations;
 	using Payroll.Model;
 	using Payroll.DataAccess;
 	using DevExpress.Xpo;

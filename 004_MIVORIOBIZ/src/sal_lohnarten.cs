@@ -6,8 +6,6 @@ namespace MIVORIO.BIZ {
 	using DevExpress.Xpo;
     using Commons;
     using Commons.API.i18n;
-    using Commons.API.License;
-    using Commons.API.Translations;
     using Payroll.Model;
     using Payroll.DataAccess;
     using ISO3166;

@@ -5,7 +5,6 @@ using Commons;
 using Commons.Exceptions;
 using Commons.Properties;
 using Commons.Service;
-using Commons.Util;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.Xpo;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using Commons.API.DAL;
-using Commons.Enums;
 using Commons.Exceptions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;

@@ -4,7 +4,6 @@ using System.Linq;
 using Commons;
 using Commons.API.Model;
 using Commons.Service;
-using Commons.Util;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.Xpo;

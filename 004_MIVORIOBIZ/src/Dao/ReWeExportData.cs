@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using DevExpress.Xpo.DB;
 
-using Commons.Db;
 using Commons.Exceptions;
 using Commons;
 using StructureMap;

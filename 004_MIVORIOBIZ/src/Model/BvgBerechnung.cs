@@ -1,13 +1,11 @@
 using DevExpress.Xpo.DB;
 using Commons;
 using Commons.API.i18n;
-using Commons.BIZ;
 using StructureMap;
 using MIVORIO.BIZ;
 using System;
 using System.Collections.Generic;
 using System.Xml.XPath;
-using Type = Commons.API.Type;
 
 namespace MIVORIO.BIZ.Model;
 

@@ -1,7 +1,6 @@
 using System;
 using Commons;
 using Payroll.Model;
-using Type = Commons.API.Type;
 using MIVORIO.BIZ.Model;
 
 namespace MIVORIO.BIZ.Model

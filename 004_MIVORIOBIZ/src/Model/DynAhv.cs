@@ -1,7 +1,6 @@
 using Commons;
 using Commons.API;
 using Commons.API.i18n;
-using Commons.BIZ;
 using System;
 using Type = System.Type;
 

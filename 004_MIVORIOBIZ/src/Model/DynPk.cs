@@ -2,7 +2,6 @@ using System;
 using Commons;
 using Commons.API;
 using Commons.API.i18n;
-using Commons.BIZ;
 using Payroll.Model;
 using MIVORIO.BIZ;
 using Type = System.Type;

@@ -3,7 +3,6 @@ using Commons.API.i18n;
 using Payroll.Model;
 using Commons;
 using Commons.API;
-using Commons.BIZ;
 using MIVORIO.BIZ;
 using Type = System.Type;
 

@@ -4,7 +4,6 @@ using Commons.API.i18n;
 using Payroll.Model;
 using Commons;
 using Commons.API;
-using Commons.BIZ;
 using MIVORIO.BIZ.Model.API;
 using Type = System.Type;
 

@@ -17,7 +17,6 @@ using MIVORIO.BIZ.Manager;
 using MIVORIO.BIZ.Service;
 using StructureMap;
 using Commons.API;
-using Commons.Models;
 using Commons.Service.Notifications;
 using NLog;
 using Payroll.BankMasterDataService;

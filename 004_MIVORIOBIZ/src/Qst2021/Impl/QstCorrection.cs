@@ -1,7 +1,6 @@
 using System;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Qst2021.API;
-using Commons.QST;
 using Commons;
 using Commons.Service;
 using DevExpress.Xpo;

@@ -1,6 +1,5 @@
 using Commons;
 using Commons.API;
-using Commons.Enums;
 using System.Collections.Generic;
 
 namespace MIVORIO.Biz.Reports.Parameters

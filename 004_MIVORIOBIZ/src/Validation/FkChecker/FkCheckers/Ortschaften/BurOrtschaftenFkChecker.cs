@@ -4,7 +4,6 @@ namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers.Ortschaften
     using System.Linq;
 
     using Commons;
-    using Commons.DataLayer;
 
     using DevExpress.Data.Filtering;
     using DevExpress.Xpo;

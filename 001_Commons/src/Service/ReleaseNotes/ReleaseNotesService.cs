@@ -1,0 +1,8 @@
+using Commons.API.Service;
+
+namespace Commons.Service.ReleaseNotes
+{
+    public class ReleaseNotesService : IReleaseNotesService
+    {
+    }
+}
