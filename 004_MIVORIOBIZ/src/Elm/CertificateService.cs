@@ -1,6 +1,7 @@
 using System.Security.Cryptography.X509Certificates;
 using Commons;
 using Payroll.Swissdec.Common;
+using Utils = Payroll.Swissdec.Common.Utils;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
 using NLog;
