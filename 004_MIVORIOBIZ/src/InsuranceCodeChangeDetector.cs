@@ -122,6 +122,84 @@ namespace MIVORIO.BIZ
             return null;
         }
 
+        public (bool,DateTime) HasCodeChanged()
+        {
+            switch (_lohncode)
+            {
+                case LohncodePerson.UvgPlicht:
+                case LohncodePerson.BuvPlicht:
+                    return HasUVGCodeChanged();
+                case LohncodePerson.ZKTGPlicht:
+                case LohncodePerson.KtgPlicht:
+                case LohncodePerson.EoPlicht:
+                case LohncodePerson.NbuvPlicht:
+                    return HasUVGZKTGCodeChanged();
+                default:
+                    // Insurance types without a rule here are rejected rather than reported as
+                    // unchanged.
+                    throw new ArgumentOutOfRangeException();
+            }
+
+        }
+
+        private (bool, DateTime) HasUVGZKTGCodeChanged()
+        {
+            var codeChanges = GetResults();
+            if (codeChanges.Count == 0)
+            {
+                return (false, _date);
+            }
+
+            var firstCodeChange = codeChanges[0];
+
+            if (codeChanges.Count == 1)
+            {
+                // A single history entry is no change, but its start date is still returned as the
+                // date the code applies from.
+                return (false, firstCodeChange.Date);
+            }
+
+            // Counts as a change only when the newer entry starts in the processed year; the codes
+            // themselves are not compared here.
+            if (firstCodeChange.Date.Year == _date.Year)
+            {
+                return (true, firstCodeChange.Date);
+            }
+            return (false, _date);
+        }
+
+        private (bool,DateTime) HasUVGCodeChanged()
+        {
+            var codeChanges = GetResults();
+            if (codeChanges.Count == 0)
+            {
+                return (false, _date);
+            }
+            
+            var firstCodeChange = codeChanges[0];
+
+            if (codeChanges.Count == 1)
+            {
+                return (false, firstCodeChange.Date);
+            }
+
+            // A newer entry from an earlier year means the code was already in force before this
+            // year, so no change is reported.
+            if (firstCodeChange.Date.Year != _date.Year)
+            { 
+                return (false, _date);
+            }
+
+            var secondCodeChange = codeChanges[1];
+
+            if (!HasUvgCodeChange(firstCodeChange.Code, secondCodeChange.Code))
+            {
+                return (false, _date);
+            }
+
+            return (true, firstCodeChange.Date);
+        }
+
         /// <summary>
         /// Ordinal comparison of whole codes; the query trims trailing spaces, so padding alone
         /// never counts as a change.

@@ -3,7 +3,6 @@ using StructureMap;
 
 namespace MIVORIO.BIZ
 {
-    [AlwaysUnique]
     public partial class Mitarbeiter :  MitarbeiterDaoBase
     {
     }
