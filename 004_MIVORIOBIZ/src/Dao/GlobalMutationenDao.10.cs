@@ -15,15 +15,6 @@ namespace MIVORIO.BIZ.Dao
     {
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
 
-        private readonly LohncodeHistory _lohncodeHistoryDao;
-        private readonly Mitarbeiter _mitarbeiterDao;
-        private readonly DynAHV _dynAHV;
-        private readonly FirmaVersicherungDao _firmaVersicherungDao;
-        private readonly BvgTabelleDao _bvgTabelleDao;
-        private readonly DynFAK _dynFakDao;
-        private readonly DynPK _dynPkDao;
-        private readonly DynSUVA _dynSuvaDao;
-
         /// <summary>
         /// Runs the raw FAK query with metadata: result set 0 holds the column names, result set 1
         /// holds the data rows.

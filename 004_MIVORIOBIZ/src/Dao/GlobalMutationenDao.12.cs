@@ -14,7 +14,6 @@ namespace MIVORIO.BIZ.Dao
 	/// <summary>
 	/// Data access object for "Globale Mutationen".
 	/// </summary>
-	[Singleton]
 	public partial class GlobalMutationenDao
 	{
 		#region Public Methods

@@ -12,9 +12,6 @@ namespace MIVORIO.BIZ.Dao
 {
     public partial class GlobalMutationenDao
     {
-        private readonly Mitarbeiter _mitarbeiterDao;
-        private readonly MitarbeiterAuszahlung _mitarbeiterAuszahlungDao;
-
         /// <summary>
         /// Runs in one separate transaction, so an exception from any employee is logged and
         /// rethrown and none of the changes are kept. Progress is reported before each employee,

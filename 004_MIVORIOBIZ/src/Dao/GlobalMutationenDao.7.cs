@@ -5,7 +5,6 @@ using NLog;
 using StructureMap;
 
 namespace MIVORIO.BIZ.Dao {
-    [Singleton]
     public partial class GlobalMutationenDao {
         /// <summary>
         /// Builds the SQL that lists employees active in the current payroll month, together with

@@ -11,7 +11,6 @@ using StructureMap;
 
 namespace MIVORIO.BIZ.Dao
 {
-    [Singleton]
     public partial class GlobalMutationenDao
     {
         /// <summary>

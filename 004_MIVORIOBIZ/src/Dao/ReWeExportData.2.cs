@@ -6,7 +6,6 @@ using System;
 namespace MIVORIO.BIZ.Dao
 {
     // ReSharper disable once InconsistentNaming
-    [Singleton]
     public partial class ReWeExportData
     {
         /// <summary>
