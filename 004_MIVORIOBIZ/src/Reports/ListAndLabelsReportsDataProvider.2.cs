@@ -15,6 +15,7 @@ using Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 using Payroll.DataAccess.Reports.DataProviders.Personalstamm;
 using PayrollAdminBIZ.Model;
 using MIVORIO.BIZ.ioc;
+using MIVORIO.BIZ.Properties;
 using MIVORIO.BIZ.Reports.Lohnkonto;
 using MIVORIO.BIZ.Reports.Parameters;
 
@@ -292,6 +293,43 @@ namespace MIVORIO.BIZ.Reports
             dataProviders.Add(new ObjectDataProvider(result.Item1.ToList()));
              
             return (dataProviders, result.Item2);
+        }
+
+        /// <summary>
+        /// The method runs synchronously and wraps its result in a completed task. Build is called
+        /// without await.
+        /// </summary>
+        private Task<(DataProviderCollection, Dictionary<string, object>)> KontrolListeLohnausweisAsync(NewReportInputParams p, ISupportedIndexedCulture ci)
+        {
+            Logger.Debug($"Generating data for Lohnkonto Report for year {p.Jahr}");
+            var builder = ioc.Bootstrapper.GetInstance<LohnkontoDapperModelBuilder>();
+            builder.Init();
+            builder.ForwardEventHandlers(this.NotifyMaxCountHandler, this.NotifyProgressHandler, this.NotifyErrorHandler);
+            var mm = builder
+                .Language(ci.Language).Year(p.Jahr).MitarbeiterSelection(p.MitarbeiterSelection)
+                .Lohnstatus(p.LohnstatusNr)
+                .Arbeitsort(p.PlzOrtKey).Abteilung(p.AbteilungKey)
+                .MitRekap(p.MitRekap).ShowZero(false)
+                .ShowHilfslohnarten(false);
+            // The filter below applies the month range, the wage types and the selection to the
+            // data built for the full year.
+            var m = mm.Build();
+
+            this.NotifyProgressHandler?.Invoke(this, new ProgressEventArgs() { Text = Resources.ListAndLabelsReportsDataProvider_KontrolListeLohnausweisAsync_Kontrolliste_Lohnausweis_Report_Filtering });
+            var f = new LohnkontoModelFilter(m.Data);
+            var model = f.ByEmployees(p.MitarbeiterSelection)
+                .ByMonth(p.VonMonat, p.BisMonat)
+                .ByLohnarten(p.LohnartenSelection)
+                .ByJahr(p.Jahr)
+                .MitRekap(p.MitRekap)
+                .Filter();
+            this.NotifyProgressHandler?.Invoke(this, new ProgressEventArgs() { Text = Resources.ListAndLabelsReportsDataProvider_KontrolListeLohnausweisAsync_Kontrolliste_Lohnausweis_Report_Loading });
+            DataProviderCollection fine = new DataProviderCollection();
+            fine.Add(new ObjectDataProvider(model.Employees));
+
+
+            // The cast makes the tuple match the declared dictionary element type.
+            return Task.FromResult((fine, (Dictionary<string,object>)builder.FormattedParameters));
         }
     }
 }

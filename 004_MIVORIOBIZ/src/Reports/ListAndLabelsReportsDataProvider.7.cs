@@ -27,7 +27,7 @@ namespace MIVORIO.BIZ.Reports
     /// repeatedly without running the query again.
     /// </summary>
     [AlwaysUnique]
-    public class ListAndLabelsReportsDataProvider : ProgressHandler
+    public partial class ListAndLabelsReportsDataProvider : ProgressHandler
 
     {
         public async Task<(DataProviderCollection DataProvider, Dictionary<string, object> ParamsDictionary)>
