@@ -430,15 +430,6 @@ namespace MIVORIO.BIZ
             return ll.fk_template != null;
         }
 
-        public bool Mann()
-        {
-            sal_mitarbeiter tmp = LoerCache.MitarbeiterData(PersKey);
-            if (tmp != null && "M" == (tmp.FK_Anrede?.geschlecht.SecureTrim()))
-                return (true);
-            else
-                return (false);
-        }
-
         private bool Jahresloehner()
         {
             StelleStruct tmpStelleStruct;

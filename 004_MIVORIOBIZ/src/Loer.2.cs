@@ -748,5 +748,74 @@ namespace MIVORIO.BIZ
             LoerCache.SetCache(cacheKey, dwBetrag);
             return dwBetrag;
         }
+
+        /// <summary>
+        /// Maps a formula date-field index to a date. -123 gives today's UTC date at midnight.
+        /// Unknown indexes give today's local date.
+        /// </summary>
+        public DateTime GetDateFeld(int iIndex)
+        {
+            var dtTmp = DateTime.Today;
+
+            switch (iIndex)
+            {
+                case -123:
+                    var utcNow = DateTime.UtcNow;
+                    dtTmp = new DateTime(utcNow.Year, utcNow.Month, utcNow.Day , 0,0,0, DateTimeKind.Utc);
+                    break;
+                case 0:
+                    dtTmp = _mDtConstTechEintritt;
+                    break;
+                case 1:
+                    dtTmp = _mDtFirmaEintritt;
+                    break;
+                case 2:
+                    dtTmp = _mDtFirmaAustritt;
+                    break;
+                case 3:
+                    dtTmp = _mDtGeburtsDatum;
+                    break;
+                case 4:
+                    dtTmp = Lohnlauf.GetAbrechnungsDatum();
+                    break;
+                case 5:
+                    dtTmp = DateTime.Today;
+                    break;
+                case 6:
+                    dtTmp = _mDtEintritt;
+                    break;
+                case 7:
+                    dtTmp = _mDtAustritt;
+                    break;
+            }
+
+            return dtTmp;
+        }
+
+        /// <summary>
+        /// Age in whole calendar years, by year only. Returns 0 when no birth date is set.
+        /// </summary>
+        public int GetAlter1()
+        {
+            if (_mDtGeburtsDatum == DateTime.MinValue) return 0;
+
+            return Lohnlauf.Abrechnungsdatum.Year - _mDtGeburtsDatum.Year;
+        }
+
+        /// <summary>
+        /// Age that counts a year once the billing month reaches the birth month. The day is
+        /// ignored. A non-zero s first moves the birth date s months earlier. For example, born
+        /// 1960-08, billed 2024-07, s = 0 gives 63. With s = 1, the birth date becomes 1960-07 and
+        /// the result is 64.
+        /// </summary>
+        public long GetAlter(int s)
+        {
+            if (_mDtGeburtsDatum == DateTime.MinValue) return 0;
+
+            var dt = _mDtGeburtsDatum;
+            if (s != 0) dt = dt.AddMonths((s * -1));
+
+            return Lohnlauf.Abrechnungsdatum.Month >= dt.Month ? Lohnlauf.Abrechnungsdatum.Year - dt.Year : Lohnlauf.Abrechnungsdatum.Year - dt.Year - 1;
+        }
     }
 }

@@ -562,58 +562,6 @@ namespace MIVORIO.BIZ
       return 0;
     }
 
-    public virtual double GetLohnartBetrag(sal_mitarbeiter mitarbeiter, sal_firma firma, int lLoaKey)
-    {
-      // The key uses LoaKey, not lLoaKey, so calls for other salary types of one employee can
-      // share a cached total.
-      var cacheKey = $"loaBetrag_{mitarbeiter.key_mitarbeiter}_{LoaKey}_{LoerCache.LohnlaufTyp}";
-
-      if (LoerCache.TryGetValue(cacheKey, out double cachedResult))
-      {
-        return cachedResult;
-      }
-
-      // Only released amounts of the same payroll-run type and company count toward the total.
-      var gesLohnQuery = new XPQuery<sal_jahr>(XpoDefault.Session)
-        .Where(t => t.FK_Pers.key_mitarbeiter == mitarbeiter.key_mitarbeiter
-                         && t.Fixiert == (int)AmountState.Released
-                         && t.FK_Lohnart == lLoaKey
-                         && t.FK_Firma.key_firma == firma.key_firma
-                         && t.FK_LohnLauf.lohnlauftyp == (int)LoerCache.LohnlaufTyp)
-                         
-        .OrderBy(t => t.FK_Lohnart);
-
-      var dGesLohn = gesLohnQuery.Sum(x => x.Betrag);
-
-      LoerCache.SetCache(cacheKey, dGesLohn);
-
-      return dGesLohn;
-    }
-    public static double GetGespeicherterLoaBetrag(int lMaKey, int lLoaKey)
-    {
-      var cacheKey = $"loaBetragSaved_{lMaKey}_{lLoaKey}_{LoerCache.LohnlaufTyp}";
-
-      if (LoerCache.TryGetValue(cacheKey, out double cachedResult))
-      {
-        return cachedResult;
-      }
-
-      // Same total as GetLohnartBetrag, but always for the default company.
-      var gesLohnQuery = new XPQuery<sal_jahr>(XpoDefault.Session)
-                  .Where(t => t.FK_Pers.key_mitarbeiter == lMaKey
-                              && t.Fixiert == (int)AmountState.Released
-                              && t.FK_Lohnart == lLoaKey
-                              && t.FK_Firma.key_firma == Firma.StandardFirmaData().key_firma
-                              && t.FK_LohnLauf.lohnlauftyp == (int)LoerCache.LohnlaufTyp)
-                  .OrderBy(t => t.FK_Lohnart);
-
-      var dGesLohn = gesLohnQuery.Sum(x => x.Betrag);
-
-      LoerCache.SetCache(cacheKey, dGesLohn);
-
-      return dGesLohn;
-    }
-
     /// <summary>
     /// Returns the withholding-tax rate in percent or the fixed amount, by the employee's type; 0
     /// when the salary type, employee or code is missing.

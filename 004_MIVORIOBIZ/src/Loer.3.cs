@@ -504,7 +504,7 @@ namespace MIVORIO.BIZ {
 		/// Keys rows by person, position and wage type. ToDictionary throws if two rows share such
 		/// a key.
 		/// </summary>
-		Dictionary<JahrBerechnungsKey, sal_jahr> GetMappings(List<sal_jahr> berechnungen) => berechnungen.ToDictionary(sal_jahr => new JahrBerechnungsKey { fkPers = sal_jahr.FK_Pers.key_pers, fkStelle = sal_jahr.FK_PersStelle.Key_MaStelle, fkLohnart = sal_jahr.FK_Lohnart });
+		Dictionary<JahrBerechnungsKey, sal_jahr> GetMappings(List<sal_jahr> berechnungen) => berechnungen.ToDictionary(sal_jahr => new JahrBerechnungsKey(sal_jahr.FK_Pers.key_mitarbeiter, sal_jahr.FK_Lohnart, sal_jahr.FK_PersStelle.Key_MaStelle));
 
 		/// <summary>
 		/// 	Einstiegspunkt für Berechnungen.
@@ -645,5 +645,58 @@ namespace MIVORIO.BIZ {
 			var errorList = BerechneData(Lohnlauf.LohnlaufTyp.DEFAULT, stellenKey, persKey, false, lohnlaufKey);
 			return !errorList.Any() ? Maybe<bool, BerechnungErrors>.CreateWithResult(true) : Maybe<bool, BerechnungErrors>.CreateWithError(new BerechnungErrors(null), errorList);
 		};
+
+    public virtual double GetLohnartBetrag(sal_mitarbeiter mitarbeiter, sal_firma firma, int lLoaKey)
+    {
+      // The key uses LoaKey, not lLoaKey, so calls for other salary types of one employee can
+      // share a cached total.
+      var cacheKey = $"loaBetrag_{mitarbeiter.key_mitarbeiter}_{LoaKey}_{LoerCache.LohnlaufTyp}";
+
+      if (LoerCache.TryGetValue(cacheKey, out double cachedResult))
+      {
+        return cachedResult;
+      }
+
+      // Only released amounts of the same payroll-run type and company count toward the total.
+      var gesLohnQuery = new XPQuery<sal_jahr>(XpoDefault.Session)
+        .Where(t => t.FK_Pers.key_mitarbeiter == mitarbeiter.key_mitarbeiter
+                         && t.Fixiert == (int)AmountState.Released
+                         && t.FK_Lohnart == lLoaKey
+                         && t.FK_Firma.key_firma == firma.key_firma
+                         && t.FK_LohnLauf.lohnlauftyp == (int)LoerCache.LohnlaufTyp)
+                         
+        .OrderBy(t => t.FK_Lohnart);
+
+      var dGesLohn = gesLohnQuery.Sum(x => x.Betrag);
+
+      LoerCache.SetCache(cacheKey, dGesLohn);
+
+      return dGesLohn;
+    }
+
+    public static double GetGespeicherterLoaBetrag(int lMaKey, int lLoaKey)
+    {
+      var cacheKey = $"loaBetragSaved_{lMaKey}_{lLoaKey}_{LoerCache.LohnlaufTyp}";
+
+      if (LoerCache.TryGetValue(cacheKey, out double cachedResult))
+      {
+        return cachedResult;
+      }
+
+      // Same total as GetLohnartBetrag, but always for the default company.
+      var gesLohnQuery = new XPQuery<sal_jahr>(XpoDefault.Session)
+                  .Where(t => t.FK_Pers.key_mitarbeiter == lMaKey
+                              && t.Fixiert == (int)AmountState.Released
+                              && t.FK_Lohnart == lLoaKey
+                              && t.FK_Firma.key_firma == Firma.StandardFirmaData().key_firma
+                              && t.FK_LohnLauf.lohnlauftyp == (int)LoerCache.LohnlaufTyp)
+                  .OrderBy(t => t.FK_Lohnart);
+
+      var dGesLohn = gesLohnQuery.Sum(x => x.Betrag);
+
+      LoerCache.SetCache(cacheKey, dGesLohn);
+
+      return dGesLohn;
+    }
 	}
 }

@@ -582,22 +582,5 @@ namespace MIVORIO.BIZ
       return num1;
     }
 
-    /// <summary>
-    /// Returns the month of the newest non-zero gross-pay row of this position with Fixiert 49 for
-    /// the cached run type. Rows are ordered by key, newest first. If none is found it returns 1.
-    /// </summary>
-    public int LetztBerechMonat()
-    {
-      var lohnlaufTyp = LoerCache.LohnlaufTyp;
-      foreach (sal_jahr sal_jahr in Queryable.OrderByDescending<sal_jahr, int>(Queryable.Where<sal_jahr>((IQueryable<sal_jahr>) new XPQuery<sal_jahr>(XpoDefault.Session), (Expression<Func<sal_jahr, bool>>) (t => t.FK_PersStelle.Key_MaStelle == this.StellenKey && t.Fixiert == 49 && t.FK_Lohnart == this.GetBruttoLohn() && t.FK_LohnLauf.lohnlauftyp == (int) lohnlaufTyp)), (Expression<Func<sal_jahr, int>>) (t => t.Key_Jahr)))
-      {
-        if (sal_jahr.Betrag != 0.0)
-        {
-          DateTime datum = sal_jahr.datum;
-          return datum.Month;
-        }
-      }
-      return 1;
-    }
   }
 }

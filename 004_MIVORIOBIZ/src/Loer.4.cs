@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Dao;
 using DevExpress.Xpo;
@@ -998,5 +999,32 @@ namespace MIVORIO.BIZ
 			}
 		}
 		#endregion
+
+        public bool Mann()
+        {
+            sal_mitarbeiter tmp = LoerCache.MitarbeiterData(PersKey);
+            if (tmp != null && "M" == (tmp.FK_Anrede?.geschlecht.SecureTrim()))
+                return (true);
+            else
+                return (false);
+        }
+
+    /// <summary>
+    /// Returns the month of the newest non-zero gross-pay row of this position with Fixiert 49 for
+    /// the cached run type. Rows are ordered by key, newest first. If none is found it returns 1.
+    /// </summary>
+    public int LetztBerechMonat()
+    {
+      var lohnlaufTyp = LoerCache.LohnlaufTyp;
+      foreach (sal_jahr sal_jahr in Queryable.OrderByDescending<sal_jahr, int>(Queryable.Where<sal_jahr>((IQueryable<sal_jahr>) new XPQuery<sal_jahr>(XpoDefault.Session), (Expression<Func<sal_jahr, bool>>) (t => t.FK_PersStelle.Key_MaStelle == this.StellenKey && t.Fixiert == 49 && t.FK_Lohnart == this.GetBruttoLohn() && t.FK_LohnLauf.lohnlauftyp == (int) lohnlaufTyp)), (Expression<Func<sal_jahr, int>>) (t => t.Key_Jahr)))
+      {
+        if (sal_jahr.Betrag != 0.0)
+        {
+          DateTime datum = sal_jahr.datum;
+          return datum.Month;
+        }
+      }
+      return 1;
+    }
 	}
 }

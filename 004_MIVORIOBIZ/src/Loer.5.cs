@@ -976,4 +976,227 @@ public partial class Loer
 
         return 0;
     }
+
+    /// <summary>
+    /// Returns the PK Lohn of a Month
+    /// </summary>
+    public double PkLohnMonat()
+    {
+      Logger.Debug($"PkLohnMonat for Mitarbeiter {PersKey}");
+      var lcMap = LoerCache.GetLcMappings(LohncodePerson.VERSICHERUNGS_PK);
+      var pk = lcMap?.FkVersicherung?.Id;
+      if (!pk.HasValue)
+      {
+        Logger.Debug($"=>No  pk defined");
+        return 0;
+      }
+      var vers = LoerCache.GetVersHist(lcMap);
+      if (vers == null)
+      {
+        Logger.Debug($"=>No  VersicherungsHistory for PK {pk} and {Lohnlauf.Abrechnungsdatum:dd.MM.yyyy} defined");
+        return 0;
+      }
+      var pkData = new PkEckDaten(_firmaVersicherungDao.GridData(vers).ToList());
+      Logger.Debug($"=>PkEckDaten: {pkData}");
+      var pkBasisBetrag = Betrag(91400, bPersMinusIgnorieren: false, false);
+      Logger.Debug($"=>PkBasisBetrag : {pkBasisBetrag}");
+      // The monthly amount is projected to a year (times 12), run through the BVG rules and
+      // divided by 12 again. All four threshold values must exist in the insurance history, or
+      // .Value throws.
+      var pkLohnMonat = CalculateBvgLohnJahr(pkBasisBetrag * 12, pkData.EintrittSchwelleJahr.Value, pkData.MinKoordLohnJahr.Value, pkData.KoordAbzugJahr.Value, pkData.ObereLimiteJLohn.Value, pkData.PensumBerücksichtigen, LoerCache.StelleStruct(
+        StellenKey).Stelle_Pensum.GetValueOrDefault(100)) / 12;
+      Logger.Debug($"=>PkLohnMonat : {pkLohnMonat}");
+      return pkLohnMonat;
+    }
+
+    /// <summary>
+    /// Calculates the PK Lohn
+    /// </summary>
+    public double PkLohnJahr()
+    {
+      Logger.Debug($"PkLohnJahr for Mitarbeiter {PersKey}");
+      var lcMap = LoerCache.GetLcMappings(LohncodePerson.VERSICHERUNGS_PK);
+      var pk = lcMap?.FkVersicherung?.Id;
+      if (!pk.HasValue)
+      {
+        Logger.Debug($"=>No  pk defined");
+        return 0;
+      }
+      var vers = LoerCache.GetVersHist(lcMap);
+      if (vers == null)
+      {
+        Logger.Debug($"=>No  VersicherungsHistory for PK {pk} and {Lohnlauf.Abrechnungsdatum:dd.MM.yyyy} defined");
+        return 0;
+      }
+      var pkData = new PkEckDaten(_firmaVersicherungDao.GridData(vers).ToList());
+      Logger.Debug($"=>PkEckDaten: {pkData}");
+      var persStelle = _mitarbeiterStelleDao.ByPk(StellenKey);
+      List<IRange<DateTime>> pkRanges = null;
+      // When the exit has been lifted, the ranges are read up to the exit date instead of the
+      // accounting date, so a payment after exit still falls into the last insured period.
+      // Stelle_Austritt must then hold a value, or .Value throws.
+      if (Convert.ToBoolean(persStelle.austrittaufheben))
+      {
+        Logger.Debug($"Person hat Nachzahlung nach austritt");
+        pkRanges = PkDataExtractor.GetPkRanges(PersKey, persStelle.Stelle_Austritt.Value);
+      }
+      else
+      {
+        pkRanges = PkDataExtractor.GetPkRangesBisAbrechnungsdatum(PersKey);
+      }
+      if (pkRanges.IsNullOrEmpty())
+      {
+        Logger.Debug($"No periods found for Person {PersKey}");
+        return 0;
+      }
+      // Only the most recent range counts; with several ranges the one with the latest start is
+      // taken.
+      var pkMonth = pkRanges.Count == 1 ? pkRanges.First() : pkRanges.OrderByDescending(x => x.Start).First();
+
+      // Clips the range to the current calendar year, so earlier years add neither days nor wage.
+      // This changes the start of the range object that was returned.
+      if (pkMonth.Start < Lohnlauf.Abrechnungsdatum.FirstDayOfYear())
+      {
+        pkMonth.Start = Lohnlauf.Abrechnungsdatum.FirstDayOfYear();
+      }
+      var svTage = Commons.Utils.AnzahlSVTage(pkMonth);
+      Logger.Debug($"Relevant period for empl {PersKey}: {pkMonth}, SV days: {svTage}");
+      var pkBasisBetrag = PkDataExtractor.CalculateLohnInPeriod(91400, PersKey, pkMonth);
+      pkBasisBetrag += Betrag(91400, true, true);
+      pkBasisBetrag += Betrag(91400, bPersMinusIgnorieren: false, false);
+      Logger.Debug($"=>PkBasisBetrag : {pkBasisBetrag}");
+      // Scales the amount paid in the period to a 360-day year: e.g. 15000 over 90 SV days gives
+      // 15000 / 90 * 360 = 60000. A period of zero SV days divides by zero and yields infinity or
+      // NaN, not an exception.
+      var pkJahresLohn = pkBasisBetrag / svTage * 360;
+      Logger.Debug($"=>pkJahresLohn : {pkJahresLohn}");
+      var pkBasisLohn = CalculateBvgLohnJahr(pkJahresLohn, pkData.EintrittSchwelleJahr.Value, pkData.MinKoordLohnJahr.Value, pkData.KoordAbzugJahr.Value, pkData.ObereLimiteJLohn.Value, pkData.PensumBerücksichtigen, LoerCache.StelleStruct(StellenKey).Stelle_Pensum.GetValueOrDefault(100));
+      Logger.Debug($"=>pkBasisLohn : {pkBasisLohn}");
+      // Turns the yearly insured salary back into the share for the SV days of the period, so
+      // 60000 over 90 days gives 15000; the amounts already booked under 93850 are then
+      // subtracted, leaving only the part still due in this run.
+      var summeKoord = pkBasisLohn / 360 * svTage;
+      Logger.Debug($"=>summeKoord : {summeKoord}");
+      var koordJahreslohn = PkDataExtractor.CalculateLohnInPeriod(93850, PersKey, pkMonth);
+      Logger.Debug($"=>pkKoordJahresLohn : {koordJahreslohn}");
+      var koordJahreslohnAlle = Betrag(93850, true, true);
+      Logger.Debug($"=>alleStellen93850 : {koordJahreslohnAlle}");
+      var pkLohnJahr = (summeKoord - (koordJahreslohn + koordJahreslohnAlle));
+      Logger.Debug($"=>PkLohnJahr : {pkLohnJahr}");
+      return pkLohnJahr;
+    }
+
+    public double DurchschnittlicheLohn(int lohnart)
+    {
+      var toDate = Lohnlauf.Abrechnungsdatum;
+      // Covers the twelve full months before the accounting month. A later entry date moves the
+      // start forward so that time before entry does not thin the average.
+      var start = toDate.AddMonths(-12).FirstDayOfMonth();
+      var end = toDate.AddMonths(-1).LastDayOfMonth();
+      var stelle = _mitarbeiterStelleDao.GetAktuelleStelleModel(PersKey);
+      if (stelle.Stelle_Eintritt.HasValue)
+      {
+        if (stelle.Stelle_Eintritt.Value > start)
+        {
+          start = stelle.Stelle_Eintritt.Value;
+        }
+      }
+      Logger.Debug($"[DurchschnittlicheLohn] Von: {start:dd.MM.yyyy}, Bis:{end:dd.MM.yyyy}");
+      var fromDates = _lohnlaufDao.GeLLBetweenDates(start, end);
+      var items = _jahrDao.Data(stelle.Key_MaStelle, PersKey, fromDates, lohnart);
+      // Divides by the number of distinct month/year values that have bookings, not by twelve, so
+      // months without entries do not lower the average. With no bookings the result is 0 instead
+      // of a division by zero.
+      var itemcount = items.GroupBy(x => x.datum.ToString("MMyyyy")).Distinct().Count();
+      Logger.Debug($"[DurchschnittlicheLohn] #Monate: {itemcount}");
+      var itemSum = items.Sum(x => x.betrag);
+      Logger.Debug($"[DurchschnittlicheLohn] #Sum: {itemSum}");
+      if (itemcount == 0)
+      {
+        return 0;
+      }
+      return itemSum / itemcount;
+    }
+
+    public double DynPK(DynPKDef def)
+    {
+      Logger.Debug($"Getting values from DynPK with type {def}");
+      var histLcKey = _histLc?.Id;
+      if (!histLcKey.HasValue)
+      {
+        Logger.Warn($"No histLCPk  set");
+        return 0;
+      }
+      var key = $"DynPK_{histLcKey}_{def}";
+      double cachedValue;
+      // Cached per lohncode history and definition for 180 (unit as set by SetCache), so later
+      // calls in that time skip the database query.
+      if (LoerCache.TryGetValue(key, out cachedValue))
+      {
+        return cachedValue;
+      }
+      var sqlWithParameter = GetDynPKByAlter(def, _histLc);
+      var result = Convert.ToDouble(XpoDefault.Session.ExecuteScalar(sqlWithParameter), CultureInfo.InvariantCulture);
+      LoerCache.SetCache(key, result, 180);
+      return result;
+    }
+
+    public int GetSVTage()
+    {
+      var key = $"SVTage_{StellenKey}";
+      int svTage;
+      if (LoerCache.TryGetValue(key, out svTage))
+      {
+        return svTage;
+      }
+      var stelle = LoerCache.StelleStruct(StellenKey);
+      var toReturn = Commons.Utils.GetSVTage(stelle.Stelle_Eintritt, stelle.Stelle_Austritt, Lohnlauf.Abrechnungsdatum);
+      LoerCache.SetCache(key, toReturn, 180);
+      return toReturn;
+    }
+
+    public double GFLohn()
+    {
+      Logger.Debug($"Calculating geringfügiger Lohn");
+      var cumulated = JahresGesLohn(49990, 1, Lohnlauf.Abrechnungsdatum.Month);
+      var eintritt = Einheit(91000, false, false);
+      var sumPaid =JahresGesLohn(50100, 1, Lohnlauf.Abrechnungsdatum.Month);
+      var threshold = _ahvDataProvider.GetModel(Lohnlauf.Abrechnungsdatum)?.GetVersDataByCode(105).Value ?? 0d;
+      // Once AHV contributions have been paid this year, the marginal-wage rule no longer applies.
+      if (sumPaid != 0)
+      {
+        Logger.Debug($"Employee has already paid off AHV Beitrag:returning 0");
+        return 0;
+      }
+      Logger.Debug($"Employee has no paid off AHV contributions, checking if under/above threshold level");
+      // While the new amount minus the amount already cumulated stays below the AHV threshold
+      // (code 105, or 0 if no model exists), only this entry amount is reversed; otherwise the
+      // whole cumulated amount is reversed.
+      if ( eintritt-cumulated < threshold)
+      {
+        Logger.Debug($"Cumulated value till {Lohnlauf.Abrechnungsdatum:MM.yyyy} is below : {eintritt:0:00}-{cumulated:0:00} < {threshold:0:00}");
+        return -eintritt;
+      }
+      Logger.Debug($"Cumulated value till {Lohnlauf.Abrechnungsdatum:MM.yyyy} is above : {eintritt:0:00}-{cumulated:0:00} >= {threshold:0:00}");
+      return -cumulated;
+    }
+
+    public double GetQstStornoKorrektur() 
+    {
+      // The reversal applies only when a correction is flagged for this run and the employee no
+      // longer has a withholding-tax link. The previous month's 50740 and 50730 values are then
+      // taken back with the sign changed.
+      if (MitarbQSTKorrektur.HasQstStornoCorrection(PersKey, LoerCache.LohnlaufKey) &&
+          Convert.ToInt32(LoerCache.MitarbeiterStruct(PersKey).Fk_qst) == 0 )
+      {
+        var date = Lohnlauf.Abrechnungsdatum.LastDayOfPrevMonth();
+        return _jahrDao.GetValue(PersKey, date, new List<int>() { 50740, 50730 }).ChangeSign();
+      }
+      return 0d;
+    }
+
+    public double IsAktuelleStelle()
+    {
+      return StellenKey == _mitarbeiterStelleDao.GetAktuelleStelleModel(PersKey).Key_MaStelle ? 1 : 0;
+    }
 }

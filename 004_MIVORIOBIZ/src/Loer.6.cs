@@ -882,5 +882,271 @@ namespace MIVORIO.BIZ
             private const int ObereLimiteJLohn_Code = 105;
             private const int Pensum_Berücksichtigen = 120;
         }
+
+        public double KtgAbzug2(bool IsKTG2 = true)
+        {
+            var lcp = IsKTG2 ? LohncodePerson.KTG2 : LohncodePerson.KTG;
+
+            var cacheKey = $"KtgAbzug2_{this.PersKey}_{this.StellenKey}_{lcp}";
+            if (LoerCache.TryGetValue<double>(cacheKey, out var ret)) return ret;
+
+            var abzug = 0d;
+            var lnUBTB = 91600;
+            var lnKTG = 94005;
+
+            if (null == this.MemLoa(lnUBTB))
+            {
+                throw new BerechnungErrorException(BerechnungErrors.LohnartNichtConfiguriert, string.Format(Properties.Resources.Loer_KtgAbzug__KTG___Lohnart__0__fehlt, lnUBTB));
+            }
+            if (null == this.MemLoa(lnKTG))
+            {
+                throw new BerechnungErrorException(BerechnungErrors.LohnartNichtConfiguriert, string.Format(Properties.Resources.Loer_KtgAbzug__KTG___Lohnart__0__fehlt, lnKTG));
+            }
+
+            if (!CheckBruttoLohn())
+            {
+                LoerCache.SetCache(cacheKey, 0, 180);
+                return 0;
+            }
+
+            var codeChanged = _lohncodeMaHistMappingDao.HasCodeChanged(_histLc.fk_mitarbeiter.key_mitarbeiter, Lohnlauf.Abrechnungsdatum, lcp).Item2;
+
+            var lcMapping = LoerCache.GetLcMappings(lcp);
+
+            var sumUbtb =
+                _jahrDao.GetValuesByMonth(PersKey, lnUBTB, lcMapping.VersCode.AsList(), lcp, Lohnlauf.Abrechnungsdatum, _isNachzahlungInFolgeJahr, LoerCache.LohnlaufTyp)
+                    .Sum(m => m.Value);
+            sumUbtb += Betrag(lnUBTB, true, true);
+            sumUbtb += Betrag(lnUBTB, false, false);
+
+            var sumKtg =
+                _jahrDao.GetValuesByMonth(PersKey, lnKTG, lcMapping.VersCode.AsList(), lcp, Lohnlauf.Abrechnungsdatum, _isNachzahlungInFolgeJahr, LoerCache.LohnlaufTyp)
+                    .Sum(m => m.Value);
+            sumKtg += Betrag(lnKTG, true, true);
+
+            int days = GetSvDaysEmployee();
+
+            // Unlike MaxLohn, the lower limit always scales with the employee's full SV days, even
+            // when the mapping has no FkDynAHV.
+            var unsereGrenze = UntereGrenze(lcp, codeChanged, days);
+            var maxLohn = MaxLohn(lcp, codeChanged, days);
+
+            // Below the lower limit nothing is insured, so only the earlier deductions are
+            // reversed (abzug becomes -sumKtg). Above it, the insured part is the salary capped at
+            // maxLohn minus the lower limit. Example: lower 10000, max 50000, salary 60000,
+            // deducted 35000 gives 50000 - 10000 - 35000 = 5000.
+            if (sumUbtb > unsereGrenze)
+            {
+                sumUbtb = Math.Min(sumUbtb, maxLohn);
+                abzug = sumUbtb - unsereGrenze - sumKtg;
+            }
+            else
+            {
+                abzug -= sumKtg;
+            }
+
+            var lohnData = MemLoa(lnKTG);
+            if (lohnData != null) lohnData.deinheit = lohnData.dbetrag = abzug;
+
+            LoerCache.SetCache(cacheKey, abzug, 180);
+
+            return abzug;
+        }
+
+        private double MaxLohn(LohncodePerson lcp, DateTime from, int days)
+        {
+            var lcMapping = LoerCache.GetLcMappings(lcp);
+            var upToDays = days;
+            // Without a linked FkDynAHV the days of the current position are taken off the
+            // employee's SV days, so the annual limit only covers days outside this position.
+            // Example: 360 SV days, 180 in this position gives upToDays 180.
+            if (null == lcMapping.FkDynAHV)
+            {
+                var StelleData = LoerCache.StelleStruct(StellenKey);
+                var StelleTage = Commons.Utils.GetSVTage(StelleData.Stelle_Eintritt, StelleData.Stelle_Austritt, Lohnlauf.Abrechnungsdatum);
+
+                upToDays = days - StelleTage;
+            }
+            var versHist = LoerCache.GetVersHist(lcMapping);
+            // With no insurance history or no matching tariff the limit is 0, so KtgAbzug caps the
+            // deduction at 0 minus what was already deducted.
+            if (versHist == null) return 0;
+            var tarif = versHist.sal_dynahv?.FirstOrDefault(m =>
+                m.von_stufe <= lcMapping.Tg && m.bis_stufe >= lcMapping.Tg && m.von_bezeichnung_stufen == lcMapping.Kat);
+            if (tarif == null) return 0;
+            var maxLohn = tarif.Lohn_bis;
+
+            // Wir vermeiden damit die Rundungsdifferenzen
+            return RoundingService.Round(upToDays * maxLohn / 360d, 2, 0.05).GetValueOrDefault();
+        }
+
+        private double UntereGrenze(LohncodePerson lcp, DateTime from, int days)
+        {
+            var lcMapping = LoerCache.GetLcMappings(lcp);
+
+            var versHist = LoerCache.GetVersHist(lcMapping);
+            if (versHist == null) return 0;
+            var tarif = versHist.sal_dynahv?.FirstOrDefault(m =>
+                m.von_stufe <= lcMapping.Tg && m.bis_stufe >= lcMapping.Tg && m.von_bezeichnung_stufen == lcMapping.Kat);
+            if (tarif == null) return 0;
+            var maxLohn = tarif.Lohn_ab;
+
+            // Wir vermeiden damit die Rundungsdifferenzen
+            return RoundingService.Round(days * maxLohn / 360d, 2, 0.05).GetValueOrDefault();
+        }
+
+        public int AnzahlTage()
+        {
+            return (GetSvDaysEmployee());
+        }
+
+        public double BvgTab(string lpAusdruck, double dAlter, int lSpaltenNr)
+        {
+            var vars = new
+            {
+                cs = lpAusdruck.SecureTrim()
+            };
+            double dFactor = 0;
+            var Alter = Convert.ToInt32(dAlter);
+
+            var firma = Firma.StandardFirmaData();
+            // Column 0 is treated as column 1. Numbers above 3 leave the factor at 0.
+            if (lSpaltenNr == 0)
+            {
+                lSpaltenNr = 1;
+            }
+            if (this._mBThisIsAMansWorld)
+            {
+                foreach (var row in new XPQuery<sal_firmabvgtabellen>(XpoDefault.Session).Where(t => t.vonalter_m <= Alter && t.bisalter_m >= Alter && t.key.fk_bvg.bezeichnung == vars.cs && t.key.fk_bvg.fk_firma.key_firma == firma.key_firma))
+                {
+                    switch (lSpaltenNr)
+                    {
+                        case 1:
+                            dFactor = row.beitragag_m.GetValueOrDefault();
+                            break;
+
+                        case 2:
+                            dFactor = row.beitragan_m.GetValueOrDefault();
+                            break;
+
+                        case 3:
+                            dFactor = row.reserve_m.GetValueOrDefault();
+                            break;
+                    }
+                }
+            }
+            else
+            {
+                foreach (var row in new XPQuery<sal_firmabvgtabellen>(XpoDefault.Session).Where(t => t.vonalter_f <= Alter && t.bisalter_f >= Alter && t.key.fk_bvg.bezeichnung == vars.cs && t.key.fk_bvg.fk_firma.key_firma == firma.key_firma))
+                {
+                    switch (lSpaltenNr)
+                    {
+                        case 1:
+                            dFactor = row.beitragag_f.GetValueOrDefault();
+                            break;
+
+                        case 2:
+                            dFactor = row.beitragan_f.GetValueOrDefault();
+                            break;
+
+                        case 3:
+                            dFactor = row.reserve_f.GetValueOrDefault();
+                            break;
+                    }
+                }
+            }
+
+            return dFactor;
+        }
+
+        public double IndividualTabelleVon(string bezeichnung, string zw1)
+        {
+            double dFactor = 0;
+            var row = GetEntryByBezeichnungAndZusatwert1(bezeichnung, zw1);
+            if (row != null)
+            {
+                if (row.vonwert.HasValue)
+                {
+                    dFactor = row.vonwert.Value;
+                }
+            }
+
+            return dFactor;
+        }
+
+        public double IndividualTabelleBis(string bezeichnung, string zw1)
+        {
+            double dFactor = 0;
+            var row = GetEntryByBezeichnungAndZusatwert1(bezeichnung, zw1);
+            if (row != null)
+            {
+                if (row.biswert.HasValue)
+                {
+                    dFactor = row.biswert.Value;
+                }
+            }
+
+            return dFactor;
+
+        }
+
+        public double IndividualTabelleVal(string bezeichnung, string zw1)
+        {
+            double dFactor = 0;
+            var row = GetEntryByBezeichnungAndZusatwert1(bezeichnung, zw1);
+            if (row != null)
+            {
+                if (row.wert.HasValue)
+                {
+                    dFactor = row.wert.Value;
+                }
+            }
+
+            return dFactor;
+        }
+
+        public double IndividualTabelle(string lpAusdruck, int lWert, string lpAusdruck2, string lpAusdruck3)
+        {
+            var vars = new
+            {
+                lWert = lWert
+            };
+            double dFactor = 0;
+            var cs = lpAusdruck;
+            var cs2 = lpAusdruck2;
+            var cs3 = lpAusdruck3;
+
+            cs = cs.SecureTrim();
+            cs2 = cs2.SecureTrim();
+            cs3 = cs3.SecureTrim();
+
+            // The cache key is a plain concatenation without separators, so different argument
+            // splits that join to the same text share one cached value.
+            var key = $"IndividualTabelle{cs}{vars.lWert}{cs2}{cs3}";
+            var val = LoerCache.GetCache(key);
+            if (val != null) return Convert.ToDouble(val, CultureInfo.InvariantCulture);
+
+            // The full company table is cached under a single key, so later lookups during the run
+            // are served from memory.
+            var full = (List<sal_firmaindividualtabellen>)LoerCache.GetCache("IndividualTabelleKomplett");
+            if (full == null)
+            {
+                full = new XPQuery<sal_firmaindividualtabellen>(XpoDefault.Session).Where(t =>
+                    t.key.fk_individual.fk_firma.key_firma == SessionManager.Current.Firma).ToList();
+                LoerCache.SetCache("IndividualTabelleKomplett", full, 180);
+            }
+
+            // Only the first row valid on the billing date is used. An open voncode or biscode
+            // counts as unbounded on that side.
+            foreach (var row in full.Where(t => t.key.fk_individual.bezeichnung == cs && t.auswahlwert == vars.lWert &&
+                t.karenzwert == cs2 && t.zusatzfeld1 == cs3 && (t.voncode <= Lohnlauf.Abrechnungsdatum || !t.voncode.HasValue) && (t.biscode >= Lohnlauf.Abrechnungsdatum || !t.biscode.HasValue))
+                )
+            {
+                LoerCache.SetCache(key, row.wert.GetValueOrDefault(), 180);
+                return (row.wert.GetValueOrDefault());
+            }
+
+            return dFactor;
+        }
     }
 }
