@@ -13,7 +13,7 @@ using NLog;
 namespace MIVORIO.BIZ
 {
     [StructureMap.Singleton]//nur einmal instantiieren
-    public class FibuGateway: MIVORIO.IFibuGateway
+    public class FibuGateway: IFibuGateway
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         /// <summary>
