@@ -54,6 +54,11 @@ namespace MIVORIO.BIZ.Dao
             return detector.HasCodeChanged();
         }
 
+        public DateTime? WhenHasCodeChanged(int personKey, DateTime date, LohncodePerson lcp)
+        {
+            return new InsuranceCodeChangeDetector(personKey, date, lcp).WhenHasCodeChanged();
+        }
+
         public LohncodeHistMappingModelEntry Get(int lohncodeHistId, LohncodePerson lcp)
         {
             using var session = new Session();
