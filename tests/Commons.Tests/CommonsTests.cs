@@ -67,6 +67,13 @@ namespace Commons.Tests
         }
 
         [Fact]
+        public void CountryIsNotEqualToAnotherKindOfObject()
+        {
+            var ch = new CountryProvider().GetCountries()[0];
+            Assert.False(ch.Equals("CHE"));
+        }
+
+        [Fact]
         public void EnumDescriptionComesFromTheResources()
         {
             Assert.Equal("ZH", Canton.ZH.GetDescription());

@@ -22,10 +22,10 @@ namespace Commons.API.Common
         public string TwoLetterISOCode { get; }
 
         /// <summary>
-        /// Equals casts obj to Country without a type check, so comparing against any other
-        /// ICountry implementation throws InvalidCastException.
+        /// Equal to another Country with the same display name and three-letter ISO code; anything
+        /// else is not equal.
         /// </summary>
-        public override bool Equals(object obj) => obj != null && Name.Equals(((Country)obj).Name) && ThreeLetterISOCode.Equals(((Country)obj).ThreeLetterISOCode);
+        public override bool Equals(object obj) => obj is Country other && Name.Equals(other.Name) && ThreeLetterISOCode.Equals(other.ThreeLetterISOCode);
 
         /// <summary>
         /// Hashes the same two fields that Equals compares, which keeps the equality check in
