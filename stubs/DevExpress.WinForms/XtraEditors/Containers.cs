@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
+using DevExpress.Utils.Drawing;
 using DevExpress.Utils.Svg;
 using DevExpress.XtraEditors.Controls;
 
@@ -41,11 +42,16 @@ namespace DevExpress.XtraEditors
     {
         public FormIconOptions IconOptions { get; } = new FormIconOptions();
 
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
 
         protected override void OnLoad(EventArgs e)
         {
             ShowIcon = IconOptions.ShowIcon;
+            if (Appearance.Options.UseBackColor && !Appearance.BackColor.IsEmpty) BackColor = Appearance.BackColor;
+            if (Appearance.Options.UseForeColor && !Appearance.ForeColor.IsEmpty) ForeColor = Appearance.ForeColor;
+            if (Appearance.Options.UseFont && Appearance.Font != null) Font = Appearance.Font;
             base.OnLoad(e);
         }
     }
@@ -152,8 +158,6 @@ namespace DevExpress.XtraEditors
             if (DropDownControl is XtraBars.PopupMenu menu) menu.ShowPopup(this, new Point(0, Height));
         }
     }
-
-    public interface IPanelControlOwner { }
 
     public class PanelControl : Panel, ISupportInitialize, IPanelControlOwner
     {

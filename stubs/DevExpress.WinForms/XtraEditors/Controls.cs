@@ -113,7 +113,7 @@ namespace DevExpress.XtraEditors.Controls
         private int _updates;
         internal event EventHandler Changed;
 
-        public void AddRange(object[] items)
+        public void AddRange(System.Collections.ICollection items)
         {
             BeginUpdate();
             foreach (var i in items) Add(i);

@@ -11,6 +11,9 @@ namespace DevExpress.Utils.Drawing
         public void FillRectangle(Graphics graphics, Brush brush, Rectangle bounds) => graphics.FillRectangle(brush, bounds);
     }
 
+    /// <summary>A panel or group whose border and caption a group painter draws.</summary>
+    public interface IPanelControlOwner { }
+
     public class ObjectInfoArgs
     {
         public Graphics Graphics { get; set; }

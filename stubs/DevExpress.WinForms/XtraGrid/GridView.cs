@@ -35,6 +35,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool ShowColumnHeaders { get; set; } = true;
         public bool ColumnAutoWidth { get; set; } = true;
         public bool RowAutoHeight { get; set; }
+        public bool ShowDetailButtons { get; set; } = true;
+        public bool ShowGroupExpandCollapseButtons { get; set; } = true;
         public NewItemRowPosition NewItemRowPosition { get; set; }
     }
 
@@ -43,6 +45,21 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool MultiSelect { get; set; }
         public GridMultiSelectMode MultiSelectMode { get; set; }
         public bool EnableAppearanceFocusedCell { get; set; } = true;
+        public bool UseIndicatorForSelection { get; set; } = true;
+    }
+
+    public class GridOptionsDetail
+    {
+        public bool EnableMasterViewMode { get; set; } = true;
+    }
+
+    public class GridOptionsMenu
+    {
+        public bool EnableColumnMenu { get; set; } = true;
+        public bool EnableFooterMenu { get; set; } = true;
+        public bool EnableGroupPanelMenu { get; set; } = true;
+        public bool ShowAutoFilterRowItem { get; set; } = true;
+        public bool ShowGroupSortSummaryItems { get; set; } = true;
     }
 
     public class RowStyleEventArgs : EventArgs
@@ -150,6 +167,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public GridOptionsView OptionsView { get; } = new GridOptionsView();
         public GridOptionsSelection OptionsSelection { get; } = new GridOptionsSelection();
+        public GridOptionsDetail OptionsDetail { get; } = new GridOptionsDetail();
+        public GridOptionsMenu OptionsMenu { get; } = new GridOptionsMenu();
         public int RowHeight { get; set; } = -1;
         public int ColumnPanelRowHeight { get; set; } = -1;
         public DrawFocusRectStyle FocusRectStyle { get; set; } = DrawFocusRectStyle.CellFocus;

@@ -138,6 +138,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public bool AllowFilter { get; set; } = true;
         public bool AllowSort { get; set; } = true;
         public bool AllowGroup { get; set; } = true;
+        public bool AllowQuickHideColumns { get; set; } = true;
     }
 
     public class OptionsLayoutGrid
