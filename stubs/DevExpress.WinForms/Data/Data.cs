@@ -21,3 +21,19 @@ namespace DevExpress.Data
 
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
 }
+
+// Namespaces that the callers import without using a type from them.
+namespace DevExpress.Data.Mask
+{
+    internal static class MaskNamespace { }
+}
+
+namespace DevExpress.Data.XtraReports.Wizard
+{
+    internal static class WizardNamespace { }
+}
+
+namespace DevExpress.Data.Linq.Helpers
+{
+    internal static class LinqHelpersNamespace { }
+}
