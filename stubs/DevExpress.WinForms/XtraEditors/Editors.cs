@@ -36,10 +36,21 @@ namespace DevExpress.XtraEditors
         public BaseEdit()
         {
             Properties = CreateRepositoryItem();
-            Properties.PropertiesChanged += (s, e) => ApplyProperties();
+            Properties.PropertiesChanged += (s, e) =>
+            {
+                _syncing++;
+                try { ApplyProperties(); }
+                finally { _syncing--; }
+            };
             Editor = CreateEditor();
             Editor.Dock = DockStyle.Fill;
+            Editor.KeyDown += (s, e) => OnKeyDown(e);
+            Editor.KeyUp += (s, e) => OnKeyUp(e);
+            Editor.KeyPress += (s, e) => OnKeyPress(e);
             Controls.Add(Editor);
+            _syncing++;
+            try { ApplyProperties(); }
+            finally { _syncing--; }
         }
 
         /// <summary>The Windows Forms control that does the editing.</summary>

@@ -341,16 +341,24 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private void ApplyRowStyle(DataGridViewRow row)
         {
-            var rowStyle = new AppearanceObject();
+            var rowStyle = CellAppearance();
             RowStyle?.Invoke(this, new RowStyleEventArgs(row.Index, rowStyle));
             Apply(rowStyle, row.DefaultCellStyle);
             if (RowCellStyle == null) return;
             for (int i = 0; i < _shown.Count; i++)
             {
-                var cellStyle = new AppearanceObject();
+                var cellStyle = CellAppearance();
                 RowCellStyle(this, new RowCellStyleEventArgs(row.Index, _shown[i], cellStyle));
                 Apply(cellStyle, row.Cells[i + FirstDataColumn].Style);
             }
+        }
+
+        /// <summary>An appearance that starts with the grid's colours and font, none of them marked as set.</summary>
+        private AppearanceObject CellAppearance()
+        {
+            var appearance = new AppearanceObject { Font = _grid.DefaultCellStyle.Font ?? _grid.Font, BackColor = _grid.DefaultCellStyle.BackColor, ForeColor = _grid.DefaultCellStyle.ForeColor };
+            appearance.Options.UseFont = appearance.Options.UseBackColor = appearance.Options.UseForeColor = false;
+            return appearance;
         }
 
         private void Apply(AppearanceObject appearance, DataGridViewCellStyle style)
