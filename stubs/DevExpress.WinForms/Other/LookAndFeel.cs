@@ -12,7 +12,6 @@ namespace DevExpress.LookAndFeel
 
         public LookAndFeelStyle Style { get; set; } = LookAndFeelStyle.Skin;
         public bool UseDefaultLookAndFeel { get; set; } = true;
-        public string SkinName { get; set; } = "Default";
 
         /// <summary>The look and feel in force: the default one unless this one is set to its own.</summary>
         public UserLookAndFeel ActiveLookAndFeel => UseDefaultLookAndFeel && this != Default ? Default : this;

@@ -11,11 +11,6 @@ namespace DevExpress.Skins
     {
         public const string DisabledControl = "DisabledControl";
         public const string Highlight = "Highlight";
-        public const string DisabledText = "DisabledText";
-        public const string Window = "Window";
-        public const string WindowText = "WindowText";
-        public const string Control = "Control";
-        public const string ControlText = "ControlText";
     }
 
     public class SkinColors
@@ -29,11 +24,6 @@ namespace DevExpress.Skins
                 {
                     case CommonColors.DisabledControl: return SystemColors.Control;
                     case CommonColors.Highlight: return SystemColors.Highlight;
-                    case CommonColors.DisabledText: return SystemColors.GrayText;
-                    case CommonColors.Window: return SystemColors.Window;
-                    case CommonColors.WindowText: return SystemColors.WindowText;
-                    case CommonColors.Control: return SystemColors.Control;
-                    case CommonColors.ControlText: return SystemColors.ControlText;
                     default: return Color.Empty;
                 }
             }
@@ -55,10 +45,7 @@ namespace DevExpress.Skins
         public static Skin GetSkin(UserLookAndFeel lookAndFeel) => DefaultSkin;
     }
 
-    public interface ISkinProvider
-    {
-        string SkinName { get; }
-    }
+    public interface ISkinProvider { }
 
     public class SkinGroupObjectPainter
     {

@@ -19,16 +19,13 @@ namespace DevExpress.Utils.Menu
         public string Caption { get; set; }
         public Image Image { get; set; }
         public object Tag { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
-        public bool BeginGroup { get; set; }
         public event EventHandler Click;
 
-        public void GenerateClickEvent() => Click?.Invoke(this, EventArgs.Empty);
+        internal void GenerateClickEvent() => Click?.Invoke(this, EventArgs.Empty);
 
         internal virtual ToolStripItem ToToolStripItem()
         {
-            var item = new ToolStripMenuItem(Caption, Image) { Enabled = Enabled, Visible = Visible, Tag = Tag };
+            var item = new ToolStripMenuItem(Caption, Image) { Tag = Tag };
             item.Click += (s, e) => GenerateClickEvent();
             return item;
         }
@@ -62,7 +59,6 @@ namespace DevExpress.Utils.Menu
             var strip = new ContextMenuStrip();
             foreach (var sub in Items)
             {
-                if (sub.BeginGroup && strip.Items.Count > 0) strip.Items.Add(new ToolStripSeparator());
                 strip.Items.Add(sub.ToToolStripItem());
             }
             strip.Closed += (s, e) => control.BeginInvoke(new Action(strip.Dispose));

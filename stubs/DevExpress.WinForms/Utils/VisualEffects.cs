@@ -24,12 +24,10 @@ namespace DevExpress.Utils.VisualEffects
         public ValidationHintProperties()
         {
             InvalidState.Changed += (s, e) => Changed?.Invoke(this, EventArgs.Empty);
-            ValidState.Changed += (s, e) => Changed?.Invoke(this, EventArgs.Empty);
         }
 
         public ValidationHintState State { get => _state; set { _state = value; Changed?.Invoke(this, EventArgs.Empty); } }
         public ValidationHintStateProperties InvalidState { get; } = new ValidationHintStateProperties();
-        public ValidationHintStateProperties ValidState { get; } = new ValidationHintStateProperties();
     }
 
     public abstract class AdornerElement

@@ -29,23 +29,15 @@ namespace DevExpress.XtraBars
         public string Caption { get; set; }
         public int Id { get; set; }
         public string Name { get; set; }
-        public bool Enabled { get; set; } = true;
-        public Image Glyph { get; set; }
         public BarManager Manager { get; set; }
 
         public event ItemClickEventHandler ItemClick;
 
-        public void PerformClick() => ItemClick?.Invoke(this, new ItemClickEventArgs(this, null));
+        internal void PerformClick() => ItemClick?.Invoke(this, new ItemClickEventArgs(this, null));
     }
 
     public class BarButtonItem : BarItem
     {
-        public BarButtonItem() { }
-        public BarButtonItem(BarManager manager, string caption)
-        {
-            Manager = manager;
-            Caption = caption;
-        }
     }
 
     public class BarItemLink
@@ -56,15 +48,9 @@ namespace DevExpress.XtraBars
 
     public class LinkPersistInfo
     {
-        public LinkPersistInfo(BarItem item) : this(item, false) { }
-        public LinkPersistInfo(BarItem item, bool beginGroup)
-        {
-            Item = item;
-            BeginGroup = beginGroup;
-        }
+        public LinkPersistInfo(BarItem item) { Item = item; }
 
         public BarItem Item { get; }
-        public bool BeginGroup { get; }
     }
 
     public class LinksInfo : List<LinkPersistInfo> { }
@@ -105,17 +91,14 @@ namespace DevExpress.XtraBars
         public BarManager Manager { get; set; }
         public string Name { get; set; }
 
-        public IEnumerable<BarItem> Items => LinksPersistInfo.Select(l => l.Item);
-
         /// <summary>Shows the linked items as a context menu at a point of the control.</summary>
         public void ShowPopup(Control control, Point location)
         {
             var strip = new ContextMenuStrip();
             foreach (var link in LinksPersistInfo)
             {
-                if (link.BeginGroup && strip.Items.Count > 0) strip.Items.Add(new ToolStripSeparator());
                 var item = link.Item;
-                var menuItem = new ToolStripMenuItem(item.Caption, item.Glyph) { Enabled = item.Enabled, Name = item.Name };
+                var menuItem = new ToolStripMenuItem(item.Caption) { Name = item.Name };
                 menuItem.Click += (s, e) => item.PerformClick();
                 strip.Items.Add(menuItem);
             }

@@ -25,7 +25,6 @@ namespace DevExpress.XtraEditors
     {
         public SvgImage SvgImage { get; set; }
         public Size SvgImageSize { get; set; }
-        public Image Image { get; set; }
         public ImageAlignToText ImageToTextAlignment { get; set; }
         public int ImageToTextIndent { get; set; }
         public ImageLocation Location { get; set; }
@@ -34,7 +33,6 @@ namespace DevExpress.XtraEditors
     public class FormIconOptions
     {
         public SvgImage SvgImage { get; set; }
-        public Image Image { get; set; }
         public bool ShowIcon { get; set; } = true;
     }
 
@@ -63,13 +61,7 @@ namespace DevExpress.XtraEditors
 
     public static class XtraMessageBox
     {
-        public static DialogResult Show(string text) => MessageBox.Show(text);
-        public static DialogResult Show(string text, string caption) => MessageBox.Show(text, caption ?? string.Empty);
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) => MessageBox.Show(text, caption ?? string.Empty, buttons);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(text, caption ?? string.Empty, buttons, icon);
-        public static DialogResult Show(IWin32Window owner, string text) => MessageBox.Show(owner, text);
-        public static DialogResult Show(IWin32Window owner, string text, string caption) => MessageBox.Show(owner, text, caption ?? string.Empty);
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons) => MessageBox.Show(owner, text, caption ?? string.Empty, buttons);
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(owner, text, caption ?? string.Empty, buttons, icon);
     }
 
@@ -90,7 +82,7 @@ namespace DevExpress.XtraEditors
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public ImageOptions ImageOptions { get; } = new ImageOptions();
 
-        public new BorderStyles BorderStyle
+        public BorderStyles BorderStyle
         {
             get => _label.BorderStyle == System.Windows.Forms.BorderStyle.None ? BorderStyles.NoBorder : BorderStyles.Simple;
             set => _label.BorderStyle = value == BorderStyles.NoBorder || value == BorderStyles.Default ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle;
@@ -277,9 +269,6 @@ namespace DevExpress.XtraEditors
         public string Filter { get; set; }
         public int FilterIndex { get; set; } = 1;
         public string FileName { get; set; } = string.Empty;
-        public string InitialDirectory { get; set; }
-        public string Title { get; set; }
-        public string DefaultExt { get; set; }
         public bool ShowHelp { get; set; }
         public bool OverwritePrompt { get; set; } = true;
         public bool RestoreDirectory { get; set; }
@@ -290,8 +279,7 @@ namespace DevExpress.XtraEditors
         {
             using (var dialog = new SaveFileDialog
             {
-                Filter = Filter, FilterIndex = FilterIndex, FileName = FileName, InitialDirectory = InitialDirectory, Title = Title,
-                DefaultExt = DefaultExt, ShowHelp = ShowHelp, OverwritePrompt = OverwritePrompt, RestoreDirectory = RestoreDirectory
+                Filter = Filter, FilterIndex = FilterIndex, FileName = FileName, ShowHelp = ShowHelp, OverwritePrompt = OverwritePrompt, RestoreDirectory = RestoreDirectory
             })
             {
                 var result = owner == null ? dialog.ShowDialog() : dialog.ShowDialog(owner);
@@ -307,13 +295,12 @@ namespace DevExpress.XtraEditors
         public string Description { get; set; }
         public Environment.SpecialFolder RootFolder { get; set; } = Environment.SpecialFolder.Desktop;
         public string SelectedPath { get; set; } = string.Empty;
-        public bool ShowNewFolderButton { get; set; } = true;
 
         public DialogResult ShowDialog() => ShowDialog(null);
 
         public DialogResult ShowDialog(IWin32Window owner)
         {
-            using (var dialog = new FolderBrowserDialog { Description = Description, RootFolder = RootFolder, SelectedPath = SelectedPath, ShowNewFolderButton = ShowNewFolderButton })
+            using (var dialog = new FolderBrowserDialog { Description = Description, RootFolder = RootFolder, SelectedPath = SelectedPath })
             {
                 var result = owner == null ? dialog.ShowDialog() : dialog.ShowDialog(owner);
                 SelectedPath = dialog.SelectedPath;

@@ -140,8 +140,6 @@ namespace DevExpress.XtraEditors.Controls
 
     public class ImageComboBoxItem
     {
-        public ImageComboBoxItem() { }
-        public ImageComboBoxItem(string description, object value) : this(description, value, -1) { }
         public ImageComboBoxItem(string description, object value, int imageIndex)
         {
             Description = description;
@@ -196,13 +194,7 @@ namespace DevExpress.XtraEditors.Controls
 
     public class CheckedListBoxItem
     {
-        public CheckedListBoxItem() { }
-        public CheckedListBoxItem(object value) { Value = value; }
-        public CheckedListBoxItem(object value, string description) : this(value) { Description = description; }
-
         public object Value { get; set; }
-        public string Description { get; set; }
-        public override string ToString() => Description ?? Value?.ToString() ?? string.Empty;
     }
 
     public class CheckedListBoxItemCollection : Collection<CheckedListBoxItem> { }

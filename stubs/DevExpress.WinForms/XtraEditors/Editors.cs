@@ -60,8 +60,6 @@ namespace DevExpress.XtraEditors
 
         public IDXMenuManager MenuManager { get; set; }
 
-        public bool IsModified { get; set; }
-
         public bool ReadOnly { get => Properties.ReadOnly; set => Properties.ReadOnly = value; }
 
         public event EventHandler EditValueChanged;
@@ -115,7 +113,6 @@ namespace DevExpress.XtraEditors
             if (!byUser || !Equals(args.NewValue, value)) UpdateEditorFromValue();
             if (byUser)
             {
-                IsModified = true;
                 Modified?.Invoke(this, EventArgs.Empty);
             }
             OnEditValueChanged();
@@ -273,18 +270,6 @@ namespace DevExpress.XtraEditors
 
         public new RepositoryItemComboBox Properties => (RepositoryItemComboBox)base.Properties;
 
-        public object SelectedItem
-        {
-            get => Combo.SelectedItem;
-            set => EditValue = ValueOfItem(value);
-        }
-
-        public int SelectedIndex
-        {
-            get => Combo.SelectedIndex;
-            set => EditValue = value >= 0 && value < Properties.Items.Count ? ValueOfItem(Properties.Items[value]) : null;
-        }
-
         protected ComboBox Combo => (ComboBox)Editor;
 
         protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemComboBox();
@@ -330,7 +315,7 @@ namespace DevExpress.XtraEditors
     {
         public new RepositoryItemImageComboBox Properties => (RepositoryItemImageComboBox)base.Properties;
 
-        public new ImageComboBoxItem SelectedItem
+        public ImageComboBoxItem SelectedItem
         {
             get => Combo.SelectedItem as ImageComboBoxItem;
             set => EditValue = value?.Value;
@@ -349,12 +334,6 @@ namespace DevExpress.XtraEditors
         }
 
         public new RepositoryItemDateEdit Properties => (RepositoryItemDateEdit)base.Properties;
-
-        public DateTime DateTime
-        {
-            get => EditValue is DateTime d ? d : DateTime.MinValue;
-            set => EditValue = value;
-        }
 
         private DateTimePicker Picker => (DateTimePicker)Editor;
 
@@ -545,7 +524,7 @@ namespace DevExpress.XtraEditors
 
         private ProgressBar Bar => (ProgressBar)Editor;
 
-        public int Position
+        private int Position
         {
             get => Convert.ToInt32(EditValue ?? 0);
             set => EditValue = value;

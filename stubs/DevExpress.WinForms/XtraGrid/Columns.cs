@@ -32,7 +32,6 @@ namespace DevExpress.XtraGrid.Columns
         public int MinWidth { get; set; } = 20;
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
-        public object Tag { get; set; }
         public Views.Base.ColumnView View { get; internal set; }
 
         /// <summary>The header text: the caption, else the field name.</summary>
@@ -62,8 +61,6 @@ namespace DevExpress.XtraGrid.Columns
             }
         }
 
-        public int AbsoluteIndex => View?.Columns.IndexOf(this) ?? -1;
-
         private void OnChanged() => Changed?.Invoke(this, EventArgs.Empty);
 
         public override string ToString() => GetCaption();
@@ -82,11 +79,9 @@ namespace DevExpress.XtraGrid.Columns
             foreach (var c in columns) Add(c);
         }
 
-        public GridColumn AddVisible(string fieldName) => AddVisible(fieldName, fieldName);
-
-        public GridColumn AddVisible(string fieldName, string caption)
+        internal GridColumn AddVisible(string fieldName)
         {
-            var column = new GridColumn { FieldName = fieldName, Caption = caption, Name = "col" + fieldName.Replace(".", string.Empty) };
+            var column = new GridColumn { FieldName = fieldName, Caption = fieldName, Name = "col" + fieldName.Replace(".", string.Empty) };
             Add(column);
             column.Visible = true;
             return column;
@@ -94,9 +89,7 @@ namespace DevExpress.XtraGrid.Columns
 
         public GridColumn ColumnByFieldName(string fieldName) => this.FirstOrDefault(c => c.FieldName == fieldName);
 
-        public GridColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name);
-
-        public GridColumn this[string fieldName] => ColumnByFieldName(fieldName);
+        internal GridColumn ColumnByName(string name) => this.FirstOrDefault(c => c.Name == name);
 
         protected override void InsertItem(int index, GridColumn item)
         {

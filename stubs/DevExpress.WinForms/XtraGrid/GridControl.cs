@@ -106,8 +106,6 @@ namespace DevExpress.XtraGrid
             }
         }
 
-        public BaseView DefaultView => MainView;
-
         protected virtual void RegisterAvailableViewsCore(InfoCollection collection) => collection.Add(new GridInfoRegistrator());
 
         protected virtual BaseView CreateDefaultView() => CreateView("GridView");
@@ -124,8 +122,6 @@ namespace DevExpress.XtraGrid
             if (_updates > 0) _updates--;
             RefreshViews();
         }
-
-        public void RefreshDataSource() => RefreshViews();
 
         private void RefreshViews()
         {

@@ -220,13 +220,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (_grid != null && IsValidRowHandle(rowHandle)) _grid.Rows[rowHandle].Selected = true;
         }
 
-        public void UnselectRow(int rowHandle)
-        {
-            if (_grid != null && IsValidRowHandle(rowHandle)) _grid.Rows[rowHandle].Selected = false;
-        }
-
-        public void ClearSelection() => _grid?.ClearSelection();
-
         public int GetChildRowCount(int groupRowHandle) => 0;
 
         public int GetChildRowHandle(int groupRowHandle, int childIndex) => int.MinValue;

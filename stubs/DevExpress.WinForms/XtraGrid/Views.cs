@@ -35,7 +35,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public int ListSourceRowIndex { get; }
         public object Row { get; }
         public bool IsGetData { get; }
-        public bool IsSetData => !IsGetData;
         public object Value { get; set; }
     }
 
@@ -203,7 +202,7 @@ namespace DevExpress.XtraGrid.Views.Base
             return args.Value;
         }
 
-        public void SetRowCellValue(int rowHandle, GridColumn column, object value)
+        internal void SetRowCellValue(int rowHandle, GridColumn column, object value)
         {
             var row = GetRow(rowHandle);
             if (row == null || column == null) return;
@@ -211,7 +210,7 @@ namespace DevExpress.XtraGrid.Views.Base
             else CustomUnboundColumnData?.Invoke(this, new CustomColumnDataEventArgs(column, rowHandle, row, value, false));
         }
 
-        public string GetRowCellDisplayText(int rowHandle, GridColumn column)
+        internal string GetRowCellDisplayText(int rowHandle, GridColumn column)
         {
             var value = GetRowCellValue(rowHandle, column);
             var args = new CustomColumnDisplayTextEventArgs(column, rowHandle, value, column.DisplayFormat.Format(value) ?? string.Empty);
@@ -231,7 +230,7 @@ namespace DevExpress.XtraGrid.Views.Base
         }
 
         /// <summary>Adds a visible column for each public property of the rows.</summary>
-        public void PopulateColumns()
+        internal void PopulateColumns()
         {
             foreach (PropertyDescriptor p in ItemProperties())
                 if (p.IsBrowsable && Columns.ColumnByFieldName(p.Name) == null) Columns.AddVisible(p.Name);

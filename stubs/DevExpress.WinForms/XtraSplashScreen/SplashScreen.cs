@@ -59,7 +59,7 @@ namespace DevExpress.XtraSplashScreen
         /// <summary>The manager of the form that is open now.</summary>
         public static SplashScreenManager Default => Manager;
 
-        public bool IsSplashFormVisible => _form != null && !_form.IsDisposed;
+        private bool IsSplashFormVisible => _form != null && !_form.IsDisposed;
 
         public static void ShowForm(Form parentForm, Type splashFormType, bool useFadeIn, bool useFadeOut, bool throwExceptionIfAlreadyOpened)
         {
