@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Utils.VisualEffects (AdornerUIManager, ValidationHint): a hint shows its
-// state next to the target control through a Windows Forms ErrorProvider (icon, text as tooltip).
+// state next to the target control as a red label with the hint's text.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -36,8 +36,13 @@ namespace DevExpress.Utils.VisualEffects
         internal abstract void Update();
     }
 
+    /// <summary>
+    /// Shows, while its state is Invalid, the invalid-state text in red beside the target control (inside
+    /// its right end where the parent has no room beside it).
+    /// </summary>
     public class ValidationHint : AdornerElement
     {
+        private readonly Label _label = new Label { AutoSize = true, ForeColor = System.Drawing.Color.Red, Visible = false };
         private Control _target;
 
         public ValidationHint()
@@ -45,16 +50,54 @@ namespace DevExpress.Utils.VisualEffects
             Properties.Changed += (s, e) => Update();
         }
 
-        public Control TargetElement { get => _target; set { _target = value; Update(); } }
+        public Control TargetElement
+        {
+            get => _target;
+            set
+            {
+                if (_target != null)
+                {
+                    _target.LocationChanged -= OnTargetMoved;
+                    _target.SizeChanged -= OnTargetMoved;
+                    _target.ParentChanged -= OnTargetMoved;
+                }
+                _target = value;
+                if (_target != null)
+                {
+                    _target.LocationChanged += OnTargetMoved;
+                    _target.SizeChanged += OnTargetMoved;
+                    _target.ParentChanged += OnTargetMoved;
+                }
+                Update();
+            }
+        }
+
         public ValidationHintProperties Properties { get; } = new ValidationHintProperties();
+
+        private void OnTargetMoved(object sender, EventArgs e) => Update();
 
         internal override void Update()
         {
-            var provider = Manager?.Provider;
-            if (provider == null || _target == null) return;
-            provider.SetIconAlignment(_target, ErrorIconAlignment.MiddleRight);
-            provider.SetIconPadding(_target, -18);
-            provider.SetError(_target, Properties.State == ValidationHintState.Invalid ? Properties.InvalidState.Text ?? string.Empty : string.Empty);
+            bool show = Manager?.Owner != null && _target?.Parent != null && Properties.State == ValidationHintState.Invalid;
+            if (!show)
+            {
+                _label.Visible = false;
+                return;
+            }
+            var parent = _target.Parent;
+            if (_label.Parent != parent)
+            {
+                _label.Parent?.Controls.Remove(_label);
+                parent.Controls.Add(_label);
+            }
+            _label.Text = Properties.InvalidState.Text ?? string.Empty;
+            var size = _label.PreferredSize;
+            bool beside = _target.Right + 4 + size.Width <= parent.ClientSize.Width;
+            int x = beside ? _target.Right + 4 : _target.Right - size.Width - 4;
+            _label.BackColor = beside ? parent.BackColor : System.Drawing.SystemColors.Window;
+            _label.Location = new System.Drawing.Point(x, _target.Top + (_target.Height - size.Height) / 2);
+            _label.Visible = true;
+            _label.BringToFront();
         }
     }
 
@@ -80,16 +123,12 @@ namespace DevExpress.Utils.VisualEffects
 
         public AdornerElementCollection Elements { get; }
 
-        internal ErrorProvider Provider { get; private set; }
-
         public ContainerControl Owner
         {
             get => _owner;
             set
             {
                 _owner = value;
-                Provider?.Dispose();
-                Provider = value == null ? null : new ErrorProvider(value) { BlinkStyle = ErrorBlinkStyle.NeverBlink };
                 foreach (var e in Elements) e.Update();
             }
         }
@@ -97,10 +136,5 @@ namespace DevExpress.Utils.VisualEffects
         public void BeginInit() { }
         public void EndInit() { }
 
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing) Provider?.Dispose();
-            base.Dispose(disposing);
-        }
     }
 }

@@ -201,27 +201,38 @@ namespace DevExpress.XtraEditors
     /// <summary>One side of a SplitContainerControl.</summary>
     public class SplitGroupPanel : Panel, ISupportInitialize
     {
+
         public void BeginInit() { }
         public void EndInit() { }
     }
 
-    /// <summary>Two panels with a movable splitter (a Windows Forms SplitContainer).</summary>
+    /// <summary>
+    /// Two panels with a bar between them that the mouse moves. The panels are sized at once whenever the
+    /// size or the splitter position changes, so that controls anchored in them keep their designed margins.
+    /// </summary>
     public class SplitContainerControl : Control, ISupportInitialize
     {
-        private readonly SplitContainer _split = new SplitContainer { Dock = DockStyle.Fill };
+        private const int BarWidth = 5;
+        private readonly Control _bar = new Control();
+        private bool _scaling;
         private bool _horizontal = true;
-        private int _splitterPosition = -1;
+        private int _splitterPosition = 100;
+        private int _dragStart = -1;
 
         public SplitContainerControl()
         {
-            _split.Panel1.Controls.Add(Panel1);
-            _split.Panel2.Controls.Add(Panel2);
-            Controls.Add(_split);
-            _split.SplitterMoved += (s, e) => _splitterPosition = _split.SplitterDistance;
+            Controls.Add(Panel1);
+            Controls.Add(_bar);
+            Controls.Add(Panel2);
+            _bar.MouseDown += (s, e) => _dragStart = _splitterPosition - (_horizontal ? e.X : e.Y);
+            _bar.MouseMove += (s, e) => { if (_dragStart != int.MinValue && e.Button == MouseButtons.Left) SplitterPosition = _dragStart + (_horizontal ? e.X : e.Y); };
+            _bar.MouseUp += (s, e) => _dragStart = int.MinValue;
+            _dragStart = int.MinValue;
+            ApplyLayout();
         }
 
-        public SplitGroupPanel Panel1 { get; } = new SplitGroupPanel { Dock = DockStyle.Fill };
-        public SplitGroupPanel Panel2 { get; } = new SplitGroupPanel { Dock = DockStyle.Fill };
+        public SplitGroupPanel Panel1 { get; } = new SplitGroupPanel();
+        public SplitGroupPanel Panel2 { get; } = new SplitGroupPanel();
 
         /// <summary>True: the panels stand side by side; false: one above the other.</summary>
         public bool Horizontal
@@ -230,38 +241,72 @@ namespace DevExpress.XtraEditors
             set
             {
                 _horizontal = value;
-                _split.Orientation = value ? Orientation.Vertical : Orientation.Horizontal;
-                ApplySplitterPosition();
+                ApplyLayout();
             }
         }
 
         public int SplitterPosition
         {
-            get => _splitterPosition < 0 ? _split.SplitterDistance : _splitterPosition;
+            get => _splitterPosition;
             set
             {
-                _splitterPosition = value;
-                ApplySplitterPosition();
+                _splitterPosition = Math.Max(0, value);
+                ApplyLayout();
             }
         }
 
-        private void ApplySplitterPosition()
+        /// <summary>Scales the splitter position with the control; the panels scale themselves with their children.</summary>
+        protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
         {
-            if (_splitterPosition < 0) return;
-            int length = _horizontal ? _split.Width : _split.Height;
-            int max = length - _split.Panel2MinSize - _split.SplitterWidth;
-            if (max <= _split.Panel1MinSize) return;
-            _split.SplitterDistance = Math.Max(_split.Panel1MinSize, Math.Min(max, _splitterPosition));
+            _scaling = true;
+            try
+            {
+                base.ScaleControl(factor, specified);
+                _splitterPosition = (int)Math.Round(_splitterPosition * (_horizontal ? factor.Width : factor.Height));
+            }
+            finally
+            {
+                _scaling = false;
+            }
+        }
+
+        private void ApplyLayout()
+        {
+            if (_scaling) return;
+            var size = ClientSize;
+            int length = _horizontal ? size.Width : size.Height;
+            int first = Math.Min(_splitterPosition, Math.Max(0, length - BarWidth));
+            int second = Math.Max(0, length - first - BarWidth);
+            if (_horizontal)
+            {
+                Panel1.SetBounds(0, 0, first, size.Height);
+                _bar.SetBounds(first, 0, BarWidth, size.Height);
+                Panel2.SetBounds(first + BarWidth, 0, second, size.Height);
+                _bar.Cursor = Cursors.VSplit;
+            }
+            else
+            {
+                Panel1.SetBounds(0, 0, size.Width, first);
+                _bar.SetBounds(0, first, size.Width, BarWidth);
+                Panel2.SetBounds(0, first + BarWidth, size.Width, second);
+                _bar.Cursor = Cursors.HSplit;
+            }
         }
 
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
-            ApplySplitterPosition();
+            ApplyLayout();
+        }
+
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            ApplyLayout();
+            base.OnLayout(e);
         }
 
         public void BeginInit() { }
-        public void EndInit() => ApplySplitterPosition();
+        public void EndInit() => ApplyLayout();
     }
 
     public class XtraSaveFileDialog : Component
