@@ -150,7 +150,11 @@ namespace DevExpress.XtraEditors
     {
         public TextEdit()
         {
-            Editor.TextChanged += (s, e) => SetEditValueByUser(ValueFromText(Editor.Text));
+            Editor.TextChanged += (s, e) =>
+            {
+                SetEditValueByUser(ValueFromText(Editor.Text));
+                Invalidate();
+            };
             Size = new Size(100, 20);
         }
 
@@ -191,6 +195,8 @@ namespace DevExpress.XtraEditors
                 box.UseSystemPasswordChar = Properties.UseSystemPasswordChar;
                 box.BorderStyle = Properties.BorderStyle == BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.Fixed3D;
             }
+            // A painter of its own draws a strip under the text box; leave room for it.
+            Padding = Properties.CreatePainter().GetType() == typeof(TextEditPainter) ? Padding.Empty : new Padding(0, 0, 0, 3);
         }
 
         protected override void OnPaint(PaintEventArgs e)
