@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using Commons.API.i18n;
-using Commons.Database;
 using Commons.Exceptions;
-using Commons.log;
 using Commons.Service;
 using DevExpress.Xpo;
 using NLog;
@@ -15,7 +13,6 @@ using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Loa.Strategy.Individual;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
-using Commons.DAL.Dao;
 using Payroll.DataAccess.Dao;
 using Payroll.DataAccess.Dao.SalFirmaAbteilungHerk;
 
@@ -560,58 +557,6 @@ namespace MIVORIO.BIZ
       }
 
       return 0;
-    }
-
-    public virtual double GetLohnartBetrag(sal_mitarbeiter mitarbeiter, sal_firma firma, int lLoaKey)
-    {
-      // The key uses LoaKey, not lLoaKey, so calls for other salary types of one employee can
-      // share a cached total.
-      var cacheKey = $"loaBetrag_{mitarbeiter.key_mitarbeiter}_{LoaKey}_{LoerCache.LohnlaufTyp}";
-
-      if (LoerCache.TryGetValue(cacheKey, out double cachedResult))
-      {
-        return cachedResult;
-      }
-
-      // Only released amounts of the same payroll-run type and company count toward the total.
-      var gesLohnQuery = new XPQuery<sal_jahr>(XpoDefault.Session)
-        .Where(t => t.FK_Pers.key_mitarbeiter == mitarbeiter.key_mitarbeiter
-                         && t.Fixiert == (int)AmountState.Released
-                         && t.FK_Lohnart == lLoaKey
-                         && t.FK_Firma.key_firma == firma.key_firma
-                         && t.FK_LohnLauf.lohnlauftyp == (int)LoerCache.LohnlaufTyp)
-                         
-        .OrderBy(t => t.FK_Lohnart);
-
-      var dGesLohn = gesLohnQuery.Sum(x => x.Betrag);
-
-      LoerCache.SetCache(cacheKey, dGesLohn);
-
-      return dGesLohn;
-    }
-    public static double GetGespeicherterLoaBetrag(int lMaKey, int lLoaKey)
-    {
-      var cacheKey = $"loaBetragSaved_{lMaKey}_{lLoaKey}_{LoerCache.LohnlaufTyp}";
-
-      if (LoerCache.TryGetValue(cacheKey, out double cachedResult))
-      {
-        return cachedResult;
-      }
-
-      // Same total as GetLohnartBetrag, but always for the default company.
-      var gesLohnQuery = new XPQuery<sal_jahr>(XpoDefault.Session)
-                  .Where(t => t.FK_Pers.key_mitarbeiter == lMaKey
-                              && t.Fixiert == (int)AmountState.Released
-                              && t.FK_Lohnart == lLoaKey
-                              && t.FK_Firma.key_firma == Firma.StandardFirmaData().key_firma
-                              && t.FK_LohnLauf.lohnlauftyp == (int)LoerCache.LohnlaufTyp)
-                  .OrderBy(t => t.FK_Lohnart);
-
-      var dGesLohn = gesLohnQuery.Sum(x => x.Betrag);
-
-      LoerCache.SetCache(cacheKey, dGesLohn);
-
-      return dGesLohn;
     }
 
     /// <summary>
