@@ -144,12 +144,29 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         protected override void OnCellMouseDown(DataGridViewCellMouseEventArgs e)
         {
-            if (CheckColumn && e.ColumnIndex == 0 && e.RowIndex >= 0 && e.Button == MouseButtons.Left)
+            if (CheckColumn && e.RowIndex >= 0 && e.Button == MouseButtons.Left)
             {
-                Rows[e.RowIndex].Selected = !Rows[e.RowIndex].Selected;
+                // The check box toggles the row; a click elsewhere only moves the focus and keeps the selection.
+                var selected = SelectedRows.Cast<DataGridViewRow>().ToList();
+                CurrentCell = Rows[e.RowIndex].Cells[Math.Max(0, e.ColumnIndex)];
+                ClearSelection();
+                foreach (var row in selected) row.Selected = true;
+                if (e.ColumnIndex == 0) Rows[e.RowIndex].Selected = !selected.Contains(Rows[e.RowIndex]);
                 return;
             }
             base.OnCellMouseDown(e);
+        }
+
+        protected override void OnColumnHeaderMouseClick(DataGridViewCellMouseEventArgs e)
+        {
+            // The header of the check box column selects all rows, or none when all are selected.
+            if (CheckColumn && e.ColumnIndex == 0)
+            {
+                if (SelectedRows.Count == Rows.Count) ClearSelection();
+                else SelectAll();
+                return;
+            }
+            base.OnColumnHeaderMouseClick(e);
         }
     }
 
