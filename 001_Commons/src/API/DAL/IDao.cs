@@ -30,7 +30,7 @@ namespace Commons.API.DAL
         /// <summary>
         /// Returns all Mdos async.
         /// </summary>
-        Task<List<MDO>> GetAllAsync(Session session, CriteriaOperator criteriaOperator, CancellationToken cancellationToken);
+        Task<List<MDO>> GetAllAsync(Session session, CriteriaOperator criteriaOperator = null, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Saving takes the caller's XPO session, so commit and transaction scope stay with the

@@ -1,0 +1,13 @@
+namespace Commons
+{
+    /// <summary>
+    /// The databases a connection provider holds one data layer for.
+    /// </summary>
+    public enum Database
+    {
+        Payroll,
+        ADM,
+        Afp,
+        STAFF
+    }
+}
