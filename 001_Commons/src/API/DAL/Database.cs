@@ -1,4 +1,4 @@
-namespace Commons
+namespace Commons.API.DAL
 {
     /// <summary>
     /// The databases a connection provider holds one data layer for.

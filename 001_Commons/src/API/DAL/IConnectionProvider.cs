@@ -1,6 +1,6 @@
 using DevExpress.Xpo;
 
-namespace Commons
+namespace Commons.API.DAL
 {
     /// <summary>
     /// Hands out sessions on the data layer registered for a database.
