@@ -1,0 +1,8 @@
+namespace MailClientOauth2.Common.Enums
+{
+    public enum TokenType
+    {
+        access_token,
+        refresh_token
+    }
+}
