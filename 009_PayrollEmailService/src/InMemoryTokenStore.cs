@@ -21,13 +21,13 @@ namespace Payroll.EmailService
 
         private Dictionary<string, TokenData> _tokens = new Dictionary<string, TokenData>();
 
-        public Task<(bool Found, string Token, string UserEmail)> GetTokenDataAsync(string tokenKey, CancellationToken cancellationToken = default)
+        public Task<(bool isFetched, string token, string userEmail)> GetTokenDataAsync(string tokenKey, CancellationToken cancellationToken = default)
         {
             var found = _tokens.TryGetValue(tokenKey, out var result);
 
             if (found is false)
             {
-                // A missing key yields empty strings, not nulls, so callers must check Found.
+                // A missing key yields empty strings, not nulls, so callers must check isFetched.
                 return Task.FromResult((found, string.Empty, string.Empty));
             }
 

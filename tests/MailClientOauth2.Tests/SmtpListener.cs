@@ -39,7 +39,7 @@ public sealed class SmtpListener : IDisposable
                 while ((line = reader.ReadLine()) != null)
                 {
                     var command = line.ToUpperInvariant();
-                    if (command.StartsWith("EHLO")) writer.Write("250-localhost\r\n250-AUTH XOAUTH2\r\n250 OK\r\n");
+                    if (command.StartsWith("EHLO")) writer.Write("250-localhost\r\n250-AUTH XOAUTH2 PLAIN\r\n250 OK\r\n");
                     else if (command.StartsWith("AUTH")) { lock (AuthLines) AuthLines.Add(line); writer.WriteLine(AcceptAuth(line) ? "235 OK" : "535 Rejected"); }
                     else if (command == "DATA")
                     {

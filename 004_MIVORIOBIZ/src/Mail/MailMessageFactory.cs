@@ -13,6 +13,7 @@ using System.Net.Mail;
 using System.Text;
 using NLog;
 using MIVORIO.BIZ.TemplateEngine;
+using Payroll.EmailService.Models;
 using Type = MIVORIO.BIZ.TemplateEngine.Type;
 
 namespace MIVORIO.BIZ.Mail

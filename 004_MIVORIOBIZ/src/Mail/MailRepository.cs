@@ -5,6 +5,7 @@
  */
 using System;
 using MIVORIO.BIZ.Mail.Models;
+using Payroll.EmailService.Models;
 
 namespace MIVORIO.BIZ.Mail
 {

@@ -5,7 +5,7 @@ namespace Payroll.EmailService.Enums
     /// </summary>
     public enum EmailServiceType
     {
-        ClassicSMTP,
+        SimpleSMTP,
         GoogleOAuthSMTP,
         MicrosoftOAuthSMTP,
     }

@@ -1,3 +1,4 @@
+using System.IO;
 using RazorEngine;
 using RazorEngine.Templating;
 
@@ -5,30 +6,27 @@ namespace Payroll.EmailServiceMIVORIO.BIZ.TemplateEngine
 {
     public class RazorTemplateEngine : ITemplateEngine
     {
-        private readonly IRazorEngineService _service;
+        private readonly ITemplateService _service;
 
-        public RazorTemplateEngine(IRazorEngineService service)
+        public RazorTemplateEngine(ITemplateService service)
         {
             _service = service;
         }
 
         /// <summary>
-        /// Resolves the stored template key by name and compiles it against the model's static type
-        /// T.
+        /// Reads the template file by its path and compiles it against the model, cached under the path.
         /// </summary>
         public string Parse<T>(string templateName, T model)
         {
-            var templateKey = _service.GetKey(templateName);
-            return _service.RunCompile(templateKey, typeof(T), model);
+            return _service.Parse<T>(File.ReadAllText(templateName), model, null, templateName);
         }
 
         /// <summary>
-        /// Uses the static Engine.Razor instead of the injected service, always with the key
-        /// "templateKey" and no model type.
+        /// Uses the static Razor engine instead of the injected service, without caching.
         /// </summary>
         public string ParseDirect<T>(string template, T model)
         {
-            return Engine.Razor.RunCompile(template, "templateKey", null, model);
+            return Razor.Parse(template, model);
         }
 
         public override string ToString()

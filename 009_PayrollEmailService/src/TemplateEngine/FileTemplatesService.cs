@@ -1,7 +1,7 @@
 /*
  * Resolves a template name and optional culture to a .template file in one directory and renders
  * it with RazorEngine against a dynamic model. The constructor fixes the directory under the
- * current directory and picks HTML-encoded or raw output once, so one instance renders only one
+ * file system service's current directory and picks HTML-encoded or raw output once, so one instance renders only one
  * kind of output. Parse looks for name_lang.template, then name_de.template, then name.template.
  * It throws FileNotFoundException when none of them exists, and otherwise hands the full path to
  * the engine.
@@ -9,14 +9,17 @@
 using System;
 using System.Globalization;
 using System.IO;
+using Commons.API.Service;
 using Microsoft.CSharp.RuntimeBinder;
 using NLog;
+using Payroll.EmailService.API;
+using Payroll.EmailServiceMIVORIO.BIZ.TemplateEngine;
 using RazorEngine;
 using RazorEngine.Configuration;
 using RazorEngine.Templating;
 using RazorEngine.Text;
 
-namespace MIVORIO.BIZ.TemplateEngine
+namespace Payroll.EmailService.TemplateEngine
 {
     public class FileTemplatesService : ITemplatesService
     {
@@ -49,8 +52,7 @@ namespace MIVORIO.BIZ.TemplateEngine
             Logger.Debug("Initializing Template Service..");
             var templateServiceConfiguration = new TemplateServiceConfiguration
             {
-                Language = Language.CSharp,
-                TemplateManager = new ResolvePathTemplateManager(new[] { _templatesDirectoryFullName }),
+                Language = Language.CSharp
             };
 
             if (isHtml)
@@ -64,7 +66,7 @@ namespace MIVORIO.BIZ.TemplateEngine
                 templateServiceConfiguration.EncodedStringFactory = new RawStringFactory();
             }
 
-            _templateEngine = new RazorTemplateEngine(RazorEngineService.Create(templateServiceConfiguration));
+            _templateEngine = new RazorTemplateEngine(new TemplateService(templateServiceConfiguration));
         }
 
         public string Parse(string templateName, dynamic model, CultureInfo cultureInfo = null)

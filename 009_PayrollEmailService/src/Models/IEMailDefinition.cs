@@ -1,4 +1,4 @@
-namespace MIVORIO.BIZ.Mail
+namespace Payroll.EmailService.Models
 {
     public interface IEMailDefinition<out T>
     {

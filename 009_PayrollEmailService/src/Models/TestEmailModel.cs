@@ -1,7 +1,7 @@
 /*
  * Empty model used as the type argument of the test mail definition.
  */
-namespace MIVORIO.BIZ.Mail.Models
+namespace Payroll.EmailService.Models
 {
     public class TestEmailModel
     {

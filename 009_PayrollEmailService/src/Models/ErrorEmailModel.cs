@@ -3,7 +3,7 @@
  */
 using Commons;
 
-namespace MIVORIO.BIZ.Mail.Models
+namespace Payroll.EmailService.Models
 {
     public class ErrorEmailModel
     {

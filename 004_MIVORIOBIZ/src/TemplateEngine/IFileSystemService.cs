@@ -1,8 +1,0 @@
-namespace MIVORIO.BIZ.TemplateEngine
-{
-    public interface IFileSystemService
-    {
-        bool FileExists(string fileName);
-        string GetCurrentDirectory();
-    }
-}

@@ -1,8 +1,0 @@
-namespace MIVORIO.BIZ.TemplateEngine
-{
-    public interface ITemplateEngine
-    {
-        string Parse<T>(string template, T model);
-        string ParseDirect<T>(string template, T model);
-    }
-}
