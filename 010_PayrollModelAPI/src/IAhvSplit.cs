@@ -2,6 +2,7 @@ using Commons;
 using Commons.API.i18n;
 using System;
 using System.Collections.Generic;
+using MIVORIO.BIZ.Dao;
 
 namespace Payroll.Model.API
 {

@@ -1,6 +1,7 @@
 using Commons;
 using System;
 using System.Collections.Generic;
+using MIVORIO.BIZ.Dao;
 
 namespace Payroll.Model.API
 {

@@ -1,5 +1,6 @@
 using Commons;
 using System;
+using MIVORIO.BIZ.Dao;
 
 namespace Payroll.Model.API
 {

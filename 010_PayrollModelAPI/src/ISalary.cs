@@ -1,5 +1,6 @@
 using Commons;
 using System;
+using MIVORIO.BIZ.SwissDecXml.Models;
 
 namespace Payroll.Model.API
 {

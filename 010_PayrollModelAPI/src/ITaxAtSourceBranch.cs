@@ -1,4 +1,5 @@
 using System;
+using MIVORIO.BIZ.Dao;
 
 namespace Payroll.Model.API
 {

@@ -1,4 +1,5 @@
 using Commons;
+using MIVORIO.BIZ.SwissDecXml.Models;
 
 namespace Payroll.Model.API
 {
