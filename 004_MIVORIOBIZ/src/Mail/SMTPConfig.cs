@@ -237,7 +237,7 @@ namespace MIVORIO.BIZ.Mail
         /// </summary>
         public EmailServiceType EmailServiceType
         {
-            get { return String.IsNullOrEmpty(_configItems[ConfigKeys.MailSmtpServiceTypeKey].Value) ? EmailServiceType.SMTP : (EmailServiceType)Convert.ToInt32(_configItems[ConfigKeys.MailSmtpServiceTypeKey].Value); }
+            get { return String.IsNullOrEmpty(_configItems[ConfigKeys.MailSmtpServiceTypeKey].Value) ? EmailServiceType.SimpleSMTP : (EmailServiceType)Convert.ToInt32(_configItems[ConfigKeys.MailSmtpServiceTypeKey].Value); }
             set { _configItems[ConfigKeys.MailSmtpServiceTypeKey].Value = ((Int32)value).ToString(); }
         }
 
