@@ -86,20 +86,54 @@ public class EmailServiceTests
         Assert.StartsWith("SMTP Server Fehler: ", closed.ErrorInfo);
     }
 
-    [Fact]
-    public void Html_template_falls_back_to_german_and_encodes_the_model()
+    // Under Mono, RazorEngine 3.3.0 cannot compile a template once MailKit's System.Memory is loaded (CS1685 on
+    // System.Span), so the template jobs run in a fresh AppDomain.
+    private static object InFreshDomain(System.CrossAppDomainDelegate job, object input = null)
     {
-        // Rendered in a fresh AppDomain: under Mono, RazorEngine 3.3.0 fails to compile once MailKit's System.Memory is loaded (CS1685 on System.Span).
         var domain = System.AppDomain.CreateDomain("templates", null, System.AppDomain.CurrentDomain.SetupInformation);
         try
         {
-            domain.DoCallBack(RenderErrorMail);
-            Assert.Equal("<p>Lohn: a &lt; b</p>", domain.GetData("body"));
+            domain.SetData("input", input);
+            domain.DoCallBack(job);
+            return domain.GetData("result");
         }
         finally
         {
             System.AppDomain.Unload(domain);
         }
+    }
+
+    [Fact]
+    public void Test_mail_goes_to_the_test_address()
+    {
+        using (var server = new SmtpListener())
+        {
+            Assert.Equal("sent", InFreshDomain(SendTestMail, server.Port));
+
+            var mail = MimeMessage.Load(new MemoryStream(Encoding.UTF8.GetBytes(Assert.Single(server.Messages))));
+            Assert.Equal(("Testmail", "tester@example.org", "tester@example.org"), (mail.Subject, mail.From.ToString(), mail.To.ToString()));
+        }
+    }
+
+    private static void SendTestMail()
+    {
+        var directory = Path.Combine(Path.GetDirectoryName(typeof(FileSystemService).Assembly.Location), "MailTemplates");
+        Directory.CreateDirectory(directory);
+        File.WriteAllText(Path.Combine(directory, "TestMailSubject.template"), "Testmail");
+        File.WriteAllText(Path.Combine(directory, "TestMailBody.template"), "Die Verbindung funktioniert.");
+        var config = new EmailConfig { Port = (int)System.AppDomain.CurrentDomain.GetData("input"), AuthEnabled = true, Username = "u", Password = "p" };
+        var service = new Container(new EmailServiceRegistry(_ => config)).GetInstance<SendTestEmailService>();
+
+        var result = service.SendTestEmailAsync(config, "tester@example.org", CancellationToken.None).Result;
+
+        Directory.Delete(directory, true);
+        System.AppDomain.CurrentDomain.SetData("result", result.Successful ? "sent" : result.ErrorMessages);
+    }
+
+    [Fact]
+    public void Html_template_falls_back_to_german_and_encodes_the_model()
+    {
+        Assert.Equal("<p>Lohn: a &lt; b</p>", InFreshDomain(RenderErrorMail));
     }
 
     private static void RenderErrorMail()
@@ -108,7 +142,7 @@ public class EmailServiceTests
         Directory.CreateDirectory(directory);
         File.WriteAllText(Path.Combine(directory, "ErrorMailBody_de.template"), "<p>@Model.Application: @Model.Error</p>");
         var templates = new FileTemplatesService(new FileSystemService(), directory, true);
-        System.AppDomain.CurrentDomain.SetData("body", templates.Parse(MailRepository.MAIL_ERROR.BodyKey, new ErrorEmailModel { Application = "Lohn", Error = "a < b" }, new CultureInfo("fr-CH")));
+        System.AppDomain.CurrentDomain.SetData("result", templates.Parse(MailRepository.MAIL_ERROR.BodyKey, new ErrorEmailModel { Application = "Lohn", Error = "a < b" }, new CultureInfo("fr-CH")));
         Directory.Delete(directory, true);
     }
 }
