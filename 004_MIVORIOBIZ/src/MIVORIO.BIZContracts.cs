@@ -6,7 +6,6 @@ using MIVORIO.BIZ.Mail;
 using MIVORIO.BIZ.Mail.Models;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Manager;
-using MIVORIO.BIZ.TemplateEngine;
 
 
 namespace MIVORIO.BIZ

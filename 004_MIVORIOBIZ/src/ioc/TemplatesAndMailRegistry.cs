@@ -1,7 +1,8 @@
 using NLog;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Mail;
-using MIVORIO.BIZ.TemplateEngine;
+using Payroll.EmailService.API;
+using Payroll.EmailService.TemplateEngine;
 using StructureMap;
 
 namespace MIVORIO.BIZ.ioc
@@ -18,7 +19,7 @@ namespace MIVORIO.BIZ.ioc
                 For<ITemplateServiceProvider>().Use<TemplateServiceProvider>();
                 For<TemplateServiceProvider>().Use<TemplateServiceProvider>();
                 For<MailService>().Use<MailService>();
-                For<MailMessageFactory>().Use<MailMessageFactory>();
+                For<Payroll.EmailService.MailMessageFactory>().Use<Payroll.EmailService.MailMessageFactory>();
                 For<MailTexteDao>().Use<MailTexteDao>();
             }
             catch (System.Exception exc)

@@ -1,9 +1,0 @@
-using System;
-
-namespace MIVORIO.BIZ.TemplateEngine
-{
-    public interface ITemplateServiceProvider
-    {
-        ITemplatesService Get(Type type);
-    }
-}
