@@ -17,8 +17,8 @@ using Commons.Exceptions;
 using Commons.Service;
 using DevExpress.Xpo;
 using Extensions = Commons.Extensions;
-using Payroll.QstTarifService.API.Model;
-using Payroll.QstTarifService.API.Service;
+using QstTarifService.API.Model;
+using QstTarifService.API.Service;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
 
