@@ -11,7 +11,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using System.Linq;
 using DevExpress.Xpo.DB;
-using BizHelper;
+using static MIVORIO.BIZ.BizHelper;
 
 namespace MIVORIO.BIZ
 {

@@ -10,7 +10,7 @@ namespace MIVORIO.BIZ
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using BizHelper;
+    using static MIVORIO.BIZ.BizHelper;
     using DevExpress.Data.Filtering;
     using DevExpress.Xpo;
     using DevExpress.Xpo.DB;

@@ -13,7 +13,7 @@ using DevExpress.Xpo.DB;
 using Commons;
 using System.Linq;
 using NLog;
-using BizHelper;
+using static MIVORIO.BIZ.BizHelper;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Properties;
 

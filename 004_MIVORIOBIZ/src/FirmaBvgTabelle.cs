@@ -2,7 +2,7 @@
  * Loads the sal_firmabvgtabellen rows, optionally narrowed to one insurance through
  * IVersicherungDao, and derives new keys from DBHelper or from the highest zeile stored.
  */
-using BizHelper;
+using static MIVORIO.BIZ.BizHelper;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;

@@ -1,4 +1,4 @@
-using BizHelper;
+using static MIVORIO.BIZ.BizHelper;
 using Commons;
 using DevExpress.XtraReports.Parameters;
 using NLog;

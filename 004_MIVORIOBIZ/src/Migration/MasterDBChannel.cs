@@ -14,6 +14,7 @@ using MIVORIO.BIZ.Misc;
 
 namespace MIVORIO.BIZ.Migration
 {
+    using Version = System.Version;
     class MasterDBChannel : MigrationPipeline<Version>
     {
         #region members

@@ -1,19 +1,11 @@
 using System;
 using DocumentService.IOC;
 using NLog;
-using Payroll.DataAccess.IOC;
 using Payroll.EmailService.API;
 using Payroll.EmailService.IOC;
-using Payroll.EPostService.API;
-using Payroll.EPostService.IOC;
-using Payroll.LicenseService.IOC;
-using Payroll.LinkedService.IOC;
-using Payroll.Swissdec.Dialog.IOC;
 using QstTarifService.IOC;
 using MIVORIO.BIZ.Mail;
-using MIVORIO.BIZ.Service;
 using StructureMap;
-using UpdateService.Ioc;
 
 namespace MIVORIO.BIZ.ioc
 {
@@ -35,18 +27,11 @@ namespace MIVORIO.BIZ.ioc
             {
                 c.AddRegistry<DocumentServiceRegistry>();
                 c.AddRegistry<QstTarifServiceRegistry>();
-                c.AddRegistry<PayrollBiz>();
-                c.AddRegistry<UpdateServiceRegistry>();
-                c.AddRegistry<LicenseServiceRegistry>();
-                c.AddRegistry<SwissdecDialogRegistry>();
-                c.AddRegistry<DataAccessRegistry>();
-                c.AddRegistry<ReportsRegistry>();
-                c.AddRegistry(new LinkedServiceRegistry());
-                // The e-mail and e-post registries receive a factory rather than a config object,
-                // so SMTPConfig and EPostConfig are resolved from the container each time a config
-                // is requested.
+                // The registries of this assembly that are in the build: BizRegistry, ReportsRegistry.
+                c.Scan(s => { s.AssemblyContainingType(typeof(Bootstrapper)); s.LookForRegistries(); });
+                // The e-mail registry receives a factory rather than a config object, so SMTPConfig
+                // is resolved from the container each time a config is requested.
                 c.AddRegistry(new EmailServiceRegistry(context => (IEmailConfig)context.GetInstance<SMTPConfig>()));
-                c.AddRegistry(new EPostServiceRegistry(context => (IEPostRestConfiguration)context.GetInstance<EPostConfig>()));
             });
             _isConfigured = true;
             Logger.Info("IOC configuration finished");

@@ -23,6 +23,7 @@ using INumRange = MIVORIO.BIZ.Fibu.API.INumRange;
 
 namespace MIVORIO.BIZ.Fibu.Com
 {
+    using Version = System.Version;
     [Singleton]
     public class DllFibuService : IFibuService
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using DevExpress.Xpo;
-using static BizHelper.PropertyHelper;
+using static MIVORIO.BIZ.BizHelper.PropertyHelper;
 
 namespace MIVORIO.BIZ.Reports.Auszahlungsliste;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using Commons;
 using DevExpress.Xpo;
 using Payroll.DataAccess.Extensions;
-using static BizHelper.PropertyHelper;
+using static MIVORIO.BIZ.BizHelper.PropertyHelper;
 
 namespace MIVORIO.BIZ.Reports.BVGAbrechnung;
 

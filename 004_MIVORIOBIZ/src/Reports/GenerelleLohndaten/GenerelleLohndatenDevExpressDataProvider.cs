@@ -4,7 +4,7 @@ using System.Linq;
 using Commons;
 using DevExpress.Xpo;
 using Payroll.Model;
-using static BizHelper.PropertyHelper;
+using static MIVORIO.BIZ.BizHelper.PropertyHelper;
 
 namespace MIVORIO.BIZ.Reports.GenerelleLohndaten;
 

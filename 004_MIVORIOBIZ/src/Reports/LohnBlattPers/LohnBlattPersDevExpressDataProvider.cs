@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BizHelper;
+using static MIVORIO.BIZ.BizHelper;
 using Commons;
 using DevExpress.Xpo;
 using NLog;

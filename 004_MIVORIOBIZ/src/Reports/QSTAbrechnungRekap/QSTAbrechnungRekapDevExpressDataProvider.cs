@@ -5,7 +5,7 @@ using Commons;
 using DevExpress.Xpo;
 using NLog;
 using Payroll.Model;
-using static BizHelper.PropertyHelper;
+using static MIVORIO.BIZ.BizHelper.PropertyHelper;
 
 namespace MIVORIO.BIZ.Reports.QSTAbrechnungRekap;
 

@@ -5,6 +5,6 @@ namespace MIVORIO.BIZ.Validation.FkChecker
     /// </summary>
     public interface IFkChecker
     {
-        (bool success, System.Collections.Generic.List<string> values) CheckFk(int? fk);
+        (bool Result, System.Collections.Generic.List<string> errorMessage) CheckFk(int? fk);
     }
 }

@@ -405,7 +405,7 @@ namespace MIVORIO.BIZ.Validation.Validators
                     }
                 }
             }
-            catch (java.lang.Exception)
+            catch (Exception)
             {
                 nrChildren = -1;
                 return false;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using MIVORIO.SELRIRO.Model;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using NLog;
@@ -8,7 +7,7 @@ using StructureMap;
 using Commons;
 using System;
 
-namespace MIVORIO.SELRIRO.Dao
+namespace MIVORIO.BIZ.Dao
 {
 	[Singleton]
 	public class JahrBerKoordDao : BaseDao<sal_jahrberkoord, int>

@@ -7,6 +7,7 @@ using MigrationService.Impl;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client
 {
+	using Version = System.Version;
 	/// <summary>
 	/// This suite resembles a migration suite containing double versions
 	/// </summary>

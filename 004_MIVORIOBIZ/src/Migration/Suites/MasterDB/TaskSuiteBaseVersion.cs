@@ -3,6 +3,7 @@ using MigrationService.Impl;
 
 namespace MIVORIO.BIZ.Migration.Suites.MasterDB
 {
+    using Version = System.Version;
     public abstract class TaskSuiteBaseVersion : MigrationTaskSuite<Version>
     {
         protected static Func<Version, String> VersionRenderer = v => v?.ToString(2);

@@ -12,7 +12,7 @@ using NLog;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
 {
-    class LohncodeBisFix : MigrationService.API.ISqlExecutable
+    class LohncodeBisFix : global::MigrationService.API.ISqlExecutable
     {
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
         private readonly LohncodeHistory _lohncodeHistoryDao = Bootstrapper.GetInstance<LohncodeHistory>();

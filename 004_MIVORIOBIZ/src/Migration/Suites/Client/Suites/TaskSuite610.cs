@@ -18,6 +18,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 {
+    using Version = System.Version;
     /// <summary>
     /// Step 6.10 carries only its schema script and does not assign Tasks.
     /// </summary>

@@ -22,7 +22,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
         {
             // The message uses the shared "database is being updated to version {0}" resource,
             // formatted with this suite's version.
-            Tasks = new List<MigrationService.API.IMigrationTask>
+            Tasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new SqlMigrationTask(Resources.Client_Update_642, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
                 {

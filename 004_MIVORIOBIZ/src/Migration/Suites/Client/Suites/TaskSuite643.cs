@@ -18,7 +18,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
         {
             // The two fixes are listed in order: first the empty QstCode history, then the canton
             // assignment for Swiss localities. Each fix has its own progress message.
-            Tasks = new List<MigrationService.API.IMigrationTask>
+            Tasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new ClassMigrationTask(new CreateEmptyQstCodeHistory(), Resources.TaskSuite643_TaskSuite643_QstCode_History_ergänzen),
                 new ClassMigrationTask(new CustomOrtschaftenKanton(), Resources.TaskSuite643_TaskSuite643_CH_Ortschaften_mit_Kanton_ergänzen),

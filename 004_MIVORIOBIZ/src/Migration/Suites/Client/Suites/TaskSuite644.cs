@@ -17,7 +17,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
         )
         {
             // This list holds no SQL script, so any config gaps are filled in code only.
-            Tasks = new List<MigrationService.API.IMigrationTask>
+            Tasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new ClassMigrationTask(new CheckMissingConfig(), Resources.TaskSuite644_TaskSuite644_Update_Config),
             };

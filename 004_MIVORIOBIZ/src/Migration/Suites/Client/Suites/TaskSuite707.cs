@@ -20,7 +20,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
             minimumDotNetVersion: new System.Version(1, 5, 0)
         )
         {
-            Tasks = new List<MigrationService.API.IMigrationTask>
+            Tasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new ClassMigrationTask(new ResetStoredViews(), Resources.TaskSuite707_TaskSuite707_Gespeicherte_Sichten_werden_gelöscht),
             };

@@ -18,7 +18,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
             minimumDotNetVersion: new System.Version(1, 8, 0)
         )
         {
-            SchemaTasks = new List<MigrationService.API.IMigrationTask>
+            SchemaTasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new SqlMigrationTask(Resources.Client_Schema_735, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
                 {

@@ -19,7 +19,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
             minimumDotNetVersion: new System.Version(1, 8, 0)
         )
         {
-            Tasks = new List<MigrationService.API.IMigrationTask>
+            Tasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new SqlMigrationTask(Resources.Client_Update_736, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
                 {

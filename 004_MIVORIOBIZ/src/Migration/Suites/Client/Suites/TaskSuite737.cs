@@ -19,7 +19,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
             minimumDotNetVersion: new System.Version(2, 0, 0)
         )
         {
-            SchemaTasks = new List<MigrationService.API.IMigrationTask>
+            SchemaTasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new SqlMigrationTask(Resources.Client_Schema_737, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
                 {
@@ -28,7 +28,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 
             // The update script is a separate resource from the schema script. Both use the same
             // progress message.
-            Tasks = new List<MigrationService.API.IMigrationTask>
+            Tasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new SqlMigrationTask(Resources.Client_Update_737, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
                 {

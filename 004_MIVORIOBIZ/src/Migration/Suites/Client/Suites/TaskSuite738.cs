@@ -20,7 +20,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
             minimumDotNetVersion: new System.Version(2, 0, 0)
         )
         {
-            SchemaTasks = new List<MigrationService.API.IMigrationTask>
+            SchemaTasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new SqlMigrationTask(Resources.Client_Schema_738, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
                 {
@@ -30,7 +30,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
             // After the update script, stored views are reset. The step reuses the message
             // resource named for suite 7.07, because that suite runs the same ResetStoredViews
             // task.
-            Tasks = new List<MigrationService.API.IMigrationTask>
+            Tasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new SqlMigrationTask(Resources.Client_Update_738, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
                 {

@@ -23,7 +23,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
         {
             // The progress text comes from a shared resource, with the rendered version filled
             // into placeholder {0}.
-            SchemaTasks = new List<MigrationService.API.IMigrationTask>
+            SchemaTasks = new List<global::MigrationService.API.IMigrationTask>
             {
                 new SqlMigrationTask(Resources.Client_Schema_739, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
                 {

@@ -12,6 +12,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 {
+    using Version = System.Version;
 	public class TaskSuite740 : TaskSuiteBaseDouble
 	{
 		/// <summary>
@@ -20,13 +21,13 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 		/// </summary>
 		public TaskSuite740() : base(7.4, new Version(3, 5, 0, 1005), new Version(2, 0, 0))
 		{
-			Tasks = new List<MigrationService.API.IMigrationTask>
+			Tasks = new List<global::MigrationService.API.IMigrationTask>
                 {
                     new SqlMigrationTask(Resources.Client_Update_740, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
                 };
 			// The schema script is listed separately from the data update above, so structure and
 			// data changes stay apart.
-			SchemaTasks = new List<MigrationService.API.IMigrationTask>
+			SchemaTasks = new List<global::MigrationService.API.IMigrationTask>
 			{
 				new SqlMigrationTask(Resources.Client_Schema_740, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
 			};

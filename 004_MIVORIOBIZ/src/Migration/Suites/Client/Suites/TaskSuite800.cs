@@ -14,6 +14,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 {
+    using Version = System.Version;
 	public class TaskSuite800 : TaskSuiteBaseDouble
 	{
 		/// <summary>
@@ -23,12 +24,12 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 		{
 			// The duplicate cleanup runs after the update script, so it sees the data as that
 			// script leaves it.
-			Tasks = new List<MigrationService.API.IMigrationTask>
+			Tasks = new List<global::MigrationService.API.IMigrationTask>
 			{
 				new SqlMigrationTask(Resources.Client_Update_800, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version))),
 				new ClassMigrationTask(new RemoveDuplicateNationalities(), Resources.TaskSuite800_TaskSuite800_Nationalitäten_werden_nach_IsoCode_aufgeräumt)
 			};
-			SchemaTasks = new List<MigrationService.API.IMigrationTask>
+			SchemaTasks = new List<global::MigrationService.API.IMigrationTask>
 			{
 				new SqlMigrationTask(Resources.Client_Schema_800, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
 			};

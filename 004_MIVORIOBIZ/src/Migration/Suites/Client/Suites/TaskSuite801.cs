@@ -15,6 +15,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 {
+    using Version = System.Version;
 	public class TaskSuite801 : TaskSuiteBaseDouble
 	{
 		/// <summary>

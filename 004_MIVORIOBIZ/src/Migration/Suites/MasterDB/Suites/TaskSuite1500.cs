@@ -16,6 +16,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 {
+    using Version = System.Version;
 	public class TaskSuite1500 : TaskSuiteBaseVersion
 	{
 		/// <summary>

@@ -14,6 +14,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 {
+    using Version = System.Version;
 	public class TaskSuite1600 : TaskSuiteBaseVersion
 	{
 		/// <summary>
@@ -23,13 +24,13 @@ namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 		{
 			// The schema script comes in its own list, apart from the data update below, so
 			// structure changes stay separate from data changes.
-			SchemaTasks = new List<MigrationService.API.IMigrationTask>
+			SchemaTasks = new List<global::MigrationService.API.IMigrationTask>
 			{
-				new MigrationService.Impl.SqlMigrationTask(Resources.MasterDb_Schema_1600, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
+				new global::MigrationService.Impl.SqlMigrationTask(Resources.MasterDb_Schema_1600, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
 			};
-			Tasks = new List<MigrationService.API.IMigrationTask>
+			Tasks = new List<global::MigrationService.API.IMigrationTask>
 			{
-				new MigrationService.Impl.SqlMigrationTask(Resources.MasterDb_Update_1600, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
+				new global::MigrationService.Impl.SqlMigrationTask(Resources.MasterDb_Update_1600, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
 			};
 		}
 	}

@@ -11,6 +11,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 {
+    using Version = System.Version;
 	public class TaskSuite1700 : TaskSuiteBaseVersion
 	{
 		/// <summary>

@@ -12,6 +12,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 {
+    using Version = System.Version;
 	public class TaskSuite1800 : TaskSuiteBaseVersion
 	{
 		/// <summary>
@@ -22,11 +23,11 @@ namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 		{
 			// Schema tasks are kept apart from the data update task so the structure script can
 			// run first.
-			SchemaTasks = new List<MigrationService.API.IMigrationTask>
+			SchemaTasks = new List<global::MigrationService.API.IMigrationTask>
 			{
 				new SqlMigrationTask(Resources.MasterDb_Schema_1800, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
 			};
-			Tasks = new List<MigrationService.API.IMigrationTask>
+			Tasks = new List<global::MigrationService.API.IMigrationTask>
 			{
 				new SqlMigrationTask(Resources.MasterDb_Update_1800, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
 			};

@@ -14,6 +14,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 {
+    using Version = System.Version;
 	public class TaskSuite1900 : TaskSuiteBaseVersion
 	{
 		/// <summary>
@@ -46,7 +47,7 @@ namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 					.Log();
 			}
 
-			SchemaTasks = new List<MigrationService.API.IMigrationTask>
+			SchemaTasks = new List<global::MigrationService.API.IMigrationTask>
 			{
 				new SqlMigrationTask(Resources.MasterDb_Schema_1900 , string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
 			};

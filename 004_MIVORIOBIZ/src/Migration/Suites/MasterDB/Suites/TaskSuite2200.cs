@@ -13,6 +13,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 {
+    using Version = System.Version;
 	public class TaskSuite2200 : TaskSuiteBaseVersion
 	{
 		/// <summary>

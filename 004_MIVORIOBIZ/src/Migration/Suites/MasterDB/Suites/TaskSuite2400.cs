@@ -6,6 +6,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 {
+    using Version = System.Version;
     public class TaskSuite2400 : TaskSuiteBaseVersion
     {
         /// <summary>

@@ -8,6 +8,7 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Migration.Suites.MasterDB.Suites
 {
+    using Version = System.Version;
     public class TaskSuite2600 : TaskSuiteBaseVersion
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers.Abteilung
     /// </summary>
     class FirmaAbteilungFkChecker : IFkChecker
     {
-        public (bool Success, List<string> Data) CheckFk(int? fk)
+        public (bool Result, List<string> errorMessage) CheckFk(int? fk)
         {
             if (!fk.HasValue)
             {

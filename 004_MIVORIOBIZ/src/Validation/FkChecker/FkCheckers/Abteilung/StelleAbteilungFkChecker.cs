@@ -19,7 +19,7 @@ namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers.Abteilung
     {
         readonly Mitarbeiter _mitarbeiterDao = Bootstrapper.GetInstance<Mitarbeiter>();
 
-        public (bool Success, List<string> Data) CheckFk(int? fk)
+        public (bool Result, List<string> errorMessage) CheckFk(int? fk)
         {
             if (!fk.HasValue)
             {

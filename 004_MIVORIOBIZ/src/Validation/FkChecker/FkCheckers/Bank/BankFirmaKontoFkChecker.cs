@@ -15,7 +15,7 @@ namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers.Bank
     /// </summary>
     class BankFirmaKontoFkChecker : IFkChecker
     {
-        public (bool Success, List<string> Data) CheckFk(int? fk)
+        public (bool Result, List<string> errorMessage) CheckFk(int? fk)
         {
             if (!fk.HasValue)
             {

@@ -17,7 +17,7 @@ namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers.Bank
         /// Reports employee payout records whose clearing bank is this key, limited to the
         /// employees returned by the search list.
         /// </summary>
-        public (bool Success, List<string> Data) CheckFk(int? fk)
+        public (bool Result, List<string> errorMessage) CheckFk(int? fk)
         {
             if (!fk.HasValue)
             {
