@@ -1,4 +1,4 @@
-using Commons.API.Model;
+using Commons.API.DAL;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Dao;
 using System;

@@ -6,7 +6,7 @@ namespace MIVORIO.BIZ.Model
     /// <summary>
     /// Import log entry built on the generic payroll model base with an int key.
     /// </summary>
-    public class ImportLog : Payroll.Model.ModelBase<int>
+    public class ImportLog : MIVORIO.BIZ.Dao.ModelBase<int>
     {
         public ImportLog() { }
 
@@ -45,7 +45,7 @@ namespace MIVORIO.BIZ.Model
     /// <summary>
     /// Withholding-tax code history of one employee for one payroll run (Fklohnlauf).
     /// </summary>
-    public class MitQstCodeHistoryModel : Payroll.Model.ModelBase<int>
+    public class MitQstCodeHistoryModel : MIVORIO.BIZ.Dao.ModelBase<int>
     {
         public override int Id { get; set; }
 

@@ -7,7 +7,7 @@ namespace MIVORIO.BIZ.Model
     /// <summary>
     /// Versicherungs-Model
     /// </summary>
-    public class VersicherungModel: Payroll.Model.ModelBase<int>, Commons.API.i18n.I18nBezeichnung, Commons.API.i18n.I18nTyp, Commons.API.i18n.I18nNotizen, Commons.API.i18n.I18nNoneReason, Commons.API.Model.ISoftDeleteable
+    public class VersicherungModel: MIVORIO.BIZ.Dao.ModelBase<int>, Commons.API.i18n.I18nBezeichnung, Commons.API.i18n.I18nTyp, Commons.API.i18n.I18nNotizen, Commons.API.i18n.I18nNoneReason, Commons.API.DAL.ISoftDeleteable
     {
         /// <summary>
         /// Constructor Default Value

@@ -1,0 +1,17 @@
+/*
+ * Base of the persistent classes that expose their key through a typed Id.
+ */
+using DevExpress.Xpo;
+
+namespace MIVORIO.BIZ.Dao
+{
+    public abstract class BaseMDO<T> : XPLiteObject
+    {
+        protected BaseMDO(Session session) : base(session) { }
+
+        public abstract T Id { get; set; }
+
+        [NonPersistent]
+        public bool IsNew { get; set; }
+    }
+}
