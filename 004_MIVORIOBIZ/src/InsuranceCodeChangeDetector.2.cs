@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo.DB;
-using Payroll.DataAccess.Extensions;
 using Commons;
 
 namespace MIVORIO.BIZ

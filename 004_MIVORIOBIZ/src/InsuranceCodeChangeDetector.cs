@@ -13,7 +13,6 @@ using System.Linq;
 using Commons;
 using DevExpress.Xpo.DB;
 using NLog;
-using Payroll.DataAccess.Extensions;
 
 namespace MIVORIO.BIZ
 {

@@ -1,10 +1,8 @@
 using DevExpress.Xpo;
 using NLog;
 using MIVORIO.BIZ.ISO20022;
-using MIVORIO.BIZ.ISO20022.IsoModel;
 
 using MIVORIO.BIZ.Model;
-using MIVORIO.BIZ.Swissdec;
 using System;
 using System.Collections.Generic;
 using System.Linq;

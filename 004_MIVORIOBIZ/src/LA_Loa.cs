@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using DevExpress.Xpo;
-using Payroll.DataAccess.Dao;
 using System;
 using System.Linq;
-using Payroll.DataAccess;
 
 namespace MIVORIO.BIZ
 {

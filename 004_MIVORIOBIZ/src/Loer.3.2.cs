@@ -10,11 +10,8 @@ using NLog;
 using QstTarifService.API.Service;
 using QstTarifService.API.Model;
 using MIVORIO.BIZ.Dao;
-using MIVORIO.BIZ.Loa.Strategy.Individual;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
-using Payroll.DataAccess.Dao;
-using Payroll.DataAccess.Dao.SalFirmaAbteilungHerk;
 
 namespace MIVORIO.BIZ
 {

@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using Payroll.Model;
-using MIVORIO.BIZ.DataAccess;
 using MIVORIO.BIZ.Model;
 
 namespace MIVORIO.BIZ;

@@ -6,7 +6,6 @@ using DevExpress.Xpo;
 using Commons;
 using Commons.Exceptions;
 using Commons.Service;
-using Payroll.DataAccess.Extensions;
 using Payroll.Model;
 using StructureMap;
 

@@ -18,7 +18,7 @@ public static class LoerCache
     private static int _llKey;
     private static sal_mitarbeiter _mitarbeiterClass;
     private static MIVORIO.BIZ.Model.PersStruct _persStruct;
-    private static Payroll.Model.StelleStruct _stelleStruct;
+    private static MIVORIO.BIZ.Model.StelleStruct _stelleStruct;
     private static sal_xxmitarbeiterstelle _stelleClass;
     private static Dictionary<SalaryKey, double> _salaerCache;
     private static LohncodeMappingsCache _lohncodeMappingsCache;
@@ -230,7 +230,7 @@ public static class LoerCache
         return _persStruct;
     }
 
-    public static Payroll.Model.StelleStruct StelleStruct(int stellenKey)
+    public static MIVORIO.BIZ.Model.StelleStruct StelleStruct(int stellenKey)
     {
         if (_stelleStruct != null && _stelleStruct.Key_MaStelle == stellenKey)
         {

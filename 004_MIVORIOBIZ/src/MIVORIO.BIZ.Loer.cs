@@ -4,13 +4,10 @@ using StructureMap;
 using System;
 using System.Linq;
 using Commons;
-using MIVORIO.BIZ.Dao.Impl;
 using MIVORIO.BIZ.Model;
 using System.Diagnostics;
 using Commons.Exceptions;
 using DevExpress.Xpo;
-using MIVORIO.BIZ.Dao.Impl.PrintImpl;
-using MIVORIO.BIZ.Dao.Print;
 using NLog;
 // ReSharper disable All
 

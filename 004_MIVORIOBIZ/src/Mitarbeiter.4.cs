@@ -1,4 +1,3 @@
-using Payroll.DataAccess.Dao;
 using StructureMap;
 
 namespace MIVORIO.BIZ

@@ -6,9 +6,6 @@ using Commons;
 using Commons.Exceptions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Payroll.DataAccess;
-using Payroll.DataAccess.Dao;
-using Payroll.DataAccess.Extensions;
 using Payroll.Model;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;
@@ -296,7 +293,7 @@ namespace MIVORIO.BIZ
         /// <summary>
         /// With nurAktive false, all non-template employees are returned, active or not.
         /// </summary>
-        public List<Payroll.Model.PersBrowserStruct> AllePersonenData(bool nurAktive, Session session = null)
+        public List<MIVORIO.BIZ.Model.PersBrowserStruct> AllePersonenData(bool nurAktive, Session session = null)
         {
             if (!nurAktive)
             {
@@ -305,7 +302,7 @@ namespace MIVORIO.BIZ
             return DataBrowser2(_activeStellenFilter, false, session);
         }
 
-        public List<Payroll.Model.PersBrowserStruct> SearchList(bool nurAktive)
+        public List<MIVORIO.BIZ.Model.PersBrowserStruct> SearchList(bool nurAktive)
         {
             if (!nurAktive)
             {
@@ -315,7 +312,7 @@ namespace MIVORIO.BIZ
             return DataBrowser2(_activeStellenFilter);
         }
 
-        public List<Payroll.Model.PersBrowserStruct> OnlyTemplates()
+        public List<MIVORIO.BIZ.Model.PersBrowserStruct> OnlyTemplates()
         {
             return DataBrowser2(null, true);
         }

@@ -11,7 +11,6 @@ namespace MIVORIO.BIZ
     using DevExpress.Xpo;
     using DevExpress.Xpo.DB;
 
-    using Payroll.DataAccess.Extensions;
 
     using MIVORIO.BIZ.Connection;
 

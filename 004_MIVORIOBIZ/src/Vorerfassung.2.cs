@@ -8,8 +8,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using NLog;
-using Payroll.DataAccess.Extensions;
-using MIVORIO.BIZ.BizHelper;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
 

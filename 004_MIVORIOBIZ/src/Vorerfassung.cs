@@ -17,7 +17,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using NLog;
-using Payroll.DataAccess.Extensions;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;

@@ -2,7 +2,6 @@ using System;
 using DevExpress.Xpo;
 using LogHelper; 
 using PayrollAdminBiz.Localization;
-using Payroll.DataAccess;
 using Commons;
 
 namespace MIVORIO.BIZ

@@ -2,7 +2,6 @@ using System;
 using DevExpress.Xpo;
 using LogHelper;
 using MIVORIO.BIZ;
-using Payroll.DataAccess;
 using PayrollAdminBiz.Localization;
 using Commons;
 namespace MIVORIO.BIZ

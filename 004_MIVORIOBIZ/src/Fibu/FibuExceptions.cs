@@ -1,7 +1,6 @@
 using Commons.Exceptions;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Properties;
-using MIVORIO.BIZ.WS;
 using System;
 
 namespace MIVORIO.BIZ.Fibu

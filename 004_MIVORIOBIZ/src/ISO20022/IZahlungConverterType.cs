@@ -1,4 +1,3 @@
-using MIVORIO.BIZ.ISO20022.IsoModel;
 using System.Collections.Generic;
 using System;
 

@@ -1,5 +1,4 @@
 using System.Reflection;
-using MIVORIO.BIZ.DAO;
 using MIVORIO.BIZ.ioc;
 using Payroll.Serializers.API;
 using System;

@@ -2,20 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Commons;
-using MIVORIO.BIZ.ISO20022.IsoModel;
 using NLog;
-using Payroll.DataAccess;
 using Payroll.Model;
 using SinKien.IBAN4Net;
 using MIVORIO.BIZ.Model;
-using sal_bankenstamm = Payroll.Model.sal_bankenstamm;
-using sal_firmakonto = Payroll.Model.sal_firmakonto;
-using sal_jahr = Payroll.Model.sal_jahr;
-using sal_mitarbeiter = Payroll.Model.sal_mitarbeiter;
-using sal_mitarbeiteradressen = Payroll.Model.sal_mitarbeiteradressen;
-using sal_mitarbeiterauszahlung = Payroll.Model.sal_mitarbeiterauszahlung;
-using sal_ortschaften = Payroll.Model.sal_ortschaften;
-using sal_waehrungen = Payroll.Model.sal_waehrungen;
+using sal_bankenstamm = MIVORIO.BIZ.sal_bankenstamm;
+using sal_firmakonto = MIVORIO.BIZ.sal_firmakonto;
+using sal_jahr = MIVORIO.BIZ.sal_jahr;
+using sal_mitarbeiter = MIVORIO.BIZ.sal_mitarbeiter;
+using sal_mitarbeiteradressen = MIVORIO.BIZ.sal_mitarbeiteradressen;
+using sal_mitarbeiterauszahlung = MIVORIO.BIZ.sal_mitarbeiterauszahlung;
+using sal_ortschaften = MIVORIO.BIZ.sal_ortschaften;
+using sal_waehrungen = MIVORIO.BIZ.sal_waehrungen;
 
 namespace MIVORIO.BIZ.ISO20022
 {

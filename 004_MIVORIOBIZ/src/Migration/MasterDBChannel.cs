@@ -10,7 +10,6 @@ using PayrollAdminBIZ.API.Config;
 using PayrollAdminBIZ.API.Model;
 using PayrollAdminBIZ.API.Service;
 using MIVORIO.BIZ.Dao;
-using MIVORIO.BIZ.Misc;
 
 namespace MIVORIO.BIZ.Migration
 {

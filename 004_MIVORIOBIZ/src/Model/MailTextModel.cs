@@ -1,7 +1,6 @@
 using System;
 using Commons;
 using Payroll.Model;
-using MIVORIO.Configuration.Payroll;
 
 namespace MIVORIO.BIZ.Model
 {

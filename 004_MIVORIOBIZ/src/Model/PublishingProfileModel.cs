@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Payroll.Model.Impl;
 
 namespace MIVORIO.BIZ.Model
 {

@@ -4,8 +4,6 @@ using System;
 using System.Threading.Tasks;
 using DevExpress.XtraReports.Parameters;
 using MIVORIO.BIZ.Model;
-using MIVORIO.BIZ.Repository;
-using MIVORIO.BIZ.Reports.Level2;
 using MIVORIO.BIZ.Reports.Parameters;
 using System.Collections.Generic;
 

@@ -6,7 +6,6 @@ using System.Text;
 using Commons;
 using DevExpress.XtraReports.Parameters;
 using combit.Reporting.DataProviders;
-using Payroll.DataAccess.Reports.Model;
 using Payroll.Model;
 using MIVORIO.BIZ.Properties;
 using MIVORIO.BIZ.Model;
@@ -14,29 +13,10 @@ using System.Threading.Tasks;
 using MIVORIO.BIZ.ioc;
 using StructureMap;
 using System.Runtime.Caching;
-using Payroll.DataAccess.Reports;
-using Payroll.Model.Queries.Dapper;
-using Payroll.DataAccess.Reports.DataProviders.Lohnartstat;
-using Payroll.DataAccess.Reports.DataProviders.DATEV;
-using Payroll.DataAccess.Reports.DataProviders.FibuDetail;
-using Payroll.DataAccess.Reports.DataProviders.Lohnkonto;
-using Payroll.DataAccess.Reports.DataProviders.Abrechnung;
 using MIVORIO.BIZ.Reports.Parameters;
-using MIVORIO.BIZ.Reports.Payrollrperiod;
-using Payroll.DataAccess.Reports.DataProviders.BVG;
-using Payroll.DataAccess.Reports.DataProviders.LohnbuechertSimple;
-using Payroll.DataAccess.Reports.DataProviders.Jubilaeum;
-using Payroll.DataAccess.Reports.DataProviders.Lohnausweis;
-using Payroll.DataAccess.Reports.DataProviders.Kibewilligung;
-using Payroll.DataAccess.Reports.DataProviders.Geburtstag;
-using Payroll.DataAccess.Reports.DataProviders.Beginn;
-using Payroll.DataAccess.Reports.DataProviders.Abgabegrund;
-using Payroll.DataAccess.Reports.QST;
 
 using NLog;
-using Payroll.DataAccess.Reports.DataProviders.Personal;
 
-using MIVORIO.BIZ.Reports.Fibu;
 using MIVORIO.BIZ.Reports.Lohnkonto;
 using MIVORIO.Biz.Reports.Parameters;
 

@@ -5,7 +5,6 @@ using Commons.API.Model;
 using Commons.API.Service;
 using DevExpress.Xpo;
 using NLog;
-using Payroll.Model.Impl;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Mdo;

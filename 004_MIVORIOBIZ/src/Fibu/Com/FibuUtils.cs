@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using NLog;
-using MIVORIO.BIZ.Model.Plv;
 using TopalClient;
 using TopalServerAPI;
 

@@ -1,7 +1,4 @@
 using System.Linq;
-using Payroll.DataAccess.Extensions;
-using Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs;
-using Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs.Model;
 
 namespace MIVORIO.BIZ.Reports.KAEntschadigungs
 {

@@ -6,8 +6,6 @@ using Commons;
 using Commons.API.i18n;
 using Commons.Service;
 using NLog;
-using Payroll.DataAccess.Reports.DataProviders.Personalstamm;
-using Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model;
 using Payroll.Model;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
@@ -18,12 +16,12 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
 {
     public class PersonalstammDevExpressModelBuilder : PersonalstammModelBuilderBase
     {
-        private System.Collections.Generic.List<Payroll.Model.PersBrowserStruct> _mitarbeiterList;
+        private System.Collections.Generic.List<MIVORIO.BIZ.Model.PersBrowserStruct> _mitarbeiterList;
         private System.Collections.Generic.Dictionary<int, sal_mitarbeiter> _mitarbeiterCache;
         private System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<sal_mitarbeiteradressen>> _mitarbeiterAdressenCache;
         private System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<MIVORIO.BIZ.Model.MitKinderModel>> _mitarbeiterKinderCache;
         private System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<sal_mitarbeiterauszahlung>> _mitarbeiterAuszahlungCache;
-        private System.Collections.Generic.Dictionary<int, Payroll.Model.StelleStruct> _mitarbeiterStelleCache;
+        private System.Collections.Generic.Dictionary<int, MIVORIO.BIZ.Model.StelleStruct> _mitarbeiterStelleCache;
         private System.Collections.Generic.Dictionary<int, sal_Stellen> _stellenCache;
         private System.Collections.Generic.Dictionary<int, sal_fuehrungsfunktionen> _ffunktionCache;
         private System.Collections.Generic.Dictionary<int, sal_funktionen> _funktionCache;
@@ -70,7 +68,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             _mitarbeiterList = _mitarbeiterDao.AllePersonenData(false, null);
             // Only employees in _selection count towards progress. The full list from
             // AllePersonenData is kept anyway, because InitCaches builds its key list from it.
-            int num = _mitarbeiterList.Count((Payroll.Model.PersBrowserStruct x) => _selection.Contains(x.key_mitarbeiter));
+            int num = _mitarbeiterList.Count((MIVORIO.BIZ.Model.PersBrowserStruct x) => _selection.Contains(x.key_mitarbeiter));
             // The maximum is one more than the number of selected employees. The extra step covers
             // the database-loading message sent next, and each selected employee then sends one
             // message from BuildEmployee.
@@ -117,7 +115,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             // The company's place is looked up through its postcode key. BuildClient tolerates a
             // null result, but it does not tolerate a null _firma.
             _firmaOrtschaft = _plzOrt.GetData(_firma.fk_plzortnr);
-            System.Collections.Generic.List<int> keys = _mitarbeiterList.Select((Payroll.Model.PersBrowserStruct x) => x.key_mitarbeiter).ToList();
+            System.Collections.Generic.List<int> keys = _mitarbeiterList.Select((MIVORIO.BIZ.Model.PersBrowserStruct x) => x.key_mitarbeiter).ToList();
             // Employees are keyed by key_mitarbeiter. BuildEmployee skips any employee listed by
             // AllePersonenData whose key ByPKs does not return.
             _mitarbeiterCache = _mitarbeiterDao.ByPKs(keys).ToDictionary((sal_mitarbeiter x) => x.key_mitarbeiter);
@@ -170,7 +168,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
         /// BuildEmployees can hold null entries. The progress message is sent before that check, so
         /// the progress count still advances for a skipped employee.
         /// </summary>
-        private Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model.Employee BuildEmployee(Payroll.Model.PersBrowserStruct item)
+        private Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model.Employee BuildEmployee(MIVORIO.BIZ.Model.PersBrowserStruct item)
         {
             Logger.Debug($"Start building Employee {item.key_mitarbeiter}");
             NotifyProgressHandler?.Invoke(this, new Commons.ProgressEventArgs

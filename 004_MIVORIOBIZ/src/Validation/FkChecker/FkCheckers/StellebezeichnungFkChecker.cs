@@ -26,7 +26,7 @@ namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers
             using Session session = ConnectionFactory.GetSession();
             // Only assignments belonging to employees returned by SearchList(true) are counted, so
             // assignments outside that list never block deletion.
-            List<Payroll.Model.PersBrowserStruct> pbs = _mitarbeiterDao.SearchList(true);
+            List<MIVORIO.BIZ.Model.PersBrowserStruct> pbs = _mitarbeiterDao.SearchList(true);
             XPCollection<sal_xxmitarbeiterstelle> col = new XPCollection<sal_xxmitarbeiterstelle>(session);
             col.Criteria = CriteriaOperator.And(CriteriaOperator.Parse($"FK_Stelle.Key_Stelle == {fk.Value}"),
                     new InOperator("Key_MaStelle", pbs.Select(x => x.FK_Stelle_Key)));

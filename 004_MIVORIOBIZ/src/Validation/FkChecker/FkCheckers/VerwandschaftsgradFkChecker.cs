@@ -25,7 +25,7 @@ namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers
 
             using Session session = ConnectionFactory.GetSession();
 
-            List<Payroll.Model.PersBrowserStruct> pbs = _mitarbeiterDao.SearchList(true);
+            List<MIVORIO.BIZ.Model.PersBrowserStruct> pbs = _mitarbeiterDao.SearchList(true);
             XPCollection<sal_mitarbeiter> col = new XPCollection<sal_mitarbeiter>(session);
             col.Criteria = CriteriaOperator.And(
                     CriteriaOperator.Parse($"fk_verwandtschaftsgrad.key_verwandtschaftsgrad == {fk.Value}"),
