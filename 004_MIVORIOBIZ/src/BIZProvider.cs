@@ -13,8 +13,6 @@ using System.Collections.Concurrent;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Commons.Exceptions;
-using TopalClient;
-using TopalServerAPI;
 
 namespace MIVORIO.BIZ
 {

@@ -1,10 +1,8 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Connection;
-using MIVORIO.BIZ.Connection.DAO;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
-using MIVORIO.Localization;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using DevExpress.Xpo;
 using MIVORIO.BIZ;
-using Payroll.DataAccess;
 
 
 namespace MIVORIO.BIZ

@@ -3,7 +3,6 @@ namespace MIVORIO.BIZ {
 	using Commons;
 	using Commons.API.i18n;
 	using Payroll.Model;
-	using Payroll.DataAccess;
 	using DevExpress.Xpo;
 
 	/// <summary>

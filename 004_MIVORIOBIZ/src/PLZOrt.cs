@@ -16,6 +16,7 @@ using MIVORIO.BIZ.Model;
 namespace MIVORIO.BIZ
 {
     using BIZ;
+    using MIVORIO.BIZ.Service;
 
     /// <summary>
     /// Business logic for PLZOrt

@@ -8,7 +8,6 @@ using System;
 using MIVORIO.BIZ.Dao;
 using DevExpress.Xpo;
 using StructureMap;
-using Payroll.StructureMapDFactory;
 using DevExpress.Data.Filtering;
 using Commons.API.i18n;
 

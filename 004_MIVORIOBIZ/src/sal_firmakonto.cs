@@ -1,8 +1,5 @@
 using System;
 using DevExpress.Xpo;
-using LogHelper; 
-using PayrollAdminBiz.Localization;
-using Payroll.DataAccess;
 using Commons;
 
 namespace MIVORIO.BIZ

@@ -3,7 +3,6 @@ using Commons;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo.DB;
-using DevExpress.Xpo.DB.Exceptions;
 
 namespace MIVORIO.BIZ {
     /// <summary>

@@ -7,9 +7,6 @@ namespace MIVORIO.BIZ {
     using Commons;
     using Commons.API.i18n;
     using Payroll.Model;
-    using Payroll.DataAccess;
-    using ISO3166;
-    using MIVORIO.Properties;
 
 	/// <summary>
 	/// XPO persistent class for one wage type. It derives from XPLiteObject, so it has no automatic

@@ -8,8 +8,6 @@ using Commons;
 using Commons.API.i18n;
 using DevExpress.Xpo;
 using PayrollAdminBIZ;
-using Page = TOPAL.API.Localisation.Page;
-using Word = TOPAL.API.Localisation.Word;
 
 namespace MIVORIO.BIZ {
     public class sal_lohnartenklassen : XPLiteObject, I18nBezeichnungLowerCase {

@@ -3,7 +3,6 @@ using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using System.ComponentModel;
 using Commons;
-using Payroll.DataAccess;
 
 namespace MIVORIO.BIZ
 {

@@ -1,9 +1,6 @@
 using System;
 using DevExpress.Xpo;
-using LogHelper;
 using MIVORIO.BIZ;
-using Payroll.DataAccess;
-using PayrollAdminBiz.Localization;
 using Commons;
 namespace MIVORIO.BIZ
 {

@@ -15,7 +15,7 @@ namespace MIVORIO.BIZ {
         /// Starts at Commons.Unassigned.Int so a new object can be told apart from one whose key
         /// was set. Key(false) means XPO never generates it.
         /// </summary>
-        private int fkey_qstkanton = (int) Commons.Unassigned.Int;
+        private int fkey_qstkanton = (int) Unassigned.Int;
         [Key(false)]
         public int key_qstkanton 
         {

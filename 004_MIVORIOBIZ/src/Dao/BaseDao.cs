@@ -10,6 +10,7 @@ using System.Linq.Expressions;
 using Commons.API.DAL;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
 
 namespace MIVORIO.BIZ.Dao
 {

@@ -6,7 +6,6 @@ namespace MIVORIO.BIZ.Dao
     using DevExpress.Data.Filtering;
     using Payroll.Model.Impl;
     using Mdo;
-    using MIVORIO.BIZ.Domain.Serializer;
     using Commons.Exceptions;
     using System;
 

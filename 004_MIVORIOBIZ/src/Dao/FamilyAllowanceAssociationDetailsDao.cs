@@ -7,6 +7,7 @@ using Payroll.Model.Impl;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Mdo;
 using StructureMap;
+using MIVORIO.BIZ.Service;
 
 namespace MIVORIO.BIZ.Dao
 {

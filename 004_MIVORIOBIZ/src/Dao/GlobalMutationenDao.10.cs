@@ -3,7 +3,6 @@ using Commons;
 using DevExpress.Xpo;
 using NLog;
 using Payroll.DataAccess.Extensions;
-using MIVORIO.BIZ.DynProzess;
 using MIVORIO.BIZ.Properties;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Commons;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using Payroll.DataAccess;
 using Payroll.Model;
 using MIVORIO.BIZ.Model;
 using StructureMap;

@@ -3,7 +3,6 @@ using Commons.Exceptions;
 using DevExpress.Xpo;
 using MunicipalityService;
 using Payroll.Model;
-using Payroll.Model.Dao;
 using StructureMap;
 using System;
 using System.ComponentModel.Design;

@@ -6,7 +6,6 @@ using StructureMap;
 using DevExpress.Xpo;
 using NLog;
 using MIVORIO.BIZ.Model;
-using MIVORIO.BIZ.QueryBase;
 
 namespace MIVORIO.BIZ.Dao
 {

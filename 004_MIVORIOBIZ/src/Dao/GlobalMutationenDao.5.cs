@@ -1,9 +1,6 @@
 using Commons;
 using NLog;
 using Payroll.Model;
-using Payroll.Model.Info;
-using Ramp.Lohnausweis.BIZ;
-using MIVORIO.Types.DtoLohnausweis;
 using StructureMap;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using Commons;
 using DevExpress.Xpo;
-using Payroll.DataAccess.Dao.CustomerFeatures;
 using Payroll.DataAccess.Extensions;
 using Payroll.Model;
 using StructureMap;

@@ -1,7 +1,6 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Payroll.DataAccess.Extensions;
-using Payroll.Model.PayrollService;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

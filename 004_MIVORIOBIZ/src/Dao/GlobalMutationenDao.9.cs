@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using StructureMap;
 using NLog;
 using System.Linq;
-using Payroll.Model.Enums;
 using DevExpress.Data.Filtering;
-using MIVORIO.BIZ.Messages;
 using System;
 using Payroll.DataAccess.Extensions;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using Payroll.DataAccess.Extensions;
-using PayrollAdminBIZ.Models.Global;
 
 namespace MIVORIO.BIZ.Dao
 {

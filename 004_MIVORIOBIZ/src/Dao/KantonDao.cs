@@ -12,7 +12,6 @@ using Commons;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using NLog;
-using MIVORIO.DAL.DataModel;
 using StructureMap;
 
 namespace MIVORIO.BIZ.Dao {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using MIVORIO.Entities;
 using Commons;
 using StructureMap;
 

@@ -20,7 +20,7 @@ namespace MIVORIO.BIZ.Dao
     /// one run through fk_lohnlauf.
     /// </summary>
     [Singleton]
-    public class MitarbQstCodeHistDao : BaseModelDao<Mdo.sal_mitarbQstCodeHist, MitQstCodeHistoryModel, int>, IDaoHistory
+    public class MitarbQstCodeHistDao : BaseModelDao<sal_mitarbQstCodeHist, MitQstCodeHistoryModel, int>, IDaoHistory
     {
         #region Salary Cycle
 
@@ -30,8 +30,8 @@ namespace MIVORIO.BIZ.Dao
         /// </summary>
         public void DeleteHistory(Session session, List<int> salaryCycleIds)
         {
-            XPCollection<Mdo.sal_mitarbQstCodeHist> historyColl =
-                new XPCollection<Mdo.sal_mitarbQstCodeHist>(session);
+            XPCollection<sal_mitarbQstCodeHist> historyColl =
+                new XPCollection<sal_mitarbQstCodeHist>(session);
             historyColl.Criteria = new InOperator("fk_lohnlauf.key_Lohnlauf", salaryCycleIds);
             var dbData = historyColl.ToList();
             session.Delete(dbData);
@@ -75,10 +75,10 @@ namespace MIVORIO.BIZ.Dao
         public void AddHistory(Session session, int salaryCyleId)
         { 
             var missingEmployees = GetMissingHistory(session, salaryCyleId);
-            List<Mdo.sal_mitarbQstCodeHist> mdoList = new List<Mdo.sal_mitarbQstCodeHist>(missingEmployees.Count);
+            List<sal_mitarbQstCodeHist> mdoList = new List<sal_mitarbQstCodeHist>(missingEmployees.Count);
             foreach (var emplId in missingEmployees)
             {
-                Mdo.sal_mitarbQstCodeHist qsthist = CopyFromLatest(session, emplId, salaryCyleId);
+                sal_mitarbQstCodeHist qsthist = CopyFromLatest(session, emplId, salaryCyleId);
                 mdoList.Add(qsthist);
             }
 
@@ -97,7 +97,7 @@ namespace MIVORIO.BIZ.Dao
         /// Lookups that can be null (tax place, branch) map to null keys. The run and employee
         /// references are dereferenced directly and must be set.
         /// </summary>
-        public override void MdoToModel(Mdo.sal_mitarbQstCodeHist mdo, MitQstCodeHistoryModel model)
+        public override void MdoToModel(sal_mitarbQstCodeHist mdo, MitQstCodeHistoryModel model)
         {
             Guard.ArgumentNotNull(model, nameof(model));
             Guard.ArgumentNotNull(mdo, nameof(mdo));
@@ -119,7 +119,7 @@ namespace MIVORIO.BIZ.Dao
             model.CrossborderValidAsOf = mdo.CrossborderValidAsOf;
         }
 
-        public override void ModelToMdo(Session session, MitQstCodeHistoryModel model, Mdo.sal_mitarbQstCodeHist mdo)
+        public override void ModelToMdo(Session session, MitQstCodeHistoryModel model, sal_mitarbQstCodeHist mdo)
         {
             Guard.ArgumentNotNull(model, nameof(model));
             Guard.ArgumentNotNull(mdo, nameof(mdo));
@@ -130,8 +130,8 @@ namespace MIVORIO.BIZ.Dao
             mdo.CHTage = model.CHTage;
             // References are resolved inside the given session so the mdo never holds objects from
             // another session.
-            mdo.fk_lohnlauf = session.GetObjectByKey<Mdo.sal_firmaLohnlaeufe>(model.Fklohnlauf);
-            mdo.FK_Mitarbeiter = session.GetObjectByKey<Mdo.sal_mitarbeiter>(model.FkMitarbeiter);
+            mdo.fk_lohnlauf = session.GetObjectByKey<sal_firmaLohnlaeufe>(model.Fklohnlauf);
+            mdo.FK_Mitarbeiter = session.GetObjectByKey<sal_mitarbeiter>(model.FkMitarbeiter);
             mdo.fk_qstort = session.GetObjectByKey<Mdo.sal_ortschaften>(model.FkQstort);
             mdo.QstCode = model.QstCode;
             mdo.Kinder = model.Kinder;
@@ -161,16 +161,16 @@ namespace MIVORIO.BIZ.Dao
             // Nothing is committed until Save, and the session is disposed at the end.
             using (var unitOfWork = new Session())
             {
-                var targetCollection = new XPCollection<Mdo.sal_mitarbQstCodeHist>(unitOfWork);
+                var targetCollection = new XPCollection<sal_mitarbQstCodeHist>(unitOfWork);
                 targetCollection.Criteria = CriteriaOperator.Parse(string.Format("fk_lohnlauf.key_Lohnlauf == {0}", toLL));
                 // After the target rows are deleted, the delete is still pending until the Save
                 // call below.
                 unitOfWork.Delete(targetCollection);
 
-                var sourceCollection = new XPCollection<Mdo.sal_mitarbQstCodeHist>(unitOfWork);
+                var sourceCollection = new XPCollection<sal_mitarbQstCodeHist>(unitOfWork);
                 sourceCollection.Criteria = CriteriaOperator.Parse(string.Format("fk_lohnlauf.key_Lohnlauf == {0}", fromLL));
-                var targetList = new List<Mdo.sal_mitarbQstCodeHist>(sourceCollection.Count);
-                var targetLl = unitOfWork.GetObjectByKey<Mdo.sal_firmaLohnlaeufe>(toLL);
+                var targetList = new List<sal_mitarbQstCodeHist>(sourceCollection.Count);
+                var targetLl = unitOfWork.GetObjectByKey<sal_firmaLohnlaeufe>(toLL);
                 foreach (var source in sourceCollection)
                 {
                     // Clearing Id and moving the row to the target run changes the loaded source
@@ -210,7 +210,7 @@ namespace MIVORIO.BIZ.Dao
         {
             using (var unitOfWork = new Session())
             {
-                var salaryCycleQstHistories = new XPCollection<Mdo.sal_mitarbQstCodeHist>(unitOfWork);
+                var salaryCycleQstHistories = new XPCollection<sal_mitarbQstCodeHist>(unitOfWork);
                 salaryCycleQstHistories.Criteria = CriteriaOperator.Parse(String.Format(
                     " fk_lohnlauf.key_Lohnlauf == {0} && FK_Mitarbeiter.key_mitarbeiter == {1}", lohnlaufKey, persKey));
                 return salaryCycleQstHistories.FirstOrDefault() != null;
@@ -221,9 +221,9 @@ namespace MIVORIO.BIZ.Dao
         /// Never returns null. If no row exists for this run, the result is an unsaved copy of the
         /// latest values.
         /// </summary>
-        public Mdo.sal_mitarbQstCodeHist Get(Session session, int persKey, int lohnlaufKey)
+        public sal_mitarbQstCodeHist Get(Session session, int persKey, int lohnlaufKey)
         {
-            var salaryCycleQstHistories = new XPCollection<Mdo.sal_mitarbQstCodeHist>(session);
+            var salaryCycleQstHistories = new XPCollection<sal_mitarbQstCodeHist>(session);
             salaryCycleQstHistories.Criteria = CriteriaOperator.Parse(String.Format(
                 " fk_lohnlauf.key_Lohnlauf == {0} && FK_Mitarbeiter.key_mitarbeiter == {1}", lohnlaufKey, persKey));
             return salaryCycleQstHistories.FirstOrDefault() ?? CopyFromLatest(session, persKey, lohnlaufKey);
@@ -233,9 +233,9 @@ namespace MIVORIO.BIZ.Dao
         /// Only runs of lohnlauftyp 0 dated strictly before ll count, and the newest one wins. The
         /// result is null if there is none.
         /// </summary>
-        public Mdo.sal_mitarbQstCodeHist GetLastKnown(Session session, int emplId, Mdo.sal_firmaLohnlaeufe ll)
+        public sal_mitarbQstCodeHist GetLastKnown(Session session, int emplId, sal_firmaLohnlaeufe ll)
         {
-            var histories = new XPCollection<Mdo.sal_mitarbQstCodeHist>(session);
+            var histories = new XPCollection<sal_mitarbQstCodeHist>(session);
             histories.Criteria = CriteriaOperator.And(CriteriaOperator.Parse(
                                                           string.Format("FK_Mitarbeiter.key_mitarbeiter == {0}", emplId)),
                                                       new BinaryOperator("fk_lohnlauf.abrechnungsdatum",
@@ -252,17 +252,17 @@ namespace MIVORIO.BIZ.Dao
         /// Builds a new, unsaved row for the given run. IsNew marks an employee who has no earlier
         /// row at all.
         /// </summary>
-        private Mdo.sal_mitarbQstCodeHist CopyFromLatest(Session session, int emplId, int lohnlaufKey)
+        private sal_mitarbQstCodeHist CopyFromLatest(Session session, int emplId, int lohnlaufKey)
         {
-            var histories = new XPCollection<Mdo.sal_mitarbQstCodeHist>(session);
+            var histories = new XPCollection<sal_mitarbQstCodeHist>(session);
             histories.Criteria = CriteriaOperator.Parse(String.Format("FK_Mitarbeiter.key_mitarbeiter == {0}", emplId));
             histories.Sorting.Add(new SortProperty("fk_lohnlauf.abrechnungsdatum",
                                                    DevExpress.Xpo.DB.SortingDirection.Descending));
             var last = histories.ToList().FirstOrDefault();
-            var ast = new Mdo.sal_mitarbQstCodeHist(session)
+            var ast = new sal_mitarbQstCodeHist(session)
                       {
-                          FK_Mitarbeiter = session.GetObjectByKey<Mdo.sal_mitarbeiter>(emplId),
-                          fk_lohnlauf = session.GetObjectByKey<Mdo.sal_firmaLohnlaeufe>(lohnlaufKey),
+                          FK_Mitarbeiter = session.GetObjectByKey<sal_mitarbeiter>(emplId),
+                          fk_lohnlauf = session.GetObjectByKey<sal_firmaLohnlaeufe>(lohnlaufKey),
                           IsNew = last == null,
                       };
             if (last != null)
@@ -293,9 +293,9 @@ namespace MIVORIO.BIZ.Dao
         /// Matches on the settlement month and year only. If several runs fall in that month, the
         /// row from the latest one is returned.
         /// </summary>
-        public Mdo.sal_mitarbQstCodeHist ByPersonAndDate(int persKey, DateTime date)
+        public sal_mitarbQstCodeHist ByPersonAndDate(int persKey, DateTime date)
         {
-            var histories = new XPCollection<Mdo.sal_mitarbQstCodeHist>(DevExpress.Xpo.XpoDefault.Session);
+            var histories = new XPCollection<sal_mitarbQstCodeHist>(DevExpress.Xpo.XpoDefault.Session);
             histories.Criteria =
                 CriteriaOperator.Parse(String.Format("GetYear(fk_lohnlauf.abrechnungsdatum) == {0} && ", date.Year) +
                                        String.Format("GetMonth(fk_lohnlauf.abrechnungsdatum) == {0} && ", date.Month) +
@@ -306,9 +306,9 @@ namespace MIVORIO.BIZ.Dao
             return histories.FirstOrDefault();
         }
 
-        public List<Mdo.sal_mitarbQstCodeHist> ByEmployee(int persKey, int maxSize)
+        public List<sal_mitarbQstCodeHist> ByEmployee(int persKey, int maxSize)
         {
-            var histories = new XPCollection<Mdo.sal_mitarbQstCodeHist>(DevExpress.Xpo.XpoDefault.Session);
+            var histories = new XPCollection<sal_mitarbQstCodeHist>(DevExpress.Xpo.XpoDefault.Session);
             histories.Criteria = CriteriaOperator.Parse(String.Format("FK_Mitarbeiter.key_mitarbeiter == {0}",
                                                                       persKey));
             histories.Sorting = new SortingCollection(new SortProperty("fk_lohnlauf.abrechnungsdatum",
@@ -317,30 +317,30 @@ namespace MIVORIO.BIZ.Dao
             return histories.Take(maxSize).ToList();
         }
 
-        public Mdo.sal_mitarbQstCodeHist ByLL(int persKey, int lohnlaufKey, Session session)
+        public sal_mitarbQstCodeHist ByLL(int persKey, int lohnlaufKey, Session session)
         {
-            var histories = new XPCollection<Mdo.sal_mitarbQstCodeHist>(session);
+            var histories = new XPCollection<sal_mitarbQstCodeHist>(session);
             histories.Criteria = CriteriaOperator.Parse(String.Format(
                 " fk_lohnlauf.key_Lohnlauf == {0} && FK_Mitarbeiter.key_mitarbeiter == {1}", lohnlaufKey, persKey));
             return histories.FirstOrDefault();
         }
 
-        public List<Mdo.sal_mitarbQstCodeHist> ByLLs(Session session, List<int> lohnlaufKeys)
+        public List<sal_mitarbQstCodeHist> ByLLs(Session session, List<int> lohnlaufKeys)
         {
-            var histories = new XPCollection<Mdo.sal_mitarbQstCodeHist>(session);
+            var histories = new XPCollection<sal_mitarbQstCodeHist>(session);
             histories.Criteria = new InOperator("fk_lohnlauf.key_Lohnlauf", lohnlaufKeys);
             return histories.ToList();
         }
 
-        public Mdo.sal_mitarbQstCodeHist GetCurrentOrLastKnown(int persKey)
+        public sal_mitarbQstCodeHist GetCurrentOrLastKnown(int persKey)
         {
             // Data is sorted ascending by settlement date, so LastOrDefault gives the latest row.
             return Current(persKey) ?? Data(persKey).LastOrDefault();
         }
 
-        public static Mdo.sal_mitarbQstCodeHist Current(int persKey)
+        public static sal_mitarbQstCodeHist Current(int persKey)
         {
-            var qstHost = new XPCollection<Mdo.sal_mitarbQstCodeHist>(XpoDefault.Session);
+            var qstHost = new XPCollection<sal_mitarbQstCodeHist>(XpoDefault.Session);
             qstHost.Criteria =
                 CriteriaOperator.Parse(String.Format("FK_Mitarbeiter.key_mitarbeiter == {0} && fk_lohnlauf.key_Lohnlauf == {1}",
                                                      persKey, Lohnlauf.AktuellerKey));
@@ -351,12 +351,12 @@ namespace MIVORIO.BIZ.Dao
         /// DeleteObjectOnRemove means that removing an item from the returned collection deletes
         /// the row.
         /// </summary>
-        public static XPCollection<Mdo.sal_mitarbQstCodeHist> Data(int persKey, Session session = null)
+        public static XPCollection<sal_mitarbQstCodeHist> Data(int persKey, Session session = null)
         {
             if (session == null)
                 session = XpoDefault.Session;
 
-            var host = new XPCollection<Mdo.sal_mitarbQstCodeHist>(session);
+            var host = new XPCollection<sal_mitarbQstCodeHist>(session);
             host.Criteria = CriteriaOperator.Parse(String.Format(
                 "FK_Mitarbeiter.key_mitarbeiter == {0}", persKey));
             host.Sorting.Add(new SortProperty("fk_lohnlauf.abrechnungsdatum",
@@ -369,11 +369,11 @@ namespace MIVORIO.BIZ.Dao
         /// <summary>
         /// When no session is passed, a new session is created for this query, not the default one.
         /// </summary>
-        public static XPCollection<Mdo.sal_mitarbQstCodeHist> Data(int persKey, int jahr, Session session = null)
+        public static XPCollection<sal_mitarbQstCodeHist> Data(int persKey, int jahr, Session session = null)
         {
             if (session == null)
                 session = new Session();
-            var host = new XPCollection<Mdo.sal_mitarbQstCodeHist>(session);
+            var host = new XPCollection<sal_mitarbQstCodeHist>(session);
             host.Criteria =
                 CriteriaOperator.Parse(String.Format("GetYear(fk_lohnlauf.abrechnungsdatum) == {0} && ", jahr) +
                                        String.Format("FK_Mitarbeiter.key_mitarbeiter == {0}",
@@ -390,7 +390,7 @@ namespace MIVORIO.BIZ.Dao
             if (session == null)
                 session = DevExpress.Xpo.XpoDefault.Session;
             
-            var data = new XPCollection<Mdo.sal_mitarbQstCodeHist>(session)
+            var data = new XPCollection<sal_mitarbQstCodeHist>(session)
             {
                 Criteria = new BinaryOperator("FK_Mitarbeiter.key_mitarbeiter", mitarbeiterKey)
             };

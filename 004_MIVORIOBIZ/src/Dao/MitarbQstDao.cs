@@ -1,7 +1,6 @@
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Data.Filtering;
-using Payroll.Xpo;
 using Payroll.DataAccess.Extensions;
 #region
 
@@ -19,29 +18,29 @@ namespace MIVORIO.BIZ.Dao
     /// Withholding-tax records (sal_mitarbQstELM) for each employee.
     /// </summary>
     [Singleton]
-    public class MitarbQstDao : BaseDao<Mdo.sal_mitarbQstELM, int>
+    public class MitarbQstDao : BaseDao<sal_mitarbQstELM, int>
     {
         public override int GetNextKey(object arg = null)
         {
             // The next key is the current maximum plus one. This is not atomic, so concurrent
             // inserts can get the same key.
-            return (new XPQuery<Mdo.sal_mitarbQstELM>(XpoDefault.Session).Max(kt => kt.Key_mitarbQst)) + 1;
+            return (new XPQuery<sal_mitarbQstELM>(XpoDefault.Session).Max(kt => kt.Key_mitarbQst)) + 1;
         }
 
-        public static XPCollection<Mdo.sal_mitarbQstELM> Data(int persKey, Session session = null)
+        public static XPCollection<sal_mitarbQstELM> Data(int persKey, Session session = null)
         {
             if (session == null)
                 session = XpoDefault.Session;
-            var kris = new XPCollection<Mdo.sal_mitarbQstELM>(session);
+            var kris = new XPCollection<sal_mitarbQstELM>(session);
             kris.Criteria = new BinaryOperator("FK_Mitarbeiter", persKey);
             // Removing an item from the collection deletes the record.
             kris.DeleteObjectOnRemove = true;
             return kris;
         }
 
-        public static XPCollection<Mdo.sal_mitarbQstELM> Data(Mdo.sal_mitarbeiter pers, Session session = null)
+        public static XPCollection<sal_mitarbQstELM> Data(sal_mitarbeiter pers, Session session = null)
         {
-            var kris = new XPCollection<Mdo.sal_mitarbQstELM>(session ?? XpoDefault.Session);
+            var kris = new XPCollection<sal_mitarbQstELM>(session ?? XpoDefault.Session);
             kris.Criteria = new BinaryOperator("FK_Mitarbeiter", pers);
             kris.DeleteObjectOnRemove = true;
             return kris;
@@ -49,7 +48,7 @@ namespace MIVORIO.BIZ.Dao
 
         public static void Delete(int key)
         {
-            var qst = (Mdo.sal_mitarbQstELM)XpoDefault.Session.GetObjectByKey(typeof(Mdo.sal_mitarbQstELM), key);
+            var qst = (sal_mitarbQstELM)XpoDefault.Session.GetObjectByKey(typeof(sal_mitarbQstELM), key);
             qst?.Delete();
         }
 
@@ -66,7 +65,7 @@ namespace MIVORIO.BIZ.Dao
         /// </summary>
         public static void SetzeAlleaufUebermittelt(int LLKey)
         {
-            var data = new XPCollection<Mdo.sal_mitarbQstELM>(XpoDefault.Session);
+            var data = new XPCollection<sal_mitarbQstELM>(XpoDefault.Session);
             data.Criteria = CriteriaOperator.Parse(String.Format("fk_lohnlauf.key_Lohnlauf == {0}", LLKey));
             foreach (var kt in data)
             {

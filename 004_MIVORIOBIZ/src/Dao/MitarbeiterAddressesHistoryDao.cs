@@ -9,8 +9,8 @@ using DevExpress.Xpo;
 using Payroll.DataAccess.Extensions;
 using MIVORIO.BIZ.Model;
 using StructureMap;
-using sal_mitarbeiteradressen = Payroll.Model.sal_mitarbeiteradressen;
-using sal_ortschaften = Payroll.Model.sal_ortschaften;
+using sal_mitarbeiteradressen = MIVORIO.BIZ.sal_mitarbeiteradressen;
+using sal_ortschaften = MIVORIO.BIZ.sal_ortschaften;
 
 namespace MIVORIO.BIZ.Dao;
 
@@ -111,13 +111,13 @@ public class MitarbeiterAddressesHistoryDao : BaseDao<Mdo.sal_mitarbeiteradresse
             var objects = res.ResultSet[1].Rows.Where(row => row.Values.IsNotNullOrEmpty()).Select(
                 row => new MitarbeiteradressenKey
                 {
-                    fk_mitarbeiter = session.GetObjectByKey<Payroll.Model.sal_mitarbeiter>((int)row.Values[columnNames["fk_mitarbeiter"]]),
+                    fk_mitarbeiter = session.GetObjectByKey<sal_mitarbeiter>((int)row.Values[columnNames["fk_mitarbeiter"]]),
                     adressnr = (int)row.Values[columnNames["adressnr"]]
                 }).ToList();
 
             // The employee in each key is loaded as an object because the composite key holds a
             // reference, not a raw id.
-            return session.GetObjectsByKey(session.GetClassInfo<Payroll.Model.sal_mitarbeiteradressen>(), objects, true).Cast<Payroll.Model.sal_mitarbeiteradressen>()
+            return session.GetObjectsByKey(session.GetClassInfo<sal_mitarbeiteradressen>(), objects, true).Cast<sal_mitarbeiteradressen>()
                           .ToList();
         }
     }
@@ -177,7 +177,7 @@ public class MitarbeiterAddressesHistoryDao : BaseDao<Mdo.sal_mitarbeiteradresse
             var originalSalaryEntry = session.GetObjectByKey<sal_mitarbeiteradressen>(new MitarbeiteradressenKey
             {
                 adressnr = historyEntry.Adressnr,
-                fk_mitarbeiter = session.GetObjectByKey<Payroll.Model.sal_mitarbeiter>(historyEntry.FkMitarbeiter)
+                fk_mitarbeiter = session.GetObjectByKey<sal_mitarbeiter>(historyEntry.FkMitarbeiter)
             });
             if (originalSalaryEntry != null)
             {

@@ -5,7 +5,6 @@ using Commons.Exceptions;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using NLog;
-using Payroll.Model.PersonalInformation;
 using StructureMap;
 
 namespace MIVORIO.BIZ.Dao

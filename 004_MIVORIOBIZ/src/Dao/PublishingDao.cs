@@ -7,7 +7,6 @@ using Commons.Service;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.Xpo;
-using Payroll.DataAccess.Reports.Service;
 using Payroll.Model.API;
 using Payroll.Model.Impl;
 using MIVORIO.BIZ.Connection;

@@ -6,14 +6,12 @@ using Commons.Service;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.Xpo;
-using Payroll.DataAccess.Dao;
 using Payroll.Model.API;
 using Payroll.Model.Impl;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Mdo;
 using StructureMap;
 using PublishingData = Payroll.Model.Impl.PublishingData;
-using Payroll.DataAccess.Reports.Service;
 
 namespace MIVORIO.BIZ.Dao
 {

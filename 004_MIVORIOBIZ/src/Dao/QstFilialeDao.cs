@@ -14,6 +14,7 @@ using Payroll.Model.API;
 using Payroll.Model.Impl;
 using MIVORIO.BIZ.Mdo;
 using StructureMap;
+using MIVORIO.BIZ.Service;
 
 namespace MIVORIO.BIZ.Dao;
 

@@ -9,12 +9,13 @@ using NLog;
 using Payroll.Model;
 using MIVORIO.BIZ.Mdo;
 using StructureMap;
+using MIVORIO.BIZ.Model;
 
 
 namespace MIVORIO.BIZ.Dao
 {
 	[Singleton]
-	public class ResLohncodeDynBezDao : BaseModelDao<MIVORIO.BIZ.Mdo.sal_resLcDynBez, Payroll.Model.ResLohncodeDynBezeichnung, int>
+	public class ResLohncodeDynBezDao : BaseModelDao<MIVORIO.BIZ.Mdo.sal_resLcDynBez, ResLohncodeDynBezeichnung, int>
 	{
 		// ReSharper disable once InconsistentNaming
 		private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();

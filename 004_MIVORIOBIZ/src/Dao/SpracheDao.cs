@@ -8,6 +8,7 @@ using Payroll.Model;
 using MIVORIO.BIZ.Connection;
 using StructureMap;
 using Commons;
+using MIVORIO.BIZ.Model;
 
 namespace MIVORIO.BIZ.Dao
 {

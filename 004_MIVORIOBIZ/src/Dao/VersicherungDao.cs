@@ -11,6 +11,7 @@ using NLog;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Model;
 using StructureMap;
+using MIVORIO.BIZ.Service;
 using Utils = Commons.Utils;
 using Guard = DevExpress.Utils.Guard;
 

@@ -1,7 +1,6 @@
 using System;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using Payroll.Contract.BO;
 using MIVORIO.BIZ.Dao;
 using Commons.API.DAL;
 

@@ -1,7 +1,6 @@
 using System;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using Payroll.Contract.BO;
 using Commons.API.DAL;
 using MIVORIO.BIZ.Dao;
 

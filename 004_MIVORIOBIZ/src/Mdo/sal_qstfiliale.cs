@@ -1,5 +1,6 @@
 using DevExpress.Xpo;
 using System;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Mdo
 {

@@ -1,4 +1,5 @@
 using DevExpress.Xpo;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Mdo
 {

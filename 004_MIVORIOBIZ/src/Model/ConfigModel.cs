@@ -2,6 +2,7 @@ using System;
 using Commons;
 using Payroll.Model;
 using MIVORIO.BIZ.Model;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model
 {

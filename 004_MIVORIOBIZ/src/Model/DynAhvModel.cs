@@ -5,7 +5,6 @@
  * or from an IDynAhv source, whose values are copied unchanged.
  */
 using Commons;
-using PayrollAdminBIZ.API.Model;
 
 namespace MIVORIO.BIZ.Model {
   public class DynAhvModel {

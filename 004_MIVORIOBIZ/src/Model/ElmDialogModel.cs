@@ -4,6 +4,7 @@
  */
 using Commons;
 using Payroll.Model;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model
 {

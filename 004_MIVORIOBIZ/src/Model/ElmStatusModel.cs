@@ -5,6 +5,7 @@ using Payroll.Model;
 using Commons;
 using Commons.API;
 using MIVORIO.BIZ.Model.API;
+using MIVORIO.BIZ.Dao;
 using Type = System.Type;
 
 namespace MIVORIO.BIZ.Model

@@ -5,6 +5,7 @@
  */
 using System;
 using Payroll.Model;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model
 {

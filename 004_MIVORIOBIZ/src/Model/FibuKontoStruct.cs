@@ -7,6 +7,7 @@
 using Commons;
 using Commons.API.i18n;
 using Payroll.Model;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model {
   public class FibuKontoStruct : I18nBezeichnung, IModel<int> {

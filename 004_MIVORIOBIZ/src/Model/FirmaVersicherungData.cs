@@ -3,6 +3,7 @@ using Commons;
 using Commons.API;
 using Commons.API.i18n;
 using Payroll.Model;
+using MIVORIO.BIZ.Dao;
 using Type = System.Type;
 
 namespace MIVORIO.BIZ.Model

@@ -10,7 +10,7 @@ namespace MIVORIO.BIZ.Model
     {
         public IndividualBaseSalaryItem() {}
         
-        public IndividualBaseSalaryItem(Mdo.sal_lohnartenIndividuelleBasen source)
+        public IndividualBaseSalaryItem(sal_lohnartenIndividuelleBasen source)
         {
             // Only the two key parts of the composite record key are copied.
             LohnartBasisKey = source.key.fk_basis;

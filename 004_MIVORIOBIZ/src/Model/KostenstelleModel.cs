@@ -8,6 +8,7 @@ using System;
 using Commons;
 using Commons.API.i18n;
 using Payroll.Model;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model
 {

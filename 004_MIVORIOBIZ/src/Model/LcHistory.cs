@@ -10,7 +10,7 @@ namespace MIVORIO.BIZ.Model
     {
         public LcHistory() {}
 
-        public LcHistory(Mdo.sal_lohncodeHist source)
+        public LcHistory(sal_lohncodeHist source)
         {
             Id = source.Id;
             // Reads the employee key through the linked record, so a source without a linked

@@ -3,7 +3,6 @@ namespace MIVORIO.BIZ.Model;
 using System;
 using Commons;
 using Commons.API.i18n;
-using MIVORIO.DataAccess.Classes;
 
 /// <summary>
 /// Wage type model: a wage type's postings, insurance and tax duties, rounding, posting conditions

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using Commons;
 using Payroll.Model;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model
 {

@@ -1,7 +1,7 @@
 using System;
 using Commons;
 using Payroll.Model;
-using MIVORIO.Configuration.Payroll;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model
 {

@@ -1,7 +1,7 @@
 using Commons;
 using Payroll.Model;
-using MIVORIO.I18N;
 using System;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model
 {

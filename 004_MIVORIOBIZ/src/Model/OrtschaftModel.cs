@@ -1,5 +1,4 @@
 using Commons;
-using MIVORIO.DataAccess.Classes;
 
 namespace MIVORIO.BIZ.Model
 {

@@ -138,7 +138,7 @@ namespace MIVORIO.BIZ.Model
     /// history row missing its payroll run or company throws here. The optional references use ?.
     /// and map to a null key instead.
     /// </summary>
-    public PersStructHistory (MIVORIO.BIZ.Mdo.sal_mitarbeiter_h source)
+    public PersStructHistory (sal_mitarbeiter_h source)
     {
       Key_MitarbeiterHistory = source.key_mitarbeiter_h;
       FK_Lohnlauf = source.fk_lohnlauf.key_Lohnlauf;

@@ -2,6 +2,7 @@ using Commons;
 using Commons.API.i18n;
 using Payroll.Model;
 using System;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model
 {

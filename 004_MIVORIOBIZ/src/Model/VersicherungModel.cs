@@ -84,7 +84,7 @@ namespace MIVORIO.BIZ.Model
         /// Konstruktor
         /// </summary>
         /// <param name="source">DataSource</param>
-        public VersicherungModel(Mdo.sal_versicherungen source)
+        public VersicherungModel(sal_versicherungen source)
         {
             // Builds the model from the database row, trimming every text field.
             key_versicherung = source.key_versicherung;

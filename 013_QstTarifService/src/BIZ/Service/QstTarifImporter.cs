@@ -1,5 +1,6 @@
 using ADM.DAL.Mdo;
 using Commons;
+using Commons.API.DAL;
 using DevExpress.Xpo;
 using NLog;
 using QstTarifService.API.Model;
