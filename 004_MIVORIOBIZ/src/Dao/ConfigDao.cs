@@ -147,7 +147,7 @@ namespace MIVORIO.BIZ.Dao
                 // refused.
                 if (existing.sal_config_id != model.Id)
                 {
-                    throw new Commons.Exceptions.DuplicateKeyException(existing.sal_config_id, model.Id, model.Key);
+                    throw new MIVORIO.BIZ.Exceptions.DuplicateKeyException(existing.sal_config_id, model.Id, model.Key);
                 }
             }
         }

@@ -282,10 +282,10 @@ sal_xxmitarbeiterstelle.stelle_aktiv = 1
             // Any Language value not listed falls back to the German text.
             return language switch
             {
-                Language.de_CH => de?.SecureTrim(),
-                Language.fr_CH => fr?.SecureTrim(),
-                Language.it_CH => it?.SecureTrim(),
-                Language.en => en?.SecureTrim(),
+                Language.DE => de?.SecureTrim(),
+                Language.FR => fr?.SecureTrim(),
+                Language.IT => it?.SecureTrim(),
+                Language.EN => en?.SecureTrim(),
                 _ => de?.SecureTrim(),
             };
         }

@@ -25,6 +25,16 @@ namespace MIVORIO.BIZ.Model
             Kürzel = Helper.SecureTrim(source.kuerzel);
         }
 
+        public SpracheModel(int id, string bezeichnung0, string bezeichnung1, string bezeichnung2, string bezeichnung3, string kuerzel)
+        {
+            Id = id;
+            Bezeichnung0 = Helper.SecureTrim(bezeichnung0);
+            Bezeichnung1 = Helper.SecureTrim(bezeichnung1);
+            Bezeichnung2 = Helper.SecureTrim(bezeichnung2);
+            Bezeichnung3 = Helper.SecureTrim(bezeichnung3);
+            Kürzel = Helper.SecureTrim(kuerzel);
+        }
+
         /// <summary>
         /// Id is get-only and can only be set in the constructor. The parameterless constructor
         /// leaves it at 0.
