@@ -21,6 +21,12 @@ namespace DevExpress.Xpo.DB
         AutoCreateOption AutoCreateOption { get; }
     }
 
+    /// <summary>Values bound in order as @p0, @p1, … of a raw query.</summary>
+    public class QueryParameterCollection : List<DevExpress.Data.Filtering.OperandValue>
+    {
+        public QueryParameterCollection(params DevExpress.Data.Filtering.OperandValue[] parameters) : base(parameters) { }
+    }
+
     public class SelectStatementResultRow
     {
         public SelectStatementResultRow(object[] values) { Values = values; }

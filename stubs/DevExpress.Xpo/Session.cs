@@ -403,6 +403,20 @@ namespace DevExpress.Xpo
         /// <summary>Runs a command in the session's transaction, or on a connection of its own.</summary>
         internal void Run(Action<MySqlCommand> action)
         {
+            MySqlCommand current = null;
+            try
+            {
+                RunCommand(command => action(current = command));
+            }
+            catch (MySqlException e)
+            {
+                throw new DB.Exceptions.SqlExecutionErrorException(current?.CommandText,
+                    string.Join(", ", current?.Parameters.Cast<MySqlParameter>().Select(p => p.ParameterName + "=" + p.Value) ?? new string[0]), e);
+            }
+        }
+
+        void RunCommand(Action<MySqlCommand> action)
+        {
             if (_transaction != null)
             {
                 using (var command = _transactionConnection.CreateCommand())
@@ -421,6 +435,9 @@ namespace DevExpress.Xpo
 
         public SelectedData ExecuteQuery(string sql, string[] parameterNames, object[] parameterValues) =>
             Select(sql, parameterNames, parameterValues, false);
+
+        public SelectedData ExecuteQuery(string sql, QueryParameterCollection parameters) =>
+            Select(sql, parameters.Select((p, i) => "@p" + i).ToArray(), parameters.Select(p => p.Value).ToArray(), false);
 
         public SelectedData ExecuteQueryWithMetadata(string sql) => Select(sql, null, null, true);
 

@@ -1,0 +1,18 @@
+// Stand-in for XPO's data store exceptions (DevExpress.Xpo.DB.Exceptions): a failing statement is reported with its SQL.
+using System;
+
+namespace DevExpress.Xpo.DB.Exceptions
+{
+    public class SqlExecutionErrorException : Exception
+    {
+        public SqlExecutionErrorException(string sql, string parameters, Exception innerException)
+            : base($"Executing SQL '{sql}' with parameters '{parameters}' failed: {innerException.Message}", innerException)
+        {
+            Sql = sql;
+            Parameters = parameters;
+        }
+
+        public string Sql { get; }
+        public string Parameters { get; }
+    }
+}
