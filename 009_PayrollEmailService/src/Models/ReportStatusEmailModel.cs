@@ -1,7 +1,7 @@
 namespace Payroll.EmailService.Models
 {
     /// <summary>
-    /// Model type of the report status mail definition; its template reads what it needs from the instance.
+    /// Model of the report status mail (MailRepository.MAIL_REPORTSTATUS).
     /// </summary>
     public class ReportStatusEmailModel
     {
