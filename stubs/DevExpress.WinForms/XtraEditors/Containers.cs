@@ -73,6 +73,8 @@ namespace DevExpress.XtraEditors
 
         public LabelControl()
         {
+            // A label may be tinted with a half-transparent colour.
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             Controls.Add(_label);
             _label.Click += (s, e) => OnClick(e);
             Appearance.Changed += (s, e) => ApplyAppearance();
