@@ -3,7 +3,6 @@ using Commons.API.DAL;
 using Commons.API.Model;
 using Commons.API.Service;
 using Commons.Service;
-using MasterDataDAL.DAL;
 using PayrollAdminBIZ.API.Model;
 using PayrollAdminBIZ.API.Service;
 using PayrollAdminBIZ.BIZ.Model;

@@ -2,7 +2,6 @@ using Commons.API.Model;
 using NLog;
 using PayrollAdminBIZ.API.Model;
 using PayrollAdminBIZ.API.Service;
-using PayrollPermissions;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using Commons.API.Model;
+using Commons.API.Service;
+using PayrollAdminBIZ.API.Model;
+
+namespace PayrollAdminBIZ.API.Service
+{
+    public interface ITemplateUpdateService
+    {
+        void UpdateTemplates(List<IDbServer> servers, System.Action<int, int, string> progressAction);
+    }
+}

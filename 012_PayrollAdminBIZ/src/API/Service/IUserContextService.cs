@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using Commons.API.Model;
+using Commons.API.Service;
+using PayrollAdminBIZ.API.Model;
+
+namespace PayrollAdminBIZ.API.Service
+{
+    public interface IUserContextService
+    {
+        IUserAuthContext Get(IUser u);
+        IUserAuthContext GetError(string error);
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using Commons.API.Model;
+using PayrollAdminBIZ.API.Model;
+
+namespace PayrollAdminBIZ.BIZ.Model
+{
+    public class MasterVersion : IVersion
+    {
+        public int? Id { get; set; }
+        public DateTime CreatedOn { get; set; }
+        public DateTime? UpdatedOn { get; set; }
+        public int? CreatedBy { get; set; }
+        public int? UpdatedBy { get; set; }
+
+        public System.Version Version { get; set; }
+        public string Description { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using ADM.DAL.Mdo;
+using Commons.API.DAL;
+using DevExpress.Xpo;
+
+namespace PayrollAdminBIZ.DAL.API
+{
+    public interface IDbTemplateDao : IDao<AdmDbTemplate2>
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using ADM.DAL.Mdo;
+using Commons.API.DAL;
+using DevExpress.Xpo;
+
+namespace PayrollAdminBIZ.DAL.API
+{
+    public interface IRolePermissionDao : IDao<AdmRolePermission>
+    {
+        List<AdmRolePermission> GetByRole(Session session, int role);
+    }
+}

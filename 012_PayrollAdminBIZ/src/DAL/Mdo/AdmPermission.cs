@@ -1,0 +1,30 @@
+using System;
+using Commons.API.DAL;
+using DevExpress.Xpo;
+
+namespace ADM.DAL.Mdo
+{
+    /// <summary>
+    /// A permission, optionally below a parent permission.
+    /// </summary>
+    [Persistent("adm_permission")]
+    public class AdmPermission : XPLiteObject, IMdo
+    {
+        public AdmPermission(Session session) : base(session) { }
+
+        [Key(true)]
+        public int Id { get; set; }
+        public DateTime CreatedOn { get; set; }
+        public DateTime? UpdatedOn { get; set; }
+        public int? FKCreatedBy { get; set; }
+        public int? FKUpdatedBy { get; set; }
+
+        public int? FKParentId { get; set; }
+        public string Name { get; set; }
+        public string DescriptionDE { get; set; }
+        public string DescriptionEN { get; set; }
+        public string DescriptionFR { get; set; }
+        public string DescriptionIT { get; set; }
+        public int? OldId { get; set; }
+    }
+}

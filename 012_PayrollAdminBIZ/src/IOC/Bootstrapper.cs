@@ -1,0 +1,51 @@
+using System;
+using Commons;
+using Commons.DAL;
+using PayrollAdminBIZ.API.Service;
+using PayrollAdminBIZ.BIZ.Service;
+using PayrollAdminBIZ.DAL.API;
+using PayrollAdminBIZ.DAL.Dao;
+using StructureMap;
+
+namespace PayrollAdminBIZ.IOC
+{
+    /// <summary>
+    /// The container of the administration services; one connection provider serves them all.
+    /// </summary>
+    public static class Bootstrapper
+    {
+        private static readonly Lazy<Container> Container = new Lazy<Container>(() => new Container(new PayrollAdminRegistry()));
+
+        public static T GetInstance<T>() => Container.Value.GetInstance<T>();
+    }
+
+    internal class PayrollAdminRegistry : Registry
+    {
+        public PayrollAdminRegistry()
+        {
+            For<IConnectionProvider>().Singleton().Use<ConnectionProvider>();
+
+            For<IUserDao>().Use<UserDao>();
+            For<IRoleDao>().Use<RoleDao>();
+            For<IPermissionDao>().Use<PermissionDao>();
+            For<IRolePermissionDao>().Use<RolePermissionDao>();
+            For<IUserRoleClientDao>().Use<UserRoleClientDao>();
+            For<IUserOptionsDao>().Use<UserOptionsDao>();
+            For<IClientDao>().Use<ClientDao>();
+            For<IDbServerDao>().Use<DbServerDao>();
+
+            For<IUserService>().Use<UserService>();
+            For<IPasswordService>().Use<PasswordService>();
+            For<IAuthenticationService>().Use<AuthenticationService>();
+            For<IUserContextService>().Use<UserContextService>();
+            For<IRoleService>().Use<RoleService>();
+            For<IPermissionService>().Use<PermissionService>();
+            For<IRolePermissionService>().Use<RolePermissionService>();
+            For<IUserRoleClientService>().Use<UserRoleClientService>();
+            For<IUserOptionsService>().Use<UserOptionsService>();
+            For<IConnectionService>().Use<ConnectionService>();
+            For<IDbServerService>().Use<DbServerService>();
+            For<IClientService>().Use<ClientService>().Ctor<bool>("hardDelete").Is(false);
+        }
+    }
+}
