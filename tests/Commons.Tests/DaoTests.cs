@@ -39,6 +39,20 @@ namespace Commons.Tests
 
     public class NoteDao : BaseDao<Note> { }
 
+    public class Tag : XPLiteObject, IMdo
+    {
+        public Tag(Session session) : base(session) { }
+
+        [Key(true)]
+        public int Id { get; set; }
+        public DateTime CreatedOn { get; set; }
+        public DateTime? UpdatedOn { get; set; }
+        public int? FKCreatedBy { get; set; }
+        public int? FKUpdatedBy { get; set; }
+    }
+
+    public class TagDao : BaseDao<Tag> { }
+
     /// <summary>
     /// The generic DAO through ConnectionProvider against MariaDB (server from PAYROLL_TEST_DB_SERVER, default
     /// 127.0.0.1, login payroll/payroll), in a database of its own that is dropped afterwards.
@@ -114,6 +128,24 @@ namespace Commons.Tests
                 Assert.True(dao.Get(session, id).Deleted);
                 Assert.Equal(2, dao.GetAll(session).Count);
             }
+        }
+
+        [Fact]
+        public void DeletesRowsThatCannotBeSoftDeleted()
+        {
+            var dao = new TagDao();
+            int id;
+            using (var uow = _provider.GetUnitOfWork(Database.Payroll))
+            {
+                var tag = new Tag(uow) { CreatedOn = DateTime.Today };
+                uow.CommitChanges();
+                id = tag.Id;
+                dao.Delete(uow, tag);
+                uow.CommitChanges();
+            }
+
+            using (var session = _provider.GetSession(Database.Payroll))
+                Assert.Null(dao.Get(session, id));
         }
     }
 }
