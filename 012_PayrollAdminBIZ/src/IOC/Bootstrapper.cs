@@ -1,5 +1,5 @@
 using System;
-using Commons;
+using Commons.API.DAL;
 using Commons.DAL;
 using PayrollAdminBIZ.API.Service;
 using PayrollAdminBIZ.BIZ.Service;

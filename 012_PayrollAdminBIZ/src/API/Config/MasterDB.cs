@@ -5,6 +5,6 @@ namespace PayrollAdminBIZ.API.Config
     /// </summary>
     public static class MasterDB
     {
-        public const string Database = nameof(Commons.Database.ADM);
+        public const string Database = nameof(Commons.API.DAL.Database.ADM);
     }
 }

@@ -1,4 +1,4 @@
-using Commons;
+using Commons.API.DAL;
 using Commons.API.Service;
 using DevExpress.Xpo;
 

@@ -2,7 +2,6 @@ using ADM.DAL.Mdo;
 using Commons.API.DAL;
 using Commons.Service;
 using NLog;
-using PayrollAdminBIZ.API.Exception;
 using PayrollAdminBIZ.API.Model;
 using PayrollAdminBIZ.API.Service;
 using PayrollAdminBIZ.BIZ.Model;
