@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using ADM.DAL.Mdo;
+using Commons.API.DAL;
+using Commons.API.Model;
+using Commons.DAL;
+using DevExpress.Xpo.DB;
+using MySqlConnector;
+using PayrollAdminBIZ.API.Model;
+using PayrollAdminBIZ.API.Service;
+using PayrollAdminBIZ.IOC;
+using Xunit;
+
+namespace PayrollAdminBIZ.Tests
+{
+    /// <summary>
+    /// A master database of its own on MariaDB (server from PAYROLL_TEST_DB_SERVER, default 127.0.0.1, login
+    /// payroll/payroll), registered with the bootstrapper's connection provider and dropped afterwards.
+    /// </summary>
+    public class MasterDbFixture : IDisposable
+    {
+        static readonly string Server = Environment.GetEnvironmentVariable("PAYROLL_TEST_DB_SERVER") ?? "127.0.0.1";
+        readonly string _database = "payroll_adm_" + Guid.NewGuid().ToString("N");
+        readonly ConnectionProvider _provider = (ConnectionProvider)Bootstrapper.GetInstance<IConnectionProvider>();
+
+        public MasterDbFixture()
+        {
+            _provider.AddConnection(new ConnectionConfig
+            {
+                Database = Database.ADM,
+                Assemblies = new List<System.Reflection.Assembly> { typeof(AdmUser).Assembly },
+                ConnectionString = new SqlConnectionStringBuilder
+                {
+                    DataSource = Server, InitialCatalog = _database, UserID = "payroll", Password = "payroll"
+                }.ConnectionString,
+                AutoCreateOption = AutoCreateOption.DatabaseAndSchema
+            });
+        }
+
+        public void Dispose()
+        {
+            _provider.RemoveConnection(Database.ADM);
+            using (var connection = new MySqlConnection($"Server={Server};User ID=payroll;Password=payroll"))
+            {
+                connection.Open();
+                using (var command = connection.CreateCommand())
+                {
+                    command.CommandText = $"DROP DATABASE IF EXISTS `{_database}`";
+                    command.ExecuteNonQuery();
+                }
+            }
+        }
+    }
+
+    public class AdminServiceTests : IClassFixture<MasterDbFixture>
+    {
+        readonly IUserService _users = Bootstrapper.GetInstance<IUserService>();
+        readonly IPasswordService _passwords = Bootstrapper.GetInstance<IPasswordService>();
+        readonly IAuthenticationService _auth = Bootstrapper.GetInstance<IAuthenticationService>();
+
+        public AdminServiceTests(MasterDbFixture fixture) { }
+
+        IUser NewUser(string password, int role = 0)
+        {
+            var user = _users.New();
+            user.Login = "u" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            user.Lastname = "Muster";
+            user.Role = role;
+            Assert.True(_passwords.SavePassword(user, password, true, out var error), error);
+            return user;
+        }
+
+        [Fact]
+        public void CreatedUserLogsInWithItsPasswordOnly()
+        {
+            var user = NewUser("Sommer24");
+
+            var context = _auth.Authenticate(user.Login, "Sommer24");
+            Assert.True(context.IsAuthorized);
+            Assert.Equal(user.Id, context.User.Id);
+
+            var refused = _auth.Authenticate(user.Login, "Winter24");
+            Assert.False(refused.IsAuthorized);
+            Assert.Equal("Login fehlgeschlagen", refused.AuthError);
+
+            Assert.False(_passwords.SavePassword(user, "abc", false, out var error));
+            Assert.NotNull(error);
+            Assert.True(_auth.Authenticate(user.Login, "Sommer24").IsAuthorized);
+        }
+
+        [Fact]
+        public void RoleWithPermissionsOnClientReachesTheLoginContext()
+        {
+            var permissions = Bootstrapper.GetInstance<IPermissionService>();
+            var roles = Bootstrapper.GetInstance<IRoleService>();
+            var rolePermissions = Bootstrapper.GetInstance<IRolePermissionService>();
+            var clients = Bootstrapper.GetInstance<IClientService>();
+            var assignments = Bootstrapper.GetInstance<IUserRoleClientService>();
+
+            var read = permissions.New(); read.Name = "Lesen"; read.OldId = 1; permissions.Save(read);
+            var write = permissions.New(); write.Name = "Schreiben"; write.OldId = 2; permissions.Save(write);
+            var role = roles.New(); role.Name = "Buchhaltung"; roles.Save(role);
+            foreach (var p in new[] { read, write })
+            {
+                var link = rolePermissions.New(); link.Role = role.Id.Value; link.Permission = p.Id.Value; rolePermissions.Save(link);
+            }
+            var client = clients.New(); client.Name = "Muster AG"; client.Catalog = "Payroll_Muster"; clients.Save(client);
+            var user = NewUser("Sommer24", role.Id.Value);
+            var assignment = assignments.New();
+            assignment.User = user.Id.Value; assignment.Role = role.Id.Value; assignment.Client = client.Id.Value;
+            assignments.Save(assignment);
+
+            var context = _auth.Authenticate(user.Login, "Sommer24");
+
+            Assert.Equal("Buchhaltung", context.Role.Name);
+            Assert.Equal(new[] { "Lesen", "Schreiben" }, context.Permissions.Select(p => p.Name).OrderBy(n => n));
+            Assert.Equal("Muster AG", Assert.Single(context.Clients).Name);
+            Assert.Equal(role.Id, Assert.Single(assignments.Get(client)).Value.Id);
+        }
+
+        [Fact]
+        public void ServerAndClientOnItAreListed()
+        {
+            var servers = Bootstrapper.GetInstance<IDbServerService>();
+            var clients = Bootstrapper.GetInstance<IClientService>();
+            var server = servers.New();
+            server.Name = "sql-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            server.DBUser = "sa";
+            server.DBPassword = "secret";
+
+            // A new server is stored first; copying the database template onto it needs SQL Server and the template
+            // backup, which is not in the repository, so that step fails and says so.
+            Assert.ThrowsAny<Exception>(() => servers.Save(server));
+            var stored = Assert.Single(servers.GetAll(), s => s.Name == server.Name);
+            Assert.Equal("secret", stored.DBPassword);
+
+            var client = clients.New();
+            client.Name = "Beispiel GmbH";
+            client.Catalog = "Payroll_Beispiel";
+            client.DbServer = stored.Id.Value;
+            clients.Save(client);
+
+            Assert.Equal(stored.Id, Assert.Single(clients.GetAll(), c => c.Catalog == "Payroll_Beispiel").DbServer);
+        }
+
+        [Fact]
+        public void UserOptionIsStoredAndReadBack()
+        {
+            var options = Bootstrapper.GetInstance<IUserOptionsService>();
+            var user = NewUser("Sommer24");
+            var option = options.New();
+            option.FKUserId = user.Id.Value;
+            option.Language = 2;
+            option.ReportFavorites = "<favorites/>";
+            options.Save(option);
+
+            var read = options.GetBy(user.Id.Value);
+            Assert.Equal(2, read.Language);
+            Assert.Equal("<favorites/>", read.ReportFavorites);
+        }
+
+        [Fact]
+        public void FifthWrongPasswordLocksTheUser()
+        {
+            var user = NewUser("Sommer24");
+            for (var i = 0; i < 4; i++)
+                Assert.Equal("Login fehlgeschlagen", _auth.Authenticate(user.Login, "falsch").AuthError);
+
+            Assert.Equal("Benutzer ist gesperrt", _auth.Authenticate(user.Login, "falsch").AuthError);
+            Assert.False(_auth.Authenticate(user.Login, "Sommer24").IsAuthorized);
+        }
+
+        [Fact]
+        public void DeactivatedUserIsRefusedWithTheRightPassword()
+        {
+            var user = NewUser("Sommer24");
+            user.Deactivated = true;
+            _users.Save(user);
+
+            var context = _auth.Authenticate(user.Login, "Sommer24");
+            Assert.False(context.IsAuthorized);
+            Assert.Equal("Benutzer ist deaktiviert", context.AuthError);
+        }
+    }
+}
