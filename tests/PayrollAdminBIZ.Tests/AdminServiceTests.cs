@@ -126,7 +126,7 @@ namespace PayrollAdminBIZ.Tests
             var servers = Bootstrapper.GetInstance<IDbServerService>();
             var clients = Bootstrapper.GetInstance<IClientService>();
             var server = servers.New();
-            server.Name = "sql-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            server.Name = "127.0.0.1," + new Random().Next(2, 1000); // no SQL Server listens there
             server.DBUser = "sa";
             server.DBPassword = "secret";
 
