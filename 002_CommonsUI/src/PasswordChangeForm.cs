@@ -8,7 +8,6 @@ using CommonsUI.UserControls;
 using DevExpress.XtraEditors;
 using PayrollAdminBIZ.API.Service;
 using PayrollAdminBIZ.BIZ.Service;
-using PayrollAdminBIZ.BIZ.Service.Factory;
 using PayrollAdminBIZ.IOC;
 
 namespace CommonsUI
