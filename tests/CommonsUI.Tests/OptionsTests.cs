@@ -64,5 +64,17 @@ namespace CommonsUI.Tests
                 Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(anna.GetStoragePath())), true);
             }
         }
+
+        [Fact]
+        public void CsvDialog_RefusesOptionsWithoutAFile()
+        {
+            using (var dialog = new CsvExportOptionsDialog { CsvOptions = new CsvOptions { Separator = ";", EncodingCodePage = Encoding.UTF8.CodePage } })
+            {
+                dialog.Show();
+                Find.Named<SimpleButton>(dialog, "simpleButtonOk").PerformClick();
+                Assert.NotEqual(System.Windows.Forms.DialogResult.OK, dialog.DialogResult);
+                Assert.Equal("Bitte ausfüllen", Find.Named<CommonsUI.UserControls.FileBrowserControlNoLabel>(dialog, "fileBrowserControlNoLabel1").ErrorText);
+            }
+        }
     }
 }
