@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using ADM.DAL.Mdo;
-using Commons;
+using Commons.API.DAL;
 using Commons.API.Model;
 using Commons.DAL;
 using DevExpress.Xpo.DB;

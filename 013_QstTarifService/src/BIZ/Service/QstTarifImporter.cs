@@ -1,5 +1,4 @@
 using ADM.DAL.Mdo;
-using Commons;
 using Commons.API.DAL;
 using DevExpress.Xpo;
 using NLog;
