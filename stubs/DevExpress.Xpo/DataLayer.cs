@@ -91,6 +91,7 @@ namespace DevExpress.Xpo
 {
     public interface IDataLayer : IDisposable
     {
+        /// <summary>The layer's open connection; a session's transaction runs on it when no other holds it.</summary>
         IDbConnection Connection { get; }
         XPDictionary Dictionary { get; }
     }
@@ -105,10 +106,11 @@ namespace DevExpress.Xpo
             Dictionary = dictionary ?? new ReflectionDictionary();
             ConnectionProvider = provider;
             var ms = (MSSqlConnectionProvider)provider;
-            Connection = ms.Connection;
+            _connection = (MySqlConnection)ms.Connection;
             AutoCreateOption = provider.AutoCreateOption;
-            ConnectionString = ((MySqlConnection)ms.Connection).ConnectionString;
+            ConnectionString = _connection.ConnectionString;
             if (AutoCreateOption == AutoCreateOption.DatabaseAndSchema) CreateDatabase();
+            if (_connection.State != ConnectionState.Open) _connection.Open();
             if (Dictionary is ReflectionDictionary reflection && CreatesSchema)
                 foreach (var classInfo in reflection.Classes) EnsureTable(classInfo);
         }
@@ -116,11 +118,27 @@ namespace DevExpress.Xpo
         public SimpleDataLayer(IDataStore provider) : this(null, provider) { }
 
         public IDataStore ConnectionProvider { get; }
-        public IDbConnection Connection { get; }
+        readonly MySqlConnection _connection;
+
+        public IDbConnection Connection => _connection;
+
         public XPDictionary Dictionary { get; }
         internal AutoCreateOption AutoCreateOption { get; }
         internal string ConnectionString { get; }
         bool CreatesSchema => AutoCreateOption == AutoCreateOption.DatabaseAndSchema || AutoCreateOption == AutoCreateOption.SchemaOnly;
+
+        /// <summary>The session whose transaction runs on <see cref="Connection"/>, so that commands the code runs on that connection join it.</summary>
+        internal object TransactionOwner { get; set; }
+
+        /// <summary>The layer's own connection, opened again if the code closed it.</summary>
+        internal MySqlConnection SharedConnection
+        {
+            get
+            {
+                if (_connection.State != ConnectionState.Open) _connection.Open();
+                return _connection;
+            }
+        }
 
         internal MySqlConnection OpenConnection()
         {

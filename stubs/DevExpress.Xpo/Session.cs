@@ -117,7 +117,10 @@ namespace DevExpress.Xpo
 
         public ICollection GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int topReturnedObjects)
         {
-            IEnumerable<PersistentBase> result = LoadRows(classInfo, "", new object[0]).Where(o => !o.IsDeleted);
+            var parameters = new List<object>();
+            var where = ReferenceEquals(criteria, null) ? null : SqlFilter.Build(classInfo, criteria, parameters);
+            IEnumerable<PersistentBase> result = LoadRows(classInfo, where == null ? "" : " WHERE " + where, parameters.ToArray(), "@f")
+                .Where(o => !o.IsDeleted);
             if (!ReferenceEquals(criteria, null)) result = result.Where(o => criteria.Fit(o)).ToList();
             if (sorting != null && sorting.Count > 0) result = sorting.Sort(result);
             if (topReturnedObjects > 0) result = result.Take(topReturnedObjects);
@@ -154,7 +157,7 @@ namespace DevExpress.Xpo
         }
 
         /// <summary>Reads the rows first, then turns them into objects (which may load referenced objects).</summary>
-        List<PersistentBase> LoadRows(XPClassInfo classInfo, string where, object[] keyValues)
+        List<PersistentBase> LoadRows(XPClassInfo classInfo, string where, object[] keyValues, string prefix = "@k")
         {
             Layer.EnsureTable(classInfo);
             var columns = classInfo.Columns;
@@ -163,7 +166,7 @@ namespace DevExpress.Xpo
             {
                 command.CommandText = "SELECT " + string.Join(", ", columns.Select(c => SimpleDataLayer.Quote(c.Name))) + " FROM "
                                       + SimpleDataLayer.Quote(classInfo.TableName) + where;
-                for (var i = 0; i < keyValues.Length; i++) command.Parameters.AddWithValue("@k" + i, keyValues[i]);
+                for (var i = 0; i < keyValues.Length; i++) command.Parameters.AddWithValue(prefix + i, keyValues[i]);
                 using (var reader = command.ExecuteReader())
                     while (reader.Read())
                     {
@@ -360,7 +363,16 @@ namespace DevExpress.Xpo
         public virtual void BeginTransaction()
         {
             if (_transaction != null) return;
-            _transactionConnection = Layer.OpenConnection();
+            var layer = Layer;
+            lock (layer)
+            {
+                if (layer.TransactionOwner == null)
+                {
+                    layer.TransactionOwner = this;
+                    _transactionConnection = layer.SharedConnection;
+                }
+            }
+            if (_transactionConnection == null) _transactionConnection = layer.OpenConnection();
             _transaction = _transactionConnection.BeginTransaction();
         }
 
@@ -381,7 +393,12 @@ namespace DevExpress.Xpo
         void EndTransaction()
         {
             _transaction.Dispose();
-            _transactionConnection.Dispose();
+            var layer = Layer;
+            lock (layer)
+            {
+                if (layer.TransactionOwner == this) layer.TransactionOwner = null;
+                else _transactionConnection.Dispose();
+            }
             _transaction = null;
             _transactionConnection = null;
         }
@@ -443,13 +460,18 @@ namespace DevExpress.Xpo
 
         public SelectedData ExecuteSproc(string sprocName, params OperandValue[] parameters)
         {
+            BeforeRawWrite();
             var names = parameters.Select((p, i) => "@p" + i).ToArray();
             return Select("CALL " + SimpleDataLayer.Quote(sprocName) + "(" + string.Join(", ", names) + ")", names,
                 parameters.Select(p => p.Value).ToArray(), true);
         }
 
+        /// <summary>A unit of work runs raw writes in its transaction, so CommitChanges or RollbackTransaction ends them.</summary>
+        internal virtual void BeforeRawWrite() { }
+
         public int ExecuteNonQuery(string sql)
         {
+            BeforeRawWrite();
             var result = 0;
             Run(command =>
             {
@@ -514,6 +536,8 @@ namespace DevExpress.Xpo
         public UnitOfWork(IDataLayer layer) : base(layer) { }
 
         internal override void RegisterNew(PersistentBase obj) => Track(obj);
+
+        internal override void BeforeRawWrite() => BeginTransaction();
 
         internal override void RegisterChanged(PersistentBase obj) => Track(obj);
 
