@@ -175,7 +175,29 @@ namespace DevExpress.Xpo
                         rows.Add(row);
                     }
             });
+            Prefetch(classInfo, rows);
             return rows.Select(r => Materialize(classInfo, r)).ToList();
+        }
+
+        /// <summary>Loads the not yet loaded objects that the rows refer to, a few queries per referenced class instead of one per row.</summary>
+        void Prefetch(XPClassInfo classInfo, List<object[]> rows)
+        {
+            if (rows.Count < 2) return;
+            var columns = classInfo.Columns;
+            for (var i = 0; i < columns.Count; i++)
+            {
+                var target = columns[i].Leaf.ReferenceType;
+                if (target == null || target.KeyProperty == null || target.KeyProperty.IsStruct) continue;
+                var index = i;
+                var keys = rows.Select(r => r[index]).Where(v => v != null && !(v is DBNull)).Distinct()
+                    .Select(v => NormalizeKey(target, v)).Where(k => GetLoadedObjectByKey(target, k) == null).ToList();
+                var keyColumn = SimpleDataLayer.Quote(target.KeyColumns.First().Name);
+                for (var start = 0; start < keys.Count; start += 500)
+                {
+                    var chunk = keys.Skip(start).Take(500).ToArray();
+                    LoadRows(target, " WHERE " + keyColumn + " IN (" + string.Join(", ", chunk.Select((k, j) => "@k" + j)) + ")", chunk);
+                }
+            }
         }
 
         PersistentBase Materialize(XPClassInfo classInfo, object[] row)
