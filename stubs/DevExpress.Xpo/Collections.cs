@@ -218,7 +218,7 @@ namespace DevExpress.Xpo
         public Type ElementType => typeof(T);
         public IQueryProvider Provider => this;
 
-        Expression Bind(Expression expression) => new Binder(_session).Visit(expression);
+        Expression Bind(Expression expression) => new Binder(_session, expression).Visit(expression);
 
         public IEnumerator<T> GetEnumerator() =>
             Expression is ConstantExpression
@@ -227,7 +227,108 @@ namespace DevExpress.Xpo
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
-        static List<T> Load(Session session) => session.GetObjects(XPClassInfo.Of(typeof(T)), null, null, 0).Cast<T>().ToList();
+        static List<T> Load(Session session, CriteriaOperator filter = null) =>
+            session.GetObjects(XPClassInfo.Of(typeof(T)), filter, null, 0).Cast<T>().ToList();
+
+        /// <summary>
+        /// The comparisons of member paths with values in the Where calls that run straight on the root (before any
+        /// Take, Skip or Select): they narrow the rows read; the query itself still runs over the loaded objects.
+        /// </summary>
+        static CriteriaOperator Prefilter(Expression expression, out ConstantExpression filteredRoot)
+        {
+            filteredRoot = null;
+            var chain = new List<MethodCallExpression>();
+            for (var e = expression; e is MethodCallExpression call && call.Method.DeclaringType == typeof(Queryable) && call.Arguments.Count > 0; e = call.Arguments[0])
+                chain.Insert(0, call);
+            if (chain.Count == 0 || !(chain[0].Arguments[0] is ConstantExpression root && root.Value is XPQuery<T>)) return null;
+            filteredRoot = root;
+            var parts = new List<CriteriaOperator>();
+            foreach (var call in chain)
+            {
+                var name = call.Method.Name;
+                if (name == "Where" && call.Arguments.Count == 2 && StripQuotes(call.Arguments[1]) is LambdaExpression lambda && lambda.Parameters.Count == 1)
+                    Comparisons(lambda.Body, lambda.Parameters[0], parts);
+                else if (name != "OrderBy" && name != "OrderByDescending" && name != "ThenBy" && name != "ThenByDescending")
+                    break;
+            }
+            return parts.Count == 0 ? null : CriteriaOperator.And(parts);
+        }
+
+        static Expression StripQuotes(Expression e) => e is UnaryExpression u && u.NodeType == ExpressionType.Quote ? u.Operand : e;
+
+        static void Comparisons(Expression body, ParameterExpression parameter, List<CriteriaOperator> parts)
+        {
+            if (body.NodeType == ExpressionType.AndAlso)
+            {
+                var and = (BinaryExpression)body;
+                Comparisons(and.Left, parameter, parts);
+                Comparisons(and.Right, parameter, parts);
+                return;
+            }
+            BinaryOperatorType type;
+            switch (body.NodeType)
+            {
+                case ExpressionType.Equal: type = BinaryOperatorType.Equal; break;
+                case ExpressionType.GreaterThan: type = BinaryOperatorType.Greater; break;
+                case ExpressionType.GreaterThanOrEqual: type = BinaryOperatorType.GreaterOrEqual; break;
+                case ExpressionType.LessThan: type = BinaryOperatorType.Less; break;
+                case ExpressionType.LessThanOrEqual: type = BinaryOperatorType.LessOrEqual; break;
+                default: return;
+            }
+            var binary = (BinaryExpression)body;
+            var left = Path(binary.Left, parameter);
+            var right = Path(binary.Right, parameter);
+            if (left != null && right == null && !Uses(binary.Right, parameter))
+                parts.Add(new BinaryOperator(new OperandProperty(left), new OperandValue(Value(binary.Right)), type));
+            else if (right != null && left == null && !Uses(binary.Left, parameter))
+                parts.Add(new BinaryOperator(new OperandProperty(right), new OperandValue(Value(binary.Left)), Mirror(type)));
+        }
+
+        static BinaryOperatorType Mirror(BinaryOperatorType type)
+        {
+            switch (type)
+            {
+                case BinaryOperatorType.Greater: return BinaryOperatorType.Less;
+                case BinaryOperatorType.Less: return BinaryOperatorType.Greater;
+                case BinaryOperatorType.GreaterOrEqual: return BinaryOperatorType.LessOrEqual;
+                case BinaryOperatorType.LessOrEqual: return BinaryOperatorType.GreaterOrEqual;
+                default: return type;
+            }
+        }
+
+        static string Path(Expression e, ParameterExpression parameter)
+        {
+            while (e.NodeType == ExpressionType.Convert) e = ((UnaryExpression)e).Operand;
+            var names = new List<string>();
+            while (e is MemberExpression member)
+            {
+                names.Insert(0, member.Member.Name);
+                e = member.Expression;
+            }
+            return e == parameter && names.Count > 0 ? string.Join(".", names) : null;
+        }
+
+        static bool Uses(Expression e, ParameterExpression parameter)
+        {
+            var finder = new ParameterFinder(parameter);
+            finder.Visit(e);
+            return finder.Found;
+        }
+
+        static object Value(Expression e) => Expression.Lambda(e).Compile().DynamicInvoke();
+
+        sealed class ParameterFinder : ExpressionVisitor
+        {
+            readonly ParameterExpression _parameter;
+            public ParameterFinder(ParameterExpression parameter) { _parameter = parameter; }
+            public bool Found { get; private set; }
+
+            protected override Expression VisitParameter(ParameterExpression node)
+            {
+                if (node == _parameter) Found = true;
+                return node;
+            }
+        }
 
         IQueryable IQueryProvider.CreateQuery(Expression expression) =>
             (IQueryable)Activator.CreateInstance(typeof(Query<>).MakeGenericType(typeof(T), expression.Type.GetGenericArguments()[0]), _session, expression);
@@ -254,7 +355,7 @@ namespace DevExpress.Xpo
             public IQueryProvider Provider => new XPQuery<T>(_session);
 
             public IEnumerator<TElement> GetEnumerator() =>
-                ((IEnumerable<TElement>)Expression.Lambda(new Binder(_session).Visit(Expression)).Compile().DynamicInvoke()).GetEnumerator();
+                ((IEnumerable<TElement>)Expression.Lambda(new Binder(_session, Expression).Visit(Expression)).Compile().DynamicInvoke()).GetEnumerator();
 
             IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         }
@@ -263,12 +364,19 @@ namespace DevExpress.Xpo
         sealed class Binder : ExpressionVisitor
         {
             readonly Session _session;
+            readonly CriteriaOperator _filter;
 
-            public Binder(Session session) { _session = session; }
+            readonly ConstantExpression _filteredRoot;
+
+            public Binder(Session session, Expression query)
+            {
+                _session = session;
+                _filter = Prefilter(query, out _filteredRoot);
+            }
 
             protected override Expression VisitConstant(ConstantExpression node) =>
                 node.Value is XPQuery<T> root
-                    ? Expression.Constant(Load(root._session ?? _session).AsQueryable(), typeof(IQueryable<T>))
+                    ? Expression.Constant(Load(root._session ?? _session, node == _filteredRoot ? _filter : null).AsQueryable(), typeof(IQueryable<T>))
                     : base.VisitConstant(node);
         }
     }
