@@ -527,6 +527,8 @@ namespace DevExpress.Xpo
                 {
                     do
                     {
+                        // Statements without a result (SET, UPDATE …) add no result set.
+                        if (reader.FieldCount == 0) continue;
                         if (withMetadata)
                             sets.Add(new SelectStatementResult(Enumerable.Range(0, reader.FieldCount)
                                 .Select(i => new SelectStatementResultRow(new object[] { reader.GetName(i), reader.GetFieldType(i).Name })).ToArray()));
