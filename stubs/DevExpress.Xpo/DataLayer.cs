@@ -158,7 +158,7 @@ namespace DevExpress.Xpo
                 connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    command.CommandText = "CREATE DATABASE IF NOT EXISTS `" + database.Replace("`", "``") + "`";
+                    command.CommandText = "CREATE DATABASE IF NOT EXISTS `" + database.Replace("`", "``") + "` CHARACTER SET utf8mb4";
                     command.ExecuteNonQuery();
                 }
             }
@@ -176,7 +176,7 @@ namespace DevExpress.Xpo
             using (var connection = OpenConnection())
             using (var command = connection.CreateCommand())
             {
-                command.CommandText = "CREATE TABLE IF NOT EXISTS " + Quote(classInfo.TableName) + " (" + string.Join(", ", columns) + ")";
+                command.CommandText = "CREATE TABLE IF NOT EXISTS " + Quote(classInfo.TableName) + " (" + string.Join(", ", columns) + ") CHARACTER SET utf8mb4";
                 command.ExecuteNonQuery();
             }
         }
@@ -188,6 +188,7 @@ namespace DevExpress.Xpo
             var leaf = column.Leaf;
             var type = Nullable.GetUnderlyingType(column.StorageType) ?? column.StorageType;
             var isKey = column.Member.IsKey;
+            var dbType = (leaf.DbType ?? "").Trim().ToLowerInvariant();
             string sql;
             if (type.IsEnum) sql = "INT";
             else if (type == typeof(int)) sql = "INT";
@@ -203,9 +204,9 @@ namespace DevExpress.Xpo
             else if (type == typeof(Guid)) sql = "CHAR(36)";
             else if (type == typeof(char)) sql = "NCHAR(1)";
             else if (type == typeof(byte[])) sql = "LONGBLOB";
-            else if (leaf.Size <= 0 || leaf.Size > 4000 || (leaf.DbType ?? "").IndexOf("max", StringComparison.OrdinalIgnoreCase) >= 0
-                     || (leaf.DbType ?? "").IndexOf("text", StringComparison.OrdinalIgnoreCase) >= 0)
+            else if (leaf.Size <= 0 || leaf.Size > 4000 || dbType.Contains("max") || dbType.Contains("text"))
                 sql = "LONGTEXT";
+            else if (System.Text.RegularExpressions.Regex.IsMatch(dbType, @"^n?(var)?char\(\d+\)$")) sql = dbType.ToUpperInvariant();
             else sql = "NVARCHAR(" + leaf.Size + ")";
             if (isKey && column.Member.IsAutoGenerate && (type == typeof(int) || type == typeof(long))) return sql + " NOT NULL AUTO_INCREMENT";
             return sql + (isKey ? " NOT NULL" : " NULL");

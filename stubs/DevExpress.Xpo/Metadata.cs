@@ -209,7 +209,7 @@ namespace DevExpress.Xpo.Metadata
             IsCollection = typeof(XPBaseCollection).IsAssignableFrom(MemberType);
             var nonPersistent = member.IsDefined(typeof(NonPersistentAttribute), true);
             var writable = _field != null || _property.SetMethod != null || IsDelayed;
-            IsPersistent = !nonPersistent && !IsCollection && writable && (persistent != null || IsKey || IsStorable(MemberType));
+            IsPersistent = !nonPersistent && !IsCollection && writable && (persistent != null || IsKey || Converter != null || IsStorable(MemberType));
         }
 
         static bool IsStorable(Type type)
