@@ -351,6 +351,8 @@ namespace DevExpress.Data.Filtering
         /// <summary>Compares as the database would: null is unknown, text ignores case and trailing blanks.</summary>
         internal static int? Compare(object left, object right)
         {
+            if (left is DevExpress.Xpo.PersistentBase a && right is DevExpress.Xpo.PersistentBase b && (a.IsNew || b.IsNew))
+                return ReferenceEquals(a, b) ? 0 : 1;
             left = Unwrap(left);
             right = Unwrap(right);
             if (left == null || right == null) return null;

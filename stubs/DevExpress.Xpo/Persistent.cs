@@ -102,7 +102,11 @@ namespace DevExpress.Xpo
             var references = itemInfo.Members.Where(m => m.ReferenceType != null && m.MemberType.IsInstanceOfType(this)).ToList();
             var back = references.FirstOrDefault(m => association != null && m.AssociationName == association) ?? references.FirstOrDefault();
             if (back == null) throw new InvalidOperationException($"{typeof(T)} has no reference to {GetType()}");
-            var collection = new XPCollection<T>(Session, new BinaryOperator(back.Name, this, BinaryOperatorType.Equal));
+            var collection = new XPCollection<T>(Session, new BinaryOperator(back.Name, this, BinaryOperatorType.Equal))
+            {
+                AssociationMember = back,
+                AssociationOwner = this
+            };
             _collections[propertyName] = collection;
             return collection;
         }
