@@ -511,7 +511,18 @@ namespace DevExpress.Xpo
                 command.CommandText = sql;
                 result = command.ExecuteScalar();
             });
-            return result is DBNull ? null : result;
+            return RawValue(result);
+        }
+
+        /// <summary>
+        /// A raw value as SQL Server would give it: null for DBNull, and a whole number that MariaDB returns as
+        /// BIGINT (COUNT, computed columns) as Int32 when it fits, as SQL Server's COUNT and int arithmetic do.
+        /// </summary>
+        static object RawValue(object value)
+        {
+            if (value is DBNull) return null;
+            if (value is long l && l >= int.MinValue && l <= int.MaxValue) return (int)l;
+            return value;
         }
 
         /// <summary>Each result set as rows; with metadata, each is preceded by a set of (name, type) rows.</summary>
@@ -537,8 +548,7 @@ namespace DevExpress.Xpo
                         {
                             var row = new object[reader.FieldCount];
                             reader.GetValues(row);
-                            for (var i = 0; i < row.Length; i++)
-                                if (row[i] is DBNull) row[i] = null;
+                            for (var i = 0; i < row.Length; i++) row[i] = RawValue(row[i]);
                             rows.Add(new SelectStatementResultRow(row));
                         }
                         sets.Add(new SelectStatementResult(rows.ToArray()));
