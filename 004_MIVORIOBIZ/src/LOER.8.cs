@@ -19,7 +19,6 @@ using MIVORIO.BIZ.License;
 using MIVORIO.BIZ.Model;
 using QstService.Dialog;
 using Newtonsoft.Json;
-using Commons.Swissdec.Json;
 using MIVORIO.BIZ.Qst2021.API;
 using MIVORIO.BIZ.Qst2021;
 using Payroll.Base;
@@ -428,15 +427,6 @@ namespace MIVORIO.BIZ
         private bool IsSpecialLL(LohnLaufStruct ll)
         {
             return ll.fk_template != null;
-        }
-
-        public bool Mann()
-        {
-            sal_mitarbeiter tmp = LoerCache.MitarbeiterData(PersKey);
-            if (tmp != null && "M" == (tmp.FK_Anrede?.geschlecht.SecureTrim()))
-                return (true);
-            else
-                return (false);
         }
 
         private bool Jahresloehner()

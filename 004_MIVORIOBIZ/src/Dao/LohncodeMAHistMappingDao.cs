@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Commons;
-using Commons.API.Data;
+using static Commons.API.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.Xpo;
@@ -52,6 +52,11 @@ namespace MIVORIO.BIZ.Dao
         {
             var detector = new InsuranceCodeChangeDetector(personKey, date, lcp);
             return detector.HasCodeChanged();
+        }
+
+        public DateTime? WhenHasCodeChanged(int personKey, DateTime date, LohncodePerson lcp)
+        {
+            return new InsuranceCodeChangeDetector(personKey, date, lcp).WhenHasCodeChanged();
         }
 
         public LohncodeHistMappingModelEntry Get(int lohncodeHistId, LohncodePerson lcp)
