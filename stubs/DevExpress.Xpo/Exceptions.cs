@@ -1,4 +1,5 @@
-// Stand-in for XPO's data store exceptions (DevExpress.Xpo.DB.Exceptions): a failing statement is reported with its SQL.
+// Stand-in for XPO's data store exceptions (DevExpress.Xpo.DB.Exceptions): a failing statement is reported with its SQL;
+// also the two XPO namespaces that files import without using a type.
 using System;
 
 namespace DevExpress.Xpo.DB.Exceptions
@@ -15,4 +16,15 @@ namespace DevExpress.Xpo.DB.Exceptions
         public string Sql { get; }
         public string Parameters { get; }
     }
+}
+
+// Namespaces that persistence files import without using a type from them.
+namespace DevExpress.Xpo.Metadata.Helpers
+{
+    internal static class MetadataHelpersNamespace { }
+}
+
+namespace DevExpress.Xpo.Extensions
+{
+    internal static class ExtensionsNamespace { }
 }

@@ -36,6 +36,9 @@ namespace DevExpress.Xpo
             AfterConstruction();
         }
 
+        /// <summary>The default session, for the parameterless constructors of persistent classes.</summary>
+        public static Session DefaultSession => DevExpress.Xpo.Session.DefaultSession;
+
         public Session Session { get; }
         public XPClassInfo ClassInfo { get; }
         public bool IsLoading => _loading > 0;
