@@ -117,7 +117,10 @@ namespace DevExpress.Xpo
 
         public ICollection GetObjects(XPClassInfo classInfo, CriteriaOperator criteria, SortingCollection sorting, int topReturnedObjects)
         {
-            IEnumerable<PersistentBase> result = LoadRows(classInfo, "", new object[0]).Where(o => !o.IsDeleted);
+            var parameters = new List<object>();
+            var where = ReferenceEquals(criteria, null) ? null : SqlFilter.Build(classInfo, criteria, parameters);
+            IEnumerable<PersistentBase> result = LoadRows(classInfo, where == null ? "" : " WHERE " + where, parameters.ToArray(), "@f")
+                .Where(o => !o.IsDeleted);
             if (!ReferenceEquals(criteria, null)) result = result.Where(o => criteria.Fit(o)).ToList();
             if (sorting != null && sorting.Count > 0) result = sorting.Sort(result);
             if (topReturnedObjects > 0) result = result.Take(topReturnedObjects);
@@ -154,7 +157,7 @@ namespace DevExpress.Xpo
         }
 
         /// <summary>Reads the rows first, then turns them into objects (which may load referenced objects).</summary>
-        List<PersistentBase> LoadRows(XPClassInfo classInfo, string where, object[] keyValues)
+        List<PersistentBase> LoadRows(XPClassInfo classInfo, string where, object[] keyValues, string prefix = "@k")
         {
             Layer.EnsureTable(classInfo);
             var columns = classInfo.Columns;
@@ -163,7 +166,7 @@ namespace DevExpress.Xpo
             {
                 command.CommandText = "SELECT " + string.Join(", ", columns.Select(c => SimpleDataLayer.Quote(c.Name))) + " FROM "
                                       + SimpleDataLayer.Quote(classInfo.TableName) + where;
-                for (var i = 0; i < keyValues.Length; i++) command.Parameters.AddWithValue("@k" + i, keyValues[i]);
+                for (var i = 0; i < keyValues.Length; i++) command.Parameters.AddWithValue(prefix + i, keyValues[i]);
                 using (var reader = command.ExecuteReader())
                     while (reader.Read())
                     {
@@ -172,7 +175,29 @@ namespace DevExpress.Xpo
                         rows.Add(row);
                     }
             });
+            Prefetch(classInfo, rows);
             return rows.Select(r => Materialize(classInfo, r)).ToList();
+        }
+
+        /// <summary>Loads the not yet loaded objects that the rows refer to, a few queries per referenced class instead of one per row.</summary>
+        void Prefetch(XPClassInfo classInfo, List<object[]> rows)
+        {
+            if (rows.Count < 2) return;
+            var columns = classInfo.Columns;
+            for (var i = 0; i < columns.Count; i++)
+            {
+                var target = columns[i].Leaf.ReferenceType;
+                if (target == null || target.KeyProperty == null || target.KeyProperty.IsStruct) continue;
+                var index = i;
+                var keys = rows.Select(r => r[index]).Where(v => v != null && !(v is DBNull)).Distinct()
+                    .Select(v => NormalizeKey(target, v)).Where(k => GetLoadedObjectByKey(target, k) == null).ToList();
+                var keyColumn = SimpleDataLayer.Quote(target.KeyColumns.First().Name);
+                for (var start = 0; start < keys.Count; start += 500)
+                {
+                    var chunk = keys.Skip(start).Take(500).ToArray();
+                    LoadRows(target, " WHERE " + keyColumn + " IN (" + string.Join(", ", chunk.Select((k, j) => "@k" + j)) + ")", chunk);
+                }
+            }
         }
 
         PersistentBase Materialize(XPClassInfo classInfo, object[] row)
@@ -360,7 +385,16 @@ namespace DevExpress.Xpo
         public virtual void BeginTransaction()
         {
             if (_transaction != null) return;
-            _transactionConnection = Layer.OpenConnection();
+            var layer = Layer;
+            lock (layer)
+            {
+                if (layer.TransactionOwner == null)
+                {
+                    layer.TransactionOwner = this;
+                    _transactionConnection = layer.SharedConnection;
+                }
+            }
+            if (_transactionConnection == null) _transactionConnection = layer.OpenConnection();
             _transaction = _transactionConnection.BeginTransaction();
         }
 
@@ -381,7 +415,12 @@ namespace DevExpress.Xpo
         void EndTransaction()
         {
             _transaction.Dispose();
-            _transactionConnection.Dispose();
+            var layer = Layer;
+            lock (layer)
+            {
+                if (layer.TransactionOwner == this) layer.TransactionOwner = null;
+                else _transactionConnection.Dispose();
+            }
             _transaction = null;
             _transactionConnection = null;
         }
@@ -443,13 +482,18 @@ namespace DevExpress.Xpo
 
         public SelectedData ExecuteSproc(string sprocName, params OperandValue[] parameters)
         {
+            BeforeRawWrite();
             var names = parameters.Select((p, i) => "@p" + i).ToArray();
             return Select("CALL " + SimpleDataLayer.Quote(sprocName) + "(" + string.Join(", ", names) + ")", names,
                 parameters.Select(p => p.Value).ToArray(), true);
         }
 
+        /// <summary>A unit of work runs raw writes in its transaction, so CommitChanges or RollbackTransaction ends them.</summary>
+        internal virtual void BeforeRawWrite() { }
+
         public int ExecuteNonQuery(string sql)
         {
+            BeforeRawWrite();
             var result = 0;
             Run(command =>
             {
@@ -467,7 +511,18 @@ namespace DevExpress.Xpo
                 command.CommandText = sql;
                 result = command.ExecuteScalar();
             });
-            return result is DBNull ? null : result;
+            return RawValue(result);
+        }
+
+        /// <summary>
+        /// A raw value as SQL Server would give it: null for DBNull, and a whole number that MariaDB returns as
+        /// BIGINT (COUNT, computed columns) as Int32 when it fits, as SQL Server's COUNT and int arithmetic do.
+        /// </summary>
+        static object RawValue(object value)
+        {
+            if (value is DBNull) return null;
+            if (value is long l && l >= int.MinValue && l <= int.MaxValue) return (int)l;
+            return value;
         }
 
         /// <summary>Each result set as rows; with metadata, each is preceded by a set of (name, type) rows.</summary>
@@ -483,6 +538,8 @@ namespace DevExpress.Xpo
                 {
                     do
                     {
+                        // Statements without a result (SET, UPDATE …) add no result set.
+                        if (reader.FieldCount == 0) continue;
                         if (withMetadata)
                             sets.Add(new SelectStatementResult(Enumerable.Range(0, reader.FieldCount)
                                 .Select(i => new SelectStatementResultRow(new object[] { reader.GetName(i), reader.GetFieldType(i).Name })).ToArray()));
@@ -491,8 +548,7 @@ namespace DevExpress.Xpo
                         {
                             var row = new object[reader.FieldCount];
                             reader.GetValues(row);
-                            for (var i = 0; i < row.Length; i++)
-                                if (row[i] is DBNull) row[i] = null;
+                            for (var i = 0; i < row.Length; i++) row[i] = RawValue(row[i]);
                             rows.Add(new SelectStatementResultRow(row));
                         }
                         sets.Add(new SelectStatementResult(rows.ToArray()));
@@ -514,6 +570,8 @@ namespace DevExpress.Xpo
         public UnitOfWork(IDataLayer layer) : base(layer) { }
 
         internal override void RegisterNew(PersistentBase obj) => Track(obj);
+
+        internal override void BeforeRawWrite() => BeginTransaction();
 
         internal override void RegisterChanged(PersistentBase obj) => Track(obj);
 
