@@ -3,7 +3,6 @@ using DevExpress.Xpo;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
-using MIVORIO.Localization;
 using System;
 using System.Collections;
 using System.Collections.Generic;

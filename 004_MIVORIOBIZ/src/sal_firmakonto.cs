@@ -1,7 +1,5 @@
 using System;
 using DevExpress.Xpo;
-using LogHelper; 
-using PayrollAdminBiz.Localization;
 using Commons;
 
 namespace MIVORIO.BIZ

@@ -21,6 +21,12 @@ namespace DevExpress.Xpo.DB
         AutoCreateOption AutoCreateOption { get; }
     }
 
+    /// <summary>Values bound in order as @p0, @p1, … of a raw query.</summary>
+    public class QueryParameterCollection : List<DevExpress.Data.Filtering.OperandValue>
+    {
+        public QueryParameterCollection(params DevExpress.Data.Filtering.OperandValue[] parameters) : base(parameters) { }
+    }
+
     public class SelectStatementResultRow
     {
         public SelectStatementResultRow(object[] values) { Values = values; }
@@ -85,6 +91,7 @@ namespace DevExpress.Xpo
 {
     public interface IDataLayer : IDisposable
     {
+        /// <summary>The layer's open connection; a session's transaction runs on it when no other holds it.</summary>
         IDbConnection Connection { get; }
         XPDictionary Dictionary { get; }
     }
@@ -99,10 +106,11 @@ namespace DevExpress.Xpo
             Dictionary = dictionary ?? new ReflectionDictionary();
             ConnectionProvider = provider;
             var ms = (MSSqlConnectionProvider)provider;
-            Connection = ms.Connection;
+            _connection = (MySqlConnection)ms.Connection;
             AutoCreateOption = provider.AutoCreateOption;
-            ConnectionString = ((MySqlConnection)ms.Connection).ConnectionString;
+            ConnectionString = _connection.ConnectionString;
             if (AutoCreateOption == AutoCreateOption.DatabaseAndSchema) CreateDatabase();
+            if (_connection.State != ConnectionState.Open) _connection.Open();
             if (Dictionary is ReflectionDictionary reflection && CreatesSchema)
                 foreach (var classInfo in reflection.Classes) EnsureTable(classInfo);
         }
@@ -110,11 +118,27 @@ namespace DevExpress.Xpo
         public SimpleDataLayer(IDataStore provider) : this(null, provider) { }
 
         public IDataStore ConnectionProvider { get; }
-        public IDbConnection Connection { get; }
+        readonly MySqlConnection _connection;
+
+        public IDbConnection Connection => _connection;
+
         public XPDictionary Dictionary { get; }
         internal AutoCreateOption AutoCreateOption { get; }
         internal string ConnectionString { get; }
         bool CreatesSchema => AutoCreateOption == AutoCreateOption.DatabaseAndSchema || AutoCreateOption == AutoCreateOption.SchemaOnly;
+
+        /// <summary>The session whose transaction runs on <see cref="Connection"/>, so that commands the code runs on that connection join it.</summary>
+        internal object TransactionOwner { get; set; }
+
+        /// <summary>The layer's own connection, opened again if the code closed it.</summary>
+        internal MySqlConnection SharedConnection
+        {
+            get
+            {
+                if (_connection.State != ConnectionState.Open) _connection.Open();
+                return _connection;
+            }
+        }
 
         internal MySqlConnection OpenConnection()
         {
@@ -134,7 +158,7 @@ namespace DevExpress.Xpo
                 connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    command.CommandText = "CREATE DATABASE IF NOT EXISTS `" + database.Replace("`", "``") + "`";
+                    command.CommandText = "CREATE DATABASE IF NOT EXISTS `" + database.Replace("`", "``") + "` CHARACTER SET utf8mb4";
                     command.ExecuteNonQuery();
                 }
             }
@@ -152,7 +176,7 @@ namespace DevExpress.Xpo
             using (var connection = OpenConnection())
             using (var command = connection.CreateCommand())
             {
-                command.CommandText = "CREATE TABLE IF NOT EXISTS " + Quote(classInfo.TableName) + " (" + string.Join(", ", columns) + ")";
+                command.CommandText = "CREATE TABLE IF NOT EXISTS " + Quote(classInfo.TableName) + " (" + string.Join(", ", columns) + ") CHARACTER SET utf8mb4";
                 command.ExecuteNonQuery();
             }
         }
@@ -164,6 +188,7 @@ namespace DevExpress.Xpo
             var leaf = column.Leaf;
             var type = Nullable.GetUnderlyingType(column.StorageType) ?? column.StorageType;
             var isKey = column.Member.IsKey;
+            var dbType = (leaf.DbType ?? "").Trim().ToLowerInvariant();
             string sql;
             if (type.IsEnum) sql = "INT";
             else if (type == typeof(int)) sql = "INT";
@@ -179,9 +204,9 @@ namespace DevExpress.Xpo
             else if (type == typeof(Guid)) sql = "CHAR(36)";
             else if (type == typeof(char)) sql = "NCHAR(1)";
             else if (type == typeof(byte[])) sql = "LONGBLOB";
-            else if (leaf.Size <= 0 || leaf.Size > 4000 || (leaf.DbType ?? "").IndexOf("max", StringComparison.OrdinalIgnoreCase) >= 0
-                     || (leaf.DbType ?? "").IndexOf("text", StringComparison.OrdinalIgnoreCase) >= 0)
+            else if (leaf.Size <= 0 || leaf.Size > 4000 || dbType.Contains("max") || dbType.Contains("text"))
                 sql = "LONGTEXT";
+            else if (System.Text.RegularExpressions.Regex.IsMatch(dbType, @"^n?(var)?char\(\d+\)$")) sql = dbType.ToUpperInvariant();
             else sql = "NVARCHAR(" + leaf.Size + ")";
             if (isKey && column.Member.IsAutoGenerate && (type == typeof(int) || type == typeof(long))) return sql + " NOT NULL AUTO_INCREMENT";
             return sql + (isKey ? " NOT NULL" : " NULL");

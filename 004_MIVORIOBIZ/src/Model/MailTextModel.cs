@@ -1,6 +1,7 @@
 using System;
 using Commons;
 using Payroll.Model;
+using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model
 {
