@@ -4,7 +4,9 @@ using Commons.API.i18n;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using Payroll.DataAccess.Extensions;
 using Payroll.Model;
+using Payroll.Model.Database.Mdo;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Connection;
 

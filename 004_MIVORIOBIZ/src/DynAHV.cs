@@ -7,6 +7,7 @@
  */
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
+using Payroll.DataAccess;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
 using System;

@@ -2,6 +2,7 @@ using Commons;
 using Commons.API.i18n;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
+using Payroll.DataAccess.DaoV2;
 using Payroll.Model;
 using MIVORIO.BIZ.Dao;
 using System.Collections.Generic;

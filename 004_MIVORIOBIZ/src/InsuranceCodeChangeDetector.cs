@@ -13,6 +13,7 @@ using System.Linq;
 using Commons;
 using DevExpress.Xpo.DB;
 using NLog;
+using Payroll.DataAccess.Extensions;
 
 namespace MIVORIO.BIZ
 {

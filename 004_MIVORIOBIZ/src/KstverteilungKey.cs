@@ -1,5 +1,6 @@
 using DevExpress.Xpo;
 using MIVORIO.BIZ;
+using Payroll.DataAccess;
 
 
 namespace MIVORIO.BIZ

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using DevExpress.Xpo;
+using Payroll.DataAccess.Dao;
 using System;
 using System.Linq;
+using Payroll.DataAccess;
 
 namespace MIVORIO.BIZ
 {

@@ -10,6 +10,7 @@ using System.Linq;
 using Commons;
 using Payroll.Model;
 using MIVORIO.BIZ.Model;
+using Payroll.DataAccess;
 
 namespace MIVORIO.BIZ
 {

@@ -1,5 +1,6 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
+using Payroll.DataAccess.Extensions;
 using MIVORIO.BIZ;
 using System;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using Payroll.Model.Impl;
 using Commons;
 using Commons.Model;
 using Payroll.Model;

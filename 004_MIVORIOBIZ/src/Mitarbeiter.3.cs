@@ -2,14 +2,18 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Payroll.DataAccess.Dao;
 using System.Data;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo.DB.Exceptions;
 
+using Payroll.DataAccess.Reports;
 using System.IO;
 using Path = System.IO.Path;
 
+using Payroll.DataAccess;
+using Payroll.DataAccess.Persistent;
 using Commons;
 using Payroll.Model;
 

@@ -1,3 +1,4 @@
+using Payroll.DataAccess.Dao;
 using StructureMap;
 
 namespace MIVORIO.BIZ

@@ -6,6 +6,7 @@ using Commons;
 using Commons.Exceptions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
+using Payroll.DataAccess;
 using Payroll.DataAccess.Dao;
 using Payroll.DataAccess.Extensions;
 using Payroll.Model;

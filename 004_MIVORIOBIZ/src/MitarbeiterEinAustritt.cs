@@ -11,6 +11,7 @@ namespace MIVORIO.BIZ
     using DevExpress.Xpo;
     using DevExpress.Xpo.DB;
 
+    using Payroll.DataAccess.Extensions;
 
     using MIVORIO.BIZ.Connection;
 

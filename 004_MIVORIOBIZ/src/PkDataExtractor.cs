@@ -4,6 +4,7 @@ using System.Linq;
 using Commons;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using Payroll.DataAccess.Extensions;
 
 namespace MIVORIO.BIZ
 {

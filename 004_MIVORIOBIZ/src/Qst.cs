@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using DevExpress.Xpo;
+using Payroll.DataAccess.Helper;
 using Payroll.Model;
 using StructureMap;
 

@@ -14,7 +14,9 @@ using NLog;
 using Payroll.Model;
 using MIVORIO.BIZ.Fibu.API;
 using MIVORIO.BIZ.Fibu;
+using MIVORIO.BIZ.Fibu.Util;
 using MIVORIO.BIZ.Model;
+using MIVORIO.BIZ.Util;
 
 using StructureMap;
 

@@ -3,6 +3,7 @@ using Commons.API.i18n;
 using Commons.API.Model;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
+using Payroll.DataAccess.Extensions;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
 using System.Collections.Generic;

@@ -17,6 +17,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using NLog;
+using Payroll.DataAccess.Extensions;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;

@@ -2,6 +2,7 @@ using System;
 using DevExpress.Xpo;
 using Commons;
 
+using Payroll.DataAccess;
 namespace MIVORIO.BIZ
 {
     /// <summary>

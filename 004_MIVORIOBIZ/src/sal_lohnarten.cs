@@ -7,6 +7,7 @@ namespace MIVORIO.BIZ {
     using Commons;
     using Commons.API.i18n;
     using Payroll.Model;
+    using Payroll.DataAccess;
 
 	/// <summary>
 	/// XPO persistent class for one wage type. It derives from XPLiteObject, so it has no automatic

@@ -5,6 +5,7 @@
  */
 using System;
 using StructureMap;
+using Payroll.StructureMapDFactory;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 

@@ -3,6 +3,7 @@ using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using System.ComponentModel;
 using Commons;
+using Payroll.DataAccess;
 
 namespace MIVORIO.BIZ
 {

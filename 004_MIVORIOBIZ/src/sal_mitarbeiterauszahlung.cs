@@ -2,6 +2,7 @@ using System;
 using DevExpress.Xpo;
 using MIVORIO.BIZ;
 using Commons;
+using Payroll.DataAccess;
 namespace MIVORIO.BIZ
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Reflection;
+using MIVORIO.BIZ.DAO;
 using MIVORIO.BIZ.ioc;
 using Payroll.Serializers.API;
 using System;

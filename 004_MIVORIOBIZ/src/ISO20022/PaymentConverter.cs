@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Commons;
 using Commons.Service;
 using IsoModel;
+using mivorio.dal.dao;
+using mivorio.dal.data;
 
 
 namespace MIVORIO.BIZ.ISO20022

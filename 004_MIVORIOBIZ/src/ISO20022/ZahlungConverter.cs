@@ -4,6 +4,7 @@ using MIVORIO.BIZ.Model;
 using Commons;
 using System;
 using MIVORIO.BIZ.ISO20022;
+using MIVORIO.BIZ.DAO;
 
 namespace MIVORIO.BIZ.ISO20022
 {

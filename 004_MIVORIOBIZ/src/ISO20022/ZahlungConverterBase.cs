@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using MIVORIO.BIZ.Model;
+using MIVORIO.BIZ.DAO;
 
 namespace MIVORIO.BIZ.ISO20022
 {

@@ -13,6 +13,7 @@ using System.Linq;
 using System.Reflection;
 using DevExpress.Xpo;
 using NLog;
+using Payroll.Model.mapping;
 using Payroll.Iso20022Service;
 using Payroll.Iso20022Service.Providers;
 using StructureMap;

@@ -7,6 +7,7 @@
 namespace MIVORIO.BIZ.Iso20022_2025
 {
     using System.Collections.Generic;
+    using ioc;
     using Commons;
     using DevExpress.Xpo;
 

@@ -10,6 +10,7 @@ using PayrollAdminBIZ.API.Config;
 using PayrollAdminBIZ.API.Model;
 using PayrollAdminBIZ.API.Service;
 using MIVORIO.BIZ.Dao;
+using MIVORIO.BIZ.Misc;
 
 namespace MIVORIO.BIZ.Migration
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Payroll.Model.Impl;
 
 namespace MIVORIO.BIZ.Model
 {

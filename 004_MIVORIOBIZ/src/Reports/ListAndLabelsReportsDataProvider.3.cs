@@ -9,8 +9,16 @@ namespace MIVORIO.BIZ.Reports
     using combit.Reporting.DataProviders;
     using global::Payroll.DataAccess.Reports.DataProviders.Geburtstag;
     using global::Payroll.DataAccess.Reports.Entities;
+    using ioc;
     using Parameters;
     using StructureMap;
+    using Payroll.DataAccess.Reports.DataProviders.FibuKst;
+    using Payroll.DataAccess.Reports.DataProviders.FibuKst.Model;
+    using Payroll.DataAccess.Reports.DataProviders.FibuSaldo;
+    using Payroll.DataAccess.Reports.DataProviders.FibuDetailohneKST;
+    using Payroll.DataAccess.Reports.DataProviders.FibuDetailohneKST.Model;
+    using Payroll.DataAccess.Reports.DataProviders.FibuLoaFibuKst;
+    using Payroll.DataAccess.Reports.DataProviders.FibuLoaFibuKst.Model;
 
     /// <summary>
     /// Gets the Data for LL-based Reports.

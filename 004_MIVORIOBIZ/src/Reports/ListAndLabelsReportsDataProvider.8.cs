@@ -1,5 +1,8 @@
 using combit.Reporting.DataProviders;
 using Commons;
+using Payroll.DataAccess.Reports.DataProviders.QstABestätigung;
+using Payroll.DataAccess.Reports.DataProviders.Vorerfassung;
+using Payroll.DataAccess.Reports.DataProviders.VorerfassungLohnart;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Reports.Parameters;
 using System;

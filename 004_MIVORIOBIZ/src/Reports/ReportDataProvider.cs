@@ -1,5 +1,12 @@
 using Commons;
 using NLog;
+using Payroll.DataAccess.Reports.API;
+using Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs;
+using Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs.Model;
+using Payroll.DataAccess.Reports.DataProviders.Lohnkonto;
+using Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
+using Payroll.DataAccess.Reports.DataProviders.Personalstamm;
+using Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model;
 using Payroll.Model;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Reports.KAEntschadigungs;

@@ -6,6 +6,7 @@ using DevExpress.Xpo;
 using Globals;
 using NLog;
 using Payroll.Model.API;
+using Payroll.Model.Impl;
 using MIVORIO.BIZ;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Model;

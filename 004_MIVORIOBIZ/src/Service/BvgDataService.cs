@@ -5,6 +5,7 @@ using Commons;
 using Payroll.Model.API;
 using MIVORIO.BIZ.Dao;
 using StructureMap;
+using Payroll.Model.Impl;
 using MIVORIO.BIZ.Model;
 
 

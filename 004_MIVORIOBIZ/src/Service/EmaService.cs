@@ -4,6 +4,7 @@ using System.Linq;
 using Commons;
 using NLog;
 using Payroll.Model;
+using Payroll.Model.Impl;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
 using StructureMap;

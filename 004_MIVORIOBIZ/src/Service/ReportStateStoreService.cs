@@ -15,6 +15,7 @@ using Commons.Model;
 using DevExpress.Xpo;
 using NLog;
 using Payroll.Model.API;
+using Payroll.Model.Impl;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Mdo;

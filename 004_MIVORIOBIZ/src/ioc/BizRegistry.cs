@@ -34,6 +34,7 @@ using MIVORIO.BIZ.Elm;
 using MIVORIO.BIZ.Iso20022_2025;
 using Commons.Service.ReleaseNotes;
 using MIVORIO.BIZ.Fibu.REST;
+using MIVORIO.BIZ.Iso20022;
 using MIVORIO.BIZ.Parser;
 using Payroll.Swissdec;
 using Payroll.Swissdec.api;

@@ -21,6 +21,35 @@ using MIVORIO.BIZ.Reports.StundenFerienKontrolle;
 using MIVORIO.BIZ.Reports.Vorerfassung;
 using MIVORIO.BIZ.Reports.VorerfassungLohnart;
 using MIVORIO.BIZ.Reports.VerarbeitungsProtokoll;
+using Payroll.DataAccess.Reports.API;
+using Payroll.DataAccess.Reports.DataProviders.AdressListe;
+using Payroll.DataAccess.Reports.DataProviders.AusbezahlteKiZu;
+using Payroll.DataAccess.Reports.DataProviders.Auszahlungsliste;
+using Payroll.DataAccess.Reports.DataProviders.BVGAbrechnung;
+using Payroll.DataAccess.Reports.DataProviders.Differenzen;
+using Payroll.DataAccess.Reports.DataProviders.FibuDetail;
+using Payroll.DataAccess.Reports.DataProviders.FibuDetailmitKST_S3S4;
+using Payroll.DataAccess.Reports.DataProviders.FibuDetailohneKST;
+using Payroll.DataAccess.Reports.DataProviders.FibuInfoniqa50;
+using Payroll.DataAccess.Reports.DataProviders.FibuKst;
+using Payroll.DataAccess.Reports.DataProviders.FibuLoaFibuKst;
+using Payroll.DataAccess.Reports.DataProviders.FibuSaldo;
+using Payroll.DataAccess.Reports.DataProviders.Geburtstag;
+using Payroll.DataAccess.Reports.DataProviders.Jubilaeum;
+using Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs;
+using Payroll.DataAccess.Reports.DataProviders.Lohnarten;
+using Payroll.DataAccess.Reports.DataProviders.LohnblattPerson;
+using Payroll.DataAccess.Reports.DataProviders.LohnlaufJournal;
+using Payroll.DataAccess.Reports.DataProviders.LohnlaufJournalRekap;
+using Payroll.DataAccess.Reports.DataProviders.LSE;
+using Payroll.DataAccess.Reports.DataProviders.Personalstamm;
+using Payroll.DataAccess.Reports.DataProviders.Lohnkonto;
+using Payroll.DataAccess.Reports.DataProviders.PKAbrechnung;
+using Payroll.DataAccess.Reports.DataProviders.QSTAbrechnungRekap;
+using Payroll.DataAccess.Reports.DataProviders.Rekap;
+using Payroll.DataAccess.Reports.DataProviders.QstABestätigung;
+using Payroll.DataAccess.Reports.DataProviders.Vorerfassung;
+using Payroll.DataAccess.Reports.DataProviders.VorerfassungLohnart;
 
 namespace MIVORIO.BIZ.ioc
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using NLog;
+using MIVORIO.BIZ.Model.Plv;
 using TopalClient;
 using TopalServerAPI;
 

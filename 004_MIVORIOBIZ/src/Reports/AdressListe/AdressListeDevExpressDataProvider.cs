@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using DevExpress.Xpo;
+using Payroll.DataAccess.Extensions;
+using Payroll.DataAccess.Reports.DataProviders.AdressListe;
 
 namespace MIVORIO.BIZ.Reports.AdressListe
 {

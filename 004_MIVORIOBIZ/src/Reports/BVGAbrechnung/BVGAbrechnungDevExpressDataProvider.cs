@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using Commons;
 using DevExpress.Xpo;
+using Payroll.DataAccess.Extensions;
 using static MIVORIO.BIZ.BizHelper.PropertyHelper;
 
 namespace MIVORIO.BIZ.Reports.BVGAbrechnung;

@@ -1,4 +1,7 @@
 using System.Linq;
+using Payroll.DataAccess.Extensions;
+using Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs;
+using Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs.Model;
 
 namespace MIVORIO.BIZ.Reports.KAEntschadigungs
 {

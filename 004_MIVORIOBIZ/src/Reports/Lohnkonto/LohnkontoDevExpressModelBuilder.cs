@@ -6,6 +6,11 @@ using Commons;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using NLog;
+using Payroll.DataAccess;
+using Payroll.DataAccess.Extensions;
+using Payroll.DataAccess.Reports;
+using Payroll.DataAccess.Reports.DataProviders.Lohnkonto;
+using Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 using MIVORIO.BIZ.ioc;
 
 namespace MIVORIO.BIZ.Reports.Lohnkonto

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using Payroll.Model.Base;
 using Commons;
 using NLog;
 

@@ -6,6 +6,8 @@ using Commons;
 using Commons.API.i18n;
 using Commons.Service;
 using NLog;
+using Payroll.DataAccess.Reports.DataProviders.Personalstamm;
+using Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model;
 using Payroll.Model;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;

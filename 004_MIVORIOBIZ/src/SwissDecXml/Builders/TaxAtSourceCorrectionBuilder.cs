@@ -12,6 +12,7 @@ using System.Globalization;
 using System.Linq;
 using Commons;
 using NLog;
+using MIVORIO.BIZ.SwissDecXml.Builders.Qst;
 using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.Builders
