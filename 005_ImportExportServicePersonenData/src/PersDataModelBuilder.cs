@@ -6,7 +6,7 @@ using MIVORIO.BIZ;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Model;
-using MIVORIO.BIZ.Service;
+using Commons.Service;
 using System;
 using System.Collections.Generic;
 using System.Linq;

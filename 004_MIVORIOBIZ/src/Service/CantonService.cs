@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Commons;
 using StructureMap;
 
-namespace MIVORIO.BIZ.Service
+namespace Commons.Service
 {
     /// <summary>
     /// A single shared instance is enough, because both maps are fixed when the object is created

@@ -7,7 +7,7 @@ using NLog;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Reports.Lohnkonto;
-using MIVORIO.BIZ.Service;
+using Commons.Service;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Properties;
 

@@ -6,7 +6,7 @@ using MigrationService.API;
 using NLog;
 using Commons;
 using MIVORIO.BIZ.ioc;
-using MIVORIO.BIZ.Service;
+using Commons.Service;
 
 #endregion
 
