@@ -27,21 +27,23 @@ namespace PayrollAdminBIZ.Tests
 
         public MasterDbFixture()
         {
-            _provider.AddConnection(new ConnectionConfig
-            {
-                Database = Database.ADM,
-                Assemblies = new List<System.Reflection.Assembly> { typeof(AdmUser).Assembly },
-                ConnectionString = new SqlConnectionStringBuilder
+            foreach (var database in new[] { Database.ADM, Database.Afp })
+                _provider.AddConnection(new ConnectionConfig
                 {
-                    DataSource = Server, InitialCatalog = _database, UserID = "payroll", Password = "payroll"
-                }.ConnectionString,
-                AutoCreateOption = AutoCreateOption.DatabaseAndSchema
-            });
+                    Database = database,
+                    Assemblies = new List<System.Reflection.Assembly> { typeof(AdmUser).Assembly },
+                    ConnectionString = new SqlConnectionStringBuilder
+                    {
+                        DataSource = Server, InitialCatalog = _database, UserID = "payroll", Password = "payroll"
+                    }.ConnectionString,
+                    AutoCreateOption = AutoCreateOption.DatabaseAndSchema
+                });
         }
 
         public void Dispose()
         {
             _provider.RemoveConnection(Database.ADM);
+            _provider.RemoveConnection(Database.Afp);
             using (var connection = new MySqlConnection($"Server={Server};User ID=payroll;Password=payroll"))
             {
                 connection.Open();
@@ -182,6 +184,44 @@ namespace PayrollAdminBIZ.Tests
             var context = _auth.Authenticate(user.Login, "Sommer24");
             Assert.False(context.IsAuthorized);
             Assert.Equal("Benutzer ist deaktiviert", context.AuthError);
+        }
+    
+        [Fact]
+        public void ConfigValueIsSavedAndReadByKey()
+        {
+            var config = Bootstrapper.GetInstance<IConfigService>();
+            config.SaveValue("Mandant.Letzter", "Muster AG");
+            config.SaveValue("Mandant.Letzter", "Beispiel GmbH");
+
+            Assert.Equal("Beispiel GmbH", config.GetValue("Mandant.Letzter"));
+            Assert.Null(config.GetValue("Unbekannt"));
+        }
+
+        class History : IVersicherungHistory
+        {
+            public int? Id { get; set; }
+            public DateTime CreatedOn { get; set; }
+            public DateTime? UpdatedOn { get; set; }
+            public int? CreatedBy { get; set; }
+            public int? UpdatedBy { get; set; }
+        }
+
+        [Fact]
+        public void FakTarifFollowsTheChildsAge()
+        {
+            var fak = Bootstrapper.GetInstance<IDynFakService>();
+            var history = new History { Id = 7 };
+            foreach (var (from, to, amount) in new[] { (0, 16, 200.0), (16, 25, 250.0) })
+            {
+                var row = fak.New();
+                row.VersicherungHistory = 7; row.ZulagenArt = 1; row.VonKinder = 1; row.BisKinder = 9;
+                row.VonAlter = from; row.BisAlter = to; row.MonatsAnsatz = amount;
+                fak.Save(row);
+            }
+
+            Assert.Equal(200.0, fak.GetFakTarif(history, 1, 1, 10));
+            Assert.Equal(250.0, fak.GetFakTarif(history, 1, 1, 16));
+            Assert.Equal(2, fak.GetByHistory(history).Count);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using ADM.DAL.Mdo;
 using Commons.API.DAL;
 using Commons.DAL;
 using PayrollAdminBIZ.API.Service;
@@ -33,6 +34,10 @@ namespace PayrollAdminBIZ.IOC
             For<IUserOptionsDao>().Use<UserOptionsDao>();
             For<IClientDao>().Use<ClientDao>();
             For<IDbServerDao>().Use<DbServerDao>();
+            For<IConfigDao>().Use<ConfigDao>();
+            For<IDao<AdmDynAhv>>().Use<DynAhvDao>();
+            For<IDao<AdmDynFak>>().Use<DynFakDao>();
+            For<IDao<AdmVersData>>().Use<VersDataDao>();
 
             For<IUserService>().Use<UserService>();
             For<IPasswordService>().Use<PasswordService>();
@@ -45,6 +50,10 @@ namespace PayrollAdminBIZ.IOC
             For<IUserOptionsService>().Use<UserOptionsService>();
             For<IConnectionService>().Use<ConnectionService>();
             For<IDbServerService>().Use<DbServerService>();
+            For<IConfigService>().Use<ConfigService>();
+            For<IDynAhvService>().Use<DynAhvService>();
+            For<IDynFakService>().Use<DynFakService>();
+            For<IVersDataService>().Use<VersDataService>();
             For<IClientService>().Use<ClientService>().Ctor<bool>("hardDelete").Is(false);
         }
     }
