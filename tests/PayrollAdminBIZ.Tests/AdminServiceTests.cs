@@ -223,5 +223,12 @@ namespace PayrollAdminBIZ.Tests
             Assert.Equal(250.0, fak.GetFakTarif(history, 1, 1, 16));
             Assert.Equal(2, fak.GetByHistory(history).Count);
         }
+    
+        [Fact]
+        public void TemplateUpdateNamesTheMissingTemplate()
+        {
+            var error = Assert.ThrowsAny<Exception>(() => Bootstrapper.GetInstance<ITemplateUpdateService>());
+            Assert.Contains("'Payroll_Vorlage_3_5_20220712' is not in the repository", error.ToString());
+        }
     }
 }

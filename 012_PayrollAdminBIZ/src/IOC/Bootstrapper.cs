@@ -35,6 +35,8 @@ namespace PayrollAdminBIZ.IOC
             For<IClientDao>().Use<ClientDao>();
             For<IDbServerDao>().Use<DbServerDao>();
             For<IConfigDao>().Use<ConfigDao>();
+            For<IVersionDao>().Use<VersionDao>();
+            For<IDbTemplateDao>().Use<DbTemplateDao>();
             For<IDao<AdmDynAhv>>().Use<DynAhvDao>();
             For<IDao<AdmDynFak>>().Use<DynFakDao>();
             For<IDao<AdmVersData>>().Use<VersDataDao>();
@@ -51,6 +53,9 @@ namespace PayrollAdminBIZ.IOC
             For<IConnectionService>().Use<ConnectionService>();
             For<IDbServerService>().Use<DbServerService>();
             For<IConfigService>().Use<ConfigService>();
+            For<IVersionService>().Use<VersionService>();
+            For<IDbTemplateService>().Use<DbTemplateService>();
+            For<ITemplateUpdateService>().Use<TemplateUpdateService>();
             For<IDynAhvService>().Use<DynAhvService>();
             For<IDynFakService>().Use<DynFakService>();
             For<IVersDataService>().Use<VersDataService>();
