@@ -109,10 +109,14 @@ namespace PayrollAdminBIZ.Tests
                 var link = rolePermissions.New(); link.Role = role.Id.Value; link.Permission = p.Id.Value; rolePermissions.Save(link);
             }
             var client = clients.New(); client.Name = "Muster AG"; client.Catalog = "Payroll_Muster"; clients.Save(client);
+            var closed = clients.New(); closed.Name = "Alt AG"; closed.Catalog = "Payroll_Alt"; closed.Deactivated = true; clients.Save(closed);
             var user = NewUser("Sommer24", role.Id.Value);
-            var assignment = assignments.New();
-            assignment.User = user.Id.Value; assignment.Role = role.Id.Value; assignment.Client = client.Id.Value;
-            assignments.Save(assignment);
+            foreach (var c in new[] { client, closed })
+            {
+                var assignment = assignments.New();
+                assignment.User = user.Id.Value; assignment.Role = role.Id.Value; assignment.Client = c.Id.Value;
+                assignments.Save(assignment);
+            }
 
             var context = _auth.Authenticate(user.Login, "Sommer24");
 
