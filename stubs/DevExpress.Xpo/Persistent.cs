@@ -36,6 +36,9 @@ namespace DevExpress.Xpo
             AfterConstruction();
         }
 
+        /// <summary>The default session, for the parameterless constructors of persistent classes.</summary>
+        public static Session DefaultSession => DevExpress.Xpo.Session.DefaultSession;
+
         public Session Session { get; }
         public XPClassInfo ClassInfo { get; }
         public bool IsLoading => _loading > 0;
@@ -102,7 +105,11 @@ namespace DevExpress.Xpo
             var references = itemInfo.Members.Where(m => m.ReferenceType != null && m.MemberType.IsInstanceOfType(this)).ToList();
             var back = references.FirstOrDefault(m => association != null && m.AssociationName == association) ?? references.FirstOrDefault();
             if (back == null) throw new InvalidOperationException($"{typeof(T)} has no reference to {GetType()}");
-            var collection = new XPCollection<T>(Session, new BinaryOperator(back.Name, this, BinaryOperatorType.Equal));
+            var collection = new XPCollection<T>(Session, new BinaryOperator(back.Name, this, BinaryOperatorType.Equal))
+            {
+                AssociationMember = back,
+                AssociationOwner = this
+            };
             _collections[propertyName] = collection;
             return collection;
         }
