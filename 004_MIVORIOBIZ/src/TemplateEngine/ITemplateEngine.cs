@@ -1,0 +1,8 @@
+namespace MIVORIO.BIZ.TemplateEngine
+{
+    public interface ITemplateEngine
+    {
+        string Parse<T>(string template, T model);
+        string ParseDirect<T>(string template, T model);
+    }
+}

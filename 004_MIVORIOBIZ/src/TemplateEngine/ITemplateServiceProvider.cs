@@ -1,0 +1,9 @@
+using System;
+
+namespace MIVORIO.BIZ.TemplateEngine
+{
+    public interface ITemplateServiceProvider
+    {
+        ITemplatesService Get(Type type);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Globalization;
+
+namespace MIVORIO.BIZ.TemplateEngine
+{
+    public interface ITemplatesService
+    {
+        string Parse(string templateName, object model, CultureInfo cultureInfo = null);
+    }
+}
