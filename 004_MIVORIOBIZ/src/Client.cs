@@ -5,7 +5,7 @@ using System;
 
 namespace MIVORIO.BIZ
 {
-    public class Client: MIVORIO.IClient
+    public class Client: IClient
     {
         public Guid? GUID { get; set; }
     }
