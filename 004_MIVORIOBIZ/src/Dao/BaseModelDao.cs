@@ -1,7 +1,8 @@
 /*
  * Data access that also converts between a persistent class and its model: the subclass maps
  * the fields (MdoToModel, ModelToMdo); saving finds the row (GetMDO) or creates it, gives a new
- * row its next key when the model has none, and copies the saved row back into the model.
+ * row its next key when the model has none and the database does not generate it, and copies
+ * the saved row back into the model.
  */
 using System;
 using System.Collections.Generic;
@@ -70,7 +71,8 @@ namespace MIVORIO.BIZ.Dao
             if (mdo == null)
             {
                 mdo = (MDO)Activator.CreateInstance(typeof(MDO), session);
-                if (HasToGetKey() && EqualityComparer<T>.Default.Equals(model.Id, default(T)))
+                if (HasToGetKey() && !session.GetClassInfo<MDO>().KeyProperty.IsAutoGenerate
+                    && EqualityComparer<T>.Default.Equals(model.Id, default(T)))
                 {
                     model.Id = GetNextKey(args ?? session);
                 }
