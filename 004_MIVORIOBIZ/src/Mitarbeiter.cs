@@ -295,7 +295,7 @@ namespace MIVORIO.BIZ
         /// <summary>
         /// With nurAktive false, all non-template employees are returned, active or not.
         /// </summary>
-        public List<Payroll.Model.PersBrowserStruct> AllePersonenData(bool nurAktive, Session session = null)
+        public List<MIVORIO.BIZ.Model.PersBrowserStruct> AllePersonenData(bool nurAktive, Session session = null)
         {
             if (!nurAktive)
             {
@@ -304,7 +304,7 @@ namespace MIVORIO.BIZ
             return DataBrowser2(_activeStellenFilter, false, session);
         }
 
-        public List<Payroll.Model.PersBrowserStruct> SearchList(bool nurAktive)
+        public List<MIVORIO.BIZ.Model.PersBrowserStruct> SearchList(bool nurAktive)
         {
             if (!nurAktive)
             {
@@ -314,7 +314,7 @@ namespace MIVORIO.BIZ
             return DataBrowser2(_activeStellenFilter);
         }
 
-        public List<Payroll.Model.PersBrowserStruct> OnlyTemplates()
+        public List<MIVORIO.BIZ.Model.PersBrowserStruct> OnlyTemplates()
         {
             return DataBrowser2(null, true);
         }
