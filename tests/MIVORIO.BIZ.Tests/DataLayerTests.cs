@@ -9,6 +9,8 @@ using MIVORIO.BIZ.Model;
 using MySqlConnector;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MIVORIO.BIZ.Tests
 {
     /// <summary>
