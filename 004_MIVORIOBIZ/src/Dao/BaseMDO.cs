@@ -1,5 +1,6 @@
 /*
- * Base of the persistent classes that expose their key through a typed Id.
+ * Base of the persistent classes that expose their key through a typed Id (an alias of the key
+ * members, not a column of its own).
  */
 using DevExpress.Xpo;
 
@@ -9,6 +10,7 @@ namespace MIVORIO.BIZ.Dao
     {
         protected BaseMDO(Session session) : base(session) { }
 
+        [NonPersistent]
         public abstract T Id { get; set; }
 
         [NonPersistent]
