@@ -7,7 +7,7 @@ namespace Commons.API.i18n
     /// 2 Italian, 3 English. Every getter trims with SecureTrim and returns null when the item is
     /// null.
     /// </summary>
-    public class I18nUtils
+    public static class I18nUtils
     {
         /// <summary>
         /// Resolves the language from CultureInfoProvider on each call, so the result follows
@@ -247,13 +247,13 @@ namespace Commons.API.i18n
         /// The setters trim the value and write only the slot for the chosen language; the other
         /// three slots are left unchanged.
         /// </summary>
-        public static void SetBezeichnung(I18nBezeichnung item, string bez) => SetBezeichnung(item, bez, CultureInfoProvider.GetCurrent().Language);
+        public static void SetBezeichnung(this I18nBezeichnung item, string bez) => SetBezeichnung(item, bez, CultureInfoProvider.GetCurrent().Language);
         /// <summary>
         /// Setters have no fallback slot, so an unlisted language throws
         /// ArgumentOutOfRangeException. A null item is dereferenced directly, unlike in the
         /// getters.
         /// </summary>
-        public static void SetBezeichnung(I18nBezeichnung item, string bez, Language language)
+        public static void SetBezeichnung(this I18nBezeichnung item, string bez, Language language)
         {
             switch (language)
             {
@@ -277,8 +277,8 @@ namespace Commons.API.i18n
         /// Writes the lower-case bezeichnung0..3 members; the slot choice is the same as for
         /// I18nBezeichnung.
         /// </summary>
-        public static void SetBezeichnung(I18nBezeichnungLowerCase item, string bez) => SetBezeichnung(item, bez, CultureInfoProvider.GetCurrent().Language);
-        public static void SetBezeichnung(I18nBezeichnungLowerCase item, string bez, Language language)
+        public static void SetBezeichnung(this I18nBezeichnungLowerCase item, string bez) => SetBezeichnung(item, bez, CultureInfoProvider.GetCurrent().Language);
+        public static void SetBezeichnung(this I18nBezeichnungLowerCase item, string bez, Language language)
         {
             switch (language)
             {
