@@ -11,7 +11,6 @@ using NLog;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Model;
 using StructureMap;
-using MIVORIO.BIZ.Service;
 using Utils = Commons.Utils;
 using Guard = DevExpress.Utils.Guard;
 
