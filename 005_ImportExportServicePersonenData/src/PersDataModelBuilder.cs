@@ -10,6 +10,7 @@ using MIVORIO.BIZ.Service;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Stelle = ImportExportService.API.Model.Stelle;
 
 namespace ImportExportService.PersonenData
 {

@@ -1,0 +1,8 @@
+namespace ImportExportService.API.Definitions
+{
+  public enum Format
+  {
+    Json,
+    Xml
+  }
+}

@@ -1,0 +1,7 @@
+namespace ImportExportService.API.Definitions
+{
+  public class WriterOptions
+  {
+    public string File { get; set; }
+  }
+}
