@@ -66,12 +66,13 @@ namespace MIVORIO.BIZ
             using (new DevExpress.Xpo.Session())
             {
                 var data = DataBrowser2(_activeStellenFilter);
-                // Age is the difference of two year numbers, not exact days. Example: Year 2024,
-                // DateOfBirth 2006 gives 18; with minAhvDate 18 the employee is included.
+                // Age is the difference of two year numbers, not exact days. Example: date in 2024,
+                // birth in 2006 gives 18; with minAhvDate 18 the employee is included. Without a
+                // birth date an employee is left out.
                 var selection = data
-                    .Where(p => p.Year - p.DateOfBirth >= minAhvDate);
+                    .Where(p => date.Year - p.GebDatum?.Year >= minAhvDate);
 
-                return selection.ToDictionary(p => p.MitarbeiterId, p => p.Year - p.DateOfBirth);
+                return selection.ToDictionary(p => p.key_mitarbeiter, p => date.Year - p.GebDatum.Value.Year);
             }
         }
 
@@ -331,8 +332,39 @@ namespace MIVORIO.BIZ
                 sqlAddition = _activeStellenFilter;
             }
             var mitarbeiter = DataBrowser2(sqlAddition, false);
-            var mitIds = mitarbeiter.Select(p => p.MitarbeiterId).ToList();
+            var mitIds = mitarbeiter.Select(p => p.key_mitarbeiter).ToList();
             return ByPKs(mitIds);
+        }
+
+        /// <summary>
+        /// The browser rows of the firm's employees (or, with templates, of its templates): one row
+        /// per employee with the position of the latest entry, if any. sqlAddition is a further
+        /// condition on sal_mitarbeiter and sal_xxmitarbeiterstelle, such as the active-position
+        /// filter.
+        /// </summary>
+        private List<MIVORIO.BIZ.Model.PersBrowserStruct> DataBrowser2(string sqlAddition = null, bool templates = false, Session session = null)
+        {
+            var sql = "SELECT sal_mitarbeiter.key_mitarbeiter, RTRIM(sal_mitarbeiter.PersNr), RTRIM(sal_mitarbeiter.Name), RTRIM(sal_mitarbeiter.Vorname), "
+                + "sal_mitarbeiter.GebDatum, RTRIM(sal_mitarbeiter.Kuerzel), sal_xxmitarbeiterstelle.Key_MaStelle, sal_mitarbeiter.FK_FAK "
+                + "FROM sal_mitarbeiter "
+                + "LEFT JOIN sal_xxmitarbeiterstelle ON sal_xxmitarbeiterstelle.fk_mitarbeiter = sal_mitarbeiter.key_mitarbeiter "
+                + "AND sal_xxmitarbeiterstelle.Stelle_Eintritt = (SELECT MAX(t2.Stelle_Eintritt) FROM sal_xxmitarbeiterstelle t2 WHERE t2.fk_mitarbeiter = sal_mitarbeiter.key_mitarbeiter) "
+                + "WHERE sal_mitarbeiter.FK_Firma = @firma AND sal_mitarbeiter.template = @template"
+                + (string.IsNullOrEmpty(sqlAddition) ? "" : " AND " + sqlAddition)
+                + " ORDER BY sal_mitarbeiter.PersNr";
+            var data = (session ?? XpoDefault.Session).ExecuteQuery(sql, new[] { "firma", "template" },
+                new object[] { SessionManager.Current?.Firma ?? 1, templates ? 1 : 0 });
+            return data.ResultSet[0].Rows.Select(r => new MIVORIO.BIZ.Model.PersBrowserStruct
+            {
+                key_mitarbeiter = Convert.ToInt32(r.Values[0]),
+                PersNr = r.Values[1] as string,
+                Name = r.Values[2] as string,
+                Vorname = r.Values[3] as string,
+                GebDatum = r.Values[4] as DateTime?,
+                Kuerzel = r.Values[5] as string,
+                FK_Stelle_Key = r.Values[6] == null ? (int?)null : Convert.ToInt32(r.Values[6]),
+                Fk_Fak = r.Values[7] == null ? (int?)null : Convert.ToInt32(r.Values[7]),
+            }).ToList();
         }
 
         /// <summary>

@@ -1,0 +1,24 @@
+using System;
+using TopalLohnDataExporter.Connections;
+using Xunit;
+
+namespace TopalLohnDataExporter.Tests
+{
+    /// <summary>
+    /// The window's Check: the login goes through the payroll data layer to MariaDB (server from
+    /// PAYROLL_TEST_DB_SERVER, default 127.0.0.1, login payroll/payroll).
+    /// </summary>
+    public class ConnectionTests
+    {
+        static readonly string Server = Environment.GetEnvironmentVariable("PAYROLL_TEST_DB_SERVER") ?? "127.0.0.1";
+
+        [Fact]
+        public void WrongPasswordFailsWithTheServersMessage()
+        {
+            var login = new DbConnection { ServerName = Server, Catalog = "mysql", DBUser = "payroll", DBPassword = "wrong" };
+
+            Assert.False(ConnectionService.VerifyConnection(login, out var msg));
+            Assert.Contains("payroll", msg);
+        }
+    }
+}
