@@ -7,7 +7,6 @@ using Commons.Exceptions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Payroll.DataAccess.Dao;
-using Payroll.DataAccess.Extensions;
 using Payroll.Model;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;

@@ -1,9 +1,0 @@
-using Payroll.DataAccess.Dao;
-using StructureMap;
-
-namespace MIVORIO.BIZ
-{
-    public partial class Mitarbeiter :  MitarbeiterDaoBase
-    {
-    }
-}
