@@ -7,7 +7,6 @@ using DevExpress.Xpo;
 using Payroll.Model;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;
-using static MIVORIO.BIZ.Extensions;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Model.Mappers;
 using MIVORIO.BIZ.Properties;
