@@ -6,7 +6,6 @@ using Commons;
 using Commons.Exceptions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Payroll.DataAccess.Dao;
 using Payroll.Model;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;

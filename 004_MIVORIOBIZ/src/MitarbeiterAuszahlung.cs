@@ -3,6 +3,7 @@ using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Payroll.Model;
+using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Dao;
 using StructureMap;
 
