@@ -2,6 +2,9 @@ using System;
 using TopalLohnDataExporter.Connections;
 using Xunit;
 
+// The connection is process-wide (ConnectionFactory, XpoDefault), so the tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TopalLohnDataExporter.Tests
 {
     /// <summary>
