@@ -202,6 +202,8 @@ namespace DevExpress.Xpo
     {
         readonly Session _session;
 
+        public XPQuery() : this(XpoDefault.Session) { }
+
         public XPQuery(Session session)
         {
             _session = session;

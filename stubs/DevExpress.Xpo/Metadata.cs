@@ -236,8 +236,10 @@ namespace DevExpress.Xpo.Metadata
         internal string AssociationName { get; }
         internal ValueConverter Converter { get; }
 
-        public bool IsStruct => MemberType.IsValueType && !MemberType.IsPrimitive && !MemberType.IsEnum
-                                && Nullable.GetUnderlyingType(MemberType) == null && MemberType.IsDefined(typeof(PersistentAttribute), true);
+        /// <summary>A struct (a key struct such as a composite key) whose fields are stored as columns of their own.</summary>
+        public bool IsStruct => MemberType.IsValueType && !MemberType.IsPrimitive && !MemberType.IsEnum && Nullable.GetUnderlyingType(MemberType) == null
+                                && MemberType != typeof(decimal) && MemberType != typeof(DateTime) && MemberType != typeof(Guid) && MemberType != typeof(TimeSpan)
+                                && Converter == null;
 
         /// <summary>The class info of a referenced persistent class, or null.</summary>
         public XPClassInfo ReferenceType => typeof(PersistentBase).IsAssignableFrom(MemberType) ? XPClassInfo.Of(MemberType) : null;
@@ -248,8 +250,12 @@ namespace DevExpress.Xpo.Metadata
             {
                 if (_subMembers == null)
                     _subMembers = MemberType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                        .Where(f => !f.IsDefined(typeof(NonPersistentAttribute), true))
-                        .Select(f => new XPMemberInfo(Owner, f)).ToList();
+                        .Where(f => !f.IsDefined(typeof(NonPersistentAttribute), true)
+                                    && !f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
+                        .Cast<MemberInfo>()
+                        .Concat(MemberType.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                            .Where(p => p.IsDefined(typeof(PersistentAttribute), true)))
+                        .Select(m => new XPMemberInfo(Owner, m)).ToList();
                 return _subMembers;
             }
         }

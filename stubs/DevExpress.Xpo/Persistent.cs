@@ -22,10 +22,12 @@ namespace DevExpress.Xpo
 
         protected PersistentBase() : this(XpoDefault.Session) { }
 
-        protected PersistentBase(Session session)
+        protected PersistentBase(Session session) : this(session, null) { }
+
+        protected PersistentBase(Session session, XPClassInfo classInfo)
         {
             Session = session;
-            ClassInfo = XPClassInfo.Of(GetType());
+            ClassInfo = classInfo ?? XPClassInfo.Of(GetType());
             if (session != null && session.TakeLoadingFlag())
             {
                 _loading = 1;
@@ -125,13 +127,24 @@ namespace DevExpress.Xpo
     {
         protected XPBaseObject() { }
         protected XPBaseObject(Session session) : base(session) { }
+        protected XPBaseObject(Session session, XPClassInfo classInfo) : base(session, classInfo) { }
 
         public static bool AutoSaveOnEndEdit { get; set; } = true;
+
+        /// <summary>Ends an edit (as a bound grid does when it leaves a row).</summary>
+        public void EndEdit() => DoEndEditAction();
+
+        /// <summary>Saves the object when auto-save on end edit is on and the class maps to a table.</summary>
+        protected virtual void DoEndEditAction()
+        {
+            if (AutoSaveOnEndEdit && ClassInfo.IsPersistent) Save();
+        }
     }
 
     public abstract class XPLiteObject : XPBaseObject
     {
         protected XPLiteObject() { }
         protected XPLiteObject(Session session) : base(session) { }
+        protected XPLiteObject(Session session, XPClassInfo classInfo) : base(session, classInfo) { }
     }
 }
