@@ -32,7 +32,7 @@ namespace MIVORIO.BIZ.Model
         /// Any value other than "M" after trimming gives Weiblich, including null, empty or
         /// lowercase "m".
         /// </summary>
-        public Geschlecht Geschlecht => ("M" == GeschlechtKürzel.SecureTrim()) ? Geschlecht.Männlich : Geschlecht.Weiblich;
+        public Geschlecht Geschlecht => ("M" == GeschlechtKürzel.SecureTrim()) ? Geschlecht.Maennlich : Geschlecht.Weiblich;
         public bool IsNachzahlungNachAustritt { get; set; }
 
         /// <summary>
