@@ -86,6 +86,12 @@ namespace MIVORIO.BIZ
             get { return _workingType; }
             set { SetPropertyValue<int>(nameof(WorkingType), ref _workingType, value); }
         }
+        bool _aHVGemeldet;
+        public bool AHVGemeldet
+        {
+            get { return _aHVGemeldet; }
+            set { SetPropertyValue<bool>(nameof(AHVGemeldet), ref _aHVGemeldet, value); }
+        }
         /// <summary>
         /// Stored as a nullable int rather than a bool. Consumers compare numeric values, and null
         /// is a distinct state.
@@ -580,6 +586,12 @@ namespace MIVORIO.BIZ
         {
             get { return _workingType; }
             set { SetPropertyValue<int>(nameof(WorkingType), ref _workingType, value); }
+        }
+        bool _aHVGemeldet;
+        public bool AHVGemeldet
+        {
+            get { return _aHVGemeldet; }
+            set { SetPropertyValue<bool>(nameof(AHVGemeldet), ref _aHVGemeldet, value); }
         }
         int? fStelle_Aktiv;
         public int? Stelle_Aktiv

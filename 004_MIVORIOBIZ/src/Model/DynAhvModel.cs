@@ -5,6 +5,7 @@
  * or from an IDynAhv source, whose values are copied unchanged.
  */
 using Commons;
+using PayrollAdminBIZ.API.Model;
 
 namespace MIVORIO.BIZ.Model {
   public class DynAhvModel {

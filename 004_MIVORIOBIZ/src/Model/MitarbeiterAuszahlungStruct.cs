@@ -32,6 +32,7 @@ namespace MIVORIO.BIZ.Model
         public string Name { get; set; }
         public string Zusatz { get; set; }
         public string Strasse { get; set; }
+        public string HouseNr { get; set; }
         public string DTAText { get; set; }
         public int? FK_PlzOrtNr { get; set; }
         public int? Beguenstigter { get; set; }
