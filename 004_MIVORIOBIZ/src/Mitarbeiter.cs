@@ -9,6 +9,7 @@ using DevExpress.Xpo;
 using Payroll.Model;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;
+using static MIVORIO.BIZ.Dao.PersonalExportData;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
 using MIVORIO.BIZ.Service;

@@ -207,7 +207,7 @@ namespace MIVORIO.BIZ.Dao
         /// text names sal_xxmitarbeiterstelle and sal_mitarbeiter by their table names, so the main
         /// query must keep those unaliased.
         /// </summary>
-        private readonly string _activeStellenFilter =
+        internal static readonly string _activeStellenFilter =
             @"(year(sal_xxmitarbeiterstelle.stelle_eintritt) < year(
                                                         (
                                                         SELECT    sal_firmalohnlaeufe.abrechnungsdatum
