@@ -295,6 +295,12 @@ namespace MIVORIO.BIZ
             get { return fnettoschluessel; }
             set { SetPropertyValue<int?>(nameof(nettoschluessel), ref fnettoschluessel, value); }
         }
+        int? fnettolohnart;
+        public int? nettolohnart
+        {
+            get { return fnettolohnart; }
+            set { SetPropertyValue<int?>(nameof(nettolohnart), ref fnettolohnart, value); }
+        }
         double? fnettobetrag;
         public double? nettobetrag
         {
@@ -782,6 +788,12 @@ namespace MIVORIO.BIZ
         {
             get { return fnettoschluessel; }
             set { SetPropertyValue<int?>(nameof(nettoschluessel), ref fnettoschluessel, value); }
+        }
+        int? fnettolohnart;
+        public int? nettolohnart
+        {
+            get { return fnettolohnart; }
+            set { SetPropertyValue<int?>(nameof(nettolohnart), ref fnettolohnart, value); }
         }
         double? fnettobetrag;
         public double? nettobetrag

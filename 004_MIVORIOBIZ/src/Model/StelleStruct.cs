@@ -125,6 +125,7 @@ namespace MIVORIO.BIZ.Model
 
         public int? nettoberechnung { get; set; }
         public int? nettoschluessel { get; set; }
+        public int? nettolohnart { get; set; }
         public double? nettobetrag { get; set; }
         public int? fk_einstufung { get; set; }
 
@@ -172,6 +173,8 @@ namespace MIVORIO.BIZ.Model
         public double? AnzahlLektionen { get; set; }
 
         public bool AHVGemeldet { get; set; }
+        public string FibuFreeText { get; set; }
+        public bool? AhvFreeAmountRenounced { get; set; }
 
         /// <summary>
         /// These three columns come from the employee, not the position table. The Alias attribute
