@@ -56,7 +56,7 @@ namespace MIVORIO.BIZ {
         /// Whether this user may see what the given permission guards.
         /// </summary>
         bool Viewable(PermissionDefinition permission);
-        List<IClient> Clients { get; set; }
+        List<PayrollAdminBIZ.API.Model.IClient> Clients { get; set; }
         int Id { get; }
         bool IsSysAdmin { get;}
         bool IsAdmin { get; }

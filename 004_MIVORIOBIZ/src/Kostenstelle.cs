@@ -1,7 +1,6 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Connection;
-using MIVORIO.BIZ.Connection.DAO;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
 using System;

@@ -109,7 +109,7 @@ namespace MIVORIO.BIZ
     /// The getter returns a sorted copy, so adding to the returned list does not change the stored
     /// clients.
     /// </summary>
-    public List<IClient> Clients { get => UserAuthContext.Clients.OrderBy(x => x.Name).ToList(); set => UserAuthContext.Clients = value; }
+    public List<PayrollAdminBIZ.API.Model.IClient> Clients { get => UserAuthContext.Clients.OrderBy(x => x.Name).ToList(); set => UserAuthContext.Clients = value; }
 
     internal class PayrollSession : IPayrollSession
     {

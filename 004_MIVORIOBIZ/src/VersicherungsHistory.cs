@@ -12,7 +12,6 @@ using Commons.Exceptions;
 using DevExpress.Xpo;
 using NLog;
 using MIVORIO.BIZ.Properties;
-using Payroll.DataAccess.Xpo;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;

@@ -77,7 +77,7 @@ namespace MIVORIO.BIZ.Model
         /// <summary>
         /// Unlike most flags here this is non-nullable, so an unset value reads as 0.
         /// </summary>
-        public int Lohnvereinbarung { get; set; }
+        public int? Lohnvereinbarung { get; set; }
         public string LohnverantEmail { get; set; }
         /// <summary>
         /// The Treuhand fields are plain strings for an address. The postcode and town are held as
