@@ -30,6 +30,12 @@ namespace Commons
 
         public static bool IsNotNullOrEmpty<T>(this IEnumerable<T> items) => !items.IsNullOrEmpty();
 
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+                action(item);
+        }
+
         /// <summary>
         /// A new list holding the one item.
         /// </summary>
