@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using CommonsUI.Extensions;
 using MIVORIO.BIZ;
 using MIVORIO.BIZ.ioc;
-using MIVORIO.BIZ.Interfaces;
 using MIVORIO.BIZ.Model;
 
 namespace CommonsUI
