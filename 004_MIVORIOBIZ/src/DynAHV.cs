@@ -219,7 +219,7 @@ namespace MIVORIO.BIZ
             using (Session session = new Session())
             {
                 sal_dynahv one = session.FindObject<sal_dynahv>(
-                    CriteriaOperator.Parse("Zeile == ? and fk_versichhist = ?", toDelete.Zeile, toDelete.VersicherungHistory.Id)
+                    CriteriaOperator.Parse("Zeile == ? and fk_versichhist = ?", toDelete.Zeile, toDelete.VersicherungHistory)
                 );
 
                 if (one == null)
