@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlClient;
 using System.Threading;
 using Commons;
 using Commons.API.DAL;
@@ -7,8 +6,8 @@ using Commons.DAL;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using MySqlConnector;
 using Xunit;
+using Payroll.Tests;
 
 namespace Commons.Tests
 {
@@ -59,8 +58,7 @@ namespace Commons.Tests
     /// </summary>
     public class DaoTests : IDisposable
     {
-        static readonly string Server = Environment.GetEnvironmentVariable("PAYROLL_TEST_DB_SERVER") ?? "127.0.0.1";
-        readonly string _database = "payroll_test_" + Guid.NewGuid().ToString("N");
+        readonly TestDatabase _database = new TestDatabase();
         readonly ConnectionProvider _provider = new ConnectionProvider();
 
         public DaoTests()
@@ -69,10 +67,7 @@ namespace Commons.Tests
             {
                 Database = Database.Payroll,
                 Assemblies = new System.Collections.Generic.List<System.Reflection.Assembly> { typeof(Note).Assembly },
-                ConnectionString = new SqlConnectionStringBuilder
-                {
-                    DataSource = Server, InitialCatalog = _database, UserID = "payroll", Password = "payroll"
-                }.ConnectionString,
+                ConnectionString = _database.ConnectionString,
                 AutoCreateOption = AutoCreateOption.DatabaseAndSchema
             });
         }
@@ -80,15 +75,7 @@ namespace Commons.Tests
         public void Dispose()
         {
             _provider.Dispose();
-            using (var connection = new MySqlConnection($"Server={Server};User ID=payroll;Password=payroll"))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = $"DROP DATABASE IF EXISTS `{_database}`";
-                    command.ExecuteNonQuery();
-                }
-            }
+            _database.Dispose();
         }
 
         [Fact]

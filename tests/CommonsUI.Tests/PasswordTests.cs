@@ -1,16 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using ADM.DAL.Mdo;
 using Commons.API.DAL;
 using Commons.DAL;
 using CommonsUI.UserControls;
 using DevExpress.Xpo.DB;
 using DevExpress.XtraEditors;
-using MySqlConnector;
 using PayrollAdminBIZ.API.Service;
 using PayrollAdminBIZ.IOC;
 using Xunit;
+using Payroll.Tests;
 
 namespace CommonsUI.Tests
 {
@@ -19,14 +18,13 @@ namespace CommonsUI.Tests
         [Fact]
         public void PasswordChange_RefusesANonCompliantPassword_AndSavesACompliantOne()
         {
-            var server = Environment.GetEnvironmentVariable("PAYROLL_TEST_DB_SERVER") ?? "127.0.0.1";
-            var database = "payroll_ui_" + Guid.NewGuid().ToString("N");
+            var database = new TestDatabase("payroll_ui_");
             var provider = (ConnectionProvider)Bootstrapper.GetInstance<IConnectionProvider>();
             provider.AddConnection(new ConnectionConfig
             {
                 Database = Database.ADM,
                 Assemblies = new List<System.Reflection.Assembly> { typeof(AdmUser).Assembly },
-                ConnectionString = new SqlConnectionStringBuilder { DataSource = server, InitialCatalog = database, UserID = "payroll", Password = "payroll" }.ConnectionString,
+                ConnectionString = database.ConnectionString,
                 AutoCreateOption = AutoCreateOption.DatabaseAndSchema
             });
             try
@@ -57,15 +55,7 @@ namespace CommonsUI.Tests
             finally
             {
                 provider.RemoveConnection(Database.ADM);
-                using (var connection = new MySqlConnection($"Server={server};User ID=payroll;Password=payroll"))
-                {
-                    connection.Open();
-                    using (var command = connection.CreateCommand())
-                    {
-                        command.CommandText = $"DROP DATABASE IF EXISTS `{database}`";
-                        command.ExecuteNonQuery();
-                    }
-                }
+                database.Dispose();
             }
         }
     }

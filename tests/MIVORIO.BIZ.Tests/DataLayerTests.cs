@@ -1,12 +1,11 @@
 using System;
-using System.Data.SqlClient;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using MIVORIO.BIZ;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
-using MySqlConnector;
+using Payroll.Tests;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,15 +19,11 @@ namespace MIVORIO.BIZ.Tests
     /// </summary>
     public class DataLayerTests : IDisposable
     {
-        static readonly string Server = Environment.GetEnvironmentVariable("PAYROLL_TEST_DB_SERVER") ?? "127.0.0.1";
-        readonly string _database = "payroll_test_" + Guid.NewGuid().ToString("N");
+        readonly TestDatabase _database = new TestDatabase();
 
         public DataLayerTests()
         {
-            XpoDefault.DataLayer = XpoDefault.GetDataLayer(new SqlConnectionStringBuilder
-            {
-                DataSource = Server, InitialCatalog = _database, UserID = "payroll", Password = "payroll"
-            }.ConnectionString, AutoCreateOption.DatabaseAndSchema);
+            XpoDefault.DataLayer = XpoDefault.GetDataLayer(_database.ConnectionString, AutoCreateOption.DatabaseAndSchema);
             XpoDefault.Session = new Session();
         }
 
@@ -36,15 +31,7 @@ namespace MIVORIO.BIZ.Tests
         {
             XpoDefault.Session = null;
             XpoDefault.DataLayer = null;
-            using (var connection = new MySqlConnection($"Server={Server};User ID=payroll;Password=payroll"))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = $"DROP DATABASE IF EXISTS `{_database}`";
-                    command.ExecuteNonQuery();
-                }
-            }
+            _database.Dispose();
         }
 
         [Fact]

@@ -1,17 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using ADM.DAL.Mdo;
 using Commons.API.DAL;
 using Commons.API.Model;
 using Commons.DAL;
 using DevExpress.Xpo.DB;
-using MySqlConnector;
 using PayrollAdminBIZ.API.Model;
 using PayrollAdminBIZ.API.Service;
 using PayrollAdminBIZ.IOC;
 using Xunit;
+using Payroll.Tests;
 
 namespace PayrollAdminBIZ.Tests
 {
@@ -21,8 +20,7 @@ namespace PayrollAdminBIZ.Tests
     /// </summary>
     public class MasterDbFixture : IDisposable
     {
-        static readonly string Server = Environment.GetEnvironmentVariable("PAYROLL_TEST_DB_SERVER") ?? "127.0.0.1";
-        readonly string _database = "payroll_adm_" + Guid.NewGuid().ToString("N");
+        readonly TestDatabase _database = new TestDatabase("payroll_adm_");
         readonly ConnectionProvider _provider = (ConnectionProvider)Bootstrapper.GetInstance<IConnectionProvider>();
 
         public MasterDbFixture()
@@ -32,10 +30,7 @@ namespace PayrollAdminBIZ.Tests
                 {
                     Database = database,
                     Assemblies = new List<System.Reflection.Assembly> { typeof(AdmUser).Assembly },
-                    ConnectionString = new SqlConnectionStringBuilder
-                    {
-                        DataSource = Server, InitialCatalog = _database, UserID = "payroll", Password = "payroll"
-                    }.ConnectionString,
+                    ConnectionString = _database.ConnectionString,
                     AutoCreateOption = AutoCreateOption.DatabaseAndSchema
                 });
         }
@@ -44,15 +39,7 @@ namespace PayrollAdminBIZ.Tests
         {
             _provider.RemoveConnection(Database.ADM);
             _provider.RemoveConnection(Database.Afp);
-            using (var connection = new MySqlConnection($"Server={Server};User ID=payroll;Password=payroll"))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = $"DROP DATABASE IF EXISTS `{_database}`";
-                    command.ExecuteNonQuery();
-                }
-            }
+            _database.Dispose();
         }
     }
 

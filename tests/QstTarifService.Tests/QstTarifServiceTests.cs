@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.IO;
 using ADM.DAL.Mdo;
 using Commons.API.DAL;
@@ -8,12 +7,12 @@ using Commons.API.Model;
 using Commons.DAL;
 using DevExpress.Xpo.DB;
 using Moq;
-using MySqlConnector;
 using QstTarifService.API.Model;
 using QstTarifService.API.Service;
 using QstTarifService.IOC;
 using StructureMap;
 using Xunit;
+using Payroll.Tests;
 
 namespace QstTarifService.Tests
 {
@@ -23,8 +22,7 @@ namespace QstTarifService.Tests
     /// </summary>
     public class QstTarifServiceTests : IDisposable
     {
-        static readonly string Server = Environment.GetEnvironmentVariable("PAYROLL_TEST_DB_SERVER") ?? "127.0.0.1";
-        readonly string _database = "payroll_test_" + Guid.NewGuid().ToString("N");
+        readonly TestDatabase _database = new TestDatabase();
         readonly string _file = Path.GetTempFileName();
         readonly ConnectionProvider _provider = new ConnectionProvider();
         readonly IQstTarifService _service;
@@ -36,10 +34,7 @@ namespace QstTarifService.Tests
             {
                 Database = Database.ADM,
                 Assemblies = new List<System.Reflection.Assembly> { typeof(AdmQstTarif).Assembly },
-                ConnectionString = new SqlConnectionStringBuilder
-                {
-                    DataSource = Server, InitialCatalog = _database, UserID = "payroll", Password = "payroll"
-                }.ConnectionString,
+                ConnectionString = _database.ConnectionString,
                 AutoCreateOption = AutoCreateOption.DatabaseAndSchema
             });
             var container = new Container(c =>
@@ -54,15 +49,7 @@ namespace QstTarifService.Tests
         {
             _provider.Dispose();
             File.Delete(_file);
-            using (var connection = new MySqlConnection($"Server={Server};User ID=payroll;Password=payroll"))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = $"DROP DATABASE IF EXISTS `{_database}`";
-                    command.ExecuteNonQuery();
-                }
-            }
+            _database.Dispose();
         }
 
         static string Header(string kanton) => "00" + kanton + "Steuerverwaltung".PadRight(40) + "20231115";

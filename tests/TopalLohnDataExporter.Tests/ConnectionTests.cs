@@ -1,5 +1,6 @@
 using System;
 using TopalLohnDataExporter.Connections;
+using Payroll.Tests;
 using Xunit;
 
 // The connection is process-wide (ConnectionFactory, XpoDefault), so the tests run one after another.
@@ -13,12 +14,11 @@ namespace TopalLohnDataExporter.Tests
     /// </summary>
     public class ConnectionTests
     {
-        static readonly string Server = Environment.GetEnvironmentVariable("PAYROLL_TEST_DB_SERVER") ?? "127.0.0.1";
 
         [Fact]
         public void WrongPasswordFailsWithTheServersMessage()
         {
-            var login = new DbConnection { ServerName = Server, Catalog = "mysql", DBUser = "payroll", DBPassword = "wrong" };
+            var login = new DbConnection { ServerName = TestDatabase.Server, Catalog = "mysql", DBUser = "payroll", DBPassword = "wrong" };
 
             Assert.False(ConnectionService.VerifyConnection(login, out var msg));
             Assert.Contains("payroll", msg);

@@ -13,11 +13,11 @@ using ImportExportService.API.Service;
 using ImportExportService.PersonenData;
 using MIVORIO.BIZ;
 using MIVORIO.BIZ.Connection;
-using MySqlConnector;
 using Newtonsoft.Json;
 using TopalLohnDataExporter.Connections;
 using TopalLohnDataExporter.Reader;
 using Xunit;
+using Payroll.Tests;
 
 namespace TopalLohnDataExporter.Tests
 {
@@ -29,16 +29,14 @@ namespace TopalLohnDataExporter.Tests
     /// </summary>
     public class ExporterTests : IDisposable
     {
-        static readonly string Server = Environment.GetEnvironmentVariable("PAYROLL_TEST_DB_SERVER") ?? "127.0.0.1";
-        readonly string _database = "payroll_test_" + Guid.NewGuid().ToString("N");
+        readonly TestDatabase _database = new TestDatabase();
         readonly string _file = Path.GetTempFileName();
         readonly DbConnection _login;
 
         public ExporterTests()
         {
-            _login = new DbConnection { ServerName = Server, Catalog = _database, DBUser = "payroll", DBPassword = "payroll" };
-            var cs = new SqlConnectionStringBuilder { DataSource = Server, InitialCatalog = _database, UserID = "payroll", Password = "payroll" };
-            using (var layer = XpoDefault.GetDataLayer(new SqlConnection(cs.ConnectionString), AutoCreateOption.DatabaseAndSchema))
+            _login = new DbConnection { ServerName = TestDatabase.Server, Catalog = _database.Name, DBUser = "payroll", DBPassword = "payroll" };
+            using (var layer = XpoDefault.GetDataLayer(new SqlConnection(_database.ConnectionString), AutoCreateOption.DatabaseAndSchema))
             using (var uow = new UnitOfWork(layer))
             {
                 var firma = new sal_firma(uow) { key_firma = 1 };
@@ -64,15 +62,7 @@ namespace TopalLohnDataExporter.Tests
         {
             ConnectionFactory.Dispose();
             File.Delete(_file);
-            using (var connection = new MySqlConnection($"Server={Server};User ID=payroll;Password=payroll"))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = $"DROP DATABASE IF EXISTS `{_database}`";
-                    command.ExecuteNonQuery();
-                }
-            }
+            _database.Dispose();
         }
 
         List<ImportExportDataItem> Read(out List<IErrorLog> errors) =>
