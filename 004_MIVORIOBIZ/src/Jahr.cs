@@ -13,10 +13,9 @@ using DevExpress.Xpo.DB;
 using NLog;
 using Payroll.DataAccess;
 using Payroll.DataAccess.Extensions;
-using Payroll.Model.Query.Extensions;
-using Payroll.Model.Query.Helper;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;
+using MIVORIO.BIZ.Exceptions;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
 
@@ -125,7 +124,7 @@ namespace MIVORIO.BIZ
                 "select fk_Pers as EmplId, COUNT(*) as count1 from sal_jahr " +
                 "inner join sal_firmaLohnlaeufe " +
                 "   on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " +
-                $"where sal_firmaLohnlaeufe.lohnlauftyp = {(int) Lohnlauf.LohnlaufTyp.Default} " +
+                $"where sal_firmaLohnlaeufe.lohnlauftyp = {(int) Lohnlauf.LohnlaufTyp.DEFAULT} " +
                 "AND (" +
                 $" datum > '{Lohnlauf.GetAbrechnungsDatum().ToString("s", CultureInfo.InvariantCulture)}'" +
                 "   OR (" +
@@ -179,7 +178,7 @@ namespace MIVORIO.BIZ
                 "inner join sal_firmaLohnlaeufe " +
                 "   on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " +
                 $"where FK_LohnLauf = {ll} " +
-                $"and sal_firmaLohnlaeufe.lohnlauftyp = {(int) Lohnlauf.LohnlaufTyp.Default} " +
+                $"and sal_firmaLohnlaeufe.lohnlauftyp = {(int) Lohnlauf.LohnlaufTyp.DEFAULT} " +
                 "AND Fixiert = 0 group by FK_Pers having count(*) > 0";
 
             var returnValue = new Dictionary<int, int>();
@@ -902,7 +901,7 @@ namespace MIVORIO.BIZ
                 new XPCollection<sal_jahr>(XpoDefault.Session)
                 {
                     Criteria = CriteriaOperator.And(
-                        CriteriaOperator.Parse($"FK_LohnLauf.lohnlauftyp == {Convert.ToInt32(Lohnlauf.LohnlaufTyp.Default)}"),
+                        CriteriaOperator.Parse($"FK_LohnLauf.lohnlauftyp == {Convert.ToInt32(Lohnlauf.LohnlaufTyp.DEFAULT)}"),
                         CriteriaOperator.Parse("FK_LohnLauf.abrechnungsdatum > #" +
                                                ll.abrechnungsdatum.ToString("G",
                                                    CultureInfo.InvariantCulture.DateTimeFormat) + "#"))

@@ -13,7 +13,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using NLog;
 using Payroll.Model;
-using Payroll.Serializers;
 using MIVORIO.BIZ;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;

@@ -18,7 +18,6 @@ using DevExpress.Xpo.DB;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using MIVORIO.BIZ.Model;
-using Payroll.Serializers;
 using Payroll.Model;
 using System.Runtime.Caching;
 

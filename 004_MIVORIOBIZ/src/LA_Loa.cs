@@ -14,13 +14,11 @@ namespace MIVORIO.BIZ
         {
             using (var session = new Session())
             {
-                // Keyed by Oid, which is also written to fk_loa, while fk_loa_id carries the
-                // linked wage type as text. A fresh session is opened and disposed here, so the
-                // result holds no persistent objects.
-                return new XPCollection<sal_lauweis_loa>(session).ToDictionary(l => l.Oid, l => new Model.LohnausweisStruct
+                // Keyed by the wage type (fk_loa). A fresh session is opened and disposed here, so
+                // the result holds no persistent objects.
+                return new XPCollection<sal_lauweis_loa>(session).ToDictionary(l => l.fk_loa, l => new Model.LohnausweisStruct
                 {
-                    fk_loa = l.Oid,
-                    fk_loa_id = l.fk_loa.ToString(),
+                    fk_loa = l.fk_loa,
                     LA_1 = l.LA_1,
                     LA_101 = l.LA_101,
                     LA_102 = l.LA_102,
@@ -55,11 +53,6 @@ namespace MIVORIO.BIZ
                     LA_15_Bezeichnung2 = l.LA_15_Bezeichnung2,
                     LA_15_Bezeichnung3 = l.LA_15_Bezeichnung3,
                     bemerkung = l.bemerkung,
-                    LA_Herkunft_Vorjahrswert = l.LA_Herkunft_Vorjahrswert,
-                    LA_Herkunft_MA = l.LA_Herkunft_MA,
-                    LA_Herkunft_LAM = l.LA_Herkunft_LAM,
-                    LA_Herkunft_TAX = l.LA_Herkunft_TAX,
-                    LA_Herkunft_PVFSA = l.LA_Herkunft_PVFSA,
                 });
             }
         }

@@ -9,7 +9,6 @@ using DevExpress.Xpo;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
-using MIVORIO.DAL;
 using NLog;
 
 namespace MIVORIO.BIZ

@@ -169,6 +169,8 @@ namespace DevExpress.Xpo
     {
         public XPCollection() : this(XpoDefault.Session) { }
         public XPCollection(Session session) : base(session, XPClassInfo.Of(typeof(T)), null) { }
+        public XPCollection(CriteriaOperator criteria, params SortProperty[] sortProperties)
+            : this(XpoDefault.Session, criteria, sortProperties) { }
         public XPCollection(Session session, CriteriaOperator criteria, params SortProperty[] sortProperties)
             : base(session, XPClassInfo.Of(typeof(T)), criteria)
         {

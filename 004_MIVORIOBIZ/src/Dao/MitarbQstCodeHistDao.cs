@@ -132,7 +132,7 @@ namespace MIVORIO.BIZ.Dao
             // another session.
             mdo.fk_lohnlauf = session.GetObjectByKey<sal_firmaLohnlaeufe>(model.Fklohnlauf);
             mdo.FK_Mitarbeiter = session.GetObjectByKey<sal_mitarbeiter>(model.FkMitarbeiter);
-            mdo.fk_qstort = session.GetObjectByKey<Mdo.sal_ortschaften>(model.FkQstort);
+            mdo.fk_qstort = session.GetObjectByKey<sal_ortschaften>(model.FkQstort);
             mdo.QstCode = model.QstCode;
             mdo.Kinder = model.Kinder;
             mdo.Sonderfall = model.Sonderfall;
@@ -284,7 +284,7 @@ namespace MIVORIO.BIZ.Dao
                 ast.Sonderfall = last.FK_qst > 0 ? last.Sonderfall : 0;
                 ast.TaxID = last.TaxID;
                 ast.fk_kanton = last.FK_qst > 0 ? last.fk_kanton : null;
-                ast.fk_qstort = last.FK_qst > 0 && last.fk_qstort != null ? session.GetObjectByKey<Mdo.sal_ortschaften>(last.fk_qstort?.key_plzortnr) : null;
+                ast.fk_qstort = last.FK_qst > 0 && last.fk_qstort != null ? session.GetObjectByKey<sal_ortschaften>(last.fk_qstort?.key_plzortnr) : null;
             }
             return ast;
         }

@@ -43,7 +43,7 @@ public class BvgBerechnung : I18nBezeichnung
         IsBvgPflichtig = Convert.ToBoolean((Int32)row.Values[columnNames["IsBvgPflichtig"]]);
         // Only the value 1 marks a retroactive calculation. Zero or any other value is treated as
         // regular.
-        Typ = (Int32)row.Values[columnNames["IsBvgRückwirkend"]] is 1 ? BvgCalculationType.RetroActive : BvgCalculationType.Regular;
+        Typ = (Int32)row.Values[columnNames["IsBvgRückwirkend"]] is 1 ? BvgCalculationType.RÜCKWIRKEND : BvgCalculationType.VORAUSSICHTLICH;
         BVGFaktor = Convert.ToDouble(row.Values[columnNames["BvgFaktor"]]);
         KeyMitarbeiter = (Int32)row.Values[columnNames["KeyMitarbeiter"]];
         Name = (String)row.Values[columnNames["Name"]];
