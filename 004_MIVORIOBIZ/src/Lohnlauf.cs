@@ -812,7 +812,7 @@ ORDER BY sal_mitarbeiter.PersNr ";
             SelectedData selectedData = (SelectedData)null;
             selectedData = XpoDefault.Session.ExecuteQuery(query);
 
-            if (((object)selectedData != null ? selectedData.ResultSet : (SelectStatementResultSet[])null) != null && ((IEnumerable<SelectStatementResultRow>)selectedData.ResultSet[0].Rows).Any<SelectStatementResultRow>())
+            if (((object)selectedData != null ? selectedData.ResultSet : (SelectStatementResult[])null) != null && ((IEnumerable<SelectStatementResultRow>)selectedData.ResultSet[0].Rows).Any<SelectStatementResultRow>())
             {
                 for (int index = 0; index < ((IEnumerable<SelectStatementResultRow>)selectedData.ResultSet[0].Rows).Count<SelectStatementResultRow>(); ++index)
                 {
