@@ -2,6 +2,7 @@ using System;
 using ADM.DAL.Mdo;
 using Commons.API.DAL;
 using Commons.DAL;
+using Payroll.LicenseService.API;
 using PayrollAdminBIZ.API.Service;
 using PayrollAdminBIZ.BIZ.Service;
 using PayrollAdminBIZ.DAL.API;
@@ -37,6 +38,7 @@ namespace PayrollAdminBIZ.IOC
             For<IConfigDao>().Use<ConfigDao>();
             For<IVersionDao>().Use<VersionDao>();
             For<IDbTemplateDao>().Use<DbTemplateDao>();
+            For<ICompanyDao>().Use<CompanyDao>();
             For<IDao<AdmDynAhv>>().Use<DynAhvDao>();
             For<IDao<AdmDynFak>>().Use<DynFakDao>();
             For<IDao<AdmVersData>>().Use<VersDataDao>();
@@ -59,6 +61,8 @@ namespace PayrollAdminBIZ.IOC
             For<IDynAhvService>().Use<DynAhvService>();
             For<IDynFakService>().Use<DynFakService>();
             For<IVersDataService>().Use<VersDataService>();
+            For<ILicenseManagerV2>().Use<LicenseManagerV2>();
+            For<ICompanyService>().Use<CompanyService>();
             For<IClientService>().Use<ClientService>().Ctor<bool>("hardDelete").Is(false);
         }
     }

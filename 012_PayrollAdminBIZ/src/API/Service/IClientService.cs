@@ -8,5 +8,6 @@ namespace PayrollAdminBIZ.API.Service
     {
         void Backup(IClient client, string localPath);
         void Backup(IClient client, string localPath, string name);
+        IClient ByCatalogName(string catalog);
     }
 }

@@ -253,6 +253,8 @@ WHERE  sal_mitarbeiter.fk_firma = 1
         public async Task<List<IClient>> GetByCompanyIdAsync(int companyId, CancellationToken cancellationToken) => (await GetDao()
             .GetAllForCompanyAsync(ConnectionProvider.GetSession(), companyId, cancellationToken)).ConvertAll(ToModel);
 
+        public IClient ByCatalogName(string catalog) => GetAll().FirstOrDefault(client => client.Catalog == catalog);
+
         #endregion
 
 

@@ -1,0 +1,10 @@
+using Commons.API.Service;
+using PayrollAdminBIZ.API.Model;
+
+namespace PayrollAdminBIZ.API.Service
+{
+    public interface ICompanyService : IModelService<ICompany>
+    {
+        ICompany GetDefault();
+    }
+}

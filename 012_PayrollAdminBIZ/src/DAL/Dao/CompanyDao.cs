@@ -1,0 +1,10 @@
+using ADM.DAL.Mdo;
+using Commons.DAL;
+using PayrollAdminBIZ.DAL.API;
+
+namespace PayrollAdminBIZ.DAL.Dao
+{
+    internal class CompanyDao : BaseDao<AdmCompany>, ICompanyDao
+    {
+    }
+}
