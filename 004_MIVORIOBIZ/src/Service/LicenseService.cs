@@ -6,7 +6,6 @@ using NLog;
 using PayrollAdminBIZ.API.Service;
 using PayrollAdminBIZ.IOC;
 using Payroll.Model;
-using Payroll.Util;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Exceptions;
