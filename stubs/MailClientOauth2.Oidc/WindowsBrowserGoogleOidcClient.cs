@@ -1,13 +1,11 @@
-// Stand-in for the Google sign-in client of the mail OAuth2 library: refreshes tokens at Google's token
-// endpoint; the interactive browser login is not available and is reported as an error.
+// Stand-in for the Google sign-in client of the mail OAuth2 library: a sign-in service is not rebuilt,
+// so the interactive login and the token refresh are reported as not available.
 using System;
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using MailClientOauth2.Common;
 using MailClientOauth2.Common.API;
 using MailClientOauth2.Common.Enums;
-using MailClientOauth2.Oidc;
 using OperationResult;
 
 namespace MailClientOauth2.Windows.Oidc
@@ -29,12 +27,6 @@ namespace MailClientOauth2.Windows.Oidc
             => Task.FromResult<Result<AuthData, string>>(Helpers.Error("Interactive Google sign-in is not available in this build"));
 
         public Task<Result<AuthData, string>> RefreshTokenAsync(string refreshToken, CancellationToken cancellationToken = default)
-            => OidcTokenExchange.RefreshAsync("https://oauth2.googleapis.com/token", new Dictionary<string, string>
-            {
-                ["grant_type"] = "refresh_token",
-                ["refresh_token"] = refreshToken,
-                ["client_id"] = _clientId,
-                ["client_secret"] = _clientSecret
-            }, cancellationToken);
+            => Task.FromResult<Result<AuthData, string>>(Helpers.Error("Google token refresh is not available in this build"));
     }
 }
