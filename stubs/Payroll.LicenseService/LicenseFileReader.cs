@@ -31,12 +31,10 @@ namespace Payroll.LicenseService.Readers
 
     public class LicenseFileReader
     {
-        private readonly LicenseConverter _converter;
         private readonly IAppInfoService _appInfo;
 
         public LicenseFileReader(LicenseConverter converter, IAppInfoService appInfo)
         {
-            _converter = converter;
             _appInfo = appInfo;
         }
 
