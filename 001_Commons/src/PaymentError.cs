@@ -93,6 +93,138 @@ namespace Commons
         ERROR_KEIN_FIRMA_ORTSCHAFT = 100010,
 
         [LocalizedDescription("PaymentError_ERROR_KEIN_RESTBETRAG_KONTO", typeof(Properties.Resources))]
-        ERROR_KEIN_RESTBETRAG_KONTO = 100011
+        ERROR_KEIN_RESTBETRAG_KONTO = 100011,
+
+        /// <summary>
+        /// The codes the payment builders and services report (single codes, not flags).
+        /// </summary>
+        [LocalizedDescription("PaymentError_AUSZAHLUNGSTYP_NOT_SET", typeof(Properties.Resources))]
+        AUSZAHLUNGSTYP_NOT_SET = 100012,
+
+        [LocalizedDescription("PaymentError_BeneficiaryAddressMissing", typeof(Properties.Resources))]
+        BeneficiaryAddressMissing = 100013,
+
+        [LocalizedDescription("PaymentError_BeneficiaryStreetMissing", typeof(Properties.Resources))]
+        BeneficiaryStreetMissing = 100014,
+
+        [LocalizedDescription("PaymentError_BothOrtschaftenDeleted", typeof(Properties.Resources))]
+        BothOrtschaftenDeleted = 100015,
+
+        [LocalizedDescription("PaymentError_CompanyAccountNotSet", typeof(Properties.Resources))]
+        CompanyAccountNotSet = 100016,
+
+        [LocalizedDescription("PaymentError_CompanyNoAccount", typeof(Properties.Resources))]
+        CompanyNoAccount = 100017,
+
+        [LocalizedDescription("PaymentError_CompanyNoBic", typeof(Properties.Resources))]
+        CompanyNoBic = 100018,
+
+        [LocalizedDescription("PaymentError_DIFFERENT_MITARBEITER", typeof(Properties.Resources))]
+        DIFFERENT_MITARBEITER = 100019,
+
+        [LocalizedDescription("PaymentError_EMPTY_BERECHNUNG", typeof(Properties.Resources))]
+        EMPTY_BERECHNUNG = 100020,
+
+        [LocalizedDescription("PaymentError_EmployeeAdressesMissing", typeof(Properties.Resources))]
+        EmployeeAdressesMissing = 100021,
+
+        [LocalizedDescription("PaymentError_EmployeeCountryCode", typeof(Properties.Resources))]
+        EmployeeCountryCode = 100022,
+
+        [LocalizedDescription("PaymentError_EmployeeNameMissing", typeof(Properties.Resources))]
+        EmployeeNameMissing = 100023,
+
+        [LocalizedDescription("PaymentError_EmployeeNoBic", typeof(Properties.Resources))]
+        EmployeeNoBic = 100024,
+
+        [LocalizedDescription("PaymentError_EmployeeNoClearing", typeof(Properties.Resources))]
+        EmployeeNoClearing = 100025,
+
+        [LocalizedDescription("PaymentError_FIRMAKONTO_NOT_FOUND", typeof(Properties.Resources))]
+        FIRMAKONTO_NOT_FOUND = 100026,
+
+        [LocalizedDescription("PaymentError_ISO_CODE_INVALID", typeof(Properties.Resources))]
+        ISO_CODE_INVALID = 100027,
+
+        [LocalizedDescription("PaymentError_InvalidCountryCode", typeof(Properties.Resources))]
+        InvalidCountryCode = 100028,
+
+        [LocalizedDescription("PaymentError_InvalidCountryCode", typeof(Properties.Resources))]
+        InvalidCountrycode = 100029,
+
+        [LocalizedDescription("PaymentError_InvalidCurrencyCode", typeof(Properties.Resources))]
+        InvalidCurrencyCode = 100030,
+
+        [LocalizedDescription("PaymentError_InvalidOrtschaftPlzCombination", typeof(Properties.Resources))]
+        InvalidOrtschaftPlzCombination = 100031,
+
+        [LocalizedDescription("PaymentError_InvalidPaymentSetup", typeof(Properties.Resources))]
+        InvalidPaymentSetup = 100032,
+
+        [LocalizedDescription("PaymentError_MISSING_FIRMA_ORT", typeof(Properties.Resources))]
+        MISSING_FIRMA_ORT = 100033,
+
+        [LocalizedDescription("PaymentError_MissingBegName", typeof(Properties.Resources))]
+        MissingBegName = 100034,
+
+        [LocalizedDescription("PaymentError_MissingBegPlz", typeof(Properties.Resources))]
+        MissingBegPlz = 100035,
+
+        [LocalizedDescription("PaymentError_MissingBegStrasseEUR", typeof(Properties.Resources))]
+        MissingBegStrasseEUR = 100036,
+
+        [LocalizedDescription("PaymentError_MissingCompanyAccount", typeof(Properties.Resources))]
+        MissingCompanyAccount = 100037,
+
+        [LocalizedDescription("PaymentError_MissingEmployeeAccount", typeof(Properties.Resources))]
+        MissingEmployeeAccount = 100038,
+
+        [LocalizedDescription("PaymentError_MissingFirmaBic", typeof(Properties.Resources))]
+        MissingFirmaBic = 100039,
+
+        [LocalizedDescription("PaymentError_MissingFirmaKontonr", typeof(Properties.Resources))]
+        MissingFirmaKontonr = 100040,
+
+        [LocalizedDescription("PaymentError_MissingMitStrasseEUR", typeof(Properties.Resources))]
+        MissingMitStrasseEUR = 100041,
+
+        [LocalizedDescription("PaymentError_MissingMitSwift", typeof(Properties.Resources))]
+        MissingMitSwift = 100042,
+
+        [LocalizedDescription("PaymentError_MissingPersClearingnr", typeof(Properties.Resources))]
+        MissingPersClearingnr = 100043,
+
+        [LocalizedDescription("PaymentError_MissingPersKontoNrIBAN", typeof(Properties.Resources))]
+        MissingPersKontoNrIBAN = 100044,
+
+        [LocalizedDescription("PaymentError_MissingPersKontonr", typeof(Properties.Resources))]
+        MissingPersKontonr = 100045,
+
+        [LocalizedDescription("PaymentError_NO_REST_BETRAG", typeof(Properties.Resources))]
+        NO_REST_BETRAG = 100046,
+
+        [LocalizedDescription("PaymentError_PaymentCapsense", typeof(Properties.Resources))]
+        PaymentCapsense = 100047,
+
+        [LocalizedDescription("PaymentError_PaymentsAndPositionHaveDifferentEmployee", typeof(Properties.Resources))]
+        PaymentsAndPositionHaveDifferentEmployee = 100048,
+
+        [LocalizedDescription("PaymentError_PaypaymentTypeIsMissing", typeof(Properties.Resources))]
+        PaypaymentTypeIsMissing = 100049,
+
+        [LocalizedDescription("PaymentError_REQUIRED_LOHNART_BERECHNUNG", typeof(Properties.Resources))]
+        REQUIRED_LOHNART_BERECHNUNG = 100050,
+
+        [LocalizedDescription("PaymentError_SalaryPositionPaymentHasWrongSalaryPosition", typeof(Properties.Resources))]
+        SalaryPositionPaymentHasWrongSalaryPosition = 100051,
+
+        [LocalizedDescription("PaymentError_SalaryPositionPaymentIsWrong", typeof(Properties.Resources))]
+        SalaryPositionPaymentIsWrong = 100052,
+
+        [LocalizedDescription("PaymentError_SalaryPositionPaymentIsZero", typeof(Properties.Resources))]
+        SalaryPositionPaymentIsZero = 100053,
+
+        [LocalizedDescription("PaymentError_UnableToGetBalanceAccount", typeof(Properties.Resources))]
+        UnableToGetBalanceAccount = 100054
     }
 }

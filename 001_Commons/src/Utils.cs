@@ -24,6 +24,12 @@ namespace Commons
         }
 
         /// <summary>
+        /// The attribute of type T on the enum member; null when it has none.
+        /// </summary>
+        public static T GetAttribute<T>(this Enum value) where T : Attribute =>
+            value.GetType().GetField(value.ToString())?.GetCustomAttributes(typeof(T), false).OfType<T>().FirstOrDefault();
+
+        /// <summary>
         /// Same as <see cref="GetDescription"/>.
         /// </summary>
         public static string Description(Enum value) => GetDescription(value);
