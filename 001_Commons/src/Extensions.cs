@@ -63,5 +63,73 @@ namespace Commons
         /// </summary>
         public static bool InYearMonthRange(this DateTime date, DateTime from, DateTime to) =>
             date.Date >= from.FirstDayOfMonth() && date.Date <= to.LastDayOfMonth();
+
+        /// <summary>
+        /// True when the date lies in the months from the start to the end of the range.
+        /// </summary>
+        public static bool InYearMonthRange(this IRange<DateTime> range, DateTime date) => date.InYearMonthRange(range.Start, range.End);
+
+        /// <summary>
+        /// True when the date lies in the years from the start to the end of the range.
+        /// </summary>
+        public static bool InYearRange(this IRange<DateTime> range, DateTime date) => date.Year >= range.Start.Year && date.Year <= range.End.Year;
+
+        /// <summary>
+        /// True when the date lies between from and to, both included; a null to is open.
+        /// </summary>
+        public static bool InRange(this DateTime date, DateTime from, DateTime? to) => date >= from && (to == null || date <= to.Value);
+
+        public static DateTime FirstDayOfNextMonth(this DateTime date) => date.FirstDayOfMonth().AddMonths(1);
+
+        /// <summary>
+        /// The first day of the date's month, without time.
+        /// </summary>
+        public static DateTime OnlyMonthAndYear(this DateTime date) => date.FirstDayOfMonth();
+
+        public static bool SameMonthAndYear(this DateTime date, DateTime other) => date.Year == other.Year && date.Month == other.Month;
+
+        public static bool SameDayMonthAndYear(this DateTime date, DateTime other) => date.Date == other.Date;
+
+        /// <summary>
+        /// 23:59:59 of the date's day.
+        /// </summary>
+        public static DateTime JustBeforeMidnightTime(this DateTime date) => date.Date.AddDays(1).AddSeconds(-1);
+
+        public static double ChangeSign(this double value) => -value;
+
+        public static double? ChangeSign(this double? value) => -value;
+
+        public static bool IsNumericNullOrZero(this double? value) => value == null || value == 0;
+
+        /// <summary>
+        /// The last length characters; see <see cref="Helper.Right"/>.
+        /// </summary>
+        public static string Right(this string s, int length) => Helper.Right(s, length);
+
+        /// <summary>
+        /// The list cut into lists of at most size items, in order.
+        /// </summary>
+        public static List<List<T>> ChunkBy<T>(this List<T> source, int size) =>
+            source.Select((item, index) => new { item, index }).GroupBy(x => x.index / size).Select(g => g.Select(x => x.item).ToList()).ToList();
+
+        /// <summary>
+        /// Splits the sequence into runs of neighbours: the next item joins the current run while
+        /// sameGroup(previous item, next item) holds.
+        /// </summary>
+        public static IEnumerable<List<T>> SequentialGroup<T>(this IEnumerable<T> items, Func<T, T, bool> sameGroup)
+        {
+            var group = new List<T>();
+            foreach (var item in items)
+            {
+                if (group.Count > 0 && !sameGroup(group[group.Count - 1], item))
+                {
+                    yield return group;
+                    group = new List<T>();
+                }
+                group.Add(item);
+            }
+            if (group.Count > 0)
+                yield return group;
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -55,6 +56,56 @@ namespace Commons
         /// Ja or Nein in the current UI culture; null counts as false.
         /// </summary>
         public static string GetLocalizedBoolean(bool? value) => value == true ? Properties.Resources.Boolean_Ja : Properties.Resources.Boolean_Nein;
+
+        /// <summary>
+        /// The overlap of two periods; null when they do not overlap.
+        /// </summary>
+        public static IRange<DateTime> GetIntersection(IRange<DateTime> a, IRange<DateTime> b)
+        {
+            var range = Intersect(new List<IRange<DateTime>> { a, b });
+            return range.Start <= range.End ? range : null;
+        }
+
+        /// <summary>
+        /// The latest start and the earliest end of the periods; the start lies after the end when
+        /// they do not all overlap.
+        /// </summary>
+        public static IRange<DateTime> Intersect(List<IRange<DateTime>> ranges) =>
+            new Range<DateTime>(ranges.Max(r => r.Start), ranges.Min(r => r.End));
+
+        /// <summary>
+        /// Social-insurance (AHV) days of a period: 30 for each month it covers whole, the calendar
+        /// days it covers in a month it covers in part, so a year counts at most 360. 0 when the
+        /// period is empty.
+        /// </summary>
+        public static int AnzahlSVTage(Range<DateTime> range)
+        {
+            var days = 0;
+            for (var month = range.Start.FirstDayOfMonth(); month <= range.End.Date; month = month.AddMonths(1))
+            {
+                var from = range.Start.Date > month ? range.Start.Date : month;
+                var to = range.End.Date < month.LastDayOfMonth() ? range.End.Date : month.LastDayOfMonth();
+                days += from == month && to == month.LastDayOfMonth() ? 30 : (to - from).Days + 1;
+            }
+            return days;
+        }
+
+        /// <summary>
+        /// Social-insurance days (see <see cref="AnzahlSVTage"/>) in the given month of an employment
+        /// from eintritt (open when null) to austritt.
+        /// </summary>
+        public static int GetSVTage(DateTime? eintritt, DateTime austritt, int month, int year)
+        {
+            var first = new DateTime(year, month, 1);
+            var range = Intersect(new List<IRange<DateTime>> { new Range<DateTime>(eintritt ?? first, austritt), new Range<DateTime>(first, first.LastDayOfMonth()) });
+            return AnzahlSVTage((Range<DateTime>)range);
+        }
+
+        /// <summary>
+        /// The day a person reaches the pension age of their sex (men mannAge, women weibAge).
+        /// </summary>
+        public static DateTime CalculatePensionDate(DateTime geburtsdatum, Geschlecht geschlecht, int mannAge, int weibAge) =>
+            geburtsdatum.AddYears(geschlecht == Geschlecht.Maennlich ? mannAge : weibAge);
 
         /// <summary>
         /// The number of lines left in the stream.

@@ -33,6 +33,16 @@ namespace MIVORIO.BIZ
 			return null;
 		}
 
+		// Callers in MIVORIO.BIZ that name the class Extensions reach this one before Commons.Extensions;
+		// these pass on to the one copy there.
+		public static string SecureTrim(string s) => Commons.Extensions.SecureTrim(s);
+
+		public static double ChangeSign(double value) => Commons.Extensions.ChangeSign(value);
+
+		public static bool InYearMonthRange(IRange<DateTime> range, DateTime date) => Commons.Extensions.InYearMonthRange(range, date);
+
+		public static bool InYearRange(IRange<DateTime> range, DateTime date) => Commons.Extensions.InYearRange(range, date);
+
 		/// <summary>
 		///     Überprüft, ob dieser Historieneintrag der letzte Eintrag seiner Versicherung ist. 
 		/// </summary>

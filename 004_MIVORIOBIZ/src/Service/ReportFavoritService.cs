@@ -5,7 +5,6 @@ using DevExpress.Xpo;
 using MIVORIO.BIZ.Dao;
 using StructureMap;
 using MIVORIO.BIZ.Model;
-using Localization = Commons.Localization;
 
 namespace MIVORIO.BIZ.Service
 {

@@ -1,0 +1,36 @@
+using System;
+using Commons.Service;
+using Xunit;
+
+namespace Commons.Tests
+{
+    public class PayrollRulesTests
+    {
+        [Theory]
+        [InlineData(12.37, 2, 0.05, 12.35)]
+        [InlineData(12.375, 2, 0.05, 12.40)]
+        [InlineData(12.31, 0, 0.05, 12.35)]
+        [InlineData(12.35, 1, 0.05, 12.35)]
+        [InlineData(12.5, 2, 0, 13)]
+        public void RoundingService_RoundsToTheStepByMode(double value, int mode, double step, double expected)
+        {
+            Assert.Equal(expected, RoundingService.Round(value, mode, step));
+        }
+
+        [Fact]
+        public void SVTage_CountWholeMonthsAs30AndPartMonthsByCalendarDays()
+        {
+            // February from the 15th: 14 days; March whole: 30 although it has 31
+            Assert.Equal(44, Utils.AnzahlSVTage(new Range<DateTime>(new DateTime(2023, 2, 15), new DateTime(2023, 3, 31))));
+            // leaving on 10 May: 10 days in May
+            Assert.Equal(10, Utils.GetSVTage(new DateTime(2020, 1, 1), new DateTime(2023, 5, 10), 5, 2023));
+        }
+
+        [Fact]
+        public void PensionDate_IsTheBirthdayAtThePensionAgeOfTheSex()
+        {
+            Assert.Equal(new DateTime(2025, 5, 15), Utils.CalculatePensionDate(new DateTime(1960, 5, 15), Geschlecht.Maennlich, 65, 64));
+            Assert.Equal(new DateTime(2024, 5, 15), Utils.CalculatePensionDate(new DateTime(1960, 5, 15), Geschlecht.Weiblich, 65, 64));
+        }
+    }
+}
