@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using DocumentService.IOC;
 using NLog;
 using Payroll.EmailService.API;
@@ -6,6 +7,7 @@ using Payroll.EmailService.IOC;
 using QstTarifService.IOC;
 using MIVORIO.BIZ.Mail;
 using StructureMap;
+using StructureMap.Pipeline;
 
 namespace MIVORIO.BIZ.ioc
 {
@@ -29,6 +31,13 @@ namespace MIVORIO.BIZ.ioc
                 c.AddRegistry<QstTarifServiceRegistry>();
                 // The registries of this assembly that are in the build: BizRegistry, ReportsRegistry.
                 c.Scan(s => { s.AssemblyContainingType(typeof(Bootstrapper)); s.LookForRegistries(); });
+                // While BizRegistry is held out: the DAOs and business objects in the build, each as itself, with
+                // BizRegistry's lifetimes (a business object once per container).
+                foreach (var type in typeof(Bootstrapper).Assembly.GetExportedTypes().Where(t => t.IsClass && !t.IsAbstract))
+                {
+                    if (typeof(Basis).IsAssignableFrom(type) || typeof(Model.Basis).IsAssignableFrom(type)) c.For(type, Lifecycles.Singleton).Use(type);
+                    else if (IsDao(type)) c.For(type).Use(type);
+                }
                 // The e-mail registry receives a factory rather than a config object, so SMTPConfig
                 // is resolved from the container each time a config is requested.
                 c.AddRegistry(new EmailServiceRegistry(context => (IEmailConfig)context.GetInstance<SMTPConfig>()));
@@ -36,6 +45,8 @@ namespace MIVORIO.BIZ.ioc
             _isConfigured = true;
             Logger.Info("IOC configuration finished");
         }
+
+        private static bool IsDao(Type type) => type != null && (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dao.BaseDao<,>) || IsDao(type.BaseType));
 
         public static T GetInstance<T>()
         {
