@@ -7,6 +7,7 @@ using Commons.Exceptions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Connection;
+using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
 using NLog;
@@ -243,7 +244,7 @@ namespace MIVORIO.BIZ
 			var lohnartXPCol = new XPCollection<sal_lohnarten>(session);
 			// Only wage types subject to AHV. A duplicate number makes ToDictionary throw.
 			lohnartXPCol.Criteria = CriteriaOperator.Parse("b_pflichtahv == 1");
-			return lohnartXPCol.ToDictionary(x => x.key.Key_Lohnart, x => x.GetBezeichnung());
+			return lohnartXPCol.ToDictionary(x => x.key.Key_Lohnart, x => I18nUtils.GetBezeichnung(x));
 		}
 
 		public List<int> GetLohnartenByTypJahresAuswertung(TypJahresAuswertung typ, Session session = null)
@@ -899,7 +900,7 @@ namespace MIVORIO.BIZ
 			}
 
 
-			var bezeichnung = lohnart.GetBezeichnung();
+			var bezeichnung = I18nUtils.GetBezeichnung(lohnart);
 			// The ?? applies only to the short form. The extended form reads like "505, text".
 			return extended ? $"{lohnart.key.Key_Lohnart}, {bezeichnung}" : bezeichnung ?? string.Empty;
 		}
