@@ -14,5 +14,11 @@ namespace Commons
         /// </summary>
         [LocalizedDescription("Geschlecht_Weiblich", typeof(Properties.Resources))]
         Weiblich = 2,
+
+        /// <summary>
+        /// Other names of the same two values, as some callers spell them.
+        /// </summary>
+        Mann = Maennlich,
+        Frau = Weiblich,
     }
 }

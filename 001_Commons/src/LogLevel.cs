@@ -6,6 +6,8 @@ namespace Commons
         /// Debug is 0 and is the default value.
         /// </summary>
         Debug,
-        Event
+        Event,
+        Changed,
+        ERROR
     }
 }

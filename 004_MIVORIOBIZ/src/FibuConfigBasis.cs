@@ -10,8 +10,7 @@ using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
 using NLog;
 using DevExpress.Data.Filtering;
-using MIVORIO.BIZ.Interface;
-using Fibukonto = MIVORIO.BIZ.Model.Fibukonto;
+using DevExpress.Xpo.DB;
 using Commons.API.i18n;
 using MIVORIO.BIZ.Properties;
 

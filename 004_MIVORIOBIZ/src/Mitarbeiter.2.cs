@@ -2,11 +2,9 @@
 
 using Commons;
 using Commons.Exceptions;
-using DataObjects;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using Payroll.DataAccess.Dao;
 using Payroll.Model;
 using PayrollAdminBIZ.API.Model;
 using MIVORIO.BIZ.Connection;

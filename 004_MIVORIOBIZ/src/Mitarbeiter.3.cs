@@ -2,7 +2,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using Payroll.DataAccess.Dao;
 using System.Data;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
@@ -13,7 +12,6 @@ using System.IO;
 using Path = System.IO.Path;
 
 using Payroll.DataAccess;
-using Payroll.DataAccess.Persistent;
 using Commons;
 using Payroll.Model;
 

@@ -7,6 +7,7 @@ using Commons.Exceptions;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using Payroll.Model;
+using Payroll.DataAccess.Extensions;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;
 using static MIVORIO.BIZ.Dao.PersonalExportData;
@@ -77,10 +78,10 @@ namespace MIVORIO.BIZ
 
         public List<sal_mitarbeiter> GetMitarbeiterMitAuszahlungByYear(Session session, int year)
         {
-            var jahre = new XPCollection<sal_jahr>(session).ToList().Where(x => x.fk_lohnlaufid?.fk_lohnperiode?.fk_jahr?.Jahr == year);
+            var jahre = new XPCollection<sal_jahr>(session).ToList().Where(x => x.FK_LohnLauf?.fk_jahr?.jahr.SecureTrim() == year.ToString());
 
             var mitarbeiterIds = jahre
-                .Select(x => x.fk_pers.key_mitarbeiter)
+                .Select(x => x.FK_Pers.key_mitarbeiter)
                 .Distinct().ToList();
 
             return this.ByPKs(session, mitarbeiterIds.ToList());
@@ -88,10 +89,10 @@ namespace MIVORIO.BIZ
 
         public List<sal_mitarbeiter> GetMitarbeiterMitAuszahlungByLL(Session session, int lohnlaufId)
         {
-            var jahre = new XPCollection<sal_jahr>(session).ToList().Where(x => x.fk_lohnlaufid.Key_LohnLauf_ID == lohnlaufId);
+            var jahre = new XPCollection<sal_jahr>(session).ToList().Where(x => x.FK_LohnLauf.key_Lohnlauf == lohnlaufId);
 
             var mitarbeiterIds = jahre
-                .Select(x => x.fk_pers.key_mitarbeiter)
+                .Select(x => x.FK_Pers.key_mitarbeiter)
                 .Distinct().ToList();
 
             return this.ByPKs(session, mitarbeiterIds.ToList());
@@ -99,10 +100,10 @@ namespace MIVORIO.BIZ
         public List<sal_mitarbeiter> GetMitarbeiterAtLL(Session session, int lohnlaufId)
         {
           
-            var jahre = new XPCollection<sal_jahr>(session).ToList().Where(x => x.fk_lohnlauf.Key_LohnLauf_ID == lohnlaufId);
+            var jahre = new XPCollection<sal_jahr>(session).ToList().Where(x => x.FK_LohnLauf.key_Lohnlauf == lohnlaufId);
          
             var mitarbeiterIds = jahre
-                .Select(x => x.fk_pers.key_mitarbeiter)
+                .Select(x => x.FK_Pers.key_mitarbeiter)
                 .Distinct().ToList();
 
             return this.ByPKs(session, mitarbeiterIds.ToList());
@@ -212,7 +213,7 @@ namespace MIVORIO.BIZ
         {
             using (var session = new Session())
             {
-                var list = ByPKs(session, mitIds).ConvertAll<PersStruct>(m => m.ToModel());
+                var list = ByPKs(session, mitIds).ConvertAll<PersStruct>(m => new PersStruct(m));
                 return list;
             }
         }

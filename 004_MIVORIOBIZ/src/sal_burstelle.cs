@@ -67,5 +67,13 @@ namespace MIVORIO.BIZ
         }
 
         private sal_bur ffk_bur;
+
+        public bool FAKGemeldet
+        {
+            get => fFAKGemeldet;
+            set => SetPropertyValue("FAKGemeldet", ref fFAKGemeldet, value);
+        }
+
+        private bool fFAKGemeldet;
     }
 }

@@ -8,6 +8,7 @@ using MIVORIO.BIZ.Model.Mappers;
 using StructureMap;
 using System;
 using System.Linq;
+using AusbildungType = Commons.Ausbildung;
 
 namespace MIVORIO.BIZ.Dao
 {

@@ -4,7 +4,6 @@ using Commons;
 using Commons.API.i18n;
 using Payroll;
 using Payroll.Model;
-using MIVORIO.Configuration.Payroll;
 using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model

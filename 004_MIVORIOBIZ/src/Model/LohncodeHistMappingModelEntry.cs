@@ -5,7 +5,6 @@ using Commons.API.i18n;
 using DevExpress.Xpo;
 using NLog;
 using Payroll.Model;
-using Payroll.Model.Core;
 using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model

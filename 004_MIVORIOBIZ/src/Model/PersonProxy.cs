@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Commons;
 
 namespace MIVORIO.BIZ.Model
@@ -34,6 +35,38 @@ namespace MIVORIO.BIZ.Model
         /// </summary>
         public Geschlecht Geschlecht => ("M" == GeschlechtKürzel.SecureTrim()) ? Geschlecht.Maennlich : Geschlecht.Weiblich;
         public bool IsNachzahlungNachAustritt { get; set; }
+
+        /// <summary>
+        /// One proxy from a result row, read by the column names of Mitarbeiter.GetEmployeeProxies.
+        /// </summary>
+        public static PersonProxy CreateProxy(object[] values, Dictionary<string, int> columns)
+        {
+            object V(string name) => values[columns[name]];
+            string S(string name) => V(name) as string;
+            return new PersonProxy
+            {
+                Id = Convert.ToInt32(V("key_mitarbeiter")),
+                StelleKey = V("Key_MaStelle") == null ? (int?)null : Convert.ToInt32(V("Key_MaStelle")),
+                Name = S("Name"),
+                Vorname = S("Vorname"),
+                PersNr = S("PersNr"),
+                Kuerzel = S("Kuerzel"),
+                Lohnstatus = V("FK_Lohnstatus") == null ? (int?)null : Convert.ToInt32(V("FK_Lohnstatus")),
+                IsNachzahlungNachAustritt = V("NachzahlungNachAustritt") != null && Convert.ToBoolean(V("NachzahlungNachAustritt")),
+                AbteilungDE = S("AbteilungDE"),
+                AbteilungFR = S("AbteilungFR"),
+                AbteilungIT = S("AbteilungIT"),
+                AbteilungEN = S("AbteilungEN"),
+                Ort = S("ort"),
+                PLZ = S("plz"),
+                LohncodeDE = S("LohncodeDE"),
+                LohncodeFR = S("LohncodeFR"),
+                LohncodeIT = S("LohncodeIT"),
+                LohncodeEN = S("LohncodeEN"),
+                GeschlechtKürzel = S("geschlecht"),
+                Geburtsdatum = Convert.ToDateTime(V("GebDatum"))
+            };
+        }
 
         /// <summary>
         /// Equality uses Id only, so two proxies built from different loads of the same employee

@@ -2,6 +2,7 @@ using System;
 using Commons;
 using Payroll.Model;
 using MIVORIO.BIZ.Mdo;
+using AusbildungType = Commons.Ausbildung;
 
 namespace MIVORIO.BIZ.Model.Mappers
 {

@@ -5,6 +5,7 @@ using DevExpress.Data.Filtering;
 using NLog;
 using StructureMap;
 using Commons;
+using MIVORIO.BIZ.Model;
 using System;
 
 namespace MIVORIO.BIZ.Dao

@@ -1,0 +1,8 @@
+namespace Commons
+{
+    public enum SeverityLevel
+    {
+        Warning,
+        Error
+    }
+}
