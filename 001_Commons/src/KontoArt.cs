@@ -25,6 +25,16 @@ namespace Commons
         /// Added last as 5. New types must take numbers above 5, since existing values are stored.
         /// </summary>
         [LocalizedDescription("KontoArt_Iso20022", typeof(Properties.Resources))]
-        Iso20022 = 5
+        Iso20022 = 5,
+
+        /// <summary>
+        /// The names the company account code (FirmaKonto) uses: three for the types above, and
+        /// two types of its own that the code gives no number for, numbered on from 5 in code order.
+        /// </summary>
+        BarAuszahlung = Bar,
+        Postcheck = Post,
+        Bankkonto = Bank,
+        KundenKonto = 6,
+        Unbezahlt = 7
     }
 }

@@ -11,7 +11,7 @@ using Commons;
 using Commons.Model;
 using Commons.Service;
 using Payroll.Model;
-using Payroll.Model.Taxes;
+using MIVORIO.BIZ.SwissDecXml.Models;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Model.Mappers;
 using MIVORIO.BIZ.Properties;

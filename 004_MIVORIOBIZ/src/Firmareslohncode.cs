@@ -2,9 +2,9 @@ using Commons;
 using Commons.API.i18n;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Payroll.DataAccess.DaoV2;
 using Payroll.Model;
 using MIVORIO.BIZ.Dao;
+using MIVORIO.BIZ.Model;
 using System.Collections.Generic;
 
 namespace MIVORIO.BIZ

@@ -1,6 +1,5 @@
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using BRAVANIADataAccess.Classes;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;

@@ -15,6 +15,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using NLog;
  
+using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
 
