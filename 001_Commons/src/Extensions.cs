@@ -107,12 +107,6 @@ namespace Commons
         public static string Right(this string s, int length) => Helper.Right(s, length);
 
         /// <summary>
-        /// The list cut into lists of at most size items, in order.
-        /// </summary>
-        public static List<List<T>> ChunkBy<T>(this List<T> source, int size) =>
-            source.Select((item, index) => new { item, index }).GroupBy(x => x.index / size).Select(g => g.Select(x => x.item).ToList()).ToList();
-
-        /// <summary>
         /// Splits the sequence into runs of neighbours: the next item joins the current run while
         /// sameGroup(previous item, next item) holds.
         /// </summary>

@@ -1,3 +1,4 @@
+using Commons;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Connection;

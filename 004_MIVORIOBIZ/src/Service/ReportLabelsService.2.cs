@@ -1,4 +1,5 @@
 using Commons;
+using Commons.API.DAL;
 using Commons.API.Service;
 using Commons.Service;
 using NLog;

@@ -7,6 +7,7 @@
  */
 using System.Collections.Generic;
 using Commons;
+using Commons.API.DAL;
 using Commons.API.Service;
 using Commons.Service;
 using NLog;

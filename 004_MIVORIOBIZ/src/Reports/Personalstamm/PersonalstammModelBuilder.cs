@@ -13,6 +13,8 @@ using MIVORIO.BIZ.Properties;
 
 namespace MIVORIO.BIZ.Reports.Personalstamm
 {
+    using LSE = Commons.LSE;
+
     /// <summary>
     /// Collects all personnel master data for the selected employees into one Company model. Data
     /// is loaded once into caches and then assembled per employee.
