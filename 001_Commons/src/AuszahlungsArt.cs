@@ -15,5 +15,14 @@ namespace Commons
 
         [LocalizedDescription("AuszahlungsArt_KEIN_SALAER", typeof(Resources))]
         KEIN_SALAER = 3,
+
+        /// <summary>
+        /// The names the payment code uses: DTA counts as salary as the dtasalaerzahlung option
+        /// says (GEMAESS_OPTIONEN), CONSOLIDATED always (SALAER).
+        /// </summary>
+        [LocalizedDescription("AuszahlungsArt_GEMAESS_OPTIONEN", typeof(Resources))]
+        DTA = GEMAESS_OPTIONEN,
+        [LocalizedDescription("AuszahlungsArt_SALAER", typeof(Resources))]
+        CONSOLIDATED = SALAER,
     }
 }

@@ -17,6 +17,12 @@ namespace Commons
         Mitarbeiter = 1,
 
         [LocalizedDescription("LohnblattBemerkung_Stelle", typeof(Properties.Resources))]
-        Stelle = 2
+        Stelle = 2,
+
+        /// <summary>
+        /// The job (fk_mastelle) under the name the remark code uses.
+        /// </summary>
+        [LocalizedDescription("LohnblattBemerkung_Stelle", typeof(Properties.Resources))]
+        Mastelle = Stelle
     }
 }

@@ -8,6 +8,7 @@ namespace Commons
 		MONAT = 0,
 		STD = 1,
 		TAG = 2,
-		JAHR = 3
+		JAHR = 3,
+		Monatslohn = MONAT
 	}
 }
