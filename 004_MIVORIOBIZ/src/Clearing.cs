@@ -128,7 +128,7 @@ namespace MIVORIO.BIZ
             // "230-ABC". A change to either one turns the record into one delete plus one insert.
             var comparer = new BankenstammUtils.BankenstammModelComparer(item => item.Bcnummer.SecureTrim() + "-" + item.Swift.SecureTrim());
 
-            BizHelper.ExecuteInOneSeparateUoW(uow =>
+            BizHelper.ExecuteInOneSeparateTransaction(uow =>
            {
                var fromDB = GetFromDB(uow);
 

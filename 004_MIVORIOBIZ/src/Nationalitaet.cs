@@ -139,7 +139,7 @@ namespace MIVORIO.BIZ
                 }
                 // FirstOrDefault yields null when no active nationality matches the abbreviation,
                 // and GetBezeichnung is then called on it.
-                var cap = col.FirstOrDefault().GetBezeichnung((Language)sprache);
+                var cap = I18nUtils.GetBezeichnung(col.FirstOrDefault(), (Language)sprache);
                 // An empty name is shown as "???"; otherwise the name is trimmed and upper-cased.
                 return (cap.IsNotNullOrEmpty()) ? cap.SecureTrim().ToUpperInvariant() : "???";
             }

@@ -17,11 +17,11 @@ namespace MIVORIO.BIZ.Migration.Suites.Client
 		/// Client suites are versioned by a double such as 8.01, and each records the application
 		/// and master database versions that go with it.
 		/// </summary>
-		public TaskSuiteBaseDouble(double version, Version assemblyVersion, Version masterDBVersion) : base(VersionRenderer)
+		public TaskSuiteBaseDouble(double version, Version existingVersion, Version minimumDotNetVersion) : base(VersionRenderer)
 		{
 			Version = version;
-			AssemblyVersion = assemblyVersion;
-			MasterDBVersion = masterDBVersion;
+			AssemblyVersion = existingVersion;
+			MasterDBVersion = minimumDotNetVersion;
 		}
 
 		/// <summary>
