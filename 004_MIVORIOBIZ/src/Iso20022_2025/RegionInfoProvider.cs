@@ -10,6 +10,7 @@ namespace MIVORIO.BIZ.Iso20022_2025
     using System.Linq;
     using Commons;
     using ISO3166;
+    using MIVORIO.BIZ.ISO20022;
 
     /// <summary>
     /// This class exists with the sole purpose to get a list of all ISO 3166 Countries.
