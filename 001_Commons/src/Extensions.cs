@@ -58,6 +58,15 @@ namespace Commons
         public static DateTime FirstDayOfYear(this DateTime date) => new DateTime(date.Year, 1, 1);
 
         /// <summary>
+        /// The date without its time of day.
+        /// </summary>
+        public static DateTime NoTime(this DateTime date) => date.Date;
+
+        public static DateTime LastDayOfPrevMonth(this DateTime date) => date.FirstDayOfMonth().AddDays(-1);
+
+        public static bool HasSameYearMonth(this DateTime date, DateTime other) => date.SameMonthAndYear(other);
+
+        /// <summary>
         /// True when the date lies between the first day of the month of from and the last day of
         /// the month of to, both included.
         /// </summary>
@@ -105,6 +114,11 @@ namespace Commons
         /// The last length characters; see <see cref="Helper.Right"/>.
         /// </summary>
         public static string Right(this string s, int length) => Helper.Right(s, length);
+
+        /// <summary>
+        /// The first length characters; see <see cref="Helper.Left"/>.
+        /// </summary>
+        public static string Left(this string s, int length) => Helper.Left(s, length);
 
         /// <summary>
         /// The list cut into lists of at most size items, in order.
