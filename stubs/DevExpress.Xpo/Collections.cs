@@ -48,7 +48,7 @@ namespace DevExpress.Xpo
         }
     }
 
-    public abstract class XPBaseCollection : IList
+    public abstract class XPBaseCollection : IList, IDisposable
     {
         CriteriaOperator _criteria;
         SortingCollection _sorting = new SortingCollection();
@@ -117,6 +117,9 @@ namespace DevExpress.Xpo
         }
 
         public void Load() => _items = Items;
+
+        /// <summary>Lets go of the loaded objects; a later read loads them again.</summary>
+        public void Dispose() => _items = null;
 
         public int Count => Items.Count;
 

@@ -5,16 +5,20 @@ using Xunit;
 
 namespace MIVORIO.BIZ.Tests
 {
-    /// <summary>The BIZ container hands out 004's DAOs and business objects, the latter once per container.</summary>
+    /// <summary>
+    /// The BIZ container hands out 004's DAOs (an interface IX as X), its services and its business objects, the
+    /// latter once per container.
+    /// </summary>
     public class ContainerTests : IDisposable
     {
         public void Dispose() => Bootstrapper.Dispose();
 
         [Fact]
-        public void HandsOutTheDaosAndOneBusinessObjectPerContainer()
+        public void HandsOutTheDaosServicesAndOneBusinessObjectPerContainer()
         {
             Assert.IsType<SpracheDao>(Bootstrapper.GetInstance<SpracheDao>());
-            Assert.Same(Bootstrapper.GetInstance<Anrede>(), Bootstrapper.GetInstance<Anrede>());
+            Assert.IsType<ConfigDao>(Bootstrapper.GetInstance<IConfigDao>());
+            Assert.Same(Bootstrapper.GetInstance<PLZOrt>(), Bootstrapper.GetInstance<PLZOrt>());
         }
     }
 }

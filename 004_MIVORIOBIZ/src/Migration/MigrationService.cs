@@ -15,6 +15,8 @@ using MIVORIO.BIZ.Model.Xml;
 
 namespace MIVORIO.BIZ.Migration
 {
+    using Client = Model.Xml.Client;
+
     public class MigrationService : IPrecondition
     {
         #region members 

@@ -29,14 +29,14 @@ namespace MIVORIO.BIZ.ioc
             {
                 c.AddRegistry<DocumentServiceRegistry>();
                 c.AddRegistry<QstTarifServiceRegistry>();
-                // The registries of this assembly that are in the build: BizRegistry, ReportsRegistry.
-                c.Scan(s => { s.AssemblyContainingType(typeof(Bootstrapper)); s.LookForRegistries(); });
-                // While BizRegistry is held out: the DAOs and business objects in the build, each as itself, with
-                // BizRegistry's lifetimes (a business object once per container).
+                // The registries of this assembly that are in the build (BizRegistry and ReportsRegistry are held out).
+                c.Scan(s => { s.AssemblyContainingType(typeof(Bootstrapper)); s.LookForRegistries(); s.WithDefaultConventions(); });
+                // While BizRegistry is held out: the DAOs, services and business objects in the build, each as itself (an
+                // interface IX as X), with BizRegistry's lifetimes (a business object once per container).
                 foreach (var type in typeof(Bootstrapper).Assembly.GetExportedTypes().Where(t => t.IsClass && !t.IsAbstract))
                 {
                     if (typeof(Basis).IsAssignableFrom(type) || typeof(Model.Basis).IsAssignableFrom(type)) c.For(type, Lifecycles.Singleton).Use(type);
-                    else if (IsDao(type)) c.For(type).Use(type);
+                    else if (IsDao(type) || type.Name.EndsWith("Dao") || type.Name.EndsWith("Service")) c.For(type).Use(type);
                 }
                 // The e-mail registry receives a factory rather than a config object, so SMTPConfig
                 // is resolved from the container each time a config is requested.
