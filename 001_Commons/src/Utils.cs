@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Commons
 {
@@ -106,6 +107,25 @@ namespace Commons
         /// </summary>
         public static DateTime CalculatePensionDate(DateTime geburtsdatum, Geschlecht geschlecht, int mannAge, int weibAge) =>
             geburtsdatum.AddYears(geschlecht == Geschlecht.Maennlich ? mannAge : weibAge);
+
+        /// <summary>
+        /// Each whole word of the formula that is a key of operators becomes its value (AND to
+        /// &amp;&amp;); null stays null.
+        /// </summary>
+        public static string ReplaceOperators(string formula, Dictionary<string, string> operators) =>
+            formula == null ? null : operators.Aggregate(formula, (f, op) => Regex.Replace(f, @"\b" + Regex.Escape(op.Key) + @"\b", op.Value));
+
+        /// <summary>
+        /// Each line break of the formula becomes a space; null stays null.
+        /// </summary>
+        public static string ReplaceNewLines(string formula) => formula == null ? null : Regex.Replace(formula, @"\r\n|\r|\n", " ");
+
+        /// <summary>
+        /// Each function of the list that the formula calls without brackets gets empty brackets
+        /// (BR_F to BR_F()); null stays null.
+        /// </summary>
+        public static string AddBracketsToPureFunctions(string formula, List<string> pureFunctions) =>
+            formula == null ? null : pureFunctions.Aggregate(formula, (f, name) => Regex.Replace(f, @"\b" + Regex.Escape(name) + @"\b(?!\s*\()", name + "()"));
 
         /// <summary>
         /// The number of lines left in the stream.

@@ -32,5 +32,14 @@ namespace Commons.Tests
             Assert.Equal(new DateTime(2025, 5, 15), Utils.CalculatePensionDate(new DateTime(1960, 5, 15), Geschlecht.Maennlich, 65, 64));
             Assert.Equal(new DateTime(2024, 5, 15), Utils.CalculatePensionDate(new DateTime(1960, 5, 15), Geschlecht.Weiblich, 65, 64));
         }
+
+        [Fact]
+        public void FormulaMigration_RewritesWordOperatorsLineBreaksAndPureFunctions()
+        {
+            var formula = Utils.ReplaceNewLines(Utils.ReplaceOperators("D_P AND NOT RESD_P\nOR ANDERS(1)",
+                new System.Collections.Generic.Dictionary<string, string> { { "OR", "||" }, { "AND", "&&" }, { "NOT", "!" } }));
+            Assert.Equal("D_P() && ! RESD_P() || ANDERS(1)",
+                Utils.AddBracketsToPureFunctions(formula, new System.Collections.Generic.List<string> { "D_P", "RESD_P", "ANDERS" }));
+        }
     }
 }
