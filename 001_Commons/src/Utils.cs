@@ -61,27 +61,34 @@ namespace Commons
         /// <summary>
         /// The overlap of two periods; null when they do not overlap.
         /// </summary>
-        public static IRange<DateTime> GetIntersection(IRange<DateTime> a, IRange<DateTime> b)
+        public static IRange<DateTime> GetIntersection(IRange<DateTime> a, IRange<DateTime> b) => Intersect(new List<IRange<DateTime>> { a, b });
+
+        /// <summary>
+        /// The period all the periods share, from the latest start to the earliest end; null when
+        /// they do not all overlap.
+        /// </summary>
+        public static IRange<DateTime> Intersect(this List<IRange<DateTime>> ranges)
         {
-            var range = Intersect(new List<IRange<DateTime>> { a, b });
+            var range = new Range<DateTime>(ranges.Max(r => r.Start), ranges.Min(r => r.End));
             return range.Start <= range.End ? range : null;
         }
 
         /// <summary>
-        /// The latest start and the earliest end of the periods; the start lies after the end when
-        /// they do not all overlap.
+        /// The number of calendar months the period touches, e.g. 01.03.2024 to 31.08.2024 gives 6.
         /// </summary>
-        public static IRange<DateTime> Intersect(List<IRange<DateTime>> ranges) =>
-            new Range<DateTime>(ranges.Max(r => r.Start), ranges.Min(r => r.End));
+        public static int GetNrMonthInRangeWithinYear(this IRange<DateTime> range) =>
+            (range.End.Year - range.Start.Year) * 12 + range.End.Month - range.Start.Month + 1;
 
         /// <summary>
         /// Social-insurance (AHV) days of a period: 30 for each month it covers whole, the calendar
         /// days it covers in a month it covers in part, so a year counts at most 360. 0 when the
-        /// period is empty.
+        /// period is empty or null.
         /// </summary>
         public static int AnzahlSVTage(Range<DateTime> range)
         {
             var days = 0;
+            if (range == null)
+                return days;
             for (var month = range.Start.FirstDayOfMonth(); month <= range.End.Date; month = month.AddMonths(1))
             {
                 var from = range.Start.Date > month ? range.Start.Date : month;
@@ -101,6 +108,13 @@ namespace Commons
             var range = Intersect(new List<IRange<DateTime>> { new Range<DateTime>(eintritt ?? first, austritt), new Range<DateTime>(first, first.LastDayOfMonth()) });
             return AnzahlSVTage((Range<DateTime>)range);
         }
+
+        /// <summary>
+        /// True when the value is null or the type's default (0 for numbers).
+        /// </summary>
+        public static bool IsNullOrDefault<T>(T? value) where T : struct => !value.HasValue || value.Value.Equals(default(T));
+
+        public static bool IsNotNullOrDefault<T>(T? value) where T : struct => !IsNullOrDefault(value);
 
         /// <summary>
         /// The day a person reaches the pension age of their sex (men mannAge, women weibAge).

@@ -24,6 +24,8 @@ namespace Commons.Tests
             Assert.Equal(44, Utils.AnzahlSVTage(new Range<DateTime>(new DateTime(2023, 2, 15), new DateTime(2023, 3, 31))));
             // leaving on 10 May: 10 days in May
             Assert.Equal(10, Utils.GetSVTage(new DateTime(2020, 1, 1), new DateTime(2023, 5, 10), 5, 2023));
+            // no days in a month after the exit
+            Assert.Equal(0, Utils.GetSVTage(new DateTime(2020, 1, 1), new DateTime(2023, 5, 10), 6, 2023));
         }
 
         [Fact]
