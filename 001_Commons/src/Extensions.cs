@@ -81,6 +81,21 @@ namespace Commons
 
         public static DateTime FirstDayOfNextMonth(this DateTime date) => date.FirstDayOfMonth().AddMonths(1);
 
+        public static DateTime LastDayOfPrevMonth(this DateTime date) => date.FirstDayOfMonth().AddDays(-1);
+
+        public static DateTime NoTime(this DateTime date) => date.Date;
+
+        public static bool HasSameYearMonth(this DateTime date, DateTime other) => date.SameMonthAndYear(other);
+
+        /// <summary>
+        /// The age in completed years on the given day.
+        /// </summary>
+        public static int GetAgeRounded(this DateTime birthDate, DateTime date)
+        {
+            var age = date.Year - birthDate.Year;
+            return birthDate.AddYears(age) > date ? age - 1 : age;
+        }
+
         /// <summary>
         /// The first day of the date's month, without time.
         /// </summary>
@@ -125,5 +140,10 @@ namespace Commons
             if (group.Count > 0)
                 yield return group;
         }
+
+        /// <summary>
+        /// Same as <see cref="SequentialGroup{T}"/>.
+        /// </summary>
+        public static IEnumerable<List<T>> GroupWhile<T>(this IEnumerable<T> items, Func<T, T, bool> sameGroup) => items.SequentialGroup(sameGroup);
     }
 }

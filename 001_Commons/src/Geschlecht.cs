@@ -14,5 +14,21 @@ namespace Commons
         /// </summary>
         [LocalizedDescription("Geschlecht_Weiblich", typeof(Properties.Resources))]
         Weiblich = 2,
+
+        // the same two values under the names the other parts use
+        [LocalizedDescription("Geschlecht_Maennlich", typeof(Properties.Resources))]
+        Male = Maennlich,
+        [LocalizedDescription("Geschlecht_Maennlich", typeof(Properties.Resources))]
+        MALE = Maennlich,
+        [LocalizedDescription("Geschlecht_Maennlich", typeof(Properties.Resources))]
+        Mann = Maennlich,
+        [LocalizedDescription("Geschlecht_Maennlich", typeof(Properties.Resources))]
+        mannlich = Maennlich,
+        [LocalizedDescription("Geschlecht_Weiblich", typeof(Properties.Resources))]
+        Female = Weiblich,
+        [LocalizedDescription("Geschlecht_Weiblich", typeof(Properties.Resources))]
+        Frau = Weiblich,
+        [LocalizedDescription("Geschlecht_Weiblich", typeof(Properties.Resources))]
+        weiblich = Weiblich,
     }
 }

@@ -117,6 +117,23 @@ namespace Commons
         public static bool IsNotNullOrDefault<T>(T? value) where T : struct => !IsNullOrDefault(value);
 
         /// <summary>
+        /// True when the person receives the old-age pension in the month of date, that is from the
+        /// month after reaching the reference age: men mMaenner years; women mFrauen years, under
+        /// AHV 21 raised by 3, 6 and 9 months for those born in 1961, 1962 and 1963 and by 12 months
+        /// for those born later, never above the men's age.
+        /// </summary>
+        public static bool IsPensionAgeAccordingAHV21(DateTime geburtsdatum, DateTime date, Geschlecht geschlecht, int mMaenner, int mFrauen)
+        {
+            var months = mMaenner * 12;
+            if (geschlecht == Geschlecht.Weiblich)
+            {
+                var raise = geburtsdatum.Year <= 1960 ? 0 : Math.Min(12, (geburtsdatum.Year - 1960) * 3);
+                months = Math.Min(mFrauen * 12 + raise, months);
+            }
+            return geburtsdatum.AddMonths(months) < date.FirstDayOfMonth();
+        }
+
+        /// <summary>
         /// The day a person reaches the pension age of their sex (men mannAge, women weibAge).
         /// </summary>
         public static DateTime CalculatePensionDate(DateTime geburtsdatum, Geschlecht geschlecht, int mannAge, int weibAge) =>

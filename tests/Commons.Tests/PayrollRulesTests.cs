@@ -36,6 +36,17 @@ namespace Commons.Tests
         }
 
         [Fact]
+        public void PensionAgeAHV21_StartsTheMonthAfterTheReferenceAge()
+        {
+            // a woman born 10.05.1962 reaches 64 years and 6 months on 10.11.2026
+            Assert.False(Utils.IsPensionAgeAccordingAHV21(new DateTime(1962, 5, 10), new DateTime(2026, 11, 30), Geschlecht.Weiblich, 65, 64));
+            Assert.True(Utils.IsPensionAgeAccordingAHV21(new DateTime(1962, 5, 10), new DateTime(2026, 12, 31), Geschlecht.Weiblich, 65, 64));
+            // a man born 15.05.1960 reaches 65 on 15.05.2025
+            Assert.False(Utils.IsPensionAgeAccordingAHV21(new DateTime(1960, 5, 15), new DateTime(2025, 5, 31), Geschlecht.Maennlich, 65, 64));
+            Assert.True(Utils.IsPensionAgeAccordingAHV21(new DateTime(1960, 5, 15), new DateTime(2025, 6, 30), Geschlecht.Maennlich, 65, 64));
+        }
+
+        [Fact]
         public void FormulaMigration_RewritesWordOperatorsLineBreaksAndPureFunctions()
         {
             var formula = Utils.ReplaceNewLines(Utils.ReplaceOperators("D_P AND NOT RESD_P\nOR ANDERS(1)",
