@@ -70,6 +70,12 @@ namespace Commons
         public static bool InYearMonthRange(this IRange<DateTime> range, DateTime date) => date.InYearMonthRange(range.Start, range.End);
 
         /// <summary>
+        /// True when a payroll run of that date lies in the reporting month, the month of the
+        /// range's end.
+        /// </summary>
+        public static bool InLohnlaufMeldeMonat(this IRange<DateTime> range, DateTime date) => date.SameMonthAndYear(range.End);
+
+        /// <summary>
         /// True when the date lies in the years from the start to the end of the range.
         /// </summary>
         public static bool InYearRange(this IRange<DateTime> range, DateTime date) => date.Year >= range.Start.Year && date.Year <= range.End.Year;
