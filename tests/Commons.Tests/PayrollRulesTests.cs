@@ -46,6 +46,27 @@ namespace Commons.Tests
             Assert.True(Utils.IsPensionAgeAccordingAHV21(new DateTime(1960, 5, 15), new DateTime(2025, 6, 30), Geschlecht.Maennlich, 65, 64));
         }
 
+        private class Record
+        {
+            public string bezeichnung0 { get; set; } = "Ledig";
+            public string bezeichnung1 { get; set; } = " Célibataire ";
+        }
+
+        [Fact]
+        public void DBFieldTranslator_ReadsTheColumnOfTheCurrentLanguage()
+        {
+            var saved = System.Threading.Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("fr-CH");
+                Assert.Equal("Célibataire", DBFieldTranslator.Get(new Record()));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentUICulture = saved;
+            }
+        }
+
         [Fact]
         public void FormulaMigration_RewritesWordOperatorsLineBreaksAndPureFunctions()
         {
