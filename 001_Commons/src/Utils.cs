@@ -99,6 +99,25 @@ namespace Commons
         }
 
         /// <summary>
+        /// Social-insurance days (see <see cref="AnzahlSVTage"/>) of all employment periods together,
+        /// from the start of the billing date's year, or of the year before when a back payment
+        /// after the exit falls into the following year, to the end of the billing month. Days on
+        /// which periods overlap count once.
+        /// </summary>
+        public static int CalculateSVDays(MIVORIO.BIZ.Model.WorkingPeriods periods, DateTime abrechnungsDatum, bool isNachzahlungInFolgeJahr)
+        {
+            var to = abrechnungsDatum.LastDayOfMonth();
+            var days = 0;
+            for (var month = new DateTime(abrechnungsDatum.Year - (isNachzahlungInFolgeJahr ? 1 : 0), 1, 1); month <= to; month = month.AddMonths(1))
+            {
+                var covered = Enumerable.Range(0, DateTime.DaysInMonth(month.Year, month.Month)).Select(d => month.AddDays(d))
+                    .Count(day => periods.EmploymentPeriods.Any(p => p.From.Date <= day && (p.To == null || p.To.Value.Date >= day)));
+                days += covered == DateTime.DaysInMonth(month.Year, month.Month) ? 30 : covered;
+            }
+            return days;
+        }
+
+        /// <summary>
         /// Social-insurance days (see <see cref="AnzahlSVTage"/>) in the given month of an employment
         /// from eintritt (open when null) to austritt.
         /// </summary>

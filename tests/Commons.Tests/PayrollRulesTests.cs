@@ -29,6 +29,19 @@ namespace Commons.Tests
         }
 
         [Fact]
+        public void SVDays_OfAllPeriodsCountOverlapsOnceAndTheYearBeforeForABackPayment()
+        {
+            var periods = new MIVORIO.BIZ.Model.WorkingPeriods();
+            periods.EmploymentPeriods.Add(new MIVORIO.BIZ.Model.EmploymentPeriod { From = new DateTime(2023, 1, 1), To = new DateTime(2023, 3, 15) });
+            periods.EmploymentPeriods.Add(new MIVORIO.BIZ.Model.EmploymentPeriod { From = new DateTime(2023, 3, 10) });
+            Assert.Equal(120, Utils.CalculateSVDays(periods, new DateTime(2023, 4, 30), false));
+            // after an exit at the end of 2023, a back payment in January 2024 counts 2023 too
+            periods.EmploymentPeriods[1].To = new DateTime(2023, 12, 31);
+            Assert.Equal(0, Utils.CalculateSVDays(periods, new DateTime(2024, 1, 31), false));
+            Assert.Equal(360, Utils.CalculateSVDays(periods, new DateTime(2024, 1, 31), true));
+        }
+
+        [Fact]
         public void PensionDate_IsTheBirthdayAtThePensionAgeOfTheSex()
         {
             Assert.Equal(new DateTime(2025, 5, 15), Utils.CalculatePensionDate(new DateTime(1960, 5, 15), Geschlecht.Maennlich, 65, 64));
