@@ -12,6 +12,14 @@ namespace Commons
         [LocalizedDescription("AnteilAussenDienstTyp_PauschalNachFkBerufsGruppe", typeof(Resources))]
         PauschalNachFkBerufsGruppe = 2,
         [LocalizedDescription("AnteilAussenDienstTyp_Pauschal_VorabbescheidKt", typeof(Resources))]
-        Pauschal_VorabbescheidKt = 3
+        Pauschal_VorabbescheidKt = 3,
+
+        // the names the NLA code uses; Pauschal is the type with the canton's approval (date, canton)
+        [LocalizedDescription("AnteilAussenDienstTyp_PauschalNachFkBerufsGruppe", typeof(Resources))]
+        PausschalBerufsgruppe = PauschalNachFkBerufsGruppe,
+        [LocalizedDescription("AnteilAussenDienstTyp_Pauschal_VorabbescheidKt", typeof(Resources))]
+        PausschalVorabbescheid = Pauschal_VorabbescheidKt,
+        [LocalizedDescription("AnteilAussenDienstTyp_Pauschal_VorabbescheidKt", typeof(Resources))]
+        Pauschal = Pauschal_VorabbescheidKt
     }
 }

@@ -10,5 +10,11 @@ namespace Commons
         Ready = 0,
         Berechnet = 1,
         NachfolgendeBerechnung = 2,
+
+        // the names BerechnungsDatenService gives the states of a run for a person: without a
+        // calculation, calculated, closed by a later calculation
+        Disabled = Ready,
+        Active = Berechnet,
+        Closed = NachfolgendeBerechnung,
     }
 }

@@ -10,6 +10,13 @@ namespace Commons
         VORAUSSICHTLICH = 0,
        
         [LocalizedDescription("BvgCalculationType_RÜCKWIRKEND", typeof(Properties.Resources))]
-        RÜCKWIRKEND = 1
+        RÜCKWIRKEND = 1,
+
+        // the names BvgBerechnung uses (IsBvgRückwirkend 1 is RetroActive)
+        [LocalizedDescription("BvgCalculationType_VORAUSSICHTLICH", typeof(Properties.Resources))]
+        Regular = VORAUSSICHTLICH,
+
+        [LocalizedDescription("BvgCalculationType_RÜCKWIRKEND", typeof(Properties.Resources))]
+        RetroActive = RÜCKWIRKEND
     }
 }
