@@ -79,6 +79,12 @@ namespace Commons
         public static bool InYearMonthRange(this IRange<DateTime> range, DateTime date) => date.InYearMonthRange(range.Start, range.End);
 
         /// <summary>
+        /// True when a payroll run of that date lies in the reporting month, the month of the
+        /// range's end.
+        /// </summary>
+        public static bool InLohnlaufMeldeMonat(this IRange<DateTime> range, DateTime date) => date.SameMonthAndYear(range.End);
+
+        /// <summary>
         /// True when the date lies in the years from the start to the end of the range.
         /// </summary>
         public static bool InYearRange(this IRange<DateTime> range, DateTime date) => date.Year >= range.Start.Year && date.Year <= range.End.Year;
@@ -89,6 +95,15 @@ namespace Commons
         public static bool InRange(this DateTime date, DateTime from, DateTime? to) => date >= from && (to == null || date <= to.Value);
 
         public static DateTime FirstDayOfNextMonth(this DateTime date) => date.FirstDayOfMonth().AddMonths(1);
+
+        /// <summary>
+        /// The age in completed years on the given day.
+        /// </summary>
+        public static int GetAgeRounded(this DateTime birthDate, DateTime date)
+        {
+            var age = date.Year - birthDate.Year;
+            return birthDate.AddYears(age) > date ? age - 1 : age;
+        }
 
         /// <summary>
         /// The first day of the date's month, without time.
@@ -145,5 +160,10 @@ namespace Commons
             if (group.Count > 0)
                 yield return group;
         }
+
+        /// <summary>
+        /// Same as <see cref="SequentialGroup{T}"/>.
+        /// </summary>
+        public static IEnumerable<List<T>> GroupWhile<T>(this IEnumerable<T> items, Func<T, T, bool> sameGroup) => items.SequentialGroup(sameGroup);
     }
 }
