@@ -157,6 +157,7 @@ namespace Commons
         KtgPlicht,
         EoPlicht,
         NbuvPlicht,
+        VIP,
 
     }
 }
