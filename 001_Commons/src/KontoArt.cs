@@ -31,10 +31,19 @@ namespace Commons
         /// The names the company account code (FirmaKonto) uses: three for the types above, and
         /// two types of its own that the code gives no number for, numbered on from 5 in code order.
         /// </summary>
+        [LocalizedDescription("KontoArt_Bar", typeof(Properties.Resources))]
         BarAuszahlung = Bar,
+        [LocalizedDescription("KontoArt_Post", typeof(Properties.Resources))]
         Postcheck = Post,
+        [LocalizedDescription("KontoArt_Bank", typeof(Properties.Resources))]
         Bankkonto = Bank,
         KundenKonto = 6,
-        Unbezahlt = 7
+        Unbezahlt = 7,
+
+        // the names the company and employee account import (WLFirma, WLPersonal) uses
+        [LocalizedDescription("KontoArt_Bank", typeof(Properties.Resources))]
+        BANK = Bank,
+        [LocalizedDescription("KontoArt_Post", typeof(Properties.Resources))]
+        POST = Post
     }
 }
