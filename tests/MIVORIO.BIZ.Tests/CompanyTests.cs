@@ -50,6 +50,17 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
+        public void LocalityIsOnlyFlaggedWhenDeleted()
+        {
+            var localities = Bootstrapper.GetInstance<PLZOrt>();
+
+            localities.MarkAsDeleted(10);
+
+            Assert.Empty(localities.Data(new Session()));
+            Assert.True(localities.ByPk(10, forceReload: true).deleted);
+        }
+
+        [Fact]
         public void LocalityIsValidatedByPostcodePlaceAndCountry()
         {
             Locality(11, "3000", "Bern", "CH", true);

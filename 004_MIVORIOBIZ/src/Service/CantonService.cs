@@ -100,6 +100,20 @@ namespace Commons.Service
             return (Canton) id;
         }
 
+        /// <summary>
+        /// The cantons of the given short names; a short name that names no canton is left out.
+        /// </summary>
+        public List<Canton> GetCantons(List<string> shortNames)
+        {
+            var cantons = new List<Canton>();
+            foreach (var shortName in shortNames)
+            {
+                var canton = GetCanton(shortName);
+                if (canton.HasValue) cantons.Add(canton.Value);
+            }
+            return cantons;
+        }
+
         public string GetCantonShortName(int? id)
         {
             // Undefined ids give an empty string, while a defined canton missing from the map
