@@ -58,6 +58,15 @@ namespace Commons
         public static DateTime FirstDayOfYear(this DateTime date) => new DateTime(date.Year, 1, 1);
 
         /// <summary>
+        /// The date without its time of day.
+        /// </summary>
+        public static DateTime NoTime(this DateTime date) => date.Date;
+
+        public static DateTime LastDayOfPrevMonth(this DateTime date) => date.FirstDayOfMonth().AddDays(-1);
+
+        public static bool HasSameYearMonth(this DateTime date, DateTime other) => date.SameMonthAndYear(other);
+
+        /// <summary>
         /// True when the date lies between the first day of the month of from and the last day of
         /// the month of to, both included.
         /// </summary>
@@ -70,6 +79,12 @@ namespace Commons
         public static bool InYearMonthRange(this IRange<DateTime> range, DateTime date) => date.InYearMonthRange(range.Start, range.End);
 
         /// <summary>
+        /// True when a payroll run of that date lies in the reporting month, the month of the
+        /// range's end.
+        /// </summary>
+        public static bool InLohnlaufMeldeMonat(this IRange<DateTime> range, DateTime date) => date.SameMonthAndYear(range.End);
+
+        /// <summary>
         /// True when the date lies in the years from the start to the end of the range.
         /// </summary>
         public static bool InYearRange(this IRange<DateTime> range, DateTime date) => date.Year >= range.Start.Year && date.Year <= range.End.Year;
@@ -80,6 +95,15 @@ namespace Commons
         public static bool InRange(this DateTime date, DateTime from, DateTime? to) => date >= from && (to == null || date <= to.Value);
 
         public static DateTime FirstDayOfNextMonth(this DateTime date) => date.FirstDayOfMonth().AddMonths(1);
+
+        /// <summary>
+        /// The age in completed years on the given day.
+        /// </summary>
+        public static int GetAgeRounded(this DateTime birthDate, DateTime date)
+        {
+            var age = date.Year - birthDate.Year;
+            return birthDate.AddYears(age) > date ? age - 1 : age;
+        }
 
         /// <summary>
         /// The first day of the date's month, without time.
@@ -107,6 +131,17 @@ namespace Commons
         public static string Right(this string s, int length) => Helper.Right(s, length);
 
         /// <summary>
+        /// The first length characters; see <see cref="Helper.Left"/>.
+        /// </summary>
+        public static string Left(this string s, int length) => Helper.Left(s, length);
+
+        /// <summary>
+        /// The list cut into lists of at most size items, in order.
+        /// </summary>
+        public static List<List<T>> ChunkBy<T>(this List<T> source, int size) =>
+            source.Select((item, index) => new { item, index }).GroupBy(x => x.index / size).Select(g => g.Select(x => x.item).ToList()).ToList();
+
+        /// <summary>
         /// Splits the sequence into runs of neighbours: the next item joins the current run while
         /// sameGroup(previous item, next item) holds.
         /// </summary>
@@ -125,5 +160,10 @@ namespace Commons
             if (group.Count > 0)
                 yield return group;
         }
+
+        /// <summary>
+        /// Same as <see cref="SequentialGroup{T}"/>.
+        /// </summary>
+        public static IEnumerable<List<T>> GroupWhile<T>(this IEnumerable<T> items, Func<T, T, bool> sameGroup) => items.SequentialGroup(sameGroup);
     }
 }
