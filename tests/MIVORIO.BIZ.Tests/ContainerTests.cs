@@ -6,8 +6,8 @@ using Xunit;
 namespace MIVORIO.BIZ.Tests
 {
     /// <summary>
-    /// The BIZ container hands out 004's DAOs (an interface IX as X), its services and its business objects, the
-    /// latter once per container.
+    /// The BIZ container hands out 004's classes, a DAO also for its interface IX, and a business object (with the
+    /// service it takes) once per container.
     /// </summary>
     public class ContainerTests : IDisposable
     {

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using DevExpress.Xpo;
 using DocumentService.IOC;
 using NLog;
 using Payroll.EmailService.API;
@@ -31,12 +32,12 @@ namespace MIVORIO.BIZ.ioc
                 c.AddRegistry<QstTarifServiceRegistry>();
                 // The registries of this assembly that are in the build (BizRegistry and ReportsRegistry are held out).
                 c.Scan(s => { s.AssemblyContainingType(typeof(Bootstrapper)); s.LookForRegistries(); s.WithDefaultConventions(); });
-                // While BizRegistry is held out: the DAOs, services and business objects in the build, each as itself (an
-                // interface IX as X), with BizRegistry's lifetimes (a business object once per container).
-                foreach (var type in typeof(Bootstrapper).Assembly.GetExportedTypes().Where(t => t.IsClass && !t.IsAbstract))
+                // While BizRegistry is held out: each class of the build as itself (an interface IX as X), a business
+                // object once per container as BizRegistry has it; persistent classes are made by their sessions.
+                foreach (var type in typeof(Bootstrapper).Assembly.GetExportedTypes()
+                    .Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && t.GetConstructors().Any() && !typeof(PersistentBase).IsAssignableFrom(t)))
                 {
-                    if (typeof(Basis).IsAssignableFrom(type) || typeof(Model.Basis).IsAssignableFrom(type)) c.For(type, Lifecycles.Singleton).Use(type);
-                    else if (IsDao(type) || type.Name.EndsWith("Dao") || type.Name.EndsWith("Service")) c.For(type).Use(type);
+                    c.For(type, typeof(Basis).IsAssignableFrom(type) || typeof(Model.Basis).IsAssignableFrom(type) ? Lifecycles.Singleton : null).Use(type);
                 }
                 // The e-mail registry receives a factory rather than a config object, so SMTPConfig
                 // is resolved from the container each time a config is requested.
@@ -45,8 +46,6 @@ namespace MIVORIO.BIZ.ioc
             _isConfigured = true;
             Logger.Info("IOC configuration finished");
         }
-
-        private static bool IsDao(Type type) => type != null && (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dao.BaseDao<,>) || IsDao(type.BaseType));
 
         public static T GetInstance<T>()
         {
