@@ -85,6 +85,9 @@ namespace DevExpress.Xpo
 
         public object GetObjectByKey(XPClassInfo classInfo, object key)
         {
+            // A key that is a reference may be given as the referenced object's key.
+            var keyType = classInfo.KeyProperty?.MemberType;
+            if (key != null && typeof(PersistentBase).IsAssignableFrom(keyType) && !keyType.IsInstanceOfType(key)) key = GetObjectByKey(keyType, key);
             if (key == null) return null;
             key = NormalizeKey(classInfo, key);
             var loaded = GetLoadedObjectByKey(classInfo, key);
