@@ -99,6 +99,19 @@ namespace Commons
 
 		[LocalizedDescription("BerechnungErrors_MissingAustrittsdatum", typeof(Properties.Resources))]
 		MissingAustrittsdatum = 1031,
+		// Other names the payroll throws: a tax place without canton, a tariff row not found, a
+		// missing wage type.
+		[LocalizedDescription("BerechnungErrors_QST_Kanton_Nicht_Gefunden", typeof(Properties.Resources))]
+		ExBerErrQstKantonMissing = QST_Kanton_Nicht_Gefunden,
+		[LocalizedDescription("BerechnungErrors_Qst_Tarif_icht_Gefunden", typeof(Properties.Resources))]
+		ExBerErrQstNotInDB = Qst_Tarif_Nicht_Gefunden,
+		[LocalizedDescription("BerechnungErrors_MissingLohnart", typeof(Properties.Resources))]
+		ErrLohnartFehlt = MissingLohnart,
+		// The code gives no numbers for these; they follow 1031 in the order the code first names them.
+		ExBerErrVersicherungArchived = 1032,
+		ExBerErrQstNotInCodes = 1033,
+		ExBerErrQstTypeMissing = 1034,
+		ErrVersicherungFehlt = 1035,
 
 		
 	}

@@ -44,6 +44,9 @@ namespace Commons
         [LocalizedDescription("KontoArt_Bank", typeof(Properties.Resources))]
         BANK = Bank,
         [LocalizedDescription("KontoArt_Post", typeof(Properties.Resources))]
-        POST = Post
+        POST = Post,
+        // the ISO 20022 payment types; the code gives no numbers, so they follow 7 in code order
+        SEPA = 8,
+        ESR = 9
     }
 }

@@ -141,8 +141,8 @@ namespace Commons
         ALV,
         UVG_NBU,
         UVG_BU,
-        BVG_AG,
-        BVG_AG_Sonderbeitrag,
+        // BVG_AG is another name of BVG (below); 7036 stays unused.
+        BVG_AG_Sonderbeitrag = 7037,
         PK_AN,
         BVG_AN,
         BVG_AN_NOCHNET,
@@ -158,6 +158,54 @@ namespace Commons
         EoPlicht,
         NbuvPlicht,
         VIP,
+        // Other names of the codes above, as the insurance mappings (VersCtrl) are read: LoerCache
+        // keeps one mapping per VERS_* code, and the payroll reads them as *_AG; _5001 names its
+        // number; the BVG employee lists read LcVorsorge1/2; the BVG check compares VersCtrl with
+        // BVG and WithholdingTax.
+        [LocalizedDescription("LohncodePerson_AHV", typeof(Properties.Resources))]
+        VERS_AHV = AHV,
+        [LocalizedDescription("LohncodePerson_AHV", typeof(Properties.Resources))]
+        _5001 = AHV,
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        VERS_UVG = NBU,
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        UV_AG = NBU,
+        [LocalizedDescription("LohncodePerson_BVG", typeof(Properties.Resources))]
+        VERS_BVG = BVG,
+        [LocalizedDescription("LohncodePerson_BVG", typeof(Properties.Resources))]
+        BVG_AG = BVG,
+        [LocalizedDescription("LohncodePerson_BVG", typeof(Properties.Resources))]
+        LcVorsorge1 = BVG,
+        [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
+        VERS_BVG2 = BVG2,
+        [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
+        BVG2_AG = BVG2,
+        [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
+        LcVorsorge2 = BVG2,
+        [LocalizedDescription("LohncodePerson_PK", typeof(Properties.Resources))]
+        VERS_PK = PK,
+        [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
+        VERS_KTG1 = KTG1,
+        [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
+        KTG_AG = KTG1,
+        [LocalizedDescription("LohncodePerson_KTG2", typeof(Properties.Resources))]
+        VERS_KTG2 = KTG2,
+        [LocalizedDescription("LohncodePerson_KTG2", typeof(Properties.Resources))]
+        KTG2_AG = KTG2,
+        [LocalizedDescription("LohncodePerson_KK", typeof(Properties.Resources))]
+        VERS_KK = KK,
+        [LocalizedDescription("LohncodePerson_UVGZ", typeof(Properties.Resources))]
+        VERS_UVGZ1 = UVGZ1,
+        [LocalizedDescription("LohncodePerson_UVGZ", typeof(Properties.Resources))]
+        UVGZ_AG = UVGZ1,
+        [LocalizedDescription("LohncodePerson_UVGZ2", typeof(Properties.Resources))]
+        VERS_UVGZ2 = UVGZ2,
+        [LocalizedDescription("LohncodePerson_UVGZ2", typeof(Properties.Resources))]
+        UVGZ2_AG = UVGZ2,
+        [LocalizedDescription("LohncodePerson_QST", typeof(Properties.Resources))]
+        WithholdingTax = QST,
+        // The code gives no number for the lump-sum UVG mapping (read like VERS_UVG); it follows VIP.
+        VERS_UVG_LUMP_SUM = 7053,
 
     }
 }

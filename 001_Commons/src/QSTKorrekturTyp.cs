@@ -21,6 +21,10 @@ namespace Commons
         Prozent = 2,
 
         [LocalizedDescription("QSTKorrekturTyp_Abzug", typeof(Properties.Resources))]
-        Abzug = 3
+        Abzug = 3,
+        /// <summary>
+        /// A one-off payment; the code gives no number, so it follows 3.
+        /// </summary>
+        Einmalentschädigung = 4
     }
 }

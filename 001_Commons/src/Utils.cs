@@ -32,6 +32,11 @@ namespace Commons
             value.GetType().GetField(value.ToString())?.GetCustomAttributes(typeof(T), false).OfType<T>().FirstOrDefault();
 
         /// <summary>
+        /// Whether the stored institution mask shares a bit with the given institution.
+        /// </summary>
+        public static bool IsOfType(int value, SwissdecAuswahl type) => (value & (int)type) != 0;
+
+        /// <summary>
         /// Same as <see cref="GetDescription"/>.
         /// </summary>
         public static string Description(Enum value) => GetDescription(value);

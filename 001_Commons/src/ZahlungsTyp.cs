@@ -20,6 +20,12 @@ namespace Commons
         /// A payout of this type names the bank by BIC as a foreign non-euro account.
         /// </summary>
         [LocalizedDescription("ZahlungsTyp_AUSLAND_NOT_EUR", typeof(Properties.Resources))]
-        AUSLAND_NOT_EUR = 4
+        AUSLAND_NOT_EUR = 4,
+        // The code gives no numbers for these; they follow 4 in the order the code first names
+        // them. ISO20022_PAIN_001_003_03 is another name of CTA: both require an IBAN account.
+        SEPA = 5,
+        POST_MEX = 6,
+        CTA = 7,
+        ISO20022_PAIN_001_003_03 = CTA
     }
 }
