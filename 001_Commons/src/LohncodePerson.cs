@@ -204,6 +204,11 @@ namespace Commons
         UVGZ2_AG = UVGZ2,
         [LocalizedDescription("LohncodePerson_QST", typeof(Properties.Resources))]
         WithholdingTax = QST,
+        // the FAK association as the insurance and Swissdec code read it ("#FAKVERB")
+        [LocalizedDescription("LohncodePerson_FAKVERB", typeof(Properties.Resources))]
+        FAKVerband = FAKVERB,
+        [LocalizedDescription("LohncodePerson_FAKVERB", typeof(Properties.Resources))]
+        FAKVerbandAnzahlung = FAKVERB,
         // The code gives no number for the lump-sum UVG mapping (read like VERS_UVG); it follows VIP.
         VERS_UVG_LUMP_SUM = 7053,
 
