@@ -9,6 +9,11 @@ namespace Commons
 		STD = 1,
 		TAG = 2,
 		JAHR = 3,
-		Monatslohn = MONAT
+		Monatslohn = MONAT,
+		// the names the Swissdec person builder uses: Stundenlohn is STD; the code gives no number
+		// for the other two, so they follow 3 in code order
+		Stundenlohn = STD,
+		Tages_Stundenlohn = 4,
+		Tages_Stundenlohn_ohne_Spesen = 5
 	}
 }

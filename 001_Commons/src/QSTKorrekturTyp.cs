@@ -25,6 +25,29 @@ namespace Commons
         /// <summary>
         /// A one-off payment; the code gives no number, so it follows 3.
         /// </summary>
-        Einmalentschädigung = 4
+        Einmalentschädigung = 4,
+        // The names the withholding tax model (Qst2021) uses: the code and the code-and-wage
+        // corrections are another name of Code and CodeUndLohn, the deduction one of Abzug.
+        [LocalizedDescription("QSTKorrekturTyp_Code", typeof(Properties.Resources))]
+        QstCode = Code,
+        [LocalizedDescription("QSTKorrekturTyp_Lohn", typeof(Properties.Resources))]
+        QstCodeLohn = CodeUndLohn,
+        [LocalizedDescription("QSTKorrekturTyp_Code", typeof(Properties.Resources))]
+        CODE = Code,
+        [LocalizedDescription("QSTKorrekturTyp_Lohn", typeof(Properties.Resources))]
+        LOHN = CodeUndLohn,
+        [LocalizedDescription("QSTKorrekturTyp_Abzug", typeof(Properties.Resources))]
+        ABZUG = Abzug,
+        // The code gives no numbers for the others; they follow 4 in the order the code first
+        // names them.
+        QstAnsatzEmpfoblen = 5,
+        QstAnsatzNegativ = 6,
+        QstNichtAbziehen = 7,
+        QstKeine = 8,
+        EINTRITT = 9,
+        LUEG = 10,
+        ZAHLUNG = 11,
+        MinimumAustritt = 12,
+        Normal = 13
     }
 }
