@@ -12,8 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Stelle = ImportExportService.API.Model.Stelle;
 
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("TopalLohnDataExporter")]
-
 namespace ImportExportService.PersonenData
 {
   /// <summary>

@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
+using Payroll.Tests;
+using Xunit;
+
+namespace MIVORIO.BIZ.Tests
+{
+    /// <summary>
+    /// The employees' browser rows (Mitarbeiter.AllePersonenData, DataBrowser2) against MariaDB, in a database of
+    /// its own that is created with the schema and dropped afterwards.
+    /// </summary>
+    public class EmployeeBrowserTests : IDisposable
+    {
+        readonly TestDatabase _database = new TestDatabase();
+
+        public EmployeeBrowserTests()
+        {
+            XpoDefault.DataLayer = XpoDefault.GetDataLayer(_database.ConnectionString, AutoCreateOption.DatabaseAndSchema);
+            XpoDefault.Session = new Session();
+        }
+
+        public void Dispose()
+        {
+            XpoDefault.Session = null;
+            XpoDefault.DataLayer = null;
+            _database.Dispose();
+        }
+
+        [Fact]
+        public void BrowserRowsListTheFirmsEmployeesWithTheirLatestPositionButNoTemplates()
+        {
+            using (var session = new Session())
+            {
+                var firma = new sal_firma(session) { key_firma = 1 };
+                firma.Save();
+                var anna = new sal_mitarbeiter(session) { key_mitarbeiter = 1, PersNr = "2 ", Name = "Muster ", Vorname = "Anna", GebDatum = new DateTime(1980, 5, 1), FK_Firma = firma };
+                anna.Save();
+                new sal_mitarbeiter(session) { key_mitarbeiter = 2, PersNr = "1", Name = "Beispiel", Vorname = "Ben", FK_Firma = firma }.Save();
+                new sal_mitarbeiter(session) { key_mitarbeiter = 3, PersNr = "9", Name = "Vorlage", FK_Firma = firma, template = 1 }.Save();
+                new sal_xxmitarbeiterstelle(session) { Key_MaStelle = 10, fk_mitarbeiter = anna, Stelle_Eintritt = new DateTime(2010, 1, 1) }.Save();
+                new sal_xxmitarbeiterstelle(session) { Key_MaStelle = 11, fk_mitarbeiter = anna, Stelle_Eintritt = new DateTime(2020, 1, 1) }.Save();
+            }
+
+            var rows = new Mitarbeiter().AllePersonenData(false);
+
+            Assert.Equal(new[] { "1", "2" }, rows.Select(r => r.PersNr));
+            Assert.Null(rows[0].FK_Stelle_Key);
+            Assert.Equal(11, rows[1].FK_Stelle_Key);
+            Assert.Equal("Muster", rows[1].Name);
+            Assert.Equal(new DateTime(1980, 5, 1), rows[1].GebDatum);
+        }
+    }
+}
