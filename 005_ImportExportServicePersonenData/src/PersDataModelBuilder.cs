@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Stelle = ImportExportService.API.Model.Stelle;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("TopalLohnDataExporter")]
+
 namespace ImportExportService.PersonenData
 {
   /// <summary>
