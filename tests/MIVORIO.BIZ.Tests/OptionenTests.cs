@@ -1,6 +1,7 @@
 using System;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Model.Xml;
 using Payroll.Tests;
 using Xunit;
@@ -8,7 +9,8 @@ using Xunit;
 namespace MIVORIO.BIZ.Tests
 {
     /// <summary>
-    /// The company's options through <see cref="Optionen"/>, on MariaDB in a database of the test's own.
+    /// The company's options through <see cref="Optionen"/> as the Bootstrapper hands it out (as NotificationHandler
+    /// takes it), on MariaDB in a database of the test's own.
     /// </summary>
     public class OptionenTests : IDisposable
     {
@@ -41,7 +43,7 @@ namespace MIVORIO.BIZ.Tests
         [Fact]
         public void OptionsAreCreatedOnFirstReadThenSavedAndReadBack()
         {
-            var optionen = new Optionen();
+            var optionen = Bootstrapper.GetInstance<Optionen>();
             var options = optionen.DataStru();
             Assert.Equal(Firma.STD_FIRMA_KEY, options.fk_firma);
 
@@ -50,7 +52,7 @@ namespace MIVORIO.BIZ.Tests
             options.TopalGUID = guid;
             optionen.Save(options);
 
-            var read = new Optionen().DataStru();
+            var read = Bootstrapper.GetInstance<Optionen>().DataStru();
             Assert.Equal(1500, read.NotifWarnDelay);
             Assert.Equal(guid, read.TopalGUID);
         }
