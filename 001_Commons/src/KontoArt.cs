@@ -47,6 +47,19 @@ namespace Commons
         POST = Post,
         // the ISO 20022 payment types; the code gives no numbers, so they follow 7 in code order
         SEPA = 8,
-        ESR = 9
+        ESR = 9,
+        // the names the payment service and the employee import use: cash payout and postal account
+        [LocalizedDescription("KontoArt_Bar", typeof(Properties.Resources))]
+        BAR = Bar,
+        [LocalizedDescription("KontoArt_Bar", typeof(Properties.Resources))]
+        CASH = Bar,
+        [LocalizedDescription("KontoArt_Bar", typeof(Properties.Resources))]
+        Cash = Bar,
+        [LocalizedDescription("KontoArt_Post", typeof(Properties.Resources))]
+        BPOST = Post,
+        [LocalizedDescription("KontoArt_Post", typeof(Properties.Resources))]
+        POSTACCOUNT = Post,
+        // the AZV company payout type; the code gives no number, so it follows 9
+        AZV = 10
     }
 }
