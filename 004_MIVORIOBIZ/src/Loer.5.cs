@@ -21,9 +21,6 @@ using Payroll.Model;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
-using Lohnlauf = MIVORIO.BIZ.Dao.Lohnlauf;
-using Mitarbeiter = MIVORIO.BIZ.Dao.Mitarbeiter;
-using Permission = MIVORIO.BIZ.Dao.Permission;
 
 namespace MIVORIO.BIZ;
 

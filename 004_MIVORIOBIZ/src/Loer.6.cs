@@ -26,20 +26,11 @@ using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Parser;
 using MIVORIO.BIZ.Qst2021;
 using MIVORIO.BIZ.Qst2021.API;
-using Payroll.DataAccess;
 using Payroll.DataAccess.Extensions;
-using Payroll.DataAccess.Model;
-using Payroll.DataAccess.Queries;
-using Payroll.DataAccess.Repositories.implementation;
-using Payroll.Extensions;
 using Payroll.Model;
-using Payroll.Swissdec.DomainServices;
-using Payroll.Swissdec.DomainServices.Persistence;
-using Payroll.Swissdec.Structs;
 using NLog;
 using JetBrains.Annotations;
 using StructureMap;
-using SessionManager = Payroll.DataAccess.SessionManager;
 
 #endregion
 
@@ -743,32 +734,32 @@ namespace MIVORIO.BIZ
         /// <summary>
         /// Prüft, ob die Stelle berechenbar ist und bei Nettopersonen eine Nettolohnart definiert ist.
         /// </summary>
-        private OperationResult.Maybe<bool, BerechnungErrors> IsBerechenbarMitNetto(int stelleKey,
+        private Maybe<bool, BerechnungErrors> IsBerechenbarMitNetto(int stelleKey,
                                                                                    int persKey,
                                                                                    int lohnlaufKey)
         {
             // The job check runs on the current StellenKey; its error is passed on unchanged.
             var error = IsBerechenbar(StellenKey);
             if (error != BerechnungErrors.OK) {
-                return OperationResult.Maybe<bool, BerechnungErrors>
+                return Maybe<bool, BerechnungErrors>
                                       .CreateFailure(error);
             }
 
             // A net-paid person can only be calculated when a net wage type is set; 0 means none.
             if (_bPersNetto && _mSkNettoLoa == 0) {
-                return OperationResult.Maybe<bool, BerechnungErrors>
+                return Maybe<bool, BerechnungErrors>
                                       .CreateFailure(BerechnungErrors
                                                         .LohnartFuerNettoPersonNotDefiniert);
             }
 
-            return OperationResult.Maybe<bool, BerechnungErrors>.CreateSuccess(true);
+            return Maybe<bool, BerechnungErrors>.CreateSuccess(true);
         }
 
 
         /// <summary>
         /// Prüft, ob die Stelle berechenbar ist und weder im Lohnlauf noch danach bereits eine Berechnung besteht.
         /// </summary>
-        private OperationResult.Maybe<bool, BerechnungErrors> IsBerechenbarOhneBerechnung(int stelleKey,
+        private Maybe<bool, BerechnungErrors> IsBerechenbarOhneBerechnung(int stelleKey,
                                                                                          int persKey,
                                                                                          int lohnlaufKey)
         {
@@ -776,13 +767,13 @@ namespace MIVORIO.BIZ
             // calculated in this run, a later calculation existing, then missing net wage type.
             var error = IsBerechenbar(StellenKey);
             if (error != BerechnungErrors.OK) {
-                return OperationResult.Maybe<bool, BerechnungErrors>
+                return Maybe<bool, BerechnungErrors>
                                       .CreateFailure(error);
             }
 
 
             if (HatPersonBerechnung(-1, StellenKey, 2, lohnlaufKey)) {
-                return OperationResult.Maybe<bool, BerechnungErrors>
+                return Maybe<bool, BerechnungErrors>
                                       .CreateFailure(BerechnungErrors.MitarbeiterBereitsBerechnet);
             }
 
@@ -793,18 +784,18 @@ namespace MIVORIO.BIZ
                                                 Lohnlauf.Abrechnungsdatum);
 
             if (hatNachfolgendeBerechnung.HasValue) {
-                return OperationResult.Maybe<bool, BerechnungErrors>
+                return Maybe<bool, BerechnungErrors>
                                       .CreateFailure(hatNachfolgendeBerechnung.Value);
             }
 
 
             if (_bPersNetto && _mSkNettoLoa == 0) {
-                return OperationResult.Maybe<bool, BerechnungErrors>
+                return Maybe<bool, BerechnungErrors>
                                       .CreateFailure(BerechnungErrors
                                                         .LohnartFuerNettoPersonNotDefiniert);
             }
 
-            return OperationResult.Maybe<bool, BerechnungErrors>.CreateSuccess(true);
+            return Maybe<bool, BerechnungErrors>.CreateSuccess(true);
         }
         
         /// <summary>
