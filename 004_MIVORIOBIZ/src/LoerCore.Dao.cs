@@ -26,6 +26,12 @@ namespace MIVORIO.BIZ
         private FakProvider _fakProvider;
         private ZulagenProvider _zulagenProvider;
 
+        /// <summary>The FAK provider of the current employee; made on first use after each reset.</summary>
+        private FakProvider GetFakProvider()
+        {
+            return _fakProvider ?? (_fakProvider = new FakProvider(PersKey));
+        }
+
         public event ProgressValue ProgressChanged;
         public event ProgressValueAll ProgressChangedAll;
         public event ProgressPerson ProgressPersonChanged;

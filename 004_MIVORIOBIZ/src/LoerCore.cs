@@ -68,6 +68,13 @@ namespace MIVORIO.BIZ
         private double _dNettoLohnSave;
         private double _dNettoGenauigkeit;
 
+        /// <summary>Sets the employee and position that the next formulas read.</summary>
+        public void SetPersStellenKey(int persKey, int stellenKey)
+        {
+            PersKey = persKey;
+            StellenKey = stellenKey;
+        }
+
         /// <summary>
         /// Months of employment from the entry month up to the exit month, or up to the month of
         /// date when there is no exit or it lies later; both end months count. No entry, or an
