@@ -281,7 +281,7 @@ public partial class Loer
 
         var empl = LoerCache.MitarbeiterData(emplId);
 
-        var gender = Dao.Mitarbeiter.GetGeschlecht(empl);
+        var gender = Mitarbeiter.GetGeschlecht(empl);
 
         var renteAb = empl.GebDatum!.Value.CalculatePensionDate(gender, maenner, frauen);
 

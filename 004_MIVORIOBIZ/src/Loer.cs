@@ -210,7 +210,7 @@ namespace MIVORIO.BIZ
         public int AnzBerechneteMonate(bool bPers = false)
         {
             int result = 0;
-            LohnlaufTyp lohnlaufTyp = LoerCache.LohnlaufTyp;
+            Lohnlauf.LohnlaufTyp lohnlaufTyp = LoerCache.LohnlaufTyp;
             // The key holds both PersKey and StellenKey, because bPers chooses which of them
             // filters the query.
             string key = $"AnzBerechneteMonate_{bPers}_{PersKey}_{StellenKey}";
@@ -836,14 +836,14 @@ namespace MIVORIO.BIZ
                 // Marital status, confession and permit are stored as numbers and shown through
                 // the description of their enum value.
                 case 1012: return mita.FK_Zivilstand == null ? string.Empty : ((Zivilstand)mita.FK_Zivilstand.Value).GetDescription();
-                case 1013: return mita.FK_Konfession == null ? string.Empty : ((Konfession)mita.FK_Konfession.Value).GetDescription();
+                case 1013: return mita.FK_Konfession == null ? string.Empty : ((Commons.Konfession)mita.FK_Konfession.Value).GetDescription();
                 case 1014: return mita.FK_Sprache == null ? string.Empty : mita.FK_Sprache.kuerzel.SecureTrim();
                 case 1015: return mita.fk_muttersprache == null ? string.Empty : mita.fk_muttersprache.kuerzel.SecureTrim();
 
                 case 3001: return mita.FK_Ausweis == null ? string.Empty : ((Certificate)mita.FK_Ausweis.Value).GetDescription();
 
                 case 7001: return mita.fk_verwandtschaftsgrad == null ? string.Empty : mita.fk_verwandtschaftsgrad.kuerzel.SecureTrim();
-                case 7101: return mita.FK_Konfession == null ? string.Empty : ((Konfession)mita.FK_Konfession.Value).GetDescription();
+                case 7101: return mita.FK_Konfession == null ? string.Empty : ((Commons.Konfession)mita.FK_Konfession.Value).GetDescription();
                 // Code 7102 gives the nationality's ISO code, while 1011 gives its abbreviation;
                 // 7101 returns the same confession text as 1013.
                 case 7102: return mita.FK_Nationalitaet == null ? string.Empty : mita.FK_Nationalitaet.isocode.SecureTrim();
