@@ -21,9 +21,6 @@ using Payroll.Model;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
-using Lohnlauf = MIVORIO.BIZ.Dao.Lohnlauf;
-using Mitarbeiter = MIVORIO.BIZ.Dao.Mitarbeiter;
-using Permission = MIVORIO.BIZ.Dao.Permission;
 
 namespace MIVORIO.BIZ;
 
@@ -284,7 +281,7 @@ public partial class Loer
 
         var empl = LoerCache.MitarbeiterData(emplId);
 
-        var gender = Dao.Mitarbeiter.GetGeschlecht(empl);
+        var gender = Mitarbeiter.GetGeschlecht(empl);
 
         var renteAb = empl.GebDatum!.Value.CalculatePensionDate(gender, maenner, frauen);
 
