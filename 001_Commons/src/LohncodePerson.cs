@@ -211,6 +211,61 @@ namespace Commons
         FAKVerbandAnzahlung = FAKVERB,
         // The code gives no number for the lump-sum UVG mapping (read like VERS_UVG); it follows VIP.
         VERS_UVG_LUMP_SUM = 7053,
+        // Loer reads each insurance's contract number mapping as VersNr*; the staff report reads the
+        // mapping codes as MA_*_ID / AHV_Lohncode and the status codes by their plain names; the
+        // migration and the staff lists read UVG/UVG1 (NBU), UVGZ (UVGZ1) and BVG_2 (BVG2).
+        [LocalizedDescription("LohncodePerson_AHV", typeof(Properties.Resources))]
+        VersNrAHV = AHV,
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        VersNrUVG = NBU,
+        [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
+        VersNrKTG = KTG1,
+        [LocalizedDescription("LohncodePerson_KTG2", typeof(Properties.Resources))]
+        VersNrKTG2 = KTG2,
+        [LocalizedDescription("LohncodePerson_UVGZ", typeof(Properties.Resources))]
+        VersNrUZ = UVGZ1,
+        [LocalizedDescription("LohncodePerson_UVGZ2", typeof(Properties.Resources))]
+        VersNrUZ2 = UVGZ2,
+        [LocalizedDescription("LohncodePerson_PK", typeof(Properties.Resources))]
+        VersNrPK = PK,
+        [LocalizedDescription("LohncodePerson_BVG", typeof(Properties.Resources))]
+        VersNrBVG = BVG,
+        [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
+        VersNrBVG2 = BVG2,
+        [LocalizedDescription("LohncodePerson_AHV", typeof(Properties.Resources))]
+        AHV_Lohncode = AHV,
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        MA_UVG_ID = NBU,
+        [LocalizedDescription("LohncodePerson_BVG", typeof(Properties.Resources))]
+        MA_BVG_ID = BVG,
+        [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
+        MA_BVG2_ID = BVG2,
+        [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
+        MA_KTG_ID = KTG1,
+        [LocalizedDescription("LohncodePerson_KTG2", typeof(Properties.Resources))]
+        MA_KTG2_ID = KTG2,
+        [LocalizedDescription("LohncodePerson_UVGZ", typeof(Properties.Resources))]
+        MA_UVGZ_ID = UVGZ1,
+        [LocalizedDescription("LohncodePerson_UVGZ2", typeof(Properties.Resources))]
+        MA_UVGZ2_ID = UVGZ2,
+        [LocalizedDescription("LohncodePerson_KK", typeof(Properties.Resources))]
+        MA_KK_ID = KK,
+        [LocalizedDescription("LohncodePerson_PK", typeof(Properties.Resources))]
+        MA_PK_ID = PK,
+        [LocalizedDescription("LohncodePerson_LOHNSTATUS", typeof(Properties.Resources))]
+        Lohnstatus = LOHNSTATUS,
+        [LocalizedDescription("LohncodePerson_ANZAHLLOHNZAHLUNGEN", typeof(Properties.Resources))]
+        AnzLohnzahlungenProJahr = ANZAHLLOHNZAHLUNGEN,
+        [LocalizedDescription("LohncodePerson_ANSTELLUNGSSTATUS", typeof(Properties.Resources))]
+        Anstellungsstatus = ANSTELLUNGSSTATUS,
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        UVG = NBU,
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        UVG1 = NBU,
+        [LocalizedDescription("LohncodePerson_UVGZ", typeof(Properties.Resources))]
+        UVGZ = UVGZ1,
+        [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
+        BVG_2 = BVG2,
 
     }
 }
