@@ -112,6 +112,48 @@ namespace Commons
 		ExBerErrQstNotInCodes = 1033,
 		ExBerErrQstTypeMissing = 1034,
 		ErrVersicherungFehlt = 1035,
+		// Other names the payroll's checks use: IsBerechenbar's reasons in the order of the 1-5 codes,
+		// the follow-up and fixed checks, and the run's own names for existing codes.
+		[LocalizedDescription("BerechnungErrors_Keine_Stelle_Noch_Nicht_Eingetreten", typeof(Properties.Resources))]
+		BERECHENBAR_AB = Keine_Stelle_Noch_Nicht_Eingetreten,
+		[LocalizedDescription("BerechnungErrors_Geburtsdatum_Fehlt", typeof(Properties.Resources))]
+		BERECHENBAR_GEBDAT = Geburtsdatum_Fehlt,
+		[LocalizedDescription("BerechnungErrors_Ausgetreten", typeof(Properties.Resources))]
+		BERECHENBAR_BIS = Ausgetreten,
+		[LocalizedDescription("BerechnungErrors_Stelle_Gesperrt_Inaktiv", typeof(Properties.Resources))]
+		BERECHENBAR_AKTIV = Stelle_Gesperrt_Inaktiv,
+		[LocalizedDescription("BerechnungErrors_Locked", typeof(Properties.Resources))]
+		BERECHENBAR_GESPERRT = Locked,
+		[LocalizedDescription("BerechnungErrors_Nachfolgende_Berechnung", typeof(Properties.Resources))]
+		FOLGD_BERECHNUNG = Nachfolgende_Berechnung,
+		[LocalizedDescription("BerechnungErrors_Fixierte_Berechnung_in_LL", typeof(Properties.Resources))]
+		FOLGE_FIXIERT = Fixierte_Berechnung_in_LL,
+		[LocalizedDescription("BerechnungErrors_Bereits_Berechnet", typeof(Properties.Resources))]
+		MitarbeiterBereitsBerechnet = Bereits_Berechnet,
+		[LocalizedDescription("BerechnungErrors_Verbuchungsfehler", typeof(Properties.Resources))]
+		VerbuchungFehlgeschlagen = Verbuchungsfehler,
+		[LocalizedDescription("BerechnungErrors_MissingLohnart", typeof(Properties.Resources))]
+		LohnartNichtConfiguriert = MissingLohnart,
+		[LocalizedDescription("BerechnungErrors_Berechnung_0", typeof(Properties.Resources))]
+		NULLBERECHNUNG = Berechnung_0,
+		[LocalizedDescription("BerechnungErrors_Unknown", typeof(Properties.Resources))]
+		UNBEKANTER_FEHLER = Unknown,
+		[LocalizedDescription("BerechnungErrors_QstError", typeof(Properties.Resources))]
+		QST_BERECHNUNG = QstError,
+		// Not given a number by the code either; they follow 1035 in the order Loer.4-6 first name them.
+		PERSONAL_DEAKTIVIERT = 1036,
+		LOA_LEIST_DRITT_NICHT_GEFUNDEN = 1037,
+		LOA_LEIST_DRITT_ABZUG = 1038,
+		LOB_NL_CALC_FALSCHE_LOHNART = 1039,
+		MA_AHV_FREE = 1040,
+		LA_BASIS_IND_IND_ERR = 1041,
+		OK = 1042,
+		AHV_DYN_SUVA = 1043,
+		VERS_NOT_FOUND = 1044,
+		EckdatenNichtGefunden = 1045,
+		// IsBerechenbar's success results (compared with OK by its caller).
+		NONE = OK,
+		IS_BERECHENBAR = OK,
 
 		
 	}
