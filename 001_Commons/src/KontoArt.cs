@@ -60,6 +60,12 @@ namespace Commons
         [LocalizedDescription("KontoArt_Post", typeof(Properties.Resources))]
         POSTACCOUNT = Post,
         // the AZV company payout type; the code gives no number, so it follows 9
-        AZV = 10
+        AZV = 10,
+        // the ISO 20022 payment run's company payout types; the code gives no numbers, so they follow 10
+        // in the order its files name them
+        LohnlaufEbanking = 11,
+        FirmaKonto = 12,
+        Salaer = 13,
+        Kostenbelastung = 14
     }
 }

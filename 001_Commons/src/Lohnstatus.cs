@@ -10,6 +10,8 @@ namespace Commons
 		TAG = 2,
 		JAHR = 3,
 		Monatslohn = MONAT,
+		// the withholding-tax model's name for the monthly basis
+		MonthlyData = MONAT,
 		// the names the Swissdec person builder uses: Stundenlohn is STD; the code gives no number
 		// for the other two, so they follow 3 in code order
 		Stundenlohn = STD,
