@@ -8,6 +8,7 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo.DB.Exceptions;
 
 using Payroll.DataAccess.Reports;
+using MIVORIO.BIZ.Model;
 using System.IO;
 using Path = System.IO.Path;
 
