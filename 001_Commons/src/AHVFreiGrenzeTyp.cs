@@ -11,5 +11,10 @@ namespace Commons
         Monatlich = 0,
         [LocalizedDescription("AHVFreiGrenzeTyp_Jährlich", typeof(Resources))]
         Jährlich = 2,
+        // The payroll reads the two models by their first letters: M (monthly) and W (yearly).
+        [LocalizedDescription("AHVFreiGrenzeTyp_Monatlich", typeof(Resources))]
+        M = Monatlich,
+        [LocalizedDescription("AHVFreiGrenzeTyp_Jährlich", typeof(Resources))]
+        W = Jährlich,
     }
 }

@@ -154,6 +154,12 @@ namespace Commons
 		// IsBerechenbar's success results (compared with OK by its caller).
 		NONE = OK,
 		IS_BERECHENBAR = OK,
+		// Other names the payroll run uses: a back payment after exit with no exit date, and a net-paid
+		// job with no net wage type.
+		[LocalizedDescription("BerechnungErrors_MissingAustrittsdatum", typeof(Properties.Resources))]
+		UngueltigerAustrittsDatumEingegeben = MissingAustrittsdatum,
+		[LocalizedDescription("BerechnungErrors_Stelle_Netto_Keine_Lohnart", typeof(Properties.Resources))]
+		LohnartFuerNettoPersonNotDefiniert = Stelle_Netto_Keine_Lohnart,
 
 		
 	}

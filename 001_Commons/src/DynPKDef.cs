@@ -12,5 +12,8 @@ namespace Commons
         /// </summary>
         AG = 0,
         AN = 1,
+        // The payroll's names for the employer and employee contribution.
+        Arbeitgeberbeitrag = AG,
+        Arbeitnehmerbeitrag = AN,
     }
 }

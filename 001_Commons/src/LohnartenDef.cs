@@ -7,6 +7,10 @@ namespace Commons
         /// </summary>
         BruttolohnNettoLohn = 1,
         /// <summary>
+        /// The payroll's name for the main definition that gives its gross, net and payout wage types.
+        /// </summary>
+        Haupt = BruttolohnNettoLohn,
+        /// <summary>
         /// The Swissdec types start at 100000 and the next ones count up from there, so the order
         /// of the members decides their numbers.
         /// </summary>

@@ -266,6 +266,11 @@ namespace Commons
         UVGZ = UVGZ1,
         [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
         BVG_2 = BVG2,
+        // The payroll reads the pension (PK) mapping as VERSICHERUNGS_PK, and as Ervg for the dynamic PK table.
+        [LocalizedDescription("LohncodePerson_PK", typeof(Properties.Resources))]
+        VERSICHERUNGS_PK = PK,
+        [LocalizedDescription("LohncodePerson_PK", typeof(Properties.Resources))]
+        Ervg = PK,
 
     }
 }
