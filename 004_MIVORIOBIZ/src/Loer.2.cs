@@ -77,8 +77,8 @@ namespace MIVORIO.BIZ
         /// Returns the employer pension rate scaled by dMaxProz. Age is the plain difference of the
         /// run year and the birth year, ignoring month and day, so anyone born in year Y counts as
         /// 44 throughout run year Y+44. The first company table row of the current run whose
-        /// alter_von..alter_bis range (both inclusive) holds that age supplies beitragag_m or
-        /// beitragag_f, depending on _mBThisIsAMansWorld. A missing rate counts as 0. Example: rate
+        /// age range (vonalter..bisalter, both inclusive, _m or _f) holds that age supplies
+        /// beitragag_m or beitragag_f, both sides chosen by _mBThisIsAMansWorld. A missing rate counts as 0. Example: rate
         /// 8 and dMaxProz 50 give 8 * 0.5 = 4.
         /// </summary>
         public double BvgProz(double dMaxProz)
@@ -91,7 +91,7 @@ namespace MIVORIO.BIZ
             // XPCollection is enumerated, so the age and run filter runs in memory over the loaded
             // rows; with no matching row the result is 0.
             sal_firmabvgtabellen fa = new XPCollection<sal_firmabvgtabellen>(XpoDefault.Session)
-                .FirstOrDefault(q => lAlter >= q.alter_von && lAlter <= q.alter_bis && q.key.fk_lohnlauf.key_Lohnlauf == Lohnlauf.AktuellerKey);
+                .FirstOrDefault(q => lAlter >= (_mBThisIsAMansWorld ? q.vonalter_m : q.vonalter_f) && lAlter <= (_mBThisIsAMansWorld ? q.bisalter_m : q.bisalter_f) && q.key.fk_lohnlauf.key_Lohnlauf == Lohnlauf.AktuellerKey);
             if (fa == null)
                 return 0;
 

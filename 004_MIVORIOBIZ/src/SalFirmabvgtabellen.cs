@@ -6,8 +6,8 @@ namespace MIVORIO.BIZ
 {
 
 	/// <summary>
-	/// Composite key made of the referenced pension table plus a row number. The row number must be
-	/// unique within each table.
+	/// Composite key made of the referenced pension table, a row number and the payroll run. The row
+	/// number must be unique within each table.
 	/// </summary>
 	public struct FirmabvgtabellenKey
 	{
@@ -15,11 +15,14 @@ namespace MIVORIO.BIZ
 		public sal_bvgtabellen fk_bvg;
 		[Persistent("zeile")]
 		public int zeile;
+		[Persistent("fk_lohnlauf")]
+		public sal_firmaLohnlaeufe fk_lohnlauf;
 
 		public FirmabvgtabellenKey(sal_bvgtabellen fk_bvg, int zeile)
 		{
 			this.fk_bvg = fk_bvg;
 			this.zeile = zeile;
+			this.fk_lohnlauf = null;
 		}
 	}
 

@@ -12,6 +12,7 @@ namespace MIVORIO.BIZ
 	{
 		int fKey_LCMapping;
 		int _fkLchist;
+		int? _persLohn;
 		sal_lohncodes _fkLohncodes;
 		sal_versicherungen _fkVersich;
 		sal_firmaversicherungen _fkFirmaVersich;
@@ -52,6 +53,13 @@ namespace MIVORIO.BIZ
 		{
 			get { return _fkLchist; }
 			set { SetPropertyValue("fk_lchist", ref _fkLchist, value); }
+		}
+
+		/// <summary>The employee's personal-wage flag; it picks the sal_dynahv rows of that flag.</summary>
+		public int? PersLohn
+		{
+			get { return _persLohn; }
+			set { SetPropertyValue("PersLohn", ref _persLohn, value); }
 		}
 
 		public sal_lohncodes fk_lohncodes

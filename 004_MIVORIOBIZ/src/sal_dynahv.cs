@@ -24,6 +24,7 @@ namespace MIVORIO.BIZ
         private double fAG_m;
         private double fAG_w;
         private bool _archived;
+        private int? _persLohn;
         private string _bezeichnung0 = null;
         private string _bezeichnung1 = null;
         private string _bezeichnung2 = null;
@@ -214,6 +215,13 @@ namespace MIVORIO.BIZ
         {
             get => _archived;
             set => SetPropertyValue(nameof(Archived), ref _archived, value);
+        }
+        //--------------------------------------------------------------------
+        /// <summary>1 marks a row for personal wages, 0 or unset one for all others.</summary>
+        public int? persLohn
+        {
+            get => _persLohn;
+            set => SetPropertyValue(nameof(persLohn), ref _persLohn, value);
         }
         //--------------------------------------------------------------------
         [DbType("varchar(MAX)")]

@@ -82,6 +82,7 @@ namespace MIVORIO.BIZ.Dao
                 var newMapping = new sal_LohncodeMAHistMapping(session)
                 {
                     fk_lchist = newLCHist.key_lohncodeHist,
+                    PersLohn = versMapping.PersLohn,
                     VersCode = versMapping.VersCode,
                     VersCtrl = versMapping.VersCtrl,
                     VersTyp = versMapping.VersTyp,
@@ -339,6 +340,7 @@ namespace MIVORIO.BIZ.Dao
             Guard.ArgumentNotNull(model, "model");
             Guard.ArgumentNotNull(mdo, "mdo");
             model.Id = mdo.Key_LCMapping;
+            model.PersLohn = mdo.PersLohn;
             model.FkVersicherung = mdo.fk_versich;
             model.FkLohncodeHist = mdo.fk_lchist;
             model.FkLohncodes = mdo.fk_lohncodes;
@@ -353,6 +355,7 @@ namespace MIVORIO.BIZ.Dao
             Guard.ArgumentNotNull(model, "model");
             Guard.ArgumentNotNull(mdo, "mdo");
             mdo.Key_LCMapping = model.Id;
+            mdo.PersLohn = model.PersLohn;
             mdo.fk_versich = model.FkVersicherung;
             mdo.fk_lchist = model.FkLohncodeHist;
             mdo.fk_lohncodes = model.FkLohncodes;

@@ -60,6 +60,8 @@ namespace MIVORIO.BIZ.Model
 
         public sal_lohncodes FkLohncodes { get; set; }
 
+        public int? PersLohn { get; set; }
+
         public sal_versicherungen FkVersicherung { get; set; }
 
         public sal_dynahv FkDynAHV
