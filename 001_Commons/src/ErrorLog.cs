@@ -13,5 +13,6 @@ namespace Commons
 
         public string Source { get; set; }
         public string Error { get; set; }
+        public string Message => Error;
     }
 }

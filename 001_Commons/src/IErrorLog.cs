@@ -7,5 +7,7 @@ namespace Commons
 	{
 		string Source { get;  }
 		string Error { get;  }
+		// the error text, as the payroll run reads it
+		string Message { get; }
 	}
 }

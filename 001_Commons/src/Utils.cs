@@ -89,7 +89,7 @@ namespace Commons
         /// days it covers in a month it covers in part, so a year counts at most 360. 0 when the
         /// period is empty or null.
         /// </summary>
-        public static int AnzahlSVTage(Range<DateTime> range)
+        public static int AnzahlSVTage(IRange<DateTime> range)
         {
             var days = 0;
             if (range == null)
@@ -130,8 +130,15 @@ namespace Commons
         {
             var first = new DateTime(year, month, 1);
             var range = Intersect(new List<IRange<DateTime>> { new Range<DateTime>(eintritt ?? first, austritt), new Range<DateTime>(first, first.LastDayOfMonth()) });
-            return AnzahlSVTage((Range<DateTime>)range);
+            return AnzahlSVTage(range);
         }
+
+        /// <summary>
+        /// Social-insurance days in the billing month of an employment from eintritt to austritt
+        /// (either open when null).
+        /// </summary>
+        public static int GetSVTage(DateTime? eintritt, DateTime? austritt, DateTime abrechnungsdatum) =>
+            GetSVTage(eintritt, austritt ?? abrechnungsdatum.LastDayOfMonth(), abrechnungsdatum.Month, abrechnungsdatum.Year);
 
         /// <summary>
         /// True when the value is null or the type's default (0 for numbers).
@@ -160,7 +167,7 @@ namespace Commons
         /// <summary>
         /// The day a person reaches the pension age of their sex (men mannAge, women weibAge).
         /// </summary>
-        public static DateTime CalculatePensionDate(DateTime geburtsdatum, Geschlecht geschlecht, int mannAge, int weibAge) =>
+        public static DateTime CalculatePensionDate(this DateTime geburtsdatum, Geschlecht geschlecht, int mannAge, int weibAge) =>
             geburtsdatum.AddYears(geschlecht == Geschlecht.Maennlich ? mannAge : weibAge);
 
         /// <summary>

@@ -26,6 +26,8 @@ namespace Commons.Tests
             Assert.Equal(10, Utils.GetSVTage(new DateTime(2020, 1, 1), new DateTime(2023, 5, 10), 5, 2023));
             // no days in a month after the exit
             Assert.Equal(0, Utils.GetSVTage(new DateTime(2020, 1, 1), new DateTime(2023, 5, 10), 6, 2023));
+            // by billing date, with no exit yet: entered on 15 February, 14 days in February
+            Assert.Equal(14, Utils.GetSVTage(new DateTime(2023, 2, 15), null, new DateTime(2023, 2, 28)));
         }
 
         [Fact]

@@ -32,6 +32,11 @@ namespace Commons.OperationResult
             IsSuccess = false,
             Error = ex
         };
+
+        // The payroll run's names for the two factories.
+        public static Maybe<TResult, TError> CreateWithResult(TResult result) => CreateSuccess(result);
+
+        public static Maybe<TResult, TError> CreateWithError(TError error) => CreateFailure(error);
     }
 
     /// <summary>
