@@ -14,6 +14,13 @@ namespace Commons.Exceptions
             Details = details;
         }
 
+        /// <summary>
+        /// A wage type's formula that could not be evaluated: the text of its error becomes the details.
+        /// </summary>
+        public BerechnungErrorException(string details) : this(BerechnungErrors.Lohnart_Syntax_Error, details)
+        {
+        }
+
         public BerechnungErrors BerechnungError { get; }
 
         public string Details { get; }
