@@ -8,6 +8,7 @@ using Commons.DAL;
 using DevExpress.Xpo.DB;
 using PayrollAdminBIZ.API.Model;
 using PayrollAdminBIZ.API.Service;
+using PayrollAdminBIZ.API.Service.Enums;
 using PayrollAdminBIZ.IOC;
 using Xunit;
 using Payroll.Tests;
@@ -188,31 +189,31 @@ namespace PayrollAdminBIZ.Tests
             Assert.Null(config.GetValue("Unbekannt"));
         }
 
-        class History : IVersicherungHistory
-        {
-            public int? Id { get; set; }
-            public DateTime CreatedOn { get; set; }
-            public DateTime? UpdatedOn { get; set; }
-            public int? CreatedBy { get; set; }
-            public int? UpdatedBy { get; set; }
-        }
-
         [Fact]
-        public void FakTarifFollowsTheChildsAge()
+        public void FakTarifIsReadFromTheCantonsHistoryInForce()
         {
-            var fak = Bootstrapper.GetInstance<IDynFakService>();
-            var history = new History { Id = 7 };
+            var histories = Bootstrapper.GetInstance<IVersHistService>();
+            var rows = Bootstrapper.GetInstance<IDynFakService>();
+            var history = histories.New();
+            history.Typ = VersicherungTyp.Fak; history.Canton = "ZH"; history.Von = new DateTime(2024, 1, 1);
+            histories.Save(history);
             foreach (var (from, to, amount) in new[] { (0, 16, 200.0), (16, 25, 250.0) })
             {
-                var row = fak.New();
-                row.VersicherungHistory = 7; row.ZulagenArt = 1; row.VonKinder = 1; row.BisKinder = 9;
+                var row = rows.New();
+                row.VersicherungHistory = history.Id.Value; row.ZulagenArt = 1; row.VonKinder = 1; row.BisKinder = 9;
                 row.VonAlter = from; row.BisAlter = to; row.MonatsAnsatz = amount;
-                fak.Save(row);
+                rows.Save(row);
             }
+            var data = Bootstrapper.GetInstance<IVersDataService>().New();
+            data.VersicherungHistory = history.Id.Value; data.CodeNr = 12; data.Value = 0.012;
+            Bootstrapper.GetInstance<IVersDataService>().Save(data);
 
-            Assert.Equal(200.0, fak.GetFakTarif(history, 1, 1, 10));
-            Assert.Equal(250.0, fak.GetFakTarif(history, 1, 1, 16));
-            Assert.Equal(2, fak.GetByHistory(history).Count);
+            var fak = Bootstrapper.GetInstance<IFakService>();
+            Assert.Equal(200.0, fak.GetFakTarif("ZH", new DateTime(2024, 6, 30), 1, 1, 10));
+            Assert.Equal(250.0, fak.GetFakTarif("ZH", new DateTime(2024, 6, 30), 1, 1, 16));
+            Assert.Equal(0.0, fak.GetFakTarif("ZH", new DateTime(2023, 12, 31), 1, 1, 10));
+            Assert.Equal(0.012, fak.GetRowData("ZH", new DateTime(2024, 6, 30), 12));
+            Assert.Null(fak.GetRowData("BE", new DateTime(2024, 6, 30), 12));
         }
     
         [Fact]

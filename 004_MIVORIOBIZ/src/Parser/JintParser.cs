@@ -1,3 +1,4 @@
+using System;
 using Esprima;
 using MIVORIO.BIZ.ioc;
 using Jint;
@@ -38,6 +39,34 @@ namespace MIVORIO.BIZ.Parser
         public int VonMonat { get; set; }
 
         public int BisMonat { get; set; }
+
+        public bool CheckSyntax(string formel, out FormulaError error)
+        {
+            InitLoer4Syntax();
+            Evaluate(formel, out error);
+            return error == null;
+        }
+
+        public object TryGetValue(string formel, Loer loer, out FormulaError error)
+        {
+            _payrollFormulas.SetLoer(loer);
+            return Evaluate(formel, out error);
+        }
+
+        private object Evaluate(string formel, out FormulaError error)
+        {
+            error = null;
+            try
+            {
+                return _engine.Execute(formel).GetCompletionValue().ToObject();
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e, $"Fehler in Formel {formel}: {e.Message}");
+                error = new FormulaError { Message = e.Message };
+                return null;
+            }
+        }
 
         private void InitLoer4Syntax()
         {

@@ -42,6 +42,7 @@ namespace PayrollAdminBIZ.IOC
             For<IDao<AdmDynAhv>>().Use<DynAhvDao>();
             For<IDao<AdmDynFak>>().Use<DynFakDao>();
             For<IDao<AdmVersData>>().Use<VersDataDao>();
+            For<IDao<AdmVersichHist>>().Use<VersHistDao>();
 
             For<IUserService>().Use<UserService>();
             For<IPasswordService>().Use<PasswordService>();
@@ -61,6 +62,8 @@ namespace PayrollAdminBIZ.IOC
             For<IDynAhvService>().Use<DynAhvService>();
             For<IDynFakService>().Use<DynFakService>();
             For<IVersDataService>().Use<VersDataService>();
+            For<IVersHistService>().Use<VersHistService>();
+            For<IFakService>().Use<DynFakService>();
             For<ILicenseManagerV2>().Use<LicenseManagerV2>();
             For<ICompanyService>().Use<CompanyService>();
             For<IClientService>().Use<ClientService>().Ctor<bool>("hardDelete").Is(false);

@@ -1,5 +1,6 @@
 using System;
 using Commons.API.Model;
+using PayrollAdminBIZ.API.Service.Enums;
 
 namespace PayrollAdminBIZ.API.Model
 {
@@ -8,6 +9,8 @@ namespace PayrollAdminBIZ.API.Model
     /// </summary>
     public interface IVersicherungHistory : IModel
     {
-
+        VersicherungTyp Typ { get; set; }
+        string Canton { get; set; }
+        DateTime Von { get; set; }
     }
 }

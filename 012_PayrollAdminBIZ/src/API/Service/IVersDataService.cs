@@ -7,5 +7,6 @@ namespace PayrollAdminBIZ.API.Service
     public interface IVersDataService : IModelService<IVersicherungData>
     {
         List<IVersicherungData> GetByHistory(IVersicherungHistory history);
+        IVersicherungData Get(IVersicherungHistory history, int codeNr);
     }
 }

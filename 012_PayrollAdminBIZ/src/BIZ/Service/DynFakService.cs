@@ -8,6 +8,7 @@ using Commons.Service;
 using NLog;
 using PayrollAdminBIZ.API.Model;
 using PayrollAdminBIZ.API.Service;
+using PayrollAdminBIZ.API.Service.Enums;
 using PayrollAdminBIZ.BIZ.Model;
 
 namespace PayrollAdminBIZ.BIZ.Service {
@@ -15,10 +16,14 @@ namespace PayrollAdminBIZ.BIZ.Service {
     /// Service for family-allowance rate rows. It maps them to models, lists rows per period and
     /// looks up a monthly rate by allowance type, child number and age.
     /// </summary>
-    internal class DynFakService : BaseModelService<AdmDynFak, IDynFak>, IDynFakService {
+    internal class DynFakService : BaseModelService<AdmDynFak, IDynFak>, IDynFakService, IFakService {
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
+        private readonly IVersHistService _versHistService;
+        private readonly IVersDataService _versDataService;
 
-        public DynFakService(IConnectionProvider provider, IDao<AdmDynFak> dao) : base(provider, dao) {
+        public DynFakService(IConnectionProvider provider, IDao<AdmDynFak> dao, IVersHistService versHistService, IVersDataService versDataService) : base(provider, dao) {
+            _versHistService = versHistService;
+            _versDataService = versDataService;
         }
 
         public IDynFak Get(Int32 key) {
@@ -105,6 +110,19 @@ namespace PayrollAdminBIZ.BIZ.Service {
             using (var uow = ConnectionProvider.GetCurrentSession()) {
                 return Convert.ToDouble(uow.Session.ExecuteScalar(query));
             }
+        }
+
+        /// <summary>
+        /// The canton's FAK history in force on the date picks the rows; no history gives null (0 for the tariff).
+        /// </summary>
+        public Double? GetRowData(String canton, DateTime date, Int32 codenummer) {
+            var history = _versHistService.GetHistory(VersicherungTyp.Fak, canton, date);
+            return history == null ? null : _versDataService.Get(history, codenummer)?.Value;
+        }
+
+        public Double GetFakTarif(String canton, DateTime date, Int32 zulagenArt, Int32 kinderNr, Int32 age) {
+            var history = _versHistService.GetHistory(VersicherungTyp.Fak, canton, date);
+            return history == null ? 0 : GetFakTarif(history, zulagenArt, kinderNr, age).GetValueOrDefault();
         }
 
         /// <summary>
