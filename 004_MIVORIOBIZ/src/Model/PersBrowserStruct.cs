@@ -94,6 +94,20 @@ namespace MIVORIO.BIZ.Model
         public string WohnortStrasse { get; set; }
         public string WohnortPlz { get; set; }
         public string WohnortOrt { get; set; }
+
+        public string WohnortHausNr { get; set; }
+
+        public bool IsTemplate { get; set; }
+
+        public string CountryIso { get; set; }
+
+        public string CountryDE { get; set; }
+
+        public string CountryFR { get; set; }
+
+        public string CountryIT { get; set; }
+
+        public string CountryEN { get; set; }
         public string TelIntern { get; set; }
 
         public string TelMobile { get; set; }
