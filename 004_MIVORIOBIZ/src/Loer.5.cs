@@ -453,7 +453,7 @@ public partial class Loer
         var laufIdList = _lohnartDao.GetLohnartenByTypJahresAuswertung(TypJahresAuswertung.AHV);
         // Only the month of berechnenbarAb is used; the year is always the billing year.
         var arbLaufList = _lohnlaufDao.GeLLBetweenDates(new DateTime(abrDate.Year, berechnenbarAb.Month, 1), abrDate, Lohnlauf.LohnlaufTyp.DEFAULT);
-        var nMonateGesamt = _jahrDao.GetNumberOfAHVContibutionMonths(PersKey, laufIdList, arbLaufList.Select( c=> c.key_lohnlauf).ToList());
+        var nMonateGesamt = _jahrDao.GetNumberOfAHVContibutionMonths(PersKey, laufIdList, arbLaufList.Select( c=> c.key_Lohnlauf).ToList());
 
         var brutto = Betrag(VersLColsCalcContext.LcColBrutto, true);
 
@@ -995,7 +995,7 @@ public partial class Loer
       }
       var pkData = new PkEckDaten(_firmaVersicherungDao.GridData(vers).ToList());
       Logger.Debug($"=>PkEckDaten: {pkData}");
-      var pkBasisBetrag = Betrag(91400, bPersMinusIgnorieren: false, false);
+      var pkBasisBetrag = Betrag(91400, bPers: false, false);
       Logger.Debug($"=>PkBasisBetrag : {pkBasisBetrag}");
       // The monthly amount is projected to a year (times 12), run through the BVG rules and
       // divided by 12 again. All four threshold values must exist in the insurance history, or
@@ -1060,7 +1060,7 @@ public partial class Loer
       Logger.Debug($"Relevant period for empl {PersKey}: {pkMonth}, SV days: {svTage}");
       var pkBasisBetrag = PkDataExtractor.CalculateLohnInPeriod(91400, PersKey, pkMonth);
       pkBasisBetrag += Betrag(91400, true, true);
-      pkBasisBetrag += Betrag(91400, bPersMinusIgnorieren: false, false);
+      pkBasisBetrag += Betrag(91400, bPers: false, false);
       Logger.Debug($"=>PkBasisBetrag : {pkBasisBetrag}");
       // Scales the amount paid in the period to a 360-day year: e.g. 15000 over 90 SV days gives
       // 15000 / 90 * 360 = 60000. A period of zero SV days divides by zero and yields infinity or
@@ -1106,7 +1106,7 @@ public partial class Loer
       // of a division by zero.
       var itemcount = items.GroupBy(x => x.datum.ToString("MMyyyy")).Distinct().Count();
       Logger.Debug($"[DurchschnittlicheLohn] #Monate: {itemcount}");
-      var itemSum = items.Sum(x => x.betrag);
+      var itemSum = items.Sum(x => x.Betrag);
       Logger.Debug($"[DurchschnittlicheLohn] #Sum: {itemSum}");
       if (itemcount == 0)
       {

@@ -963,7 +963,7 @@ namespace MIVORIO.BIZ
             // deduction at 0 minus what was already deducted.
             if (versHist == null) return 0;
             var tarif = versHist.sal_dynahv?.FirstOrDefault(m =>
-                m.von_stufe <= lcMapping.Tg && m.bis_stufe >= lcMapping.Tg && m.von_bezeichnung_stufen == lcMapping.Kat);
+                m.Zeile == lcMapping.FkDynAHV?.Zeile);
             if (tarif == null) return 0;
             var maxLohn = tarif.Lohn_bis;
 
@@ -978,7 +978,7 @@ namespace MIVORIO.BIZ
             var versHist = LoerCache.GetVersHist(lcMapping);
             if (versHist == null) return 0;
             var tarif = versHist.sal_dynahv?.FirstOrDefault(m =>
-                m.von_stufe <= lcMapping.Tg && m.bis_stufe >= lcMapping.Tg && m.von_bezeichnung_stufen == lcMapping.Kat);
+                m.Zeile == lcMapping.FkDynAHV?.Zeile);
             if (tarif == null) return 0;
             var maxLohn = tarif.Lohn_ab;
 

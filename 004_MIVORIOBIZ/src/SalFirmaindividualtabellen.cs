@@ -135,6 +135,25 @@ namespace MIVORIO.BIZ
 
 
 		/// <summary>
+		/// The names the payroll formula ITAB and the ITABVON/BIS/VAL lookups use for this row: the
+		/// table's name, the selection value (vonwert), the two text keys (karenzwert = zusatzwert2,
+		/// zusatzfeld1 = zusatzwert1) and the validity dates (voncode/biscode = vondatum/bisdatum).
+		/// Each reads and writes the column it names.
+		/// </summary>
+		[NonPersistent]
+		public string bezeichnung => key.fk_individual?.bezeichnung;
+		[NonPersistent]
+		public double? auswahlwert { get => vonwert; set => vonwert = value; }
+		[NonPersistent]
+		public string karenzwert { get => zusatzwert2; set => zusatzwert2 = value; }
+		[NonPersistent]
+		public string zusatzfeld1 { get => zusatzwert1; set => zusatzwert1 = value; }
+		[NonPersistent]
+		public DateTime? voncode { get => vondatum; set => vondatum = value; }
+		[NonPersistent]
+		public DateTime? biscode { get => bisdatum; set => bisdatum = value; }
+
+		/// <summary>
 		/// No AfterConstruction override exists here, so a new row starts with every nullable field
 		/// null.
 		/// </summary>

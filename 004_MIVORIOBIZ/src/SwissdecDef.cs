@@ -53,6 +53,28 @@ namespace MIVORIO.BIZ
       return System.Convert.ToInt32(val);
     }
 
+    /// <summary>
+    /// Insurance type as stored in sal_versicherungen.VersTyp (the LohncodePerson code).
+    /// </summary>
+    public enum VersTyp
+    {
+      AHV = (int)Commons.LohncodePerson.AHV
+    }
+
+    /// <summary>
+    /// Column positions of the booking query (Loer.VerbuchungimPersonalstamm), in the order of its
+    /// select list.
+    /// </summary>
+    public enum Feldcode
+    {
+      fk_persstelle,
+      lc_verbuchen_pers,
+      verbuchungsformel,
+      key_lohnart,
+      fk_pers,
+      fk_lohnlauf
+    }
+
     public enum LohnartTyp
     {     
 

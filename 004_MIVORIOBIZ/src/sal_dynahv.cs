@@ -108,6 +108,15 @@ namespace MIVORIO.BIZ
             }
 
         }
+        /// <summary>
+        /// Row number under the name the payroll calculation uses; reads and writes Zeile.
+        /// </summary>
+        [NonPersistent]
+        public int Notation
+        {
+            get => Zeile;
+            set => Zeile = value;
+        }
         //--------------------------------------------------------------------
         [DbType("varchar(100)")]
         public string Code

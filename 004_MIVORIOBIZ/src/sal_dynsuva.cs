@@ -129,6 +129,16 @@ namespace MIVORIO.BIZ
             }
 
         }
+        /// <summary>
+        /// Code group (the first character of an NBU code such as "A1") under the name the payroll
+        /// calculation uses; reads and writes Code.
+        /// </summary>
+        [NonPersistent]
+        public string codeGruppe
+        {
+            get => Code;
+            set => Code = value;
+        }
 
         //--------------------------------------------------------------------
         public double BUAG_m

@@ -67,6 +67,8 @@ namespace MIVORIO.BIZ.Model {
     }
     public int Id { get; set; }
     public int Zeile { get; set; }
+    /// <summary>Row number under the name the payroll calculation uses; reads and writes Zeile.</summary>
+    public int Notation { get => Zeile; set => Zeile = value; }
     public string Code { get; set; }
     public string Bezeichnung0 { get; set; }
     public string Bezeichnung1 { get; set; }
