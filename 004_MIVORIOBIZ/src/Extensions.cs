@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Linq;
 using Commons;
 using NLog;
-using PayrollAdminBIZ.Model;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Dao;
 

@@ -2,7 +2,6 @@ using System.Linq;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
-using PayrollAdminBIZ.Model;
 
 namespace MIVORIO.BIZ
 {

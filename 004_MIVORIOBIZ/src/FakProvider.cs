@@ -3,7 +3,6 @@ using Commons.API.i18n;
 using Commons.Exceptions;
 using Commons.Service;
 using MIVORIO.BIZ.Connection;
-using PayrollAdminBIZ.Model;
 using PayrollAdminBIZ.API.Service;
 using MIVORIO.BIZ.Dao;
 using NLog;

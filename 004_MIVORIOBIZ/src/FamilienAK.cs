@@ -6,7 +6,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
-using PayrollAdminBIZ.Model;
 
 namespace MIVORIO.BIZ
 {

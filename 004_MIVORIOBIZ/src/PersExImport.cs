@@ -12,7 +12,6 @@ using System.Linq;
 using Commons;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Payroll.StructureMapDFactory;
 using StructureMap;
 
 namespace MIVORIO.BIZ

@@ -310,7 +310,7 @@ namespace MIVORIO.BIZ
                     }
                     // Only the year and month are compared. Both the start and end date must be
                     // set, otherwise the child is skipped.
-                    if (Lohnlauf.Abrechnungsdatum.InYearMonthRange(dateFrom, dateTo))
+                    if (Lohnlauf.Abrechnungsdatum.InYearMonthRange(dateFrom.Value, dateTo.Value))
                     {
                         childrenListAz.Add(m);
                         Logger.Debug($"AuZu Child {m.name.SecureTrim()} {m.vorname.SecureTrim()} has AuZu");

@@ -5,7 +5,6 @@
  */
 using System;
 using StructureMap;
-using Payroll.StructureMapDFactory;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 

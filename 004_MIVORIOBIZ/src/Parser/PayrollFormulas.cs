@@ -1756,7 +1756,7 @@ namespace MIVORIO.BIZ.Parser
                 if (ansatz == null)
                     return 0;
 
-                if (ansatz.Type != QstAnsatzType.PERCENT)
+                if (ansatz.Type != QstAnsatzType.PROZENT)
                     return 0;
 
                 return ansatz.Ansatz;
@@ -1850,7 +1850,7 @@ namespace MIVORIO.BIZ.Parser
                 if (entry?.Ansatz == null)
                     return 0;
                     
-                if (entry.Ansatz.Type != QstAnsatzType.PERCENT)
+                if (entry.Ansatz.Type != QstAnsatzType.PROZENT)
                     return 0;
 
                 return entry.Ansatz.Ansatz;
