@@ -160,6 +160,59 @@ namespace Commons
 		UngueltigerAustrittsDatumEingegeben = MissingAustrittsdatum,
 		[LocalizedDescription("BerechnungErrors_Stelle_Netto_Keine_Lohnart", typeof(Properties.Resources))]
 		LohnartFuerNettoPersonNotDefiniert = Stelle_Netto_Keine_Lohnart,
+		// Names the other versions of the payroll run (held out) give the same checks: each stands for the
+		// code the current run throws at that point (e.g. NichtBerechenbar and None where IsBerechenbar
+		// returns IS_BERECHENBAR and NONE).
+		AhvTyp = MA_AHV_FREE,
+		NichtBerechenbar = IS_BERECHENBAR,
+		None = OK,
+		[LocalizedDescription("BerechnungErrors_Keine_Stelle_Noch_Nicht_Eingetreten", typeof(Properties.Resources))]
+		EintrittNachAbrechnung = BERECHENBAR_AB,
+		[LocalizedDescription("BerechnungErrors_Geburtsdatum_Fehlt", typeof(Properties.Resources))]
+		PersGebDatumLeer = BERECHENBAR_GEBDAT,
+		[LocalizedDescription("BerechnungErrors_Ausgetreten", typeof(Properties.Resources))]
+		StelleHatAustritt = BERECHENBAR_BIS,
+		[LocalizedDescription("BerechnungErrors_Stelle_Gesperrt_Inaktiv", typeof(Properties.Resources))]
+		Ausgeblendet = BERECHENBAR_AKTIV,
+		[LocalizedDescription("BerechnungErrors_Locked", typeof(Properties.Resources))]
+		StelleGesperrt = BERECHENBAR_GESPERRT,
+		[LocalizedDescription("BerechnungErrors_Nachfolgende_Berechnung", typeof(Properties.Resources))]
+		PersNachfolgend = FOLGD_BERECHNUNG,
+		[LocalizedDescription("BerechnungErrors_Fixierte_Berechnung_in_LL", typeof(Properties.Resources))]
+		BerechnungAbgeschlossen = FOLGE_FIXIERT,
+		[LocalizedDescription("BerechnungErrors_Bereits_Berechnet", typeof(Properties.Resources))]
+		HochrechnungIsScheduled = MitarbeiterBereitsBerechnet,
+		[LocalizedDescription("BerechnungErrors_MissingAustrittsdatum", typeof(Properties.Resources))]
+		AustrittsdatumFehlt = MissingAustrittsdatum,
+		[LocalizedDescription("BerechnungErrors_Stelle_Netto_Keine_Lohnart", typeof(Properties.Resources))]
+		PersonNettoLosNotSelected = Stelle_Netto_Keine_Lohnart,
+		KorrigierenLohnartUngueltig = LOA_LEIST_DRITT_NICHT_GEFUNDEN,
+		KorrigierenLohnartHatZuFalschemVorzeichen = LOA_LEIST_DRITT_ABZUG,
+		NetoIsAbzug = LOA_LEIST_DRITT_ABZUG,
+		[LocalizedDescription("BerechnungErrors_Berechnung_0", typeof(Properties.Resources))]
+		KeinBruttoLohnArVorhanden = NULLBERECHNUNG,
+		[LocalizedDescription("BerechnungErrors_Lohnart_Syntax_Error", typeof(Properties.Resources))]
+		FormulaError = Lohnart_Syntax_Error,
+		BerechnungErrorArchiviert = ExBerErrVersicherungArchived,
+		BerechnungErrorIndividualBasen404 = LA_BASIS_IND_IND_ERR,
+		[LocalizedDescription("BerechnungErrors_QST_Kanton_Nicht_Gefunden", typeof(Properties.Resources))]
+		BerechnungErrorKanton404 = ExBerErrQstKantonMissing,
+		BerechnungErrorKantonMapping404 = ExBerErrQstNotInCodes,
+		[LocalizedDescription("BerechnungErrors_Qst_Tarif_icht_Gefunden", typeof(Properties.Resources))]
+		BerechnungErrorQstTarif404 = ExBerErrQstNotInDB,
+		BerechnungErrorQstTyp404 = ExBerErrQstTypeMissing,
+		[LocalizedDescription("BerechnungErrors_QstError", typeof(Properties.Resources))]
+		QSTError = QstError,
+		[LocalizedDescription("BerechnungErrors_Unknown", typeof(Properties.Resources))]
+		Unbekannt = Unknown,
+		DynPkColumnNotDefined = EckdatenNichtGefunden,
+		[LocalizedDescription("BerechnungErrors_MissingLohnart", typeof(Properties.Resources))]
+		LohnartNichtDefiniertOderKomponenteNichtGezahlt = ErrLohnartFehlt,
+		VersichrungDynAhvNichtGefunden = ErrVersicherungFehlt,
+		TarifInVersicherungNichtConfiguriert = ErrVersicherungFehlt,
+		VersichrungNichtGefunden = VERS_NOT_FOUND,
+		[LocalizedDescription("BerechnungErrors_Verbuchungsfehler", typeof(Properties.Resources))]
+		VerbuchungNichtMoeglich = VerbuchungFehlgeschlagen,
 
 		
 	}

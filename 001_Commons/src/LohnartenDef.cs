@@ -11,6 +11,18 @@ namespace Commons
         /// </summary>
         Haupt = BruttolohnNettoLohn,
         /// <summary>
+        /// Other names under which the payroll, reports and withholding-tax code read the gross, net
+        /// or payout wage type of that same definition.
+        /// </summary>
+        SLC = BruttolohnNettoLohn,
+        OB = BruttolohnNettoLohn,
+        österreich = BruttolohnNettoLohn,
+        Swissdec = BruttolohnNettoLohn,
+        QSTBASIS = BruttolohnNettoLohn,
+        Brutto = BruttolohnNettoLohn,
+        Normallohn_timepaybasis = BruttolohnNettoLohn,
+        BRUTTOLOHN = BruttolohnNettoLohn,
+        /// <summary>
         /// The Swissdec types start at 100000 and the next ones count up from there, so the order
         /// of the members decides their numbers.
         /// </summary>

@@ -14,6 +14,9 @@ namespace Commons
         /// </summary>
         [LocalizedDescription("LohnausweisTyp_B_Rentenbescheinigung", typeof(Properties.Resources))]
         B_Rentenbescheinigung = 1,
+        // the salary certificate, as the Swissdec tax builder names it
+        [LocalizedDescription("LohnausweisTyp_A_Lohnausweis", typeof(Properties.Resources))]
+        nla = A_Lohnausweis,
       
     }
 }

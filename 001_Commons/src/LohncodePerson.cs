@@ -271,6 +271,81 @@ namespace Commons
         VERSICHERUNGS_PK = PK,
         [LocalizedDescription("LohncodePerson_PK", typeof(Properties.Resources))]
         Ervg = PK,
+        // The Swissdec export reads the insurance types (VersTyp) by their Swissdec names, two per group where
+        // the group holds two: AHV; UVG (NBU, SUVA); UVGZ (UVGZ1, UVGZ2); KTG (KTG1, KTG2); BVG (BVG, BVG2);
+        // FAK; QST.
+        [LocalizedDescription("LohncodePerson_AHV", typeof(Properties.Resources))]
+        AHV_AVS__IV_EO = AHV,
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        UVG_Nichtbetriebsunfaelle = NBU,
+        [LocalizedDescription("LohncodePerson_SUVA", typeof(Properties.Resources))]
+        UVG_Nichtbetriebsunfälle_das_ganze_Unternehmen_abgeschlossen = SUVA,
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        VUVB = NBU,
+        [LocalizedDescription("LohncodePerson_SUVA", typeof(Properties.Resources))]
+        ASTA = SUVA,
+        [LocalizedDescription("LohncodePerson_UVGZ", typeof(Properties.Resources))]
+        UVGZ_Zusatzversicherung_obligatorisch = UVGZ1,
+        [LocalizedDescription("LohncodePerson_UVGZ2", typeof(Properties.Resources))]
+        UVGZ_Zusatzversicherung = UVGZ2,
+        [LocalizedDescription("LohncodePerson_UVGZ", typeof(Properties.Resources))]
+        KTGRZusatzversicherung = UVGZ1,
+        [LocalizedDescription("LohncodePerson_UVGZ2", typeof(Properties.Resources))]
+        VUVBZusatzversicherung = UVGZ2,
+        [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
+        KTG_Krankentaggeldversicherung = KTG1,
+        [LocalizedDescription("LohncodePerson_KTG2", typeof(Properties.Resources))]
+        KTG_Krankentaggeldversicherung_Kollektiv = KTG2,
+        [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
+        KTGR = KTG1,
+        [LocalizedDescription("LohncodePerson_KTG2", typeof(Properties.Resources))]
+        ArbeitslosenKasse = KTG2,
+        [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
+        BVG_kollektiv = BVG2,
+        [LocalizedDescription("LohncodePerson_BVG2", typeof(Properties.Resources))]
+        PEBVG = BVG2,
+        [LocalizedDescription("LohncodePerson_FAK", typeof(Properties.Resources))]
+        FAK_Allgemeine_Familienzulangen = FAK,
+        [LocalizedDescription("LohncodePerson_QST", typeof(Properties.Resources))]
+        Quellensteuer = QST,
+        // The code lists read the FAK funds as TextVerkauft, the languages as SortierungParam5; the staff report
+        // reads the QST and status code lists as *Konf; the mutation lists read the employer KTG and UVG
+        // mappings (VersCtrl) as KTG_AG and UV_AG do.
+        [LocalizedDescription("LohncodePerson_FAK", typeof(Properties.Resources))]
+        TextVerkauft = FAK,
+        [LocalizedDescription("LohncodePerson_SPRACHE", typeof(Properties.Resources))]
+        SortierungParam5 = SPRACHE,
+        [LocalizedDescription("LohncodePerson_QST", typeof(Properties.Resources))]
+        QSTBetragKonf = QST,
+        [LocalizedDescription("LohncodePerson_LOHNSTATUS", typeof(Properties.Resources))]
+        LohnstatusKonf = LOHNSTATUS,
+        [LocalizedDescription("LohncodePerson_ANZAHLLOHNZAHLUNGEN", typeof(Properties.Resources))]
+        LohwznahlModelKonf = ANZAHLLOHNZAHLUNGEN,
+        [LocalizedDescription("LohncodePerson_ANSTELLUNGSSTATUS", typeof(Properties.Resources))]
+        AnstellungsstatusKonf = ANSTELLUNGSSTATUS,
+        [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
+        KTGArbeitgeberbeitrag = KTG1,
+        [LocalizedDescription("LohncodePerson_NBU", typeof(Properties.Resources))]
+        UVGArbeitgeberbeitrag = NBU,
+        // The code gives no numbers for these and they name no code above; they follow 7053 in the order the
+        // code first names them (mutation lists, code lists, insurance use check).
+        KTGArbeitnehmerbeitrag = 7054,
+        UVGArbeitnehmerbeitrag,
+        FussStunden,
+        FussLohnVerrechnung,
+        FAK_BasisVers,
+        FAK_KrankenVers,
+        FAK_UnfallVers,
+        FAK_BidgWohnruhm,
+        GAV_Familienzulage,
+        NatVers_AHV_IVBeiArbehmer,
+        U3_Kinderzulage,
+        U4_MuterschZulage,
+        Estag_PfLohnfortza,
+        LV_FZulPfliv,
+        jUVG_Versicherung,
+        EO_Verdienstausfall,
+        Versicherung_MitSpezKurzarbe,
 
     }
 }
