@@ -21,7 +21,7 @@ namespace MIVORIO.BIZ
                 XPCollection<sal_kostenstellen> costCenters = new XPCollection<sal_kostenstellen>(session);
                 costCenters.Criteria = CriteriaOperator.And(
                     CriteriaOperator.Parse("endstufe > 0"),
-                    new InOperator("key.fk_lohnlauf", Lohnlauf.AktuellerKey)
+                    new InOperator("key.fk_lohnlauf", new[] { Lohnlauf.AktuellerKey })
                 );
                 // True when the current run has at least one cost centre with endstufe above zero.
                 return costCenters.Any();

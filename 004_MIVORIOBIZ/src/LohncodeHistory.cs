@@ -299,6 +299,34 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
+        /// The employee's entries valid on at least one day of the calendar year, newest Von first.
+        /// </summary>
+        public static List<sal_lohncodeHist> Data(int persKey, int year, Session session = null)
+        {
+            return Data(persKey, session).Where(i => i.Von.Year <= year && (!i.Bis.HasValue || i.Bis.Value.Year >= year)).ToList();
+        }
+
+        /// <summary>
+        /// Like Data(persKey, year), limited to the entries already in force at the billing date
+        /// (Lohnlauf.Abrechnungsdatum) when that date lies in the year.
+        /// </summary>
+        public static List<sal_lohncodeHist> DataImAbrechnungsJahr(int persKey, int year, Session session = null)
+        {
+            var abrechnungsdatum = Lohnlauf.Abrechnungsdatum;
+            return Data(persKey, year, session).Where(i => abrechnungsdatum.Year != year || i.Von.NoTime() <= abrechnungsdatum.NoTime()).ToList();
+        }
+
+        /// <summary>
+        /// A new entry for the employee from von on, saved in the employee's session.
+        /// </summary>
+        public static sal_lohncodeHist CreateNewHistory(sal_mitarbeiter mitarbeiter, DateTime von)
+        {
+            var hist = new sal_lohncodeHist(mitarbeiter.Session) { fk_mitarbeiter = mitarbeiter, Von = von };
+            hist.Save();
+            return hist;
+        }
+
+        /// <summary>
         /// The result is always the 1st of January after the year of the newest Von, e.g. Von
         /// 2023-06-01 gives 2024-01-01. Without entries the billing date's year is used.
         /// </summary>

@@ -31,6 +31,28 @@ namespace MIVORIO.BIZ
         [Association("sal_mitarbeiter-sal_lohncodeHist")]
         public sal_mitarbeiter fk_mitarbeiter { get; set; }
 
+        [Association("sal_lohncodeHist-sal_lohncodeMA")]
+        public XPCollection<sal_lohncodeMA> sal_lohncodeMA
+        {
+            get { return GetCollection<sal_lohncodeMA>(nameof(sal_lohncodeMA)); }
+        }
+
+        /// <summary>
+        /// The insurance of each slot whose rows (sal_lohncodeMA) this history holds; null when the
+        /// slot has none.
+        /// </summary>
+        public sal_versicherungen fk_ahvVersich { get; set; }
+        public sal_versicherungen fk_uvgVersich { get; set; }
+        public sal_versicherungen fk_bvgVersich { get; set; }
+        public sal_versicherungen fk_pkVersich { get; set; }
+        public sal_versicherungen fk_ktgVersich { get; set; }
+        public sal_versicherungen fk_kkVersich { get; set; }
+        public sal_versicherungen fk_uvgzVersich { get; set; }
+        public sal_versicherungen fk_bvg2Versich { get; set; }
+        public sal_versicherungen fk_uvgz2Versich { get; set; }
+        public sal_versicherungen fk_ktg2Versich { get; set; }
+        public sal_versicherungen fk_suvaVersich { get; set; }
+
         DateTime fVon;
         [DbType("datetime NOT")]
         public DateTime Von

@@ -707,6 +707,80 @@ namespace MIVORIO.BIZ
             set { SetPropertyValue("MitarbeiterBild", ref fMitarbeiterBild, value); }
         }
         
+        /// <summary>
+        /// The code (row) of each insurance slot as set from the wage code history valid at a date
+        /// (MitarbeiterLohncodes.SetAllActualLC).
+        /// </summary>
+        private int ffk_ahv;
+        public int fk_ahv
+        {
+            get { return ffk_ahv; }
+            set { SetPropertyValue("fk_ahv", ref ffk_ahv, value); }
+        }
+
+        private int ffk_kk;
+        public int fk_kk
+        {
+            get { return ffk_kk; }
+            set { SetPropertyValue("fk_kk", ref ffk_kk, value); }
+        }
+
+        private int ffk_pk;
+        public int fk_pk
+        {
+            get { return ffk_pk; }
+            set { SetPropertyValue("fk_pk", ref ffk_pk, value); }
+        }
+
+        private int ffk_nbuv;
+        public int fk_nbuv
+        {
+            get { return ffk_nbuv; }
+            set { SetPropertyValue("fk_nbuv", ref ffk_nbuv, value); }
+        }
+
+        private int ffk_bvg;
+        public int fk_bvg
+        {
+            get { return ffk_bvg; }
+            set { SetPropertyValue("fk_bvg", ref ffk_bvg, value); }
+        }
+
+        private int ffk_bvg2;
+        public int fk_bvg2
+        {
+            get { return ffk_bvg2; }
+            set { SetPropertyValue("fk_bvg2", ref ffk_bvg2, value); }
+        }
+
+        private int ffk_uvgz1;
+        public int fk_uvgz1
+        {
+            get { return ffk_uvgz1; }
+            set { SetPropertyValue("fk_uvgz1", ref ffk_uvgz1, value); }
+        }
+
+        private int ffk_uvgz2;
+        public int fk_uvgz2
+        {
+            get { return ffk_uvgz2; }
+            set { SetPropertyValue("fk_uvgz2", ref ffk_uvgz2, value); }
+        }
+
+        private int ffk_ktg;
+        public int fk_ktg
+        {
+            get { return ffk_ktg; }
+            set { SetPropertyValue("fk_ktg", ref ffk_ktg, value); }
+        }
+
+        private int ffk_ktg2;
+        public int fk_ktg2
+        {
+            get { return ffk_ktg2; }
+            set { SetPropertyValue("fk_ktg2", ref ffk_ktg2, value); }
+        }
+
         private int? ffk_qst;
         public int? fk_qst
         {

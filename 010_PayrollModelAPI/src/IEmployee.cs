@@ -82,5 +82,11 @@ namespace Payroll.Model.API
         /// Residence kind for tax-at-source; null when not applicable.
         /// </summary>
         QstWohnsitzAusland? KindOfResidence { get; set; }
+
+        string ShortName { get; set; }
+
+        bool IsTemplate { get; set; }
+
+        bool SpecialGrantTaxAtSourceCode { get; set; }
     }
 }

@@ -41,5 +41,12 @@ namespace Payroll.Model.API
         bool IsSupplementaryPayment { get; set; }
 
         WorkingType WorkingType { get; set; }
+
+        /// <summary>
+        /// Null when nothing was chosen about renouncing the AHV free amount.
+        /// </summary>
+        bool? OASIFreeAmountRenounced { get; set; }
+
+        bool NoStatistics { get; set; }
     }
 }

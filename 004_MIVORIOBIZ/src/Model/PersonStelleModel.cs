@@ -92,7 +92,8 @@ namespace MIVORIO.BIZ.Model
                 Stelle_Aktiv = Convert.ToInt32(stelle.IsActive),
                 FK_Lohnstatus = Convert.ToInt32(stelle.Type),
                 Stelle_Pensum = stelle.ActivityRate,
-                WorkingType = stelle.WorkingType,
+                // Fixed (0) gives Hourly (0) and Flexible (1) Monthly (1), the inverse of ModelConverter.
+                WorkingType = (Commons.WorkingType)stelle.WorkingType,
                 FK_Anstellungsstatus = Convert.ToInt32(stelle.Type),
                 AhvFreeAmountRenounced = stelle.OASIFreeAmountRenounced,
                 VonStatistikAusschliessen = stelle.NoStatistics
