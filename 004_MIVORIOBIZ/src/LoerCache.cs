@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Caching;
 using Payroll.Model;
+using Commons;
 
 namespace MIVORIO.BIZ;
 
