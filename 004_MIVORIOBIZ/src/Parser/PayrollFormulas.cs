@@ -1974,12 +1974,12 @@ namespace MIVORIO.BIZ.Parser
 
         private readonly Func<double> ANZBERKIZU = delegate
         {
-            return PayrollFormulas.BasisFormulaDouble("ANZBERKIZU", () => _loer.NrAuZuTotal());
+            return PayrollFormulas.BasisFormulaDouble("ANZBERKIZU", () => _loer.NrKiZuTotal());
         };
 
         private readonly Func<double> ANZBERAUZU = delegate
         {
-            return PayrollFormulas.BasisFormulaDouble("ANZBERAUZU", () => _loer.NrKiZuTotal());
+            return PayrollFormulas.BasisFormulaDouble("ANZBERAUZU", () => _loer.NrAuZuTotal());
         };
 
         private readonly Func<int> NACHZ_NACH_AUSTRITT_KORR = delegate
