@@ -10,6 +10,9 @@ namespace Commons
         [LocalizedDescription("Aufenthaltstyp_Tagesaufenthalter", typeof(Resources))]
         Tagesaufenthalter = 0,
         [LocalizedDescription("Aufenthaltstyp_Wochenaufenthalter", typeof(Resources))]
-        Wochenaufenthalter = 1
+        Wochenaufenthalter = 1,
+        // the cross-border commuter who returns daily, as the tax-at-source code proposer reads it
+        [LocalizedDescription("Aufenthaltstyp_Tagesaufenthalter", typeof(Resources))]
+        Grenzgaenger = Tagesaufenthalter,
     }
 }

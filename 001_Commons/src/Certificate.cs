@@ -55,6 +55,9 @@ namespace Commons
         ProvisionallyAdmittedForeignersF = 14,
 
         [LocalizedDescription("Certificate_ResidentForeignNationalWithGainfulEmploymentCi", typeof(Properties.Resources))]
-        ResidentForeignNationalWithGainfulEmploymentCi = 15
+        ResidentForeignNationalWithGainfulEmploymentCi = 15,
+        // the cross-border commuter permit (G), as the tax-at-source code proposer reads it
+        [LocalizedDescription("Certificate_G", typeof(Properties.Resources))]
+        Cross_border_commuter_permit = G,
     }
 }

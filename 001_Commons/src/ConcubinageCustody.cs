@@ -16,6 +16,11 @@ namespace Commons
         ShareCustodyAndHigherIncome = 1,
 
         [LocalizedDescription("KonkubinatCustody_AdultChildAndHigherIncome", typeof(Properties.Resources))]
-        AdultChildAndHigherIncome = 2
+        AdultChildAndHigherIncome = 2,
+        // the names the tax-at-source code proposer reads
+        [LocalizedDescription("KonkubinatCustody_SoleCustody", typeof(Properties.Resources))]
+        Has_alone_parental_authority = SoleCustody,
+        [LocalizedDescription("KonkubinatCustody_AdultChildAndHigherIncome", typeof(Properties.Resources))]
+        Is_adult_child_studies_higher_income = AdultChildAndHigherIncome,
     }
 }

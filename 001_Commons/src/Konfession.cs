@@ -30,6 +30,15 @@ namespace Commons
         /// Value 30 stands for any other affiliation as well as none.
         /// </summary>
         [LocalizedDescription("Konfession_otherOrNone", typeof(Properties.Resources))]
-        otherOrNone = 30
+        otherOrNone = 30,
+        // the names the Swissdec export reads
+        [LocalizedDescription("Konfession_romanCatholic", typeof(Properties.Resources))]
+        RömischKatholisch = romanCatholic,
+        [LocalizedDescription("Konfession_christianCatholic", typeof(Properties.Resources))]
+        ChristKatholisch = christianCatholic,
+        [LocalizedDescription("Konfession_reformedEvangelical", typeof(Properties.Resources))]
+        Protestantisch = reformedEvangelical,
+        [LocalizedDescription("Konfession_jewishCommunity", typeof(Properties.Resources))]
+        KeineChristlich = jewishCommunity,
     }
 }

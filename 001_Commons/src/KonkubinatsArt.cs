@@ -15,5 +15,11 @@ namespace Commons
         /// </summary>
         [LocalizedDescription("Konkubinatsart_no", typeof(Properties.Resources))]
         No = 1,
+        // The tax-at-source code reads No as Kein; the Swissdec export reads two more kinds, which the
+        // code gives no number, so they follow 1.
+        [LocalizedDescription("Konkubinatsart_no", typeof(Properties.Resources))]
+        Kein = No,
+        RentnerKonkubianteAndereExerzizeinkommen = 2,
+        UnselbstaendigeKonkubinatePartnereinkommenWenigerAls = 3,
     }
 }

@@ -28,5 +28,18 @@ namespace Commons
 
         [LocalizedDescription("LSE_ArbeitsVertrag", typeof(Properties.Resources))]
         ArbeitsVertrag = 4,
+        // the names the staff report and the Swissdec statistics read
+        [LocalizedDescription("LSE_AusbildungdesArbeitnehmers", typeof(Properties.Resources))]
+        Ausbildung = AusbildungdesArbeitnehmers,
+        [LocalizedDescription("LSE_AusbildungdesArbeitnehmers", typeof(Properties.Resources))]
+        Education = AusbildungdesArbeitnehmers,
+        [LocalizedDescription("LSE_BeruflicheStellungdesArbeitnehmers", typeof(Properties.Resources))]
+        beruflicheStellung = BeruflicheStellungdesArbeitnehmers,
+        [LocalizedDescription("LSE_BeruflicheStellungdesArbeitnehmers", typeof(Properties.Resources))]
+        Position = BeruflicheStellungdesArbeitnehmers,
+        [LocalizedDescription("LSE_ArbeitsVertrag", typeof(Properties.Resources))]
+        Arbeitsvertrag = ArbeitsVertrag,
+        [LocalizedDescription("LSE_ArbeitsVertrag", typeof(Properties.Resources))]
+        Contract = ArbeitsVertrag,
     }
 }

@@ -346,6 +346,7 @@ namespace Commons
         jUVG_Versicherung,
         EO_Verdienstausfall,
         Versicherung_MitSpezKurzarbe,
+        NatVers_IVZuschlAHV,
 
     }
 }
