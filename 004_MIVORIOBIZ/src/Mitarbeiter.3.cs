@@ -31,7 +31,7 @@ namespace MIVORIO.BIZ
             // Most text columns pass through SecureTrim, so padded database values reach the list
             // without surrounding blanks. Dates, keys, codes and salary fields are copied
             // unchanged.
-            PersBrowserStruct[] vpb = vpa.Select(r => {
+            PersBrowserStruct[] vpb = vpa.AsEnumerable().Select(r => {
                 PersBrowserStruct vv = new PersBrowserStruct() {
                     key_mitarbeiter = r.mitKey,
                     IsTemplate =  Convert.ToBoolean(r.isTemplate),

@@ -10,6 +10,8 @@ namespace MIVORIO.BIZ.Model
     {
         public int key_mitarbeiter { get; set; }
 
+        public bool IsTemplate { get; set; }
+
         /// <summary>
         /// Aktiv is non-nullable, so a row with no active state reads as false.
         /// </summary>
@@ -94,6 +96,7 @@ namespace MIVORIO.BIZ.Model
         public string WohnortStrasse { get; set; }
         public string WohnortPlz { get; set; }
         public string WohnortOrt { get; set; }
+        public string WohnortHausNr { get; set; }
         public string TelIntern { get; set; }
 
         public string TelMobile { get; set; }
@@ -138,6 +141,15 @@ namespace MIVORIO.BIZ.Model
         public double? SalaerFeld20 { get; set; }
 
         public int? Fk_Fak { get; set; }
+
+        /// <summary>
+        /// The nationality: its ISO code and its name in the four languages.
+        /// </summary>
+        public string CountryIso { get; set; }
+        public string CountryDE { get; set; }
+        public string CountryFR { get; set; }
+        public string CountryIT { get; set; }
+        public string CountryEN { get; set; }
 
         public override string ToString()
         {
