@@ -1,119 +1,133 @@
 using System;
 using System.Linq;
 using DevExpress.Xpo;
+using MIVORIO.BIZ;
 
 namespace Payroll.DataAccess.Reports
 {
     /// <summary>
-    /// One employee row of the browser query: the employee, the position of the latest entry, its department,
-    /// function and grading in the four languages, the first address and the salary fields by sort key.
-    /// Columns that no table of this schema holds stay null.
-    /// </summary>
-    public class GetMitarbeiterResultRow
-    {
-        public int mitKey { get; set; }
-        public int isTemplate { get; set; }
-        public string persNr { get; set; }
-        public string sozialVersNr { get; set; }
-        public string name { get; set; }
-        public string vorname { get; set; }
-        public DateTime? gebDatum { get; set; }
-        public string kuerzel { get; set; }
-        public string geschlecht { get; set; }
-        public int? zivstand { get; set; }
-        public int? ausweis { get; set; }
-        public DateTime? AusweisVon { get; set; }
-        public DateTime? AusweisBis { get; set; }
-        public string telIntern { get; set; }
-        public string telMobile { get; set; }
-        public string emailBetrieb { get; set; }
-        public string emailprivat { get; set; }
-        public int? FK_FAK { get; set; }
-        public int? stelleKey { get; set; }
-        public DateTime? eintritt { get; set; }
-        public DateTime? austritt { get; set; }
-        public double? pensum { get; set; }
-        public int? aktiv { get; set; }
-        public string abteilungDE { get; set; }
-        public string abteilungFR { get; set; }
-        public string abteilungIT { get; set; }
-        public string abteilungEN { get; set; }
-        public string funktionDE { get; set; }
-        public string funktionFR { get; set; }
-        public string funktionIT { get; set; }
-        public string funktionEN { get; set; }
-        public string einstufungDE { get; set; }
-        public string einstufungFR { get; set; }
-        public string einstufungIT { get; set; }
-        public string einstufungEN { get; set; }
-        public string wohnortStrasse { get; set; }
-        public string wohnortHausNr { get; set; }
-        public string wohnortPlz { get; set; }
-        public string wohnortOrt { get; set; }
-        public string plz { get; set; }
-        public string ort { get; set; }
-        public int? fkLohncode { get; set; }
-        public int? lohncodenr { get; set; }
-        public string lohncodeDE { get; set; }
-        public string lohncodeFR { get; set; }
-        public string lohncodeIT { get; set; }
-        public string lohncodeEN { get; set; }
-        public string kstDE { get; set; }
-        public string kstFR { get; set; }
-        public string kstIT { get; set; }
-        public string kstEN { get; set; }
-        public string qstAbzugDE { get; set; }
-        public string qstAbzugFR { get; set; }
-        public string qstAbzugIT { get; set; }
-        public string qstAbzugEN { get; set; }
-        public string countryIso { get; set; }
-        public string country0 { get; set; }
-        public string country1 { get; set; }
-        public string country2 { get; set; }
-        public string country3 { get; set; }
-        public double? salaerFeld1 { get; set; }
-        public double? salaerFeld4 { get; set; }
-        public double? salaerFeld5 { get; set; }
-        public double? salaerFeld11 { get; set; }
-        public double? salaerFeld12 { get; set; }
-        public double? salaerFeld13 { get; set; }
-        public double? salaerFeld14 { get; set; }
-        public double? salaerFeld15 { get; set; }
-        public double? salaerFeld16 { get; set; }
-        public double? salaerFeld17 { get; set; }
-        public double? salaerFeld18 { get; set; }
-        public double? salaerFeld19 { get; set; }
-        public double? salaerFeld20 { get; set; }
-        public double? salaerFeld39 { get; set; }
-        public double? salaerFeld40 { get; set; }
-    }
-
-    /// <summary>
-    /// The browser query over every employee, templates and inactive ones included.
+    /// The employee query of the employee browser: one row per employee of the firm, templates and
+    /// inactive employees included, with the position of the latest entry, its cost centre in the
+    /// current payroll run, its latest BUR location and the main residence address.
     /// </summary>
     public class GetMitarbeiterCall
     {
-        const string Sql = "SELECT m.key_mitarbeiter, m.template, m.PersNr, m.AHVNr, m.Name, m.Vorname, m.GebDatum, m.Kuerzel, m.FK_Zivilstand, m.FK_Ausweis, m.Ausweis_von, m.Ausweis_bis, m.Natel, m.EMail, m.FK_FAK, s.Key_MaStelle, s.Stelle_Eintritt, s.Stelle_Austritt, s.Stelle_Pensum, s.Stelle_Aktiv, ab.Bezeichnung0, ab.Bezeichnung1, ab.Bezeichnung2, ab.Bezeichnung3, fu.bezeichnung0, fu.bezeichnung1, fu.bezeichnung2, fu.bezeichnung3, es.bezeichnung0, es.bezeichnung1, es.bezeichnung2, es.bezeichnung3, a.strasse, a.HouseNr, o.plz, o.ort, o.plz, o.ort, (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 1), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 4), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 5), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 11), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 12), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 13), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 14), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 15), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 16), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 17), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 18), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 19), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 20), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 39), (SELECT sa.Wert FROM sal_mitarbeitersalaer sa WHERE sa.FK_MaStelle = s.Key_MaStelle AND sa.Sortkey = 40) "
-            + "FROM sal_mitarbeiter m "
-            + "LEFT JOIN sal_xxmitarbeiterstelle s ON s.fk_mitarbeiter = m.key_mitarbeiter AND s.Stelle_Eintritt = (SELECT MAX(t2.Stelle_Eintritt) FROM sal_xxmitarbeiterstelle t2 WHERE t2.fk_mitarbeiter = m.key_mitarbeiter) "
-            + "LEFT JOIN sal_abteilungen ab ON ab.key_abteilung = s.FK_Abteilung "
-            + "LEFT JOIN sal_funktionen fu ON fu.Key_Funktion = s.FK_Funktion "
-            + "LEFT JOIN sal_einstufungen es ON es.key_einstufung = s.fk_einstufung "
-            + "LEFT JOIN sal_mitarbeiteradressen a ON a.fk_mitarbeiter = m.key_mitarbeiter AND a.sortorder = (SELECT MIN(a2.sortorder) FROM sal_mitarbeiteradressen a2 WHERE a2.fk_mitarbeiter = m.key_mitarbeiter) "
-            + "LEFT JOIN sal_ortschaften o ON o.key_plzortnr = a.fk_plzort";
-
+        /// <summary>
+        /// Runs the query on the session given, or on XpoDefault.Session when it is null; the rows
+        /// are read at once.
+        /// </summary>
         public IQueryable<GetMitarbeiterResultRow> Execute(Session session)
         {
-            var props = typeof(GetMitarbeiterResultRow).GetProperties();
-            var names = new[] { "mitKey", "isTemplate", "persNr", "sozialVersNr", "name", "vorname", "gebDatum", "kuerzel", "zivstand", "ausweis", "AusweisVon", "AusweisBis", "telMobile", "emailprivat", "FK_FAK", "stelleKey", "eintritt", "austritt", "pensum", "aktiv", "abteilungDE", "abteilungFR", "abteilungIT", "abteilungEN", "funktionDE", "funktionFR", "funktionIT", "funktionEN", "einstufungDE", "einstufungFR", "einstufungIT", "einstufungEN", "wohnortStrasse", "wohnortHausNr", "wohnortPlz", "wohnortOrt", "plz", "ort", "salaerFeld1", "salaerFeld4", "salaerFeld5", "salaerFeld11", "salaerFeld12", "salaerFeld13", "salaerFeld14", "salaerFeld15", "salaerFeld16", "salaerFeld17", "salaerFeld18", "salaerFeld19", "salaerFeld20", "salaerFeld39", "salaerFeld40" };
-            return (session ?? XpoDefault.Session).ExecuteQuery(Sql).ResultSet[0].Rows.Select(r =>
+            var sql = "SELECT "
+                + "sal_mitarbeiter.key_mitarbeiter AS mitKey, "
+                + "sal_mitarbeiter.template AS isTemplate, "
+                + "sal_mitarbeiter.PersNr AS persNr, "
+                + "sal_mitarbeiter.Militaereinteilung AS sozialVersNr, "
+                + "sal_mitarbeiter.Name AS name, "
+                + "sal_mitarbeiter.Vorname AS vorname, "
+                + "sal_mitarbeiter.GebDatum AS gebDatum, "
+                + "sal_mitarbeiter.Kuerzel AS kuerzel, "
+                + "sal_anreden.geschlecht AS geschlecht, "
+                + "sal_abteilungen.bezeichnung0 AS abteilungDE, "
+                + "sal_abteilungen.bezeichnung1 AS abteilungFR, "
+                + "sal_abteilungen.bezeichnung2 AS abteilungIT, "
+                + "sal_abteilungen.bezeichnung3 AS abteilungEN, "
+                + "sal_ortschaften.ort AS ort, "
+                + "sal_ortschaften.plz AS plz, "
+                + "sal_lohncodes.fk_lohncode AS fkLohncode, "
+                + "sal_lohncodes.lohncodenr AS lohncodenr, "
+                + "sal_lohncodes.bezeichnung0 AS lohncodeDE, "
+                + "sal_lohncodes.bezeichnung1 AS lohncodeFR, "
+                + "sal_lohncodes.bezeichnung2 AS lohncodeIT, "
+                + "sal_lohncodes.bezeichnung3 AS lohncodeEN, "
+                + "sal_xxmitarbeiterstelle.Key_MaStelle AS stelleKey, "
+                + "sal_mitarbeiter.FK_Ausweis AS ausweis, "
+                + "sal_mitarbeiter.Ausweis_von AS AusweisVon, "
+                + "sal_mitarbeiter.Ausweis_bis AS AusweisBis, "
+                + "sal_funktionen.bezeichnung0 AS funktionDE, "
+                + "sal_funktionen.bezeichnung1 AS funktionFR, "
+                + "sal_funktionen.bezeichnung2 AS funktionIT, "
+                + "sal_funktionen.bezeichnung3 AS funktionEN, "
+                + "sal_kostenstellen.bezeichnung0 AS kstDE, "
+                + "sal_kostenstellen.bezeichnung1 AS kstFR, "
+                + "sal_kostenstellen.bezeichnung2 AS kstIT, "
+                + "sal_kostenstellen.bezeichnung3 AS kstEN, "
+                + "qstlc.bezeichnung0 AS qstAbzugDE, "
+                + "qstlc.bezeichnung1 AS qstAbzugFR, "
+                + "qstlc.bezeichnung2 AS qstAbzugIT, "
+                + "qstlc.bezeichnung3 AS qstAbzugEN, "
+                + "sal_mitarbeiteradressen.strasse AS wohnortStrasse, "
+                + "sal_mitarbeiteradressen.houseNr AS wohnortHausNr, "
+                + "WohnortAdresse.plz AS wohnortPlz, "
+                + "WohnortAdresse.ort AS wohnortOrt, "
+                + "sal_mitarbeiter.persinfo1 AS telIntern, "
+                + "sal_mitarbeiter.persinfo2 AS emailBetrieb, "
+                + "sal_mitarbeiter.persinfo4 AS telMobile, "
+                + "sal_mitarbeiter.persinfo5 AS emailprivat, "
+                + "sal_mitarbeiter.FK_Zivilstand AS zivstand, "
+                + "sal_xxmitarbeiterstelle.Stelle_Eintritt AS eintritt, "
+                + "sal_xxmitarbeiterstelle.Stelle_Austritt AS austritt, "
+                + "sal_xxmitarbeiterstelle.Stelle_Pensum AS pensum, "
+                + "sal_fuehrungsfunktionen.bezeichnung0 AS einstufungDE, "
+                + "sal_fuehrungsfunktionen.bezeichnung1 AS einstufungFR, "
+                + "sal_fuehrungsfunktionen.bezeichnung2 AS einstufungIT, "
+                + "sal_fuehrungsfunktionen.bezeichnung3 AS einstufungEN, "
+                + "sal_xxmitarbeiterstelle.Stelle_Aktiv AS aktiv, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5001 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld1, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5004 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld4, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5005 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld5, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5011 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld11, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5012 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld12, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5013 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld13, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5014 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld14, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5015 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld15, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5016 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld16, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5017 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld17, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5018 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld18, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5019 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld19, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5020 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld20, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5039 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld39, "
+                + "(SELECT ms.Wert FROM sal_mitarbeitersalaer ms WHERE ms.SortKey = 5040 AND ms.FK_MaStelle = sal_xxmitarbeiterstelle.Key_MaStelle) AS salaerFeld40, "
+                + "sal_mitarbeiter.FK_FAK AS FK_FAK, "
+                + "sal_nationalitaeten.isocode AS countryIso, "
+                + "sal_nationalitaeten.bezeichnung0 AS country0, "
+                + "sal_nationalitaeten.bezeichnung1 AS country1, "
+                + "sal_nationalitaeten.bezeichnung2 AS country2, "
+                + "sal_nationalitaeten.bezeichnung3 AS country3 "
+                + "FROM sal_mitarbeiter "
+                + "LEFT JOIN sal_anreden ON sal_anreden.key_anrede = sal_mitarbeiter.FK_Anrede "
+                + "LEFT JOIN sal_lohncodes qstlc ON qstlc.lohncodenr = sal_mitarbeiter.fk_qst AND qstlc.fk_lohncode = 5010 "
+                + "LEFT JOIN sal_xxmitarbeiterstelle ON sal_xxmitarbeiterstelle.fk_mitarbeiter = sal_mitarbeiter.key_mitarbeiter "
+                + "AND sal_xxmitarbeiterstelle.Stelle_Eintritt = (SELECT MAX(t2.Stelle_Eintritt) FROM sal_xxmitarbeiterstelle t2 WHERE t2.fk_mitarbeiter = sal_mitarbeiter.key_mitarbeiter) "
+                + "LEFT JOIN sal_funktionen ON sal_funktionen.Key_Funktion = sal_xxmitarbeiterstelle.FK_Funktion "
+                + "LEFT JOIN sal_kstverteilung ON sal_kstverteilung.fk_stelle = sal_xxmitarbeiterstelle.Key_MaStelle AND sal_kstverteilung.stammkst = 1 AND sal_kstverteilung.fk_lohnlauf = @lohnlauf "
+                + "LEFT JOIN sal_kostenstellen ON sal_kostenstellen.key_kst = sal_kstverteilung.fk_kst AND sal_kostenstellen.fk_lohnlauf = @lohnlauf "
+                + "LEFT JOIN sal_abteilungen ON sal_abteilungen.key_abteilung = sal_xxmitarbeiterstelle.FK_Abteilung "
+                + "LEFT JOIN sal_burstelle ON sal_burstelle.fk_Stelle_Key = sal_xxmitarbeiterstelle.Key_MaStelle "
+                + "AND sal_burstelle.Von = (SELECT MAX(b2.Von) FROM sal_burstelle b2 WHERE b2.fk_Stelle_Key = sal_xxmitarbeiterstelle.Key_MaStelle) "
+                + "LEFT JOIN sal_bur ON sal_bur.BUR_ID = sal_burstelle.fk_bur "
+                + "LEFT JOIN sal_ortschaften ON sal_ortschaften.key_plzortnr = sal_bur.PLZOrt_ID "
+                + "LEFT JOIN sal_lohncodes ON sal_lohncodes.lohncodenr = sal_xxmitarbeiterstelle.FK_Lohnstatus AND sal_lohncodes.fk_lohncode = 7001 "
+                + "LEFT JOIN sal_mitarbeiteradressen ON sal_mitarbeiteradressen.fk_mitarbeiter = sal_mitarbeiter.key_mitarbeiter "
+                + "AND sal_mitarbeiteradressen.fk_adresstyp = 1 AND sal_mitarbeiteradressen.lohnblattadresse = 1 "
+                + "LEFT JOIN sal_ortschaften WohnortAdresse ON WohnortAdresse.key_plzortnr = sal_mitarbeiteradressen.fk_plzort "
+                + "LEFT JOIN sal_fuehrungsfunktionen ON sal_fuehrungsfunktionen.Key_FFunktion = sal_xxmitarbeiterstelle.FK_FFunktion "
+                + "LEFT JOIN sal_nationalitaeten ON sal_nationalitaeten.key_nationalitaet = sal_mitarbeiter.FK_Nationalitaet "
+                + "WHERE sal_mitarbeiter.FK_Firma = @firma "
+                + "ORDER BY sal_mitarbeiter.PersNr";
+            var data = (session ?? XpoDefault.Session).ExecuteQuery(sql, new[] { "firma", "lohnlauf" },
+                new object[] { SessionManager.Current?.Firma ?? 1, Lohnlauf.AktuellerKey });
+
+            // The columns come in the order of the row's properties.
+            var properties = typeof(GetMitarbeiterResultRow).GetProperties().OrderBy(p => p.MetadataToken).ToArray();
+            return data.ResultSet[0].Rows.Select(r =>
             {
                 var row = new GetMitarbeiterResultRow();
-                for (int i = 0; i < names.Length; i++)
+                for (var i = 0; i < properties.Length; i++)
                 {
-                    var p = props.First(x => x.Name == names[i]);
-                    var type = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
-                    if (r.Values[i] != null && r.Values[i] != DBNull.Value) p.SetValue(row, Convert.ChangeType(r.Values[i], type));
+                    if (r.Values[i] == null) continue;
+                    var type = Nullable.GetUnderlyingType(properties[i].PropertyType) ?? properties[i].PropertyType;
+                    properties[i].SetValue(row, Convert.ChangeType(r.Values[i], type));
                 }
                 return row;
             }).ToList().AsQueryable();
