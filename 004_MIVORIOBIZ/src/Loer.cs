@@ -696,7 +696,7 @@ namespace MIVORIO.BIZ
 
                     nr -= nr % 100;
                     nr /= 100;
-                    var adr = _mitarbeiterAdressen.Data(PersKey, nr, null);
+                    var adr = _mitarbeiterAdressen.Data(PersKey, nr);
 
                     // The last two digits pick the field, so 1203 gives field 3, the postal code
                     // of address 2; fields above 8 return empty.

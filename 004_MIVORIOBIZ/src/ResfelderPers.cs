@@ -18,14 +18,14 @@ namespace MIVORIO.BIZ
     public class ResfelderPers
     {
         /// <summary>
-        /// Same flow as the position variant, but only for models of type Mitarbeiter; labels use
+        /// Same flow as the position variant, but only for models of type Person; labels use
         /// the same company-wide table.
         /// </summary>
         public void Save(ReserveFelderModel model)
         {
             BizHelper.ExecuteInOneSeparateTransaction(session =>
             {
-                if (model.Typ != Typ.Mitarbeiter)
+                if (model.Typ != Typ.Person)
                     return;
 
                 var persMas = session.GetObjectByKey<sal_mitarbeiter>(model.Fk);

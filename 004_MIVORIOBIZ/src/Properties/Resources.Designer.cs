@@ -1658,6 +1658,15 @@ namespace MIVORIO.BIZ.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Unbekannter Fehler.
+        /// </summary>
+        public static string Loer_Berechnen_Unbekannter_Fehler {
+            get {
+                return ResourceManager.GetString("Loer_Berechnen_Unbekannter_Fehler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Lohnart? {0}:&quot;{1}&quot;.
         /// </summary>
         public static string Loer_Berechnen2_Lohnart__0___1_ {
