@@ -533,11 +533,10 @@ namespace MIVORIO.BIZ {
 		/// <returns></returns>
 		// ReSharper disable once ReturnTypeCanBeNotNullable
 		private Func<int, int, int, Maybe<bool, BerechnungErrors>> ValidateJahresAbschlussData => (stellenKey, persKey, lohnlaufKey) => {
-			// Runs the required calculations in year-end mode with the flag set to true. An empty
-			// error list yields a true result; otherwise the errors are returned as the error
-			// branch.
+			// Runs the checks in year-end mode with the flag set to true. An empty error list
+			// yields a true result; otherwise the first error is returned as the error branch.
 			var errorList = BerechneData(Lohnlauf.LohnlaufTyp.JAHRESABSCHLUSS, stellenKey, persKey, true, lohnlaufKey);
-			return !errorList.Any() ? Maybe<bool, BerechnungErrors>.CreateWithResult(true) : Maybe<bool, BerechnungErrors>.CreateWithError(new BerechnungErrors(null), errorList);
+			return !errorList.Any() ? Maybe<bool, BerechnungErrors>.CreateWithResult(true) : Maybe<bool, BerechnungErrors>.CreateWithError(errorList[0]);
 		};
 
 		/// <summary>
@@ -643,7 +642,7 @@ namespace MIVORIO.BIZ {
 		private Func<int, int, int, Maybe<bool, BerechnungErrors>> ValidateData => (stellenKey, persKey, lohnlaufKey) => {
 			// Same as the year-end check, but in default mode with the flag false.
 			var errorList = BerechneData(Lohnlauf.LohnlaufTyp.DEFAULT, stellenKey, persKey, false, lohnlaufKey);
-			return !errorList.Any() ? Maybe<bool, BerechnungErrors>.CreateWithResult(true) : Maybe<bool, BerechnungErrors>.CreateWithError(new BerechnungErrors(null), errorList);
+			return !errorList.Any() ? Maybe<bool, BerechnungErrors>.CreateWithResult(true) : Maybe<bool, BerechnungErrors>.CreateWithError(errorList[0]);
 		};
 
     public virtual double GetLohnartBetrag(sal_mitarbeiter mitarbeiter, sal_firma firma, int lLoaKey)
