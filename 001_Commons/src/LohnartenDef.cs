@@ -7,6 +7,22 @@ namespace Commons
         /// </summary>
         BruttolohnNettoLohn = 1,
         /// <summary>
+        /// The payroll's name for the main definition that gives its gross, net and payout wage types.
+        /// </summary>
+        Haupt = BruttolohnNettoLohn,
+        /// <summary>
+        /// Other names under which the payroll, reports and withholding-tax code read the gross, net
+        /// or payout wage type of that same definition.
+        /// </summary>
+        SLC = BruttolohnNettoLohn,
+        OB = BruttolohnNettoLohn,
+        österreich = BruttolohnNettoLohn,
+        Swissdec = BruttolohnNettoLohn,
+        QSTBASIS = BruttolohnNettoLohn,
+        Brutto = BruttolohnNettoLohn,
+        Normallohn_timepaybasis = BruttolohnNettoLohn,
+        BRUTTOLOHN = BruttolohnNettoLohn,
+        /// <summary>
         /// The Swissdec types start at 100000 and the next ones count up from there, so the order
         /// of the members decides their numbers.
         /// </summary>
