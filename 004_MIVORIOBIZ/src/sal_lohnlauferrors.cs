@@ -140,6 +140,16 @@ namespace MIVORIO.BIZ
         }
 
 
+        /// <summary>Other names of FK_Lohnlauf, FK_Pers and FK_PersStelle, read by the payroll run.</summary>
+        [NonPersistent]
+        public sal_firmaLohnlaeufe FkLohnLaeufe { get => FK_Lohnlauf; set => FK_Lohnlauf = value; }
+
+        [NonPersistent]
+        public sal_mitarbeiter FkMitarbeiter { get => FK_Pers; set => FK_Pers = value; }
+
+        [NonPersistent]
+        public sal_xxmitarbeiterstelle FkMaStelle { get => FK_PersStelle; set => FK_PersStelle = value; }
+
         public sal_lohnlauferrors(Session session)
             : base(session)
         { }
