@@ -1,4 +1,4 @@
-using Commons;
+﻿using Commons;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;
@@ -55,6 +55,8 @@ namespace MIVORIO.BIZ
             xPCollection.Criteria = DevExpress.Data.Filtering.CriteriaOperator.Parse(string.Format("jahr == '{0}' ", year));
             return xPCollection.FirstOrDefault();
         }
+
+        public sal_firmaLohnlaufjahr GetFromJahr(int jahr) => Get(XpoDefault.Session, jahr);
 
         public sal_firmaLohnlaufjahr GetOrCreate(Session session, int year)
         {
