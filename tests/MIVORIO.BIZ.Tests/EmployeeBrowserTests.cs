@@ -2,13 +2,14 @@ using System;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using MIVORIO.BIZ.ioc;
 using Payroll.Tests;
 using Xunit;
 
 namespace MIVORIO.BIZ.Tests
 {
     /// <summary>
-    /// The employees' browser rows (Mitarbeiter.AllePersonenData, DataBrowser2) against MariaDB, in a database of
+    /// The employees' browser rows (Mitarbeiter.AllePersonenData, DataBrowser2, as the container hands Mitarbeiter out) against MariaDB, in a database of
     /// its own that is created with the schema and dropped afterwards.
     /// </summary>
     public class EmployeeBrowserTests : IDisposable
@@ -25,6 +26,7 @@ namespace MIVORIO.BIZ.Tests
         {
             XpoDefault.Session = null;
             XpoDefault.DataLayer = null;
+            Bootstrapper.Dispose();
             _database.Dispose();
         }
 
@@ -43,7 +45,7 @@ namespace MIVORIO.BIZ.Tests
                 new sal_xxmitarbeiterstelle(session) { Key_MaStelle = 11, fk_mitarbeiter = anna, Stelle_Eintritt = new DateTime(2020, 1, 1) }.Save();
             }
 
-            var rows = new Mitarbeiter().AllePersonenData(false);
+            var rows = Bootstrapper.GetInstance<Mitarbeiter>().AllePersonenData(false);
 
             Assert.Equal(new[] { "1", "2" }, rows.Select(r => r.PersNr));
             Assert.Null(rows[0].FK_Stelle_Key);
