@@ -19,7 +19,7 @@ namespace DevExpress.Xpo
     public class Session : IDisposable
     {
         readonly Dictionary<Type, Dictionary<object, PersistentBase>> _identityMap = new Dictionary<Type, Dictionary<object, PersistentBase>>();
-        readonly HashSet<PersistentBase> _saving = new HashSet<PersistentBase>();
+        internal readonly HashSet<PersistentBase> _saving = new HashSet<PersistentBase>();
         MySqlConnection _transactionConnection;
         MySqlTransaction _transaction;
         bool _loadingFlag;
@@ -580,7 +580,8 @@ namespace DevExpress.Xpo
 
         void Track(PersistentBase obj)
         {
-            if (!_toSave.Contains(obj)) _toSave.Add(obj);
+            // A change made while the object is being written (OnSaving) goes into that same write.
+            if (!_saving.Contains(obj) && !_toSave.Contains(obj)) _toSave.Add(obj);
         }
 
         public override void Save(object obj)

@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using Commons;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using DevExpress.Xpo.Metadata;
 using ImportExportService.API.Definitions;
 using ImportExportService.API.Model;
 using ImportExportService.API.Service;
@@ -36,7 +37,10 @@ namespace TopalLohnDataExporter.Tests
         public ExporterTests()
         {
             _login = new DbConnection { ServerName = TestDatabase.Server, Catalog = _database.Name, DBUser = "payroll", DBPassword = "payroll" };
-            using (var layer = XpoDefault.GetDataLayer(new SqlConnection(_database.ConnectionString), AutoCreateOption.DatabaseAndSchema))
+            // The whole schema of 004's persistent classes, as a payroll database holds it.
+            var dictionary = new ReflectionDictionary();
+            dictionary.GetDataStoreSchema(new[] { typeof(sal_mitarbeiter).Assembly });
+            using (var layer = new SimpleDataLayer(dictionary, new MSSqlConnectionProvider(new SqlConnection(_database.ConnectionString), AutoCreateOption.DatabaseAndSchema)))
             using (var uow = new UnitOfWork(layer))
             {
                 var firma = new sal_firma(uow) { key_firma = 1 };
@@ -52,7 +56,8 @@ namespace TopalLohnDataExporter.Tests
         {
             var ma = new sal_mitarbeiter(uow) { key_mitarbeiter = key, FK_Firma = firma, template = 0, PersNr = persNr, Name = name, Vorname = vorname, GebDatum = new DateTime(1980, 1, key) };
             new sal_mitarbeiteradressen(uow) { key = new MitarbeiteradressenKey(ma, 1), strasse = "Bahnhofstrasse " + key, lohnblattadresse = lohnblatt ? 1 : 0 };
-            var stelle = new sal_xxmitarbeiterstelle(uow) { Key_MaStelle = 10 + key, fk_mitarbeiter = ma, Stelle_Eintritt = new DateTime(2020, 1, 1), Stelle_Aktiv = 1, Stelle_Pensum = 100 };
+            var stelle = new sal_xxmitarbeiterstelle(uow) { Key_MaStelle = 10 + key, fk_mitarbeiter = ma, Stelle_Eintritt = new DateTime(2020, 1, 1), Stelle_Aktiv = 1, Stelle_Pensum = 100,
+                FK_EinAustritt = new sal_mitarbeitereinaustritt(uow) { key_eintritt = key }, FK_Stelle = new sal_Stellen(uow) { Key_Stelle = key } };
             new sal_mitarbeitersalaer(uow) { key = new SalaerKey(stelle, 1), Wert = 5000 + key };
             new sal_mitarbeiterkinder(uow) { key = new MitarbeiterkinderKey(ma, 1), name = name, vorname = "Kind" + key, gebdatum = new DateTime(2010, 1, key) };
             new sal_mitarbeiterauszahlung(uow) { key = new MitarbeiterauszahlungKey(ma, 1), prioritaet = 1, kontonr = "CH00" + key, fk_clearingnr = bank };

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Linq;
 using DevExpress.Xpo;
 using DocumentService.IOC;
@@ -39,6 +39,8 @@ namespace MIVORIO.BIZ.ioc
                 {
                     c.For(type, typeof(Basis).IsAssignableFrom(type) || typeof(Model.Basis).IsAssignableFrom(type) ? Lifecycles.Singleton : null).Use(type);
                 }
+                // The formula parser is internal, so the loop above does not see it; BizRegistry maps it so.
+                c.For<Parser.IParser>().Use<Parser.JintParser>();
                 // The e-mail registry receives a factory rather than a config object, so SMTPConfig
                 // is resolved from the container each time a config is requested.
                 c.AddRegistry(new EmailServiceRegistry(context => (IEmailConfig)context.GetInstance<SMTPConfig>()));
