@@ -1,7 +1,7 @@
 /*
  * Yearly sums of stored payroll rows (JahresGesLohn, the JL/VJL/XJL formulas and the pensioner
 * allowance models), the position's boolean fields by number (GetBFeld), the gross and net wage
- * types of the main definition and the code numbers of the global AHV parameters.
+ * types of the main definition (through GetBruttoLohn/GetNettoLohn) and the code numbers of the global AHV parameters.
  */
 using System.Linq;
 using Commons;
@@ -53,6 +53,11 @@ namespace MIVORIO.BIZ
 
             return false;
         }
+
+        /// <summary>
+        /// The main gross and net wage types, as GetBruttoLohn and GetNettoLohn look them up once per run.
+        /// </summary>
+        private (int LcColBrutto, int LcColNetto) VersLColsCalcContext => (GetBruttoLohn(), GetNettoLohn());
     }
 
     /// <summary>
@@ -65,16 +70,6 @@ namespace MIVORIO.BIZ
 
     /// <summary>
     /// Gross and net wage types of the main wage type definition (SwissdecDef).
-    /// </summary>
-    internal static class VersLColsCalcContext
-    {
-        public static int LcColBrutto => SwissdecDef.GetLohnart(LohnartenDef.Haupt, SwissdecDef.LohnartTyp.BRUTTO);
-
-        public static int LcColNetto => SwissdecDef.GetLohnart(LohnartenDef.Haupt, SwissdecDef.LohnartTyp.NETTO);
-    }
-
-    /// <summary>
-    /// Code numbers of the global AHV parameters (AhvDataProvider, MandBasisSozialVersich("AHV", code)).
     /// </summary>
     public enum VersCodes
     {
