@@ -28,8 +28,8 @@ namespace Commons
         public static string ByteArrayToString(byte[] bytes) => Encoding.UTF8.GetString(bytes);
 
         /// <summary>
-        /// UTF-8 bytes of the text.
+        /// UTF-8 bytes of the text (also as an extension of string).
         /// </summary>
-        public static byte[] StringToByteArray(string s) => Encoding.UTF8.GetBytes(s);
+        public static byte[] StringToByteArray(this string s) => Encoding.UTF8.GetBytes(s);
     }
 }

@@ -4,7 +4,7 @@ using System.Text;
 using System.Xml;
 using NLog;
 using MIVORIO.BIZ.DeSerializer;
-using MIVORIO.BIZ.Xml;
+using Payroll.Serializers.Xml;
 
 namespace MIVORIO.BIZ.Converters
 {

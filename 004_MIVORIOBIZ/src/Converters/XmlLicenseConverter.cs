@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Xml;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
-using MIVORIO.BIZ.Xml;
+using Payroll.Serializers.Xml;
 
 namespace MIVORIO.BIZ.Converters
 {

@@ -250,6 +250,14 @@ namespace MIVORIO.BIZ.Dao
             Logger.Debug(string.Format("Copied back attributes into Model {0}, model id:'{1}'", model.GetType(), model.KeyReport));
         }
 
+        public void Save(List<ReportModel> models, object args = null)
+        {
+            foreach (var model in models)
+            {
+                Save(model, args);
+            }
+        }
+
         /// <summary>
         /// Prepare to save MIVORIO.BIZ.Mdo.Report  Object
         /// </summary>

@@ -1,8 +1,9 @@
 using Newtonsoft.Json;
+using Payroll.Serializers.API;
 
 namespace MIVORIO.BIZ.DeSerializer
 {
-    internal class JsonDeSerializer<T> : IStringDeSerializer<T>
+    internal class JsonDeSerializer<T> : IPayrollStringSerializer<T>
     {
         private readonly JsonSerializerSettings _settings = new JsonSerializerSettings
         {

@@ -1,10 +1,12 @@
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
+using Payroll.Serializers.API;
+using Payroll.Serializers.Xml;
 
 namespace MIVORIO.BIZ.DeSerializer
 {
-    internal class XmlDeSerializer<T> : IStringDeSerializer<T>
+    internal class XmlDeSerializer<T> : IPayrollStringSerializer<T>
     {
         public string Serialize(T toBeSerialized)
         {
@@ -36,16 +38,6 @@ namespace MIVORIO.BIZ.DeSerializer
 
                 return toReturn;
             }
-        }
-
-        private sealed class StringWriterWithEncoding : StringWriter
-        {
-            public StringWriterWithEncoding(Encoding encoding)
-            {
-                Encoding = encoding;
-            }
-
-            public override Encoding Encoding { get; }
         }
     }
 }

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using Commons;
 using NLog;
-using Payroll.Model.Exports;
 using Payroll.Serializers;
 using Payroll.Serializers.API;
 using Payroll.Serializers.Enums;

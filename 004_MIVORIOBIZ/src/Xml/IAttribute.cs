@@ -1,4 +1,4 @@
-namespace MIVORIO.BIZ.Xml
+namespace Payroll.Serializers.API
 {
     public interface IAttribute
     {

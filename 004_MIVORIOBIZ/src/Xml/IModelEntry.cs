@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace MIVORIO.BIZ.Xml
+namespace Payroll.Serializers.API
 {
     public interface IModelEntry: IProcessor, IAttribute
     {
