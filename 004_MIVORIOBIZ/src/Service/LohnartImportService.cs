@@ -7,7 +7,7 @@ using Commons;
 using System.IO;
 using System.Windows.Forms;
 using NLog;
-using Version = MIVORIO.BIZ.Dao.Version;
+using Version = MIVORIO.BIZ.Version;
 
 namespace MIVORIO.BIZ.Service
 {

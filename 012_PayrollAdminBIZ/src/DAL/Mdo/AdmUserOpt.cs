@@ -20,6 +20,7 @@ namespace ADM.DAL.Mdo
         public int? FKUpdatedBy { get; set; }
 
         public int Language { get; set; }
+        [Size(SizeAttribute.Unlimited)]
         public string ReportFav { get; set; }
         public int FKAdmUser { get; set; }
         public bool UseLastClient { get; set; }
