@@ -23,14 +23,19 @@ namespace Payroll.Tests
             DataSource = Server, InitialCatalog = Name, UserID = "payroll", Password = "payroll"
         }.ConnectionString;
 
-        public void Dispose()
+        /// <summary>Runs a SQL file copied beside the tests (e.g. a stored procedure the code calls) in this database.</summary>
+        public void RunScript(string fileName) => Execute(System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName)), Name);
+
+        public void Dispose() => Execute($"DROP DATABASE IF EXISTS `{Name}`", null);
+
+        static void Execute(string sql, string database)
         {
-            using (var connection = new MySqlConnection($"Server={Server};User ID=payroll;Password=payroll"))
+            using (var connection = new MySqlConnection($"Server={Server};Database={database};User ID=payroll;Password=payroll"))
             {
                 connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    command.CommandText = $"DROP DATABASE IF EXISTS `{Name}`";
+                    command.CommandText = sql;
                     command.ExecuteNonQuery();
                 }
             }
