@@ -1,6 +1,6 @@
 namespace MIVORIO.BIZ.ISO20022
 {
-	using MIVORIO.BIZ.ISO20022.IsoModel;
+	using static MIVORIO.BIZ.ISO20022.IsoModel;
 	using Payroll.Serializers.API;
 
 	/// <summary>

@@ -3,7 +3,7 @@ namespace MIVORIO.BIZ.ISO20022
 	using System;
 	using System.Collections.Generic;
 	using Payroll.Serializers.API;
-	using MIVORIO.BIZ.ISO20022.IsoModel;
+	using static MIVORIO.BIZ.ISO20022.IsoModel;
 	using MIVORIO.BIZ.Model;
 	using Commons;
 

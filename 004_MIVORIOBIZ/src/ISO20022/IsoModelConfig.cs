@@ -1,14 +1,13 @@
 using System.Reflection;
-using MIVORIO.BIZ.DAO;
 using MIVORIO.BIZ.ioc;
 using Payroll.Serializers.API;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Commons;
-using IsoModel;
-using Jahr = MIVORIO.BIZ.DAO.Jahr;
-using Nationalitaet = MIVORIO.BIZ.DAO.Nationalitaet;
+using static MIVORIO.BIZ.ISO20022.IsoModel;
+using Jahr = MIVORIO.BIZ.Jahr;
+using Nationalitaet = MIVORIO.BIZ.Nationalitaet;
 
 namespace MIVORIO.BIZ.ISO20022
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Commons;
 using Commons.Service;
-using IsoModel;
+using static MIVORIO.BIZ.ISO20022.IsoModel;
 using mivorio.dal.dao;
 using mivorio.dal.data;
 

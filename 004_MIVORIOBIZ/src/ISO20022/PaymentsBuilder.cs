@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Commons;
-using MIVORIO.BIZ.ISO20022.IsoModel;
+using static MIVORIO.BIZ.ISO20022.IsoModel;
 using NLog;
 using Payroll.DataAccess;
 using Payroll.Model;

@@ -4,7 +4,6 @@ using MIVORIO.BIZ.Model;
 using Commons;
 using System;
 using MIVORIO.BIZ.ISO20022;
-using MIVORIO.BIZ.DAO;
 
 namespace MIVORIO.BIZ.ISO20022
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MIVORIO.BIZ.Model;
-using MIVORIO.BIZ.DAO;
 
 namespace MIVORIO.BIZ.ISO20022
 {
