@@ -136,6 +136,11 @@ namespace Commons
         public static string Left(this string s, int length) => Helper.Left(s, length);
 
         /// <summary>
+        /// s with suffix appended, s cut so that the whole stays within maxLength characters.
+        /// </summary>
+        public static string ConcatSuffixWithMaxLength(this string s, string suffix, int maxLength) => s.Left(maxLength - suffix.Length) + suffix;
+
+        /// <summary>
         /// The list cut into lists of at most size items, in order.
         /// </summary>
         public static List<List<T>> ChunkBy<T>(this List<T> source, int size) =>

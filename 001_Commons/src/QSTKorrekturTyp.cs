@@ -48,6 +48,7 @@ namespace Commons
         LUEG = 10,
         ZAHLUNG = 11,
         MinimumAustritt = 12,
-        Normal = 13
+        Normal = 13,
+        NEUER_KANTON = 14
     }
 }

@@ -88,7 +88,7 @@ namespace MIVORIO.BIZ
         /// </summary>
         public XPCollection<sal_zivilstaende> Data()
         {
-            return new XPCollection<sal_zivilstaende>(session)
+            return new XPCollection<sal_zivilstaende>(XpoDefault.Session)
             {
                 DeleteObjectOnRemove = true
             };
@@ -105,7 +105,7 @@ namespace MIVORIO.BIZ
                 Criteria = new FunctionOperator(
                     FunctionOperatorType.Contains,
                     new OperandProperty("bezeichnung0"),
-                    bez)
+                    new OperandValue(bez))
             };
             return temp.SingleOrDefault();
         }

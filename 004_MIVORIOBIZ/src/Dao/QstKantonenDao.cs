@@ -3,6 +3,7 @@ namespace MIVORIO.BIZ.Dao;
 using Commons;
 using DevExpress.Xpo;
 using Payroll.DataAccess.Extensions;
+using KorrekturTyp = Commons.QSTKorrekturTyp;
 using StructureMap;
 using System.Collections.Generic;
 using System.Linq;

@@ -14,6 +14,17 @@ namespace Commons
         Partnerschaft_Aufgeloest,
         Verstorben,
         Union_Civile_Separee,
-        Unbekannt
+        Unbekannt,
+        // The names ZivilStand (004) uses: the same states under another spelling are aliases; the others
+        // follow Unbekannt in the order that code names them.
+        ledig = Ledig,
+        verheiratet = Verheiratet,
+        getrennt = 10,
+        geschieden = Geschieden,
+        verwitwet = Verwitwet,
+        PartnerschaftAktiv = Eingetragene_Partnerschaft,
+        PartnerschaftAufgeloest = Partnerschaft_Aufgeloest,
+        PartnerschaftVerstorben = 11,
+        PartnerschaftVerschollen = 12
     }
 }
