@@ -2,7 +2,7 @@ using Commons;
 using Commons.API.i18n;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
-using Payroll.DataAccess.DaoV2;
+using MIVORIO.BIZ.Model;
 using Payroll.Model;
 using MIVORIO.BIZ.Dao;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using System;
 using Commons;
 using Commons.API.i18n;
 using Payroll.Model;
-using MIVORIO.Configuration.Payroll;
-using MIVORIO.Configuration.Payroll.Xpo;
 using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Model

@@ -9,6 +9,8 @@
 using System;
 using Commons;
 using Payroll.Model;
+using MIVORIO.BIZ.Service;
+using AusbildungType = Commons.Ausbildung;
 
 namespace MIVORIO.BIZ.Model
 {

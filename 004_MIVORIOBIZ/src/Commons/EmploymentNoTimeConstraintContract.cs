@@ -1,0 +1,10 @@
+namespace Commons
+{
+    /// <summary>
+    /// Kind of contract of a position paid by daily wage (Lohnart Tageslohn), for the wage statistics
+    /// (sal_stellestat.Vertragsart, stored as a number). No code names a member.
+    /// </summary>
+    public enum EmploymentNoTimeConstraintContract
+    {
+    }
+}
