@@ -35,49 +35,10 @@ namespace MIVORIO.BIZ.Dao
                 }
 
                 // Each row is turned into a column-name dictionary, and fields are matched by the
-                // MitarbeiterFak property names. A missing column gives null. For KeyMitarbeiter
-                // the cast to int then throws, so the query must return that column.
-                var fakDatas = results.Select(row => row.Values.Zip(columns, (value, column) => new { value, column })
-                        .ToDictionary(pair => pair.column, pair => pair.value))
-                    .Select(b => new MitarbeiterFak(
-                        (int)b.Where(x => x.Key == nameof(MitarbeiterFak.KeyMitarbeiter))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Ivbuchhaltung))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Name))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Vorname))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Plz))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Ort))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Strasse))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Land))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Geschlecht))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Austrittsgrund))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Austrittsart))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Heimatkanton))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (DateTime?)b.Where(x => x.Key == nameof(MitarbeiterFak.Eintritt))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.ErsatzPk))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Powerbase))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Land_Plz_Ort))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.AuswaertigeAHV))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Bewirtschaftungsart))
-                            .Select(x => x.Value).FirstOrDefault(),
-                        (string)b.Where(x => x.Key == nameof(MitarbeiterFak.Beruf))
-                            .Select(x => x.Value).FirstOrDefault()))
+                // MitarbeiterFak property names (FAKKanton fills FAKCanton); a missing column leaves
+                // the property at its default.
+                var fakDatas = results.Select(row => columns.ToDictionary(c => c.Key, c => row.Values[c.Value]))
+                    .Select(b => new MitarbeiterFak(b))
                     .ToList();
                 Logger.Debug($"Found {fakDatas.Count} FAK Mitarbeiter");
                 return fakDatas;
@@ -94,46 +55,13 @@ namespace MIVORIO.BIZ.Dao
             BizHelper.ExecuteInOneSeparateTransaction(
                 uow =>
                 {
-                    var mitarbeiterM = _mitarbeiterDao.ByPK(mitarbeiter.KeyMitarbeiter, uow);
                     var newMappingEntry = TranslateSession(mappingEntry, uow);
-                    var currentLcHistory = mitarbeiterM.GetLohncodeHistory(dateTime);
-                    // Fetches the same period again in this transaction's session, so the lohncode
-                    // and insurance changes below attach to objects from this unit of work.
-                    var newLohncodeHist = GetOrCreate((Session)uow, currentLcHistory, dateTime, mitarbeiterM.Key_mit);
-                    // Gross-wage codes are removed across all periods and then for the given date;
-                    // every later assignment refers to the new period.
-                    mitarbeiterM.GetLohncodes()
-                        .Where(x => x.Lohncode.Typ == (int)Enums.Lohncode.LohncodeTyp.Bruttolohn)
-                        .ForEach(lohncode =>
-                               mitarbeiterM.RemoveLohncode(lohncode, EnumLohnart.Bruttolohn, new[] { newLohncodeHist }));
-
-                    mitarbeiterM.GetLohncodes(dateTime)
-                        .Where(x => x.Lohncode.Typ == (int)Enums.Lohncode.LohncodeTyp.Bruttolohn)
-                        .ForEach(lohncode => mitarbeiterM.RemoveLohncode(lohncode, EnumLohnart.Bruttolohn, newLohncodeHist));
-                    // First throws if the mapping has no gross-wage code, which triggers the
-                    // rollback handler.
-                    var newBruttoLc = newMappingEntry.Lohncodes.First(lc => lc.lohncode.Typ == (int)Enums.Lohncode.LohncodeTyp.Bruttolohn);
-                    // Employees without an entry date get the current date as the start of the
-                    // code.
-                    mitarbeiterM.AddLohncode(newBruttoLc.lohncode, mitarbeiterM.Eintritt ?? Globals.GetCurrentDateTime(), 1, 0, 0,
-                        EnumLohnart.Bruttolohn, newLohncodeHist, 1, (Enums.Lohncode.Abzug)newBruttoLc.abzug,
-                        versKey: mitarbeiterM.Key_AHVKasse);
-
-                    mitarbeiterM.AssignVersicherung(EnumVersTyp.AHV, newMappingEntry.Ahv,
-                        newLohncodeHist.Key_lohncodeHist);
-                    mitarbeiterM.AssignVersicherung(EnumVersTyp.UVG, newMappingEntry.Suva,
-                        newLohncodeHist.Key_lohncodeHist);
-                    mitarbeiterM.AssignVersicherung(EnumVersTyp.BVG, newMappingEntry.Bvg,
-                        newLohncodeHist.Key_lohncodeHist);
-                    mitarbeiterM.AssignVersicherung(EnumVersTyp.FAK, newMappingEntry.Fak,
-                        newLohncodeHist.Key_lohncodeHist);
-                    mitarbeiterM.AssignVersicherung(EnumVersTyp.KTG, newMappingEntry.Kollektivtaggeld,
-                        newLohncodeHist.Key_lohncodeHist);
-                    // NBU is assigned the same Kollektivtaggeld mapping as KTG.
-                    mitarbeiterM.AssignVersicherung(EnumVersTyp.NBU, newMappingEntry.Kollektivtaggeld,
-                        newLohncodeHist.Key_lohncodeHist);
-
-                    mitarbeiterM.SendMessage(Constants.Messages.ReReadMitarbeiter);
+                    // Fetches the same period again in this transaction's session, so the mapping
+                    // below attaches to objects from this unit of work.
+                    var newLohncodeHist = GetOrCreate(uow, null, dateTime, mitarbeiter.KeyMitarbeiter);
+                    // The entry names one insurance (VersCtrl) with its code and wage code; it
+                    // replaces that insurance's mapping in the new period.
+                    _lohncodeMaHistMappingDao.SaveOrUpdateEntry(uow, newLohncodeHist.key_lohncodeHist, newMappingEntry);
                 },
                 exception =>
                 {
@@ -177,7 +105,7 @@ namespace MIVORIO.BIZ.Dao
                     var currentLcHist = _lohncodeHistoryDao
                         .ByPk(uow, mitarbeiter.LohncodeHistoryKey.Value);
                     // Only the previous period's end date is cleared here; it is the counterpart
-                    // of the period that GetOrCreate closes when it opens the new one.
+                    // of the close in GetOrCreateLohncodeHistory when it opens the new period.
                     currentLcHist.Bis = null;
                     currentLcHist.Save();
                 }
@@ -188,8 +116,9 @@ namespace MIVORIO.BIZ.Dao
 
 
         /// <summary>
-        /// The new period is saved first, then calculated in a separate transaction. A failure in
-        /// either step deletes it and reopens the previous period.
+        /// The new period is saved first, then filled in a separate transaction with the mappings
+        /// of the current period, which it closes. A failure in either step deletes it and reopens
+        /// the previous period.
         /// </summary>
         private void GetOrCreateLohncodeHistory(MitarbeiterMitLc mitarbeiter, DateTime date)
         {
@@ -214,9 +143,15 @@ namespace MIVORIO.BIZ.Dao
                 throw new ManagedException(string.Format(Resources.Allegemein_Fehler__0_, ex.Message));
             }
 
-            BizHelper.ExecuteInOneSeparateTransaction(sess =>
+            BizHelper.ExecuteInOneSeparateTransaction((Session sess) =>
             {
-                newLohncodeHist.CalculateCalculate();
+                if (currentLcHistory != null && currentLcHistory.key_lohncodeHist != newLohncodeHist.key_lohncodeHist)
+                {
+                    _lohncodeMaHistMappingDao.Copy(currentLcHistory, newLohncodeHist, sess);
+                    var previous = sess.GetObjectByKey<sal_lohncodeHist>(currentLcHistory.key_lohncodeHist);
+                    previous.Bis = newLohncodeHist.Von.LastDayOfPrevMonth();
+                    previous.Save();
+                }
             }, exception =>
             {
                 RollBackLohncodeHistory(mitarbeiter, date);

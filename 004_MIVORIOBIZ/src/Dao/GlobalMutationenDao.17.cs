@@ -5,6 +5,7 @@ using MunicipalityService;
 using Payroll.Model;
 using StructureMap;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Design;
 
 namespace MIVORIO.BIZ.Dao
@@ -18,7 +19,15 @@ namespace MIVORIO.BIZ.Dao
     /// </summary>
     public class MitarbeiterFak
     {
+        public MitarbeiterFak() { }
+
+        public MitarbeiterFak(IDictionary<string, object> row)
+        {
+            MitarbeiterRow.Fill(this, row);
+        }
+
         public int KeyMitarbeiter { get; set; }
+        public int PkInt => KeyMitarbeiter;
         public string PersNr { get; set; }
         public string Name { get; set; }
         public string Vorname { get; set; }
@@ -67,6 +76,12 @@ namespace MIVORIO.BIZ.Dao
     /// </summary>
     public class MitarbeiterMitLc
     {
+        public MitarbeiterMitLc() { }
+
+        public MitarbeiterMitLc(IDictionary<string, object> row)
+        {
+            MitarbeiterRow.Fill(this, row);
+        }
 
         public int KeyMitarbeiter { get; set; }
 
@@ -128,6 +143,34 @@ namespace MIVORIO.BIZ.Dao
             // Log text shows only the German insurance and wage-code names; other languages and
             // the history period are left out.
             return $"MitarbeiterMitLc[Key:{KeyMitarbeiter}, Name:{Name}, Vorname:{Vorname}, Vers:{VersicherungDE}, Lohncode:{LohncodeDE}]";
+        }
+    }
+
+    /// <summary>
+    /// Copies the columns of one query row onto the properties of the same name; a column that the
+    /// queries name otherwise than the property goes through Aliases, a null or unknown column is skipped.
+    /// </summary>
+    internal static class MitarbeiterRow
+    {
+        private static readonly Dictionary<string, string> Aliases = new Dictionary<string, string>
+        {
+            { "LohncodeVon", "LohncodeHistoryVon" }, { "LohncodeBis", "LohncodeHistoryBis" }, { "VersCode", "VersicherungCode" },
+            { "BvgPKABzugsartDE", "AbzugsartDE" }, { "BvgPKABzugsartFR", "AbzugsartFR" }, { "BvgPKABzugsartEN", "AbzugsartEN" },
+            { "BvgPKABzugsartIT", "AbzugsartIT" }, { "FAKKanton", "FAKCanton" }
+        };
+
+        internal static void Fill(object target, IDictionary<string, object> row)
+        {
+            foreach (var column in row)
+            {
+                var property = target.GetType().GetProperty(Aliases.TryGetValue(column.Key, out var name) ? name : column.Key);
+                if (property == null || !property.CanWrite || column.Value == null || column.Value is DBNull)
+                {
+                    continue;
+                }
+                var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                property.SetValue(target, type == typeof(string) ? column.Value.ToString().SecureTrim() : Convert.ChangeType(column.Value, type));
+            }
         }
     }
 }

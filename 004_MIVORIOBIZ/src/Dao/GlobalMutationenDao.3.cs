@@ -11,64 +11,6 @@ namespace MIVORIO.BIZ.Dao
 {
     public partial class GlobalMutationenDao
     {
-        /// <summary>
-        /// Runs in one separate transaction, so an exception from any employee is logged and
-        /// rethrown and none of the changes are kept. Progress is reported before each employee,
-        /// starting at 0.
-        /// </summary>
-        public void SetStelleLohncodes(List<PersBrowserStruct> selectedMitarbeiter, int? lohnauszahlungenProJahr, List<ReserveLohncode> lohncodes, Action<int?, string> notifyProgress, Action<int> maxCountHandler)
-        {
-            Logger.Debug("Start setting Stelle Lohncodes");
-            if (maxCountHandler != null)
-            {
-                maxCountHandler(selectedMitarbeiter.Count);
-            }
-            BizHelper.ExecuteInOneSeparateTransaction(session =>
-            {
-                int i = 0;
-                foreach (PersBrowserStruct mitarbeiter in selectedMitarbeiter)
-                {
-                    if (notifyProgress != null)
-                    {
-                        notifyProgress(i, "[" + mitarbeiter.PersNr + "] " + mitarbeiter.Name + ", " + mitarbeiter.Vorname);
-                    }
-
-                    sal_mitarbeiter mitarbeiterObject = session.GetObjectByKey<sal_mitarbeiter>(mitarbeiter.PkInt);
-
-                    // Employees without a tariff are skipped. The counter is not increased for
-                    // them, so later employees reuse the same progress index.
-                    if (mitarbeiterObject.FK_TARIFNR == null)
-                    {
-                        Logger.Info("Mitarbeiter {0} (Id: {1}) has no tariff, but the option to assign lohncodes via tariff was activated. Therefore, it was not processed.", mitarbeiterObject.Name, mitarbeiterObject.Oid);
-                        continue;
-                    }
-                
-                    // The payouts-per-year value is written even when it is null.
-                    mitarbeiterObject.FK_LOHNAUSZAHLUNGEN = lohnauszahlungenProJahr;
-                    ((XPBaseObject)mitarbeiterObject).Save();
-
-                    foreach (ReserveLohncode reserveLohncode in lohncodes)
-                    {
-                        // One tariff value is added per reserve wage code. ZUSATZWERT is payouts
-                        // per year times Wert, for example 13 × 100 = 1300. If either factor is
-                        // null, the result is null.
-                        lohntarifatevalue atevalue = new lohntarifatevalue
-                        {
-                            FK_LOHNTARIF = mitarbeiterObject.FK_TARIFNR,
-                            FK_LOHNCODE = session.GetObjectByKey<lohncodes>(reserveLohncode.PkInt),
-                            ZUSATZWERT = lohnauszahlungenProJahr * reserveLohncode.Wert
-                        };
-                        ((XPBaseObject)atevalue).Save();
-                    }
-                    i++;
-                }
-            }, e =>
-            {
-                Logger.ErrorException("Error during setting Stelle Lohncodes!", e);
-                throw e;
-            }, true);
-        }
-
         public void ExecuteMutation(List<MitarbeiterMitLc> selectedMitarbeiter, DateTime dateTime, IdMappingContainerEntry mappingEntry, Action<int?, string> notifyProgress, Action<int> maxCountHandler)
         {
             Logger.Debug(string.Format("Start migrating {0} Mitarbeiter Lohncodes", selectedMitarbeiter.Count));

@@ -4,7 +4,6 @@ using Payroll.Model;
 using StructureMap;
 using System.Collections.Generic;
 using System.Linq;
-using static MIVORIO.BIZ.Dao.IsozertifikatDao;
 
 namespace MIVORIO.BIZ.Dao
 {
