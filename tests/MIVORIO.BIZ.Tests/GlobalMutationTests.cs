@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Commons;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using MIVORIO.BIZ.Dao;
@@ -31,6 +33,13 @@ namespace MIVORIO.BIZ.Tests
                 new sal_mitarbeiter(session) { key_mitarbeiter = 1, PersNr = "1", Name = "Muster", Vorname = "Anna", FK_Firma = firma, FK_FAK = oldFak }.Save();
                 new sal_mitarbeiter(session) { key_mitarbeiter = 2, PersNr = "2", Name = "Beispiel", Vorname = "Ben", FK_Firma = firma, FK_FAK = oldFak }.Save();
                 new sal_mitarbeiter(session) { key_mitarbeiter = 3, PersNr = "3", Name = "Probe", Vorname = "Eva", FK_Firma = firma, FK_FAK = oldFak }.Save();
+                var oldUvg = new sal_versicherungen(session) { key_versicherung = 1 };
+                oldUvg.Save();
+                new sal_versicherungen(session) { key_versicherung = 2 }.Save();
+                var period = new sal_lohncodeHist(session) { fk_mitarbeiter = session.GetObjectByKey<sal_mitarbeiter>(1), Von = new DateTime(2020, 1, 1) };
+                period.Save();
+                new sal_LohncodeMAHistMapping(session) { fk_lchist = period.key_lohncodeHist, VersCtrl = LohncodePerson.UVG, fk_versich = oldUvg, VersCode = "A1" }.Save();
+                new sal_LohncodeMAHistMapping(session) { fk_lchist = period.key_lohncodeHist, VersCtrl = LohncodePerson.AHV, fk_versich = oldUvg, VersCode = "X" }.Save();
             }
         }
 
@@ -57,6 +66,28 @@ namespace MIVORIO.BIZ.Tests
                 Assert.Equal(2, session.GetObjectByKey<sal_mitarbeiter>(3).FK_FAK.key_familienak);
             }
             Assert.Equal(new[] { "0 [1] Muster, Anna", "1 [3] Probe, Eva" }, progress);
+        }
+
+        [Fact]
+        public void ExecuteMutationOpensAPeriodWithTheNewInsuranceClosesTheOldAndKeepsTheOtherMappings()
+        {
+            var oldPeriod = new XPCollection<sal_lohncodeHist>(new Session()).Single();
+            var employee = new MitarbeiterMitLc { KeyMitarbeiter = 1, LohncodeHistoryKey = oldPeriod.key_lohncodeHist };
+
+            Bootstrapper.GetInstance<GlobalMutationenDao>().ExecuteMutation(new List<MitarbeiterMitLc> { employee }, new DateTime(2024, 1, 1),
+                new IdMappingContainerEntry(2, LohncodePerson.UVG, "B2", null), null, null);
+
+            using (var session = new Session())
+            {
+                var periods = new XPCollection<sal_lohncodeHist>(session).OrderBy(p => p.Von).ToList();
+                Assert.Equal(new DateTime(2023, 12, 31), periods[0].Bis);
+                Assert.Equal(new DateTime(2024, 1, 1), periods[1].Von);
+                var mappings = new XPCollection<sal_LohncodeMAHistMapping>(session).Where(m => m.fk_lchist == periods[1].key_lohncodeHist).ToList();
+                Assert.Equal(2, mappings.Count);
+                var uvg = mappings.Single(m => m.VersCtrl == LohncodePerson.UVG);
+                Assert.Equal((2, "B2"), (uvg.fk_versich.key_versicherung, uvg.VersCode));
+                Assert.Equal("X", mappings.Single(m => m.VersCtrl == LohncodePerson.AHV).VersCode);
+            }
         }
     }
 }
