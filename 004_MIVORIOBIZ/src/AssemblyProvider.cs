@@ -2,7 +2,6 @@ using System.Reflection;
 using ADM.DAL.Mdo;
 using DocumentService.DAL.Mdo;
 using Payroll.DataAccess;
-using Payroll.DataAccessNetfxForMIVORIO.Data;
 
 
 namespace MIVORIO.BIZ

@@ -6,7 +6,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Payroll.DataAccess.Extensions;
 using Payroll.Model;
-using Payroll.Model.Database.Mdo;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Connection;
 

@@ -1,13 +1,11 @@
 using System.Linq;
 using Commons;
 using Commons.API.i18n;
-using DataAccess.Data.Mdo;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Payroll.DataAccess.Extensions;
 using Payroll.Model;
-using Payroll.Model.Database.Mdo;
 using MIVORIO.BIZ;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Model;

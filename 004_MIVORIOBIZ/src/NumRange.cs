@@ -4,7 +4,7 @@
  */
 namespace MIVORIO.BIZ
 {
-    public class NumRange : MIVORIO.INumRange
+    public class NumRange : MIVORIO.BIZ.Fibu.API.INumRange
     {
         public int ID { get; set; }
         public string Code { get; set; }
