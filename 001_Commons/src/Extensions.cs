@@ -42,6 +42,16 @@ namespace Commons
         public static List<T> AsList<T>(this T item) => new List<T> { item };
 
         /// <summary>
+        /// The item at the index, or false (and default) when the index lies outside the list.
+        /// </summary>
+        public static bool TryGetValue<T>(this IList<T> items, int index, out T value)
+        {
+            bool found = items != null && index >= 0 && index < items.Count;
+            value = found ? items[index] : default(T);
+            return found;
+        }
+
+        /// <summary>
         /// Bezeichnung in the current language.
         /// </summary>
         public static string GetBezeichnung(this I18nBezeichnung item) => I18nUtils.GetBezeichnung(item);

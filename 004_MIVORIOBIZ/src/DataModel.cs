@@ -355,6 +355,12 @@ namespace MIVORIO.BIZ
             get { return fStelleSortierung; }
             set { SetPropertyValue<int?>(nameof(StelleSortierung), ref fStelleSortierung, value); }
         }
+        /// <summary>
+        /// Main-position flag under the name the import code uses: 1 for the position sorted
+        /// first (StelleSortierung 1, see MitarbeiterStelle.SetSortingAndHaupStelle), else 0.
+        /// </summary>
+        [NonPersistent]
+        public int? hauptstelle => StelleSortierung == 1 ? 1 : 0;
         double? fJahreslohn;
         public double? Jahreslohn
         {

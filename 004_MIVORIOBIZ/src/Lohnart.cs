@@ -320,6 +320,17 @@ namespace MIVORIO.BIZ
 		}
 
 		/// <summary>
+		/// The keys of the wage types whose statistics code (StatistikKuerzel) is the given one.
+		/// </summary>
+		public static List<int> DataFromStatistic(string statistikKuerzel)
+		{
+			var xpCol = new XPCollection<sal_lohnarten>(XpoDefault.Session);
+			xpCol.Criteria = new BinaryOperator("StatistikKuerzel", statistikKuerzel);
+			xpCol.Reload();
+			return xpCol.Select(x => x.key.Key_Lohnart).Distinct().ToList();
+		}
+
+		/// <summary>
 		/// Returns the lowest active wage-type number at or above loaKey, or -1 if there is none.
 		/// Example: asked for 505, with 505 inactive and 507 active, the result is 507.
 		/// </summary>

@@ -315,6 +315,14 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
+        /// The employee's main position (StelleSortierung 1), or null when there is none.
+        /// </summary>
+        public static sal_xxmitarbeiterstelle GetHauptstelle(int persKey)
+        {
+            return GetAlleStellen(persKey).FirstOrDefault(x => x.hauptstelle == 1);
+        }
+
+        /// <summary>
         /// Returns the key of the first position by StelleSortierung, or -1 when there is none.
         /// </summary>
         public int GetFirstStelle(int PersKey)

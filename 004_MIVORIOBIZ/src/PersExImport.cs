@@ -164,7 +164,7 @@ namespace MIVORIO.BIZ
                 per.Alleinerziehend = p.Alleinerziehend;
                 if (p.FK_Konfession != null)
                 {
-                    per.Konfession = Helper.SecureTrim(p.FK_Konfession.bezeichnung0);
+                    per.Konfession = Helper.SecureTrim(Konfession.Data(p.FK_Konfession)?.bezeichnung0);
                 }
                 // Starts as "Unbekannt" and changes only for KonkubinatsArt 0 ("Ja") or 1
                 // ("Nein"). Null or any other value keeps "Unbekannt".

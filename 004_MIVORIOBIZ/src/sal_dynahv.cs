@@ -6,7 +6,7 @@ namespace MIVORIO.BIZ
     using MIVORIO.BIZ.Dao;
     using MIVORIO.BIZ.Model;
 
-    public class sal_dynahv : BaseMDO<int>, IDynVersicherung, IAutoCommittable, I18nBezeichnung
+    public class sal_dynahv : BaseMDO<int>, IDynVersicherung, IAutoCommittable, I18nBezeichnung, I18nBemerkung
     {
         /// <summary>
         /// Static flag shared by all sal_dynahv instances; switching it off disables auto-save for
@@ -261,6 +261,25 @@ namespace MIVORIO.BIZ
         {
             get => _bezeichnung3.SecureTrim();
             set => SetPropertyValue(nameof(Bezeichnung3), ref _bezeichnung3, value);
+        }
+        /// <summary>
+        /// Description in the current language, under the name the insurance-table code uses.
+        /// </summary>
+        [NonPersistent]
+        public string Bezeichnung
+        {
+            get => this.GetBezeichnung();
+            set => this.SetBezeichnung(value);
+        }
+        /// <summary>
+        /// Remark under the name the insurance-table code uses: reads the current language, writes
+        /// all four language slots (the code writes it only to clear the remark of a copied row).
+        /// </summary>
+        [NonPersistent]
+        public string Bemerkung
+        {
+            get => I18nUtils.GetBemerkung(this);
+            set => Bemerkung0 = Bemerkung1 = Bemerkung2 = Bemerkung3 = value;
         }
         //--------------------------------------------------------------------
         [DbType("varchar(MAX)")]
