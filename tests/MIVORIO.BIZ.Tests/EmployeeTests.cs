@@ -47,7 +47,7 @@ namespace MIVORIO.BIZ.Tests
             {
                 new sal_stellestat(session)
                 {
-                    FkStelleKey = 7, Ausbildung = (int)Ausbildung.UniversityBachelor, Beruflichestellung = 99,
+                    FkStelleKey = 7, Ausbildung = (int)Commons.Ausbildung.UniversityBachelor, Beruflichestellung = 99,
                     Monatslohn = true, Bezeichnung0 = "Statistik"
                 }.Save();
             }
@@ -56,7 +56,7 @@ namespace MIVORIO.BIZ.Tests
             var statistic = dao.ByStelle(7);
 
             Assert.Equal(7, statistic.EmploymentId);
-            Assert.Equal(Ausbildung.UniversityBachelor, statistic.Ausbildung);
+            Assert.Equal(Commons.Ausbildung.UniversityBachelor, statistic.Ausbildung);
             Assert.Null(statistic.BeruflicheStellung);
             Assert.True(statistic.Monatslohn);
             Assert.Equal("Statistik", statistic.Bezeichnung0);
