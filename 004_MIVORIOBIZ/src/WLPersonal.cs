@@ -21,7 +21,6 @@ using System.Text;
 using WL32;
 using NLog;
 using StructureMap;
-using SinKien.IBAN4Net.Domain;
 using System.Xml.Serialization;
 
 namespace MIVORIO.BIZ
