@@ -221,6 +221,8 @@ namespace MIVORIO.BIZ {
 		/// <param name="ls">Stat-Field des Lohns</param>
 		/// <param name="LoaAuswahl">Boolean. Wenn die Lohnart explizit ausgewählt wurde, so muss diese Abfrage durchgeführt werden.</param>
 		/// <returns>True=wird mitberücksichtigt.</returns>
+		public bool Gueltig(int stellenKey, int lMitarbeiter, int loaKey, bool LoaAuswahl = false) => Gueltig(stellenKey, lMitarbeiter, _lohnartDao.DataStru(loaKey), LoaAuswahl);
+
 		private bool Gueltig(int stellenKey, int lMitarbeiter, LoaStruct ls, bool LoaAuswahl = false) {
 			StellenKey = stellenKey;
 			PersKey = lMitarbeiter;

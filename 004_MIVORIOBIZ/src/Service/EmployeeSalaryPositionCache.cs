@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using DevExpress.Xpo;
-using PayrollAdminBIZ.Models.Custoimizing;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
-using MIVORIO.DAO;
 using StructureMap;
 
 namespace MIVORIO.BIZ.Service

@@ -105,7 +105,7 @@ namespace MIVORIO.BIZ.Service
         {
             // The IsDefined check rejects numeric values outside the Lohnstatus enum before they
             // are compared.
-            get { return p => p.Lohnstatus != null && Enum.IsDefined(typeof(Lohnstatus), p.Lohnstatus.Value) && p.Lohnstatus.Value == Lohnstatus.Monatslohn; }
+            get { return p => p.Lohnstatus != null && Enum.IsDefined(typeof(Lohnstatus), p.Lohnstatus.Value) && (Lohnstatus)p.Lohnstatus.Value == Lohnstatus.Monatslohn; }
         }
 
         private Func<List<LohnartModel>, List<LohnartModel>> NotStundenLohnLohnarten
