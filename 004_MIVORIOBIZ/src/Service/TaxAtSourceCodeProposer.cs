@@ -5,7 +5,6 @@ using Commons;
 using NLog;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Model;
-using sal_ortschaften = PayrollAdminBIZ.sal_ortschaften;
 using Utils = Commons.Utils;
 
 namespace MIVORIO.BIZ.Service
