@@ -8,7 +8,6 @@ using NLog;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.ioc;
 using StructureMap;
-using Lohnlauf = MIVORIO.BIZ.Dao.Lohnlauf;
 
 namespace MIVORIO.BIZ.Service
 {
