@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using DevExpress.Xpo;
-using Globals;
 using NLog;
 using Payroll.Model.API;
 using Payroll.Model.Impl;

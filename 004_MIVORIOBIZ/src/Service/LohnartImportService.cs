@@ -7,7 +7,6 @@ using Commons;
 using System.IO;
 using System.Windows.Forms;
 using NLog;
-using Version = MIVORIO.BIZ.Dao.Version;
 
 namespace MIVORIO.BIZ.Service
 {
