@@ -1,17 +1,11 @@
 using Commons;
 using DevExpress.Xpo;
 using NLog;
-using Payroll.Dao;
-using Payroll.DAO;
-using Payroll.DataAccess.Interface;
 using Payroll.Model;
 using Payroll.Model.API;
 using Payroll.Model.Impl;
-using Payroll.Model.IO;
-using Payroll.Utils;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
-using MIVORIO.Race;
 using StructureMap;
 using System;
 using System.Collections.Generic;
