@@ -34,11 +34,11 @@ namespace MIVORIO.BIZ.Service
 
             // The client passed to the backup call is rebuilt from the session, carrying the
             // matched server's id rather than its name.
-            var client = new Client
+            var client = new PayrollAdminBIZ.BIZ.Model.Client
                          {
                              Name = SessionManager.Current.Credentials.Client.Name,
                              Catalog = SessionManager.Current.Credentials.Client.Catalog,
-                             DbServer = (long)server.Id
+                             DbServer = (int)server.Id
                          };
             _clientService.Backup(client, path, filename);
 
