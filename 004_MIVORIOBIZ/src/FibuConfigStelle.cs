@@ -72,7 +72,7 @@ namespace MIVORIO.BIZ {
         /// </summary>
         private List<StelleStruct> GetFibuStellenEinlesen(int lConfigKey) {
             List<StelleStruct> stellen = new List<StelleStruct>();
-            sal_lohnlaeufe lll = Lohnlauf.Data(FibuConfigBasis.GetLLfromConfig(lConfigKey));
+            LohnLaufStruct lll = Lohnlauf.Data(FibuConfigBasis.GetLLfromConfig(lConfigKey));
             // The config must belong to an existing payroll run, otherwise the method throws
             // before any query runs.
             if(lll == null)
