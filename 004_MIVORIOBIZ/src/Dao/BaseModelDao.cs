@@ -31,6 +31,10 @@ namespace MIVORIO.BIZ.Dao
 
         public virtual MOD ToModel(MDO mdo)
         {
+            // No row, no model: the DAOs hand on the result of a lookup that may find nothing.
+            if (mdo == null)
+                return default;
+
             var model = new MOD();
             MdoToModel(mdo, model);
             return model;

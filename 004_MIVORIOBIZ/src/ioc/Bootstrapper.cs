@@ -39,8 +39,9 @@ namespace MIVORIO.BIZ.ioc
                 {
                     c.For(type, typeof(Basis).IsAssignableFrom(type) || typeof(Model.Basis).IsAssignableFrom(type) ? Lifecycles.Singleton : null).Use(type);
                 }
-                // The formula parser is internal, so the loop above does not see it; BizRegistry maps it so.
+                // The formula parser and the report state store are internal, so the loop above does not see them; BizRegistry maps them so.
                 c.For<Parser.IParser>().Use<Parser.JintParser>();
+                c.For<Service.IReportStateStoreService>().Use<Service.ReportStateStoreService>();
                 // The e-mail registry receives a factory rather than a config object, so SMTPConfig
                 // is resolved from the container each time a config is requested.
                 c.AddRegistry(new EmailServiceRegistry(context => (IEmailConfig)context.GetInstance<SMTPConfig>()));
