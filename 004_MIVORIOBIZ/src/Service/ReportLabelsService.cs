@@ -8,6 +8,7 @@
 using System.Collections.Generic;
 using Commons;
 using Commons.API.DAL;
+using IConnectionProviderDevExpress = Commons.API.DAL.IConnectionProvider;
 using Commons.API.Service;
 using Commons.Service;
 using NLog;
