@@ -7,14 +7,8 @@ using DevExpress.Xpo;
 using NLog;
 using Payroll.Model;
 using Payroll.Model.API;
-using Payroll.Model.API.Enums;
-using Payroll.Model.BertaRequest;
 using Payroll.Model.Impl;
 using MIVORIO.BIZ.Model;
-using MIVORIO.CORE;
-using MIVORIO.DAL;
-using MIVORIO.DAL.Xpo;
-using MIVORIO.DAL.Xpo.DB;
 using StructureMap;
 
 namespace MIVORIO.BIZ
