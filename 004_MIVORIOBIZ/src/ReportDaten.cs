@@ -2,8 +2,6 @@ using static MIVORIO.BIZ.BizHelper;
 using Commons;
 using DevExpress.XtraReports.Parameters;
 using NLog;
-using Payroll.DataAccess.Reports.DataProviders;
-using Payroll.Model.ConstantDefinitions;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Reports.AusbezahlteKiZu;
 using MIVORIO.BIZ.Reports.AdressListe;

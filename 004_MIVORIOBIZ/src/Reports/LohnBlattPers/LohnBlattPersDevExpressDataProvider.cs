@@ -182,7 +182,7 @@ namespace MIVORIO.BIZ.Reports.LohnBlattPers
 	        {
 		        for (int i = 0; i < data.ResultSet[0].Rows.Count(); i++)
 		        {
-			        var item = new ReportDaten.RecordvrPAR00800().CopyValues(data.ResultSet[0].Rows[i].Values, ReportDataType.LOHNBLATT);
+			        var item = PropertyHelper.CopyValues(new ReportDaten.RecordvrPAR00800(), data.ResultSet[0].Rows[i].Values, ReportDataType.LOHNBLATT);
 			        list.Add(item);
 				}
 			}
