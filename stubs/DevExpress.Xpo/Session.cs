@@ -500,7 +500,7 @@ namespace DevExpress.Xpo
             var result = 0;
             Run(command =>
             {
-                command.CommandText = sql;
+                command.CommandText = RawSql(sql);
                 result = command.ExecuteNonQuery();
             });
             return result;
@@ -511,11 +511,14 @@ namespace DevExpress.Xpo
             object result = null;
             Run(command =>
             {
-                command.CommandText = sql;
+                command.CommandText = RawSql(sql);
                 result = command.ExecuteScalar();
             });
             return RawValue(result);
         }
+
+        /// <summary>Raw SQL with SQL Server's default schema prefix (dbo.) dropped: in MariaDB the tables stand in the current database.</summary>
+        static string RawSql(string sql) => System.Text.RegularExpressions.Regex.Replace(sql, @"\bdbo\.", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
         /// <summary>
         /// A raw value as SQL Server would give it: null for DBNull, and a whole number that MariaDB returns as
@@ -534,7 +537,7 @@ namespace DevExpress.Xpo
             var sets = new List<SelectStatementResult>();
             Run(command =>
             {
-                command.CommandText = sql;
+                command.CommandText = RawSql(sql);
                 for (var i = 0; names != null && i < names.Length; i++)
                     command.Parameters.AddWithValue(names[i].StartsWith("@") ? names[i] : "@" + names[i], values[i] ?? DBNull.Value);
                 using (var reader = command.ExecuteReader())

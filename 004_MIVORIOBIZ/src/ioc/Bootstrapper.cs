@@ -39,6 +39,11 @@ namespace MIVORIO.BIZ.ioc
                 {
                     c.For(type, typeof(Basis).IsAssignableFrom(type) || typeof(Model.Basis).IsAssignableFrom(type) ? Lifecycles.Singleton : null).Use(type);
                 }
+                // While ReportsRegistry is held out: the (internal) DevExpress report data providers as themselves, Transient as it has them.
+                foreach (var type in typeof(Bootstrapper).Assembly.GetTypes().Where(t => t.Name.EndsWith("DevExpressDataProvider")))
+                {
+                    c.For(type).Use(type).Transient();
+                }
                 // The formula parser is internal, so the loop above does not see it; BizRegistry maps it so.
                 c.For<Parser.IParser>().Use<Parser.JintParser>();
                 // The e-mail registry receives a factory rather than a config object, so SMTPConfig
