@@ -147,6 +147,12 @@ namespace Commons
             source.Select((item, index) => new { item, index }).GroupBy(x => x.index / size).Select(g => g.Select(x => x.item).ToList()).ToList();
 
         /// <summary>
+        /// The items in order, each key's first one only.
+        /// </summary>
+        public static List<T> FilterDuplicates<T, TKey>(this IEnumerable<T> source, Func<T, TKey> key) =>
+            source.GroupBy(key).Select(g => g.First()).ToList();
+
+        /// <summary>
         /// Splits the sequence into runs of neighbours: the next item joins the current run while
         /// sameGroup(previous item, next item) holds.
         /// </summary>

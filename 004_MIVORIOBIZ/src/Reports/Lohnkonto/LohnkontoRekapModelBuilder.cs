@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using NLog;
+using Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 
 namespace MIVORIO.BIZ.Reports.Lohnkonto
 {

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace MIVORIO.BIZ.Reports.Lohnkonto;
+namespace Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 
 /// <summary>
 /// Employee-level row; the copy constructor shares the same Parent instance rather than cloning it.
@@ -14,6 +14,10 @@ public class SalaryCodeItem : SalaryCode<Employee>
     public SalaryCodeItem(SalaryCodeItem source) : base(source)
     {
     }
+
+    /// <summary>The employee the row belongs to: its Parent.</summary>
+    [XmlIgnore]
+    public Employee Employee { get => Parent; set => Parent = value; }
 
     public override string ToString()
     {

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace MIVORIO.BIZ.Reports.Lohnkonto;
+namespace Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 
 /// <summary>
 /// One monthly entry of units, rate and amount.

@@ -1,4 +1,4 @@
-namespace MIVORIO.BIZ.Reports.Lohnkonto {
+namespace Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model {
     /// <summary>
     /// Report data model whose payload is the whole Company; Id and CreatedOn identify this report
     /// instance.

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Commons;
 
-namespace MIVORIO.BIZ.Reports.Lohnkonto
+namespace Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model
 {
 	[XmlRoot(nameof(Company))]
 	public class Company : IDeserializationCallback
@@ -113,6 +113,7 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
 			this.LastName = source.LastName;
 			this.Gender = source.Gender;
 			this.Address = source.Address;
+			this.HouseNr = source.HouseNr;
 			this.Zip = source.Zip;
 			this.Town = source.Town;
 			this.DateOfBirth = source.DateOfBirth;
@@ -148,6 +149,7 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
 		public string LastName { get; set; }
 		public string Gender { get; set; }
 		public string Address { get; set; }
+		public string HouseNr { get; set; }
 		public string Zip { get; set; }
 		public string Town { get; set; }
 		public DateTime? DateOfBirth { get; set; }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
-namespace MIVORIO.BIZ.Reports.Lohnkonto;
+namespace Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 
 /// <summary>
 /// One salary code row with twelve optional monthly entries; T is the owner type (Employee or

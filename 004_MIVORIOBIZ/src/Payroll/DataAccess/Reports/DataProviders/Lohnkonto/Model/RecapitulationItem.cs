@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace MIVORIO.BIZ.Reports.Lohnkonto;
+namespace Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 
 /// <summary>
 /// Company-wide summary row; the copy constructor shares the same Parent instance rather than
