@@ -24,13 +24,6 @@ using MIVORIO.BIZ.Parser;
 namespace MIVORIO.BIZ {
 	public partial class Loer {
 		/// <summary>
-		/// Gueltig for the wage type with the key loaKey.
-		/// </summary>
-		public bool Gueltig(int stellenKey, int lMitarbeiter, int loaKey, bool LoaAuswahl = false) {
-			return Gueltig(stellenKey, lMitarbeiter, _lohnartDao.DataStru(loaKey), LoaAuswahl);
-		}
-
-		/// <summary>
 		///  Prüft ob die Lohnart bei der Berechnung mitberücksichtigt wird.
 		/// </summary>
 		/// <param name="stellenKey">Key-Parameter für die Maßgebende Stelle</param>
