@@ -408,6 +408,11 @@ namespace MIVORIO.BIZ
 			return XpoDefault.Session?.GetObjectByKey<sal_lohnarten>(LObjKey);
 		}
 
+		public sal_lohnarten ByPK(Session session, int key)
+		{
+			return session.GetObjectByKey<sal_lohnarten>(new LohnartenKey(key, Firma.StandardFirmaData()));
+		}
+
 		public static Dictionary<int, sal_lohnarten> GetLohnartenMappings(Session session = null)
 		{
 			if (session == null)

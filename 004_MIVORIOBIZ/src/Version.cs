@@ -162,6 +162,16 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
+        /// Reads the database version in the caller's unit of work; without one, in a session of its own.
+        /// </summary>
+        public double GetDatabaseVersion(DevExpress.Xpo.UnitOfWork uow)
+        {
+            if (uow == null)
+                return DatabaseVersion ?? 0;
+            return Convert.ToDouble(uow.ExecuteScalar("select [DBVersion] from [sal_version]"), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// Both updates run on the caller's unit of work, so they commit or roll back with it. The
         /// application version is written with exactly four fields, e.g. 4.2.0.17.
         /// </summary>

@@ -104,6 +104,14 @@ namespace MIVORIO.BIZ.Dao
         }
 
         /// <summary>
+        /// Every report in the caller's session, as persistent objects.
+        /// </summary>
+        public List<sal_report> GetAllReports(Session session)
+        {
+            return new XPCollection<sal_report>(session).ToList();
+        }
+
+        /// <summary>
         /// When showDeprecated is false the language is ignored and only enabled v2 reports are
         /// returned.
         /// </summary>

@@ -13,6 +13,9 @@ using MIVORIO.BIZ.Model.Xml;
 
 namespace MIVORIO.BIZ.Migration
 {
+    using Client = Model.Xml.Client;
+    using AppDbVersion = global::MigrationService.Impl.AppDbVersion;
+
     internal class ClientChannel : MigrationPipeline<Double>
     {
         #region members

@@ -10,7 +10,6 @@ using PayrollAdminBIZ.API.Config;
 using PayrollAdminBIZ.API.Model;
 using PayrollAdminBIZ.API.Service;
 using MIVORIO.BIZ.Dao;
-using MIVORIO.BIZ.Misc;
 
 namespace MIVORIO.BIZ.Migration
 {
@@ -19,8 +18,8 @@ namespace MIVORIO.BIZ.Migration
     {
         #region members
 
-        private readonly IVersionService _versionService;
-        private readonly AppMasterDBVersionDao _appMasterDbVersionDao;
+        private readonly IVersionService _versionService = PayrollAdminBIZ.IOC.Bootstrapper.GetInstance<IVersionService>();
+        private readonly AppMasterDBVersionDao _appMasterDbVersionDao = ioc.Bootstrapper.GetInstance<AppMasterDBVersionDao>();
 
         #endregion
 

@@ -16,6 +16,7 @@ using MIVORIO.BIZ.Model.Xml;
 namespace MIVORIO.BIZ.Migration
 {
     using Client = Model.Xml.Client;
+    using IClient = PayrollAdminBIZ.API.Model.IClient;
 
     public class MigrationService : IPrecondition
     {
@@ -65,7 +66,7 @@ namespace MIVORIO.BIZ.Migration
             
             if (clients.IsNotNullOrEmpty())
             {
-                _engine.ClientPipelines = clients.ConvertAll(
+                _engine.ClientPipelines = clients.ConvertAll<IMigrationPipeline<double>>(
                     client =>
                         new ClientChannel(client,
                             new DbServer

@@ -48,7 +48,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
 					if (localQstMAForLohnlauf == null)
 					{
 						Logger.Debug($"QSTCodeHistory missing for Lohnlauf {ll.Id} {ll.abrechnungsdatum:dd.MM.yyyy} adding it");
-						MitarbQstCodeHistDao.Add(ma.key_mitarbeiter, ll.key_Lohnlauf);
+						Bootstrapper.GetInstance<MitarbQstCodeHistDao>().AddQstCodeHistory(ma.key_mitarbeiter, ll.key_Lohnlauf);
 						Logger.Debug($"QSTCodeHistory for Lohnlauf {ll.Id} {ll.abrechnungsdatum:dd.MM.yyyy} added");
 					}
 				}

@@ -13,6 +13,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using MigrationService.API;
 using NLog;
+using Payroll.DataAccess.Extensions;
 using MIVORIO.BIZ.Dao;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client.Impl

@@ -10,7 +10,6 @@ using DevExpress.Xpo;
 using MigrationService.API;
 using NLog;
 using MIVORIO.BIZ.ioc;
-using MIVORIO.DAL.DataModel;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client.Impl {
     public class LcHistoryMappingFix1365 : ISqlExecutable

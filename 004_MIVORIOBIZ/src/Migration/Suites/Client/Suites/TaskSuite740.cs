@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using MigrationService.Impl;
 using MIVORIO.BIZ.Migration.Suites.Client;
 using MIVORIO.BIZ.Migration.Suites.Client.Suites;
-using MIVORIO.BIZ.Migration.Suites.Helper;
 using MIVORIO.BIZ.Properties;
 
 #endregion

@@ -7,7 +7,6 @@ using NLog;
 using MIVORIO.BIZ.Migration.Suites.Client;
 using MIVORIO.BIZ.Migration.Suites.Client.Impl;
 using MIVORIO.BIZ.Migration.Suites.Client.Suites;
-using MIVORIO.BIZ.Migration.Suites.Helper;
 using MIVORIO.BIZ.Properties;
 
 #endregion

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using MigrationService.Impl;
 using NLog;
 using Payroll.LicenseService.Readers;
-using MIVORIO.BIZ.Migration.Suites.MasterDB.Impl;
 using MIVORIO.BIZ.Properties;
 
 #endregion

@@ -7,7 +7,6 @@ using MigrationService.API;
 using MigrationService.Impl;
 using NLog;
 using Payroll.LicenseService.Readers;
-using MIVORIO.BIZ.Migration.Suites.MasterDB.Impl;
 using MIVORIO.BIZ.Properties;
 
 #endregion

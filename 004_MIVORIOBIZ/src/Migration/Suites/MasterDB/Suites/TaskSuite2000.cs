@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using MigrationService.API;
 using MigrationService.Impl;
 using NLog;
-using MIVORIO.BIZ.Migration.Suites.Helper;
-using MIVORIO.BIZ.Migration.Suites.MasterDB.Impl;
 using MIVORIO.BIZ.Properties;
 
 #endregion
