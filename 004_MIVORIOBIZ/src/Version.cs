@@ -173,12 +173,12 @@ namespace MIVORIO.BIZ
 
         /// <summary>
         /// Both updates run on the caller's unit of work, so they commit or roll back with it. The
-        /// application version is written with exactly four fields, e.g. 4.2.0.17.
+        /// application version is written with exactly four fields, e.g. 4.2.0.17; none (no entry assembly) writes an empty text.
         /// </summary>
         public void SaveDatabaseVersion(DevExpress.Xpo.UnitOfWork uow, double DBversion, System.Version assemblyversion)
         {
             uow.ExecuteQuery("update [sal_version] SET [DBVersion] = " + DBversion.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            uow.ExecuteQuery($"update [sal_version] SET [AppVersion] = '{assemblyversion.ToString(fieldCount: 4)}'");
+            uow.ExecuteQuery($"update [sal_version] SET [AppVersion] = '{assemblyversion?.ToString(fieldCount: 4)}'");
         }
 
         /// <summary>
