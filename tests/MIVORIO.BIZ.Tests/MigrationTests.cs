@@ -46,7 +46,6 @@ namespace MIVORIO.BIZ.Tests
             using (var uow = new UnitOfWork())
             {
                 uow.ExecuteNonQuery("create table sal_version (DBVersion float(53), AppVersion varchar(50))");
-                uow.ExecuteQuery("insert into sal_version (DBVersion) values (@p0)", new QueryParameterCollection(new DevExpress.Data.Filtering.OperandValue(6.42)));
                 new sal_config(uow) { sal_config_id = 1, Key = "firma.lohnblatt.pwd" }.Save();
                 new sal_config(uow) { sal_config_id = 2, Key = "lohnlauf.backup.erstellen" }.Save();
                 new sal_config(uow) { sal_config_id = 3, Key = "lohnlauf.backup.path" }.Save();
@@ -69,14 +68,30 @@ namespace MIVORIO.BIZ.Tests
             _master.Dispose();
         }
 
-        [Fact]
-        public void ClientDatabaseIsMigratedToTheNewestSuite()
+        Migration.MigrationService ServiceForClientAt(double version)
         {
+            XpoDefault.Session.ExecuteQuery("insert into sal_version (DBVersion) values (@p0)", new QueryParameterCollection(new DevExpress.Data.Filtering.OperandValue(version)));
             var service = new Migration.MigrationService();
             service.Initialize(TestDatabase.Server, new List<Model.Xml.Client>
             {
                 new Model.Xml.Client { Name = "Test", Catalog = _client.Name, DBServer = new Server { Name = TestDatabase.Server, DBUser = "payroll", DBPassword = "payroll" } }
             });
+            return service;
+        }
+
+        [Fact]
+        public void ClientBelowTheOldestSupportedVersionIsRefused()
+        {
+            var service = ServiceForClientAt(6.41);
+
+            Assert.False(service.Check());
+            Assert.Contains(_client.Name, Assert.Single(service.Errors));
+        }
+
+        [Fact]
+        public void ClientDatabaseIsMigratedToTheNewestSuite()
+        {
+            var service = ServiceForClientAt(6.42);
 
             Assert.True(service.Check(), string.Join(Environment.NewLine, service.Errors));
             Assert.True(service.TryUpdatingSchema(out var schemaError), schemaError);
