@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using MigrationService.API;
+using MIVORIO.BIZ.Service;
 using NLog;
 using MIVORIO.BIZ.ioc;
 
