@@ -8,9 +8,9 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using MigrationService.API;
+using MIVORIO.BIZ.Service;
 using NLog;
 using MIVORIO.BIZ.ioc;
-using MIVORIO.DAL.DataModel;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client.Impl {
     public class LcHistoryMappingFix1365 : ISqlExecutable
