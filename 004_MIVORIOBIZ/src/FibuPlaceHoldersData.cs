@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Commons;
-using Payroll.EmailService.Models;
+using MIVORIO.BIZ.Mail.Models;
 
 namespace MIVORIO.BIZ
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace MIVORIO.BIZ.Fibu
 {
-  public class Client : IClient
+  public class Client : API.IClient
   {
     public int ID { get; set; }
     public Guid? GUID { get; set; }

@@ -1,5 +1,4 @@
 using MIVORIO.BIZ.Fibu.REST;
-using DEV.Topal.Rest.Model.Data;
 
 namespace MIVORIO.BIZ.Fibu
 {

@@ -4,7 +4,7 @@ using MIVORIO.BIZ.Fibu.Com;
 using MIVORIO.BIZ.Fibu.REST;
 using MIVORIO.BIZ.ioc;
 using System;
-using static Optionen;
+using static MIVORIO.BIZ.Optionen;
 
 namespace MIVORIO.BIZ.Fibu
 {

@@ -18,12 +18,14 @@ using TopalClient;
 using TopalServerAPI;
 using TopalTypes;
 using Extensions = Commons.Extensions;
-using IClient = MIVORIO.BIZ.Fibu.API.IClient;
-using INumRange = MIVORIO.BIZ.Fibu.API.INumRange;
 
 namespace MIVORIO.BIZ.Fibu.Com
 {
     using Version = System.Version;
+    using IClient = MIVORIO.BIZ.Fibu.API.IClient;
+    using INumRange = MIVORIO.BIZ.Fibu.API.INumRange;
+    using IFiscalYear = TopalTypes.IFiscalYear;
+    using Manager = TopalServerAPI.Manager;
     [Singleton]
     public class DllFibuService : IFibuService
     {
@@ -834,7 +836,7 @@ namespace MIVORIO.BIZ.Fibu.Com
             };
 
             var dic = fibuExportData.Replacements();
-            return _templateServiceProvider.Get(TemplateType.Text).Parse(textToRender, dic, CultureInfoProvider.ByLanguage(language).CI);
+            return _templateServiceProvider.Get(TemplateType.Simple).Parse(textToRender, dic, CultureInfoProvider.ByLanguage(language).CI);
         }
         /// <summary>
         /// The row's own free text takes precedence over the free text of the position. The result

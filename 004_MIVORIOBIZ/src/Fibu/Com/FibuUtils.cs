@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using NLog;
-using MIVORIO.BIZ.Model.Plv;
 using TopalClient;
 using TopalServerAPI;
 
 namespace MIVORIO.BIZ.Fibu.Com
 {
+    using Manager = TopalServerAPI.Manager;
+    using IClient = TopalServerAPI.IClient;
+
     public class FibuUtils
     {
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();

@@ -11,9 +11,9 @@ using Payroll.EmailService.API;
 using Payroll.EmailService.Enums;
 using Payroll.EmailService.TemplateEngine;
 using MIVORIO.BIZ.Dao;
-using MIVORIO.BIZ.Extensions;
+using static MIVORIO.BIZ.Extensions;
 using MIVORIO.BIZ.Fibu.API;
-using MIVORIO.BIZ.Fibu.FibuExceptions;
+using static MIVORIO.BIZ.Fibu.FibuExceptions;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
 using TopalRest.Models;
@@ -25,6 +25,8 @@ using Posting = TopalRest.Models.Posting;
 
 namespace MIVORIO.BIZ.Fibu.REST
 {
+    using IClient = MIVORIO.BIZ.Fibu.API.IClient;
+
     /// <summary>
     /// Registered as a singleton, so FibuConnection and _lohnarten are shared by every caller of
     /// this instance.
@@ -645,7 +647,7 @@ namespace MIVORIO.BIZ.Fibu.REST
                     Resources.FibuSandbox_FibuKontoImport_Topal_Import___0__yyyy_MM_dd_, DateTime.Now);
                 foreach (var cc in data.Accounts.Where(x=>!x.isInactiv))
                 {
-                    if (!FibuKonto.CheckHatDuplicateKontoNr(ll.key_Lohnlauf, cc.code))
+                    if (!FibuKonto.CheckHatDuplicateKontoNr(ll.key_Lohnlauf, cc.code, -1))
                     {
                         Logger.Debug("Importing account " + cc.code);
                         var fk = new FibuKontoStruct
@@ -938,7 +940,7 @@ namespace MIVORIO.BIZ.Fibu.REST
 
             // Renders the configured booking text with the wage type, run and language as
             // replacements, formatted for that language's culture.
-            return this._templateServiceProvider.Get(TemplateType.String)
+            return this._templateServiceProvider.Get(TemplateType.Simple)
                 .Parse(textToRender, new FibuExportModelDataModel { Lohnart = loa, Lohnlauf = ll, CurrentLanguage = language }.Replacements(),
                     CultureInfoProvider.ByLanguage(language).CI);
         }
