@@ -74,7 +74,7 @@ namespace MIVORIO.BIZ
         /// the exception propagates instead. VersionMismatchException is caught before Exception,
         /// so a version refusal never reaches the no-connection callback.
         /// </summary>
-        public bool Handle(out Manager manager)
+        public bool Handle(out TopalServerAPI.Manager manager)
         {
             // Read outside the try, so a failure while loading the options propagates directly and
             // reaches neither callback; the options are read even when direct credentials are set.
@@ -123,9 +123,9 @@ namespace MIVORIO.BIZ
         /// Logs in, then checks the server version, and returns the live Manager only if both
         /// succeed. On either failure it logs and throws, and the Manager is not returned.
         /// </summary>
-        private static Manager Connect2Fibu(string topalIP, string topalLogin, string topalPW)
+        private static TopalServerAPI.Manager Connect2Fibu(string topalIP, string topalLogin, string topalPW)
         {
-            var client = new Manager();
+            var client = new TopalServerAPI.Manager();
             // The API login parameter has to be set before Login is called.
             client.SetParam(@"isAPILogin", "<api-login-secret>");
             // Login reports failure through its return value and an out message instead of
@@ -156,7 +156,7 @@ namespace MIVORIO.BIZ
         /// Overload that takes the server address and credentials from an options record; it does
         /// not check the record for null.
         /// </summary>
-        private static Manager Connect2Fibu(sal_optionen optionen)
+        private static TopalServerAPI.Manager Connect2Fibu(sal_optionen optionen)
         {
             return Connect2Fibu(optionen.TopalIP, optionen.TopalLogin, optionen.TopalPW);
         }

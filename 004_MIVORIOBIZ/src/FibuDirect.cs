@@ -8,7 +8,7 @@ namespace MIVORIO.BIZ
     {
         private readonly FibuSandbox _sandBox = new FibuSandbox();
 
-        public TopalServerAPI.IClient GetFibuClientByGuid(TopalServerAPI.Manager manager, Optionen.OptionenStru optionen)
+        public TopalServerAPI.IClient GetFibuClientByGuid(TopalServerAPI.Manager manager, Model.OptionenStru optionen)
         {
             return _sandBox.GetFibuClientByGuid(manager, optionen);
         }

@@ -1,5 +1,5 @@
 /*
- * Contracts for the accounting link. INumRange is a read-only number range. IFibuGateway bundles
+ * Contract for the accounting link (number ranges are Fibu.API.INumRange). IFibuGateway bundles
  * availability and version checks, GUID migration, posting and deleting the bookings of a payroll
  * run key, number-range lookup and master-data imports. Most members report failures through the
  * Action callbacks the caller passes rather than through return values, and the imports also take
@@ -10,35 +10,14 @@ using System.Collections.Generic;
 using DevExpress.Data.Filtering;
 using Commons;
 using DevExpress.Xpo;
-using RWManager;
+using static MIVORIO.BIZ.RWManager;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using MIVORIO.BIZ.Dao;
+using MIVORIO.BIZ.Fibu.API;
 
 namespace MIVORIO.BIZ
 {
-    /// <summary>
-    /// The range is read-only: callers can read StartNum and CurrNum through this view but cannot
-    /// change them.
-    /// </summary>
-    public interface INumRange
-    {
-        int ID { get; }
-
-        string Code { get; }
-
-        int CurrNum { get; }
-
-        int FiscalYearFID { get; }
-        
-        bool IsDefault { get; }
-
-        string Name { get; }
-
-        int StartNum { get; }
-
-    }
-
     public interface IFibuGateway
     {
         bool FibuClientAvailable();

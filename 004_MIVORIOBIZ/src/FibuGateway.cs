@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using NLog;
+using MIVORIO.BIZ.Fibu.API;
 
 namespace MIVORIO.BIZ
 {
@@ -42,7 +43,7 @@ namespace MIVORIO.BIZ
             }
         }
 
-        public Version FibuVersion()
+        public System.Version FibuVersion()
         {
             return _fibuSealed.FibuVersion();
         }

@@ -13,7 +13,7 @@ using DevExpress.Data.Filtering;
 using Commons;
 using DevExpress.Xpo;
 using NLog;
-using RWManager;
+using static MIVORIO.BIZ.RWManager;
 using MIVORIO.BIZ.Properties;
 using System;
 using System.Collections;
@@ -332,7 +332,7 @@ namespace MIVORIO.BIZ
 
                 // The run's detail rows. An empty result aborts with the "no data" message before
                 // any posting is built.
-                var buchungen = Topal.FibuDetail(LLKey);
+                var buchungen = Fibu.Topal.FibuDetail(LLKey);
                 if (buchungen.Count == 0)
                 {
                     throw new Exception(String.Format(Resources.FibuSandbox_VerbucheInTopal_, Resources.KeineDaten));
@@ -340,7 +340,7 @@ namespace MIVORIO.BIZ
 
                 // Fibuzeilen erstellen
                 var ctr = 1;
-                foreach (Topal.RecordTopalFibu record in buchungen)
+                foreach (Fibu.Topal.RecordTopalFibu record in buchungen)
                 {
                     // ctr++ passes the value before the increment, so with 3 records the callback
                     // sees 1/3, 2/3 and 3/3.
@@ -615,7 +615,7 @@ namespace MIVORIO.BIZ
         /// Gets bezeichnung for the posting line text
         /// </summary>
         /// <returns></returns>
-        private string GetBezeichnung(Topal.RecordTopalFibu record, Language language)
+        private string GetBezeichnung(Fibu.Topal.RecordTopalFibu record, Language language)
         {
             // Maps the user's language to one of the four wage-type description columns. Any other
             // value throws ArgumentOutOfRangeException, which aborts the whole booking before it
@@ -692,7 +692,7 @@ namespace MIVORIO.BIZ
             try
             {
                 // Must Clients - User can be asigned with different Clients
-                Optionen.OptionenStru optionen = _optionenDao.DataStru();
+                Model.OptionenStru optionen = _optionenDao.DataStru();
 
                 manager = FindAndSetFibuClientByGuid(optionen);
 
@@ -769,7 +769,7 @@ namespace MIVORIO.BIZ
             Manager manager = null;
             try
             {
-                Optionen.OptionenStru optionen = _optionenDao.DataStru();
+                Model.OptionenStru optionen = _optionenDao.DataStru();
                 manager = FindAndSetFibuClientByGuid(optionen);
 
                 int abrechnungsjahr = Lohnlauf.Abrechnungsdatum.Year;
@@ -831,7 +831,7 @@ namespace MIVORIO.BIZ
             try
             {
                 // get client guid from globals
-                Optionen.OptionenStru optionen = _optionenDao.DataStru();
+                Model.OptionenStru optionen = _optionenDao.DataStru();
                 manager = FindAndSetFibuClientByGuid(optionen);
 
                 // The fiscal year is taken from the current payroll date, not from run LLKey.
@@ -931,7 +931,7 @@ namespace MIVORIO.BIZ
             try
             {
                 // get client guid from globals
-                Optionen.OptionenStru optionen = _optionenDao.DataStru();
+                Model.OptionenStru optionen = _optionenDao.DataStru();
                 manager = FindAndSetFibuClientByGuid(optionen);
 
                 int abrechnungsjahr = Lohnlauf.Abrechnungsdatum.Year;
@@ -1078,7 +1078,7 @@ namespace MIVORIO.BIZ
             try
             {
                 // get client guid from globals
-                Optionen.OptionenStru optionen = _optionenDao.DataStru();
+                Model.OptionenStru optionen = _optionenDao.DataStru();
                 manager = FindAndSetFibuClientByGuid(optionen);
 
                 int abrechnungsjahr = Lohnlauf.Abrechnungsdatum.Year;
@@ -1229,7 +1229,7 @@ namespace MIVORIO.BIZ
         /// <param name="manager"></param>
         /// <param name="optionen"></param>
         /// <returns></returns>
-        public IClient GetFibuClientByGuid(Manager manager, Optionen.OptionenStru optionen)
+        public IClient GetFibuClientByGuid(TopalServerAPI.Manager manager, Model.OptionenStru optionen)
         {
             // Reads manager.Clients only, so LoadGlobalClients must already have run. Cast is
             // lazy, so nothing is enumerated until the GUID check below passes.
@@ -1264,7 +1264,7 @@ namespace MIVORIO.BIZ
         /// returned connected manager and must log out and close it, which every caller in this
         /// class does in finally. Throws with the GUID in the message when no client is found.
         /// </summary>
-        internal Manager FindAndSetFibuClientByGuid(Optionen.OptionenStru optionen)
+        internal TopalServerAPI.Manager FindAndSetFibuClientByGuid(Model.OptionenStru optionen)
         {
             new FibuConnectionActionHandler().Handle(out Manager manager);
 

@@ -16,6 +16,11 @@ namespace MIVORIO.BIZ
 
         #endregion logger
 
+        /// <summary>
+        /// The accounting server must be newer than this version.
+        /// </summary>
+        public static readonly System.Version MinFibuVersion = new System.Version(9, 1, 0, 0);
+
         public enum FibuVerbindungTyp
         {
             COM = 0, REST = 1

@@ -14,9 +14,7 @@ using NLog;
 using Payroll.Model;
 using MIVORIO.BIZ.Fibu.API;
 using MIVORIO.BIZ.Fibu;
-using MIVORIO.BIZ.Fibu.Util;
 using MIVORIO.BIZ.Model;
-using MIVORIO.BIZ.Util;
 
 using StructureMap;
 
@@ -27,6 +25,7 @@ namespace MIVORIO.BIZ {
 	/// </summary>
 	[Singleton]
 	public class RWManager {
+		public delegate void ProgressValue(int max, int pos, string progressText);
 		static bool _stop;  // StartLaufUI...used for progress exit!
 		private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
 		#region Private Product Members

@@ -8,6 +8,9 @@ namespace MIVORIO.BIZ
     public enum VorerfassVerteiltyp
     {
         Ansatzsatz = 0,
-        Anteilmonatssatz = 1
+        Anteilmonatssatz = 1,
+        // The names the accounting assignment (RWManager) uses for the same two numbers.
+        EINHEIT = 0,
+        ANSATZ = 1
     }
 }

@@ -19,6 +19,7 @@ namespace TopalServerAPI
 
         public bool UseSSL { get; set; }
         public bool IsConnected { get; private set; }
+        public Version ServerVersion { get; private set; }
         public IData Clients { get; private set; }
         public IData NumRanges { get; private set; }
         public IData Accounts { get; private set; }
