@@ -7,9 +7,14 @@ using DevExpress.Xpo;
 using NLog;
 using Payroll.Model;
 using Payroll.Model.API;
+using MIVORIO.BIZ.SwissDecXml.Models;
 using Payroll.Model.Impl;
 using MIVORIO.BIZ.Model;
 using StructureMap;
+using Payroll.Enums;
+using WorkingType = Payroll.Enums.WorkingType;
+// the stored QSTAufenthaltsTyp number, which IEmployee reads as QstWohnsitzAusland
+using Aufenthaltstyp = Commons.QstWohnsitzAusland;
 
 namespace MIVORIO.BIZ
 {
@@ -229,15 +234,15 @@ namespace MIVORIO.BIZ
                 // Only the first address of each type is used; further primary or secondary
                 // addresses of the employee are ignored. An address with an unknown type was
                 // already mapped to Secondary and can be picked here.
-                var primaryAddress  = mergedAdresses.FirstOrDefault(x => x.Address.AdressType == AdressTyp.Primary);
-                var secondaryAddress= mergedAdresses.FirstOrDefault(x => x.Address.AdressType == AdressTyp.Secondary);
-                Konfession? konfessionType = null;
+                var primaryAddress  = mergedAdresses.FirstOrDefault(x => x.Address.AdressType == Commons.AdressTyp.Primary);
+                var secondaryAddress= mergedAdresses.FirstOrDefault(x => x.Address.AdressType == Commons.AdressTyp.Secondary);
+                Commons.Konfession? konfessionType = null;
                 // Konfession, language and civil state are taken only when the stored number is a
                 // defined enum value; any other number leaves the field null instead of casting to
                 // an undefined enum member.
-                if (source.FK_Konfession != null && Enum.IsDefined(typeof(Konfession), source.FK_Konfession))
+                if (source.FK_Konfession != null && Enum.IsDefined(typeof(Commons.Konfession), source.FK_Konfession))
                 {
-                    konfessionType = (Konfession)source.FK_Konfession;
+                    konfessionType = (Commons.Konfession)source.FK_Konfession;
                 }
 
                 // The QST country is kept as a trimmed ISO code string, not as a nationality
@@ -272,7 +277,7 @@ namespace MIVORIO.BIZ
                            PartnerHomeTown = new Address
                            {
                                Locality = Convert(_plzOrtDao.ByPk(Uow, source.FK_PartnerOrt)),
-                               AdressType = AdressTyp.Secondary,
+                               AdressType = Commons.AdressTyp.Secondary,
                                Street = source.Partner_Strasse.SecureTrim()
                            },
                            PartnerWorkingAddress = new Address
@@ -355,12 +360,12 @@ namespace MIVORIO.BIZ
 
             }
 
-            var primaryAddress = mergedAdresses.FirstOrDefault(x => x.Address.AdressType == AdressTyp.Primary);
-            var secondaryAddress= mergedAdresses.FirstOrDefault(x => x.Address.AdressType == AdressTyp.Secondary);
-            Konfession? konfessionType = null;
-            if (source.FK_Konfession != null && Enum.IsDefined(typeof(Konfession), source.FK_Konfession))
+            var primaryAddress = mergedAdresses.FirstOrDefault(x => x.Address.AdressType == Commons.AdressTyp.Primary);
+            var secondaryAddress= mergedAdresses.FirstOrDefault(x => x.Address.AdressType == Commons.AdressTyp.Secondary);
+            Commons.Konfession? konfessionType = null;
+            if (source.FK_Konfession != null && Enum.IsDefined(typeof(Commons.Konfession), source.FK_Konfession))
             {
-                konfessionType = (Konfession)source.FK_Konfession;
+                konfessionType = (Commons.Konfession)source.FK_Konfession;
             }
 
             Language? language = null;
@@ -391,7 +396,7 @@ namespace MIVORIO.BIZ
                 PartnerHomeTown = new Address
                 {
                     Locality = Convert(source.FK_PartnerOrt), 
-                    AdressType = AdressTyp.Secondary,
+                    AdressType = Commons.AdressTyp.Secondary,
                     Street =source.Partner_Strasse.SecureTrim()
                 },
                 PartnerWorkingAddress = new Address
@@ -497,9 +502,9 @@ namespace MIVORIO.BIZ
         {
             if (source == null) return null;
             ILocality zipLocality = Convert(source.fk_plzort);
-            var addressTyp = AdressTyp.Secondary;
-            if (source.fk_adresstyp != null && Enum.IsDefined(typeof(AdressTyp), source.fk_adresstyp)) {
-                addressTyp = (AdressTyp) source.fk_adresstyp.Value;
+            var addressTyp = Commons.AdressTyp.Secondary;
+            if (source.fk_adresstyp != null && Enum.IsDefined(typeof(Commons.AdressTyp), source.fk_adresstyp)) {
+                addressTyp = (Commons.AdressTyp) source.fk_adresstyp.Value;
             }
             else Logger.Warn($"Adresse für Mitarbeiter {source.key.fk_mitarbeiter.key_mitarbeiter} und Id : {source.key.adressnr} ist nicht definiert oder ausser range:{source.fk_adresstyp}(erwartet 1,2)");
 
@@ -677,12 +682,12 @@ namespace MIVORIO.BIZ
 
             }
 
-            var primaryAddress = mergedAdresses.FirstOrDefault(x => x.Address.AdressType == AdressTyp.Primary);
-            var secondaryAddress= mergedAdresses.FirstOrDefault(x => x.Address.AdressType == AdressTyp.Secondary);
-            Konfession? konfessionType = null;
-            if (source.FK_Konfession != null && Enum.IsDefined(typeof(Konfession), source.FK_Konfession))
+            var primaryAddress = mergedAdresses.FirstOrDefault(x => x.Address.AdressType == Commons.AdressTyp.Primary);
+            var secondaryAddress= mergedAdresses.FirstOrDefault(x => x.Address.AdressType == Commons.AdressTyp.Secondary);
+            Commons.Konfession? konfessionType = null;
+            if (source.FK_Konfession != null && Enum.IsDefined(typeof(Commons.Konfession), source.FK_Konfession))
             {
-                konfessionType = (Konfession)source.FK_Konfession;
+                konfessionType = (Commons.Konfession)source.FK_Konfession;
             }
 
             Language? language = null;
@@ -713,7 +718,7 @@ namespace MIVORIO.BIZ
                     PartnerHomeTown = new Address
                     {
                         Locality = Convert(source.FK_PartnerOrt), 
-                        AdressType = AdressTyp.Secondary,
+                        AdressType = Commons.AdressTyp.Secondary,
                         Street =source.Partner_Strasse.SecureTrim()
                     },
                     PartnerWorkingAddress = new Address

@@ -15,6 +15,10 @@ namespace Commons
         PERIODISCH = Periodisch,
         APERIODISCH = Aperiodisch,
         Pauschale = Periodisch,
-        Einmalentschädigung = Aperiodisch
+        Einmalentschädigung = Aperiodisch,
+        // the names of the tax-at-source salary type that ModelConverter gives the same numbers
+        Monthly = Ordentlicher_Lohn,
+        AnnualProRata = Periodisch,
+        Annual = Aperiodisch
     }
 }
