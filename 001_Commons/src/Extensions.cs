@@ -64,6 +64,8 @@ namespace Commons
 
         public static DateTime LastDayOfPrevMonth(this DateTime date) => date.FirstDayOfMonth().AddDays(-1);
 
+        public static DateTime FirstDayOfPrevMonth(this DateTime date) => date.FirstDayOfMonth().AddMonths(-1);
+
         public static bool HasSameYearMonth(this DateTime date, DateTime other) => date.SameMonthAndYear(other);
 
         /// <summary>
@@ -90,9 +92,14 @@ namespace Commons
         public static bool InYearRange(this IRange<DateTime> range, DateTime date) => date.Year >= range.Start.Year && date.Year <= range.End.Year;
 
         /// <summary>
-        /// True when the date lies between from and to, both included; a null to is open.
+        /// True when the date lies between from and to, both included; a null from or to is open.
         /// </summary>
-        public static bool InRange(this DateTime date, DateTime from, DateTime? to) => date >= from && (to == null || date <= to.Value);
+        public static bool InRange(this DateTime date, DateTime? from, DateTime? to) => (from == null || date >= from.Value) && (to == null || date <= to.Value);
+
+        /// <summary>
+        /// True when the value lies between the start and the end of the range, both included.
+        /// </summary>
+        public static bool InRange(this int value, IRange<int> range) => value >= range.Start && value <= range.End;
 
         public static DateTime FirstDayOfNextMonth(this DateTime date) => date.FirstDayOfMonth().AddMonths(1);
 

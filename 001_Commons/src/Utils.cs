@@ -124,12 +124,12 @@ namespace Commons
 
         /// <summary>
         /// Social-insurance days (see <see cref="AnzahlSVTage"/>) in the given month of an employment
-        /// from eintritt (open when null) to austritt.
+        /// from eintritt to austritt (either open when null).
         /// </summary>
-        public static int GetSVTage(DateTime? eintritt, DateTime austritt, int month, int year)
+        public static int GetSVTage(DateTime? eintritt, DateTime? austritt, int month, int year)
         {
             var first = new DateTime(year, month, 1);
-            var range = Intersect(new List<IRange<DateTime>> { new Range<DateTime>(eintritt ?? first, austritt), new Range<DateTime>(first, first.LastDayOfMonth()) });
+            var range = Intersect(new List<IRange<DateTime>> { new Range<DateTime>(eintritt ?? first, austritt ?? first.LastDayOfMonth()), new Range<DateTime>(first, first.LastDayOfMonth()) });
             return AnzahlSVTage(range);
         }
 

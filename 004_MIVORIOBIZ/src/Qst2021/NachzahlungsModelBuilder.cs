@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using NLog;
-using Payroll.Throw;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Qst2021.API;
 using MIVORIO.BIZ.Qst2021.Impl;

@@ -11,6 +11,8 @@ namespace MIVORIO.BIZ.Qst2021.API
         [LocalizedDescription("DataType_MonthlyData", typeof(Resources))]
         MonthlyData,
         [LocalizedDescription("DataType_Nachzahlung", typeof(Resources))]
-        Nachzahlung
+        Nachzahlung,
+        Transient,
+        Final = MonthlyData
     }
 }

@@ -5,6 +5,7 @@ namespace MIVORIO.BIZ.Qst2021.API
 	/// </summary>
 	public enum QstAnsatzType
 	{
-		PROZENT, VALUE
+		PROZENT, VALUE,
+		PERCENT = PROZENT
 	}
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using Commons;
 using NLog;
 using QstTarifService.API.Model;
-using MIVORIO.BIZ.API;
 using MIVORIO.BIZ.Qst2021.API;
 
 namespace MIVORIO.BIZ.Qst2021.Impl

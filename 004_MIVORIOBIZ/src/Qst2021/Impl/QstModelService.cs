@@ -321,7 +321,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
                     // saved, so the model stays reusable for the next correction in the loop.
                     model.CleanTemporaryColumns();
                     correction.Calculated = true;
-                    _ = correction.Source.Save();
+                    correction.Source.Save();
                     break;
             }
         }
@@ -359,7 +359,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
 
             newAnsatz = QstUtils.GetAnsatz(betrifftEntry.QstCodeHist, model.Person, betrifftEntry.EmploymentId, qstTarif, betrifftEntry.SalaryCycleId);
             Logger.Debug($"newAnsatz: {newAnsatz}");
-            newDeduction = Extensions.ChangeSign(newAnsatz.CalculateQstValue(tasSalary));
+            newDeduction = Extensions.ChangeSign(QstUtils.CalculateQstValue(newAnsatz, tasSalary));
             Logger.Debug($"newDeduction: {newDeduction}");
             return false;
         }
@@ -465,7 +465,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
                 correction.Betrag = correction.NewAbzug.GetValueOrDefault();
             }
 
-            _ = correction.Source.Save();
+            correction.Source.Save();
             model.CleanTemporaryColumns();
         }
 
@@ -520,7 +520,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
 
             Logger.Debug($" calculated correction for person {_mitarbeiter} and new entry date date {correction.BetrifftDatum:MM.yyyy}: {qstPaidOutAmount}");
             correction.Betrag = Extensions.ChangeSign(qstPaidOutAmount);
-            _ = correction.Source.Save();
+            correction.Source.Save();
             model.CleanTemporaryColumns();
         }
 

@@ -6,7 +6,6 @@ using Commons;
 using NLog;
 using MIVORIO.BIZ.Qst2021.API;
 using MIVORIO.BIZ.Qst2021.Impl;
-using MIVORIO.BIZ.SAL.Impl;
 
 namespace MIVORIO.BIZ.Qst2021.Jahr
 {

@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using Commons;
 using MIVORIO.BIZ.Properties;
-using Payroll.Model;
+using MIVORIO.BIZ.Model;
 
 #endregion
 

@@ -5,7 +5,7 @@ using MIVORIO.BIZ.ioc;
 using System.Linq;
 using Commons;
 using Commons.API.i18n;
-using Payroll.Model;
+using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Properties;
 

@@ -4,7 +4,7 @@ using DevExpress.Xpo;
 using MIVORIO.BIZ.ioc;
 using System.Linq;
 using Commons;
-using Payroll.Model;
+using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Connection;
 
 namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers.Bank
