@@ -30,6 +30,8 @@ namespace MIVORIO.BIZ.ioc
             {
                 c.AddRegistry<DocumentServiceRegistry>();
                 c.AddRegistry<QstTarifServiceRegistry>();
+                // The tariff service reads the master database through the one connection provider of 012.
+                c.For<Commons.API.DAL.IConnectionProvider>().Use(() => PayrollAdminBIZ.IOC.Bootstrapper.GetInstance<Commons.API.DAL.IConnectionProvider>());
                 // The registries of this assembly that are in the build (BizRegistry and ReportsRegistry are held out).
                 c.Scan(s => { s.AssemblyContainingType(typeof(Bootstrapper)); s.LookForRegistries(); s.WithDefaultConventions(); });
                 // While BizRegistry is held out: each class of the build as itself (an interface IX as X), a business
