@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using DevExpress.Xpo;
-using Payroll.DataAccess.Helper;
-using Payroll.Model;
 using StructureMap;
 
 namespace MIVORIO.BIZ

@@ -25,6 +25,11 @@ namespace Commons
         PartnerschaftAktiv = Eingetragene_Partnerschaft,
         PartnerschaftAufgeloest = Partnerschaft_Aufgeloest,
         PartnerschaftVerstorben = 11,
-        PartnerschaftVerschollen = 12
+        PartnerschaftVerschollen = 12,
+        // The English names the employee validator uses.
+        Single = Ledig,
+        Seperated = getrennt,
+        Divorced = Geschieden,
+        Widowed = Verwitwet
     }
 }
