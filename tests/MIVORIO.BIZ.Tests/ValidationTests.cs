@@ -1,11 +1,14 @@
 using System;
+using System.Linq;
 using System.Data.SqlClient;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Metadata;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.ioc;
+using MIVORIO.BIZ.Properties;
 using MIVORIO.BIZ.Validation.FkChecker;
+using MIVORIO.BIZ.Validation.Services;
 using Payroll.Tests;
 using Xunit;
 
@@ -44,7 +47,7 @@ namespace MIVORIO.BIZ.Tests
 
         /// <summary>
         /// Departments 3 and 4 of the standard firm, whose active run is March 2024; an employee's position in
-        /// department 3.
+        /// department 3; a workplace (BUR) in order and one without hours whose number has a wrong check digit.
         /// </summary>
         static void Seed(Session session)
         {
@@ -61,6 +64,8 @@ namespace MIVORIO.BIZ.Tests
             var anna = new sal_mitarbeiter(session) { key_mitarbeiter = 1, PersNr = "1", Name = "Muster", Vorname = "Anna", FK_Firma = firma };
             anna.Save();
             new sal_xxmitarbeiterstelle(session) { Key_MaStelle = 10, fk_mitarbeiter = anna, FK_Stelle = stelle, FK_Abteilung = abteilung, Stelle_Aktiv = 1, Stelle_Eintritt = new DateTime(2020, 1, 1) }.Save();
+            new sal_bur(session) { BUR_ID = 1, Nr = "A12345677", PLZOrt_ID = 10, Stunden = 42, Lektionen = 1 }.Save();
+            new sal_bur(session) { BUR_ID = 2, Nr = "A12345670", PLZOrt_ID = 10, Stunden = 0, Lektionen = 1 }.Save();
         }
 
         [Fact]
@@ -72,6 +77,19 @@ namespace MIVORIO.BIZ.Tests
             Assert.False(used.Result);
             Assert.Contains("Muster", Assert.Single(used.errorMessage));
             Assert.True(checker.CheckFk(4).Result);
+        }
+
+        [Fact]
+        public void WorkplaceWithoutHoursAndAWrongCheckDigitIsReported()
+        {
+            var result = Bootstrapper.GetInstance<BurValidatorService>().Validate().Result;
+
+            Assert.False(result.IsSuccess);
+            Assert.Equal(new[]
+            {
+                Resources.BurValidator_ValidateBur_Keine_Stunden_auf_BUR_definiert,
+                string.Format(Resources.BurValidator_ValidateBur_Falsche_BUR_Nummer__0_, Resources.BUR_VAL_ERR_CHECKSUM)
+            }, result.Error.Select(e => e.Error));
         }
     }
 }

@@ -55,8 +55,8 @@ namespace MIVORIO.BIZ.Validation
                     // A fresh list is built on each step, so no validator's own error list is
                     // changed.
                     var errors = new List<IValidationError>();
-                    errors.AddRange(current.Error);
-                    errors.AddRange(next.Error);
+                    if (current.IsError) errors.AddRange(current.Error);
+                    if (next.IsError) errors.AddRange(next.Error);
                     return Maybe<bool, List<IValidationError>>.CreateFailure(errors);
                 });
 

@@ -65,8 +65,8 @@ namespace MIVORIO.BIZ.Validation.Services
                     if (current.IsSuccess && next.IsSuccess) return Maybe<bool, List<IValidationError>>.CreateSuccess(true);
 
                     var errors = new List<IValidationError>();
-                    errors.AddRange(current.Error);
-                    errors.AddRange(next.Error);
+                    if (current.IsError) errors.AddRange(current.Error);
+                    if (next.IsError) errors.AddRange(next.Error);
                     return Maybe<bool, List<IValidationError>>.CreateFailure(errors);
                 }
             );
