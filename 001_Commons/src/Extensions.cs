@@ -42,6 +42,16 @@ namespace Commons
         public static List<T> AsList<T>(this T item) => new List<T> { item };
 
         /// <summary>
+        /// The item at the index, or false (and default) when the index lies outside the list.
+        /// </summary>
+        public static bool TryGetValue<T>(this IList<T> items, int index, out T value)
+        {
+            bool found = items != null && index >= 0 && index < items.Count;
+            value = found ? items[index] : default(T);
+            return found;
+        }
+
+        /// <summary>
         /// Bezeichnung in the current language.
         /// </summary>
         public static string GetBezeichnung(this I18nBezeichnung item) => I18nUtils.GetBezeichnung(item);
@@ -152,6 +162,12 @@ namespace Commons
         /// </summary>
         public static List<List<T>> ChunkBy<T>(this List<T> source, int size) =>
             source.Select((item, index) => new { item, index }).GroupBy(x => x.index / size).Select(g => g.Select(x => x.item).ToList()).ToList();
+
+        /// <summary>
+        /// The items in order, each key's first one only.
+        /// </summary>
+        public static List<T> FilterDuplicates<T, TKey>(this IEnumerable<T> source, Func<T, TKey> key) =>
+            source.GroupBy(key).Select(g => g.First()).ToList();
 
         /// <summary>
         /// Splits the sequence into runs of neighbours: the next item joins the current run while

@@ -162,13 +162,23 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
+        /// Reads the database version in the caller's unit of work; without one, in a session of its own.
+        /// </summary>
+        public double GetDatabaseVersion(DevExpress.Xpo.UnitOfWork uow)
+        {
+            if (uow == null)
+                return DatabaseVersion ?? 0;
+            return Convert.ToDouble(uow.ExecuteScalar("select [DBVersion] from [sal_version]"), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// Both updates run on the caller's unit of work, so they commit or roll back with it. The
-        /// application version is written with exactly four fields, e.g. 4.2.0.17.
+        /// application version is written with exactly four fields, e.g. 4.2.0.17; none (no entry assembly) writes an empty text.
         /// </summary>
         public void SaveDatabaseVersion(DevExpress.Xpo.UnitOfWork uow, double DBversion, System.Version assemblyversion)
         {
             uow.ExecuteQuery("update [sal_version] SET [DBVersion] = " + DBversion.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            uow.ExecuteQuery($"update [sal_version] SET [AppVersion] = '{assemblyversion.ToString(fieldCount: 4)}'");
+            uow.ExecuteQuery($"update [sal_version] SET [AppVersion] = '{assemblyversion?.ToString(fieldCount: 4)}'");
         }
 
         /// <summary>
