@@ -5,8 +5,11 @@ using DocumentService.IOC;
 using NLog;
 using Payroll.EmailService.API;
 using Payroll.EmailService.IOC;
+using Payroll.EPostService.API;
+using Payroll.EPostService.IOC;
 using QstTarifService.IOC;
 using MIVORIO.BIZ.Mail;
+using MIVORIO.BIZ.Service;
 using StructureMap;
 using StructureMap.Pipeline;
 
@@ -49,9 +52,11 @@ namespace MIVORIO.BIZ.ioc
                 // The formula parser and the report state store are internal, so the loop above does not see them; BizRegistry maps them so.
                 c.For<Parser.IParser>().Use<Parser.JintParser>();
                 c.For<Service.IReportStateStoreService>().Use<Service.ReportStateStoreService>();
-                // The e-mail registry receives a factory rather than a config object, so SMTPConfig
-                // is resolved from the container each time a config is requested.
+                // The e-mail and e-post registries receive a factory rather than a config object,
+                // so SMTPConfig and EPostConfig are resolved from the container each time a config
+                // is requested.
                 c.AddRegistry(new EmailServiceRegistry(context => (IEmailConfig)context.GetInstance<SMTPConfig>()));
+                c.AddRegistry(new EPostServiceRegistry(context => (IEPostRestConfiguration)context.GetInstance<EPostConfig>()));
             });
             _isConfigured = true;
             Logger.Info("IOC configuration finished");
