@@ -36,7 +36,7 @@ namespace MIVORIO.BIZ.Service
             errors = new List<IErrorLog>();
             if (calculations.IsNullOrEmpty())
             {
-                errors.Add(new ErrorLog(Resources.BvgCalculator_Calculate_Keine_Berechnungen_vorhanden__bitte_erst_Januar_berechnen) { Source = employee?.ToString() });
+                errors.Add(new ErrorLog(Resources.BvgCalculator_Calculate_Keine_Berechnungen_vorhanden__bitte_erst_Januar_berechnen));
                 return new List<BvgDataItem>();
             }
 
