@@ -537,6 +537,17 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
+        /// The amount of one wage type for one employee in one payroll run; 0 when the run has no
+        /// such position.
+        /// </summary>
+        public virtual double GetSalaryPositionAmount(Session session, int lohnart, int mitarbeiterKey, int lohnLauf)
+        {
+            return new XPCollection<sal_jahr>(session ?? XpoDefault.Session)
+                .Where(m => LohnartAndLL(m, lohnart, lohnLauf) && m.FK_Pers?.key_mitarbeiter == mitarbeiterKey)
+                .Sum(m => m.Betrag);
+        }
+
+        /// <summary>
         /// Prüft ob PersonJahresdaten vorhanden(Sal_Jahr) sind.
         /// </summary>
         /// <param name="perskey"></param>

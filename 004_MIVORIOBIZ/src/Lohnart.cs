@@ -18,6 +18,11 @@ namespace MIVORIO.BIZ
 	{
 		private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
 
+		/// <summary>
+		/// The net wage, the wage type whose amount is paid out (70000, as the payment messages name it).
+		/// </summary>
+		public const int NETTO = 70000;
+
 		private readonly LA_Loa _LAloaDao;
 		private readonly LohnartIndivBasen _lohnartIndivBasenDao;
 		/// <summary>

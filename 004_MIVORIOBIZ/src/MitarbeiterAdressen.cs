@@ -38,9 +38,9 @@ namespace MIVORIO.BIZ
         /// Keys the result by employee object, holding at most one payslip address per employee.
         /// Employees without one are absent from the dictionary.
         /// </summary>
-        public virtual Dictionary<sal_mitarbeiter, sal_mitarbeiteradressen> BulkLoadLohnblattAdresse(List<sal_mitarbeiter> mitarbeiterList)
+        public virtual Dictionary<sal_mitarbeiter, sal_mitarbeiteradressen> BulkLoadLohnblattAdresse(List<sal_mitarbeiter> mitarbeiterList, Session session = null)
         {
-            XPCollection<sal_mitarbeiteradressen> adressenList = new XPCollection<sal_mitarbeiteradressen>(XpoDefault.Session);
+            XPCollection<sal_mitarbeiteradressen> adressenList = new XPCollection<sal_mitarbeiteradressen>(session ?? XpoDefault.Session);
 
             // Restricts the query to the given employees and to rows flagged as payslip address.
             adressenList.Criteria = CriteriaOperator.And(

@@ -56,11 +56,13 @@ namespace MIVORIO.BIZ
         /// </summary>
         public virtual List<sal_mitarbeiterauszahlung> GetNichtAufbereiteteAuszahlungen(
             int currentLL,
-            List<sal_mitarbeiter> aktiveMitarbeiter)
+            List<sal_mitarbeiter> aktiveMitarbeiter,
+            Session session = null)
         {
+            if (session == null) session = XpoDefault.Session;
             // These are the employee keys that already have a payout row in this run, without
             // duplicates.
-            var auszahlungenMakeys = new XPQuery<sal_jahrauszahlung>(XpoDefault.Session)
+            var auszahlungenMakeys = new XPQuery<sal_jahrauszahlung>(session)
                                      .Distinct()
                                      .Where(j => j.fk_lohnlauf == currentLL)
                                      .Select(j => j.fk_mitarbeiter)
@@ -68,7 +70,7 @@ namespace MIVORIO.BIZ
 
             var aktiveMitarbeiterMakeys = aktiveMitarbeiter.Select(x => x.key_mitarbeiter).ToList();
 
-            var list = new XPCollection<sal_mitarbeiterauszahlung>(XpoDefault.Session)
+            var list = new XPCollection<sal_mitarbeiterauszahlung>(session)
             {
                 Criteria = CriteriaOperator.And(new NotOperator(new InOperator(
                                                     "key.fk_mitarbeiter.key_mitarbeiter",

@@ -10,7 +10,7 @@ using NLog;
 using Payroll.Model;
 using PayrollAdminBIZ;
 using MIVORIO.BIZ.ioc;
-using MIVORIO.BIZ.ISO20022;
+using MIVORIO.BIZ.Iso20022_2025;
 using MIVORIO.BIZ.Model;
 
 namespace MIVORIO.BIZ
@@ -223,9 +223,9 @@ namespace MIVORIO.BIZ
             return Nationalitaet.LandBezeichnung(trovato.land.SecureTrim(), sprache).SecureTrim()?.ToUpper();
         }
 
-        public virtual PlzOrtStruct GetData(int? key)
+        public virtual PlzOrtStruct GetData(int? key, Session session = null)
         {
-            var entity = Data(key);
+            var entity = Data(key, session);
             if (entity == null)
             {
                 return null;

@@ -159,15 +159,16 @@ namespace MIVORIO.BIZ
             }
         }
 
-        public virtual sal_firmakonto ByPk(int? key)
+        public virtual sal_firmakonto ByPk(int? key, Session session = null)
         {
             if (key == null)
             {
                 return null;
             }
 
-            var pk = new FirmakontoKey(key.Value, Firma.StandardFirmaData());
-            return XpoDefault.Session?.GetObjectByKey<sal_firmakonto>(pk);
+            if (session == null) session = XpoDefault.Session;
+            var pk = new FirmakontoKey(key.Value, Firma.StandardFirmaData(session));
+            return session?.GetObjectByKey<sal_firmakonto>(pk);
         }
 
         public static sal_firmakonto Data(int? key)

@@ -316,6 +316,12 @@ namespace MIVORIO.BIZ
       get { return fbeguenstigter_ort.SecureTrim(); }
       set { SetPropertyValue <string>("beguenstigter_ort", ref fbeguenstigter_ort, value); }
     }
+    private string fbeguenstigter_land;
+    public string beguenstigter_land
+    {
+      get { return fbeguenstigter_land.SecureTrim(); }
+      set { SetPropertyValue <string>("beguenstigter_land", ref fbeguenstigter_land, value); }
+    }
     /// <summary>
     /// bezahlt is a non-nullable int and defaults to 0 on new objects. zahlungsdatum is stored
     /// separately, and nothing here keeps the two consistent.
@@ -635,6 +641,16 @@ namespace MIVORIO.BIZ
     {
       get { return ferrors.SecureTrim(); }
       set { SetPropertyValue <string>("Errors", ref ferrors, value); }
+    }
+    /// <summary>
+    /// The QR reference of the payout account, written into the payment file as its creditor
+    /// reference.
+    /// </summary>
+    private string fqrreferencenr;
+    public string qrreferencenr
+    {
+      get { return fqrreferencenr.SecureTrim(); }
+      set { SetPropertyValue <string>("qrreferencenr", ref fqrreferencenr, value); }
     }
 
     /// <summary>

@@ -179,6 +179,15 @@ namespace MIVORIO.BIZ
             get { return fIban; }
             set { SetPropertyValue<Nullable<int>>("Iban", ref fIban, value); } 
         }  // int, Null
+        string fqrreferencenr;
+        /// <summary>
+        /// The QR reference that payouts to this account carry.
+        /// </summary>
+        public string qrreferencenr
+        {
+            get { return fqrreferencenr; }
+            set { SetPropertyValue<string>("qrreferencenr", ref fqrreferencenr, value); }
+        }
         [Size(10)]
         string fzielnation;
         public string zielnation

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using MIVORIO.BIZ.ioc;
-using MIVORIO.BIZ.ISO20022;
+using MIVORIO.BIZ.Iso20022_2025;
 using MIVORIO.BIZ.Model;
 using Payroll.Tests;
 using Xunit;

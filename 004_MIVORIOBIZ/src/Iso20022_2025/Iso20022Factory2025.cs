@@ -13,18 +13,19 @@ using System.Linq;
 using System.Reflection;
 using DevExpress.Xpo;
 using NLog;
-using Payroll.Model.mapping;
 using Payroll.Iso20022Service;
 using Payroll.Iso20022Service.Providers;
 using StructureMap;
 using Commons;
 using Iso20022Service.ch.obbenix.iso20022.pain001._2024;
-using Model = Payroll.Iso20022Service.Model;
 using Model_Receiver = Payroll.Iso20022Service.Model.Receiver;
 using Model_Transactions = Payroll.Iso20022Service.Model.Transactions;
 
 namespace MIVORIO.BIZ.Iso20022_2025
 {
+    // Inside the namespace, so that it is found before the namespace MIVORIO.BIZ.Model.
+    using Model = Payroll.Iso20022Service.Model;
+
     /// <summary>
     /// Holds the company account a payment is paid from. Equality and hashing use only the account
     /// number and the bank name, so it can serve as the grouping key that decides which payments

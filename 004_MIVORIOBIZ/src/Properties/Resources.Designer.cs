@@ -2776,6 +2776,51 @@ namespace MIVORIO.BIZ.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Auszahlungsbetrag ist {0}, bitte überprüfen.
+        /// </summary>
+        public static string PaymentsService_Build_Auszahlungsbetrag_ist__0___bitte_überprüfen {
+            get {
+                return ResourceManager.GetString("PaymentsService_Build_Auszahlungsbetrag_ist__0___bitte_überprüfen", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Die Auszahlungen {0} und Berechnungen {1} haben unterschiedliche Mitarbeiter, bitte überprüfen.
+        /// </summary>
+        public static string PaymentsService_Build_Die_Auszahlungen__0__und_Berechnungen__1__haben_unterschiedliche_Mitarbeiter__bitte_überprüfen {
+            get {
+                return ResourceManager.GetString("PaymentsService_Build_Die_Auszahlungen__0__und_Berechnungen__1__haben_unterschiedliche_Mitarbeiter__bitte_überprüfen", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Die Berechnung {0} ist nicht aus der Lohnart 70000, sondern {1}, bitte überprüfen.
+        /// </summary>
+        public static string PaymentsService_Build_Die_Berechnung__0__ist_nicht_aus_der_Lohnart_70000__sondern__1___bitte_überprüfen {
+            get {
+                return ResourceManager.GetString("PaymentsService_Build_Die_Berechnung__0__ist_nicht_aus_der_Lohnart_70000__sondern__1___bitte_überprüfen", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Mitarbeiter {0} hat kein Restbetrag Auszahlungskonto - bitte überprüfen.
+        /// </summary>
+        public static string PaymentsService_Build_Mitarbeiter__0__hat_kein_Restbetrag_Auszahlungskonto___bitte_überprüfen {
+            get {
+                return ResourceManager.GetString("PaymentsService_Build_Mitarbeiter__0__hat_kein_Restbetrag_Auszahlungskonto___bitte_überprüfen", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Nettolohn für Mitarbeiter {0} ist null, keine Auszahlung nötig.
+        /// </summary>
+        public static string PaymentsService_Build_Nettolohn_für_Mitarbeiter__0__ist_null__keine_Auszahlung_nötig {
+            get {
+                return ResourceManager.GetString("PaymentsService_Build_Nettolohn_für_Mitarbeiter__0__ist_null__keine_Auszahlung_nötig", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Ausbildungen.
         /// </summary>
         public static string PermissionsData_Ausbildung_Ausbildungen {

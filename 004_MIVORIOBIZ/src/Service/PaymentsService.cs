@@ -623,7 +623,7 @@ namespace MIVORIO.BIZ.Service
             var isIban = IbanQrUtils.IsIban(auszahlung.kontonr);
 
             // This transfer format requires the employee account number to be an IBAN.
-            if (ZahlungsTyp.ISO20022_PAIN_001_003_03.Equals(auszahlung.dtaart) && !isIban)
+            if (ZahlungsTyp.ISO20022_PAIN_001_003_03.Equals((ZahlungsTyp?)auszahlung.dtaart) && !isIban)
             {
                 errors.Add(new PaymentErrorDescription(PaymentError.PaymentCapsense));
             }
@@ -642,7 +642,7 @@ namespace MIVORIO.BIZ.Service
 
             // Errors are taken only when the check fails and actually returned messages; the
             // resource text is passed as the label for company address errors.
-            if (!_plzOrtDao.ValidateOrtschaftAndCountryCode(auszahlung.firma_plz, auszahlung.firma_ort, out List<PaymentErrorDescription> validateErrors, Resources.ZahlungConverter_Validate_Firma__) &&
+            if (!PLZOrt.ValidateOrtschaftAndCountryCode(auszahlung.firma_plz, auszahlung.firma_ort, out List<PaymentErrorDescription> validateErrors, Resources.ZahlungConverter_Validate_Firma__) &&
                 validateErrors.IsNotNullOrEmpty())
             {
                 errors.AddRange(validateErrors);
@@ -722,7 +722,7 @@ namespace MIVORIO.BIZ.Service
                     errors.Add(new PaymentErrorDescription(PaymentError.BeneficiaryStreetMissing));
                 }
 
-                if (!_plzOrtDao.ValidateOrtschaftAndCountryCode(auszahlung.beguenstigter_plz, auszahlung.beguenstigter_ort, out List<PaymentErrorDescription> countryMistake, Resources.ZahlungConverter_Validate_Begünstigter__) && countryMistake.IsNotNullOrEmpty())
+                if (!PLZOrt.ValidateOrtschaftAndCountryCode(auszahlung.beguenstigter_plz, auszahlung.beguenstigter_ort, out List<PaymentErrorDescription> countryMistake, Resources.ZahlungConverter_Validate_Begünstigter__) && countryMistake.IsNotNullOrEmpty())
                 {
                     errors.AddRange(countryMistake);
                 }
