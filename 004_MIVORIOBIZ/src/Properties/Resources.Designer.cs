@@ -388,6 +388,16 @@ namespace MIVORIO.BIZ.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        public static byte[] cacert {
+            get {
+                object obj = ResourceManager.GetObject("cacert", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Datenbank {0} Version {1}.{2} ist inkompatibel - Version {3} wird benötigt.
         /// </summary>
         public static string Client_Datenbank__0__Version__1__2__ist_inkompatibel___Version__3___ {
@@ -402,6 +412,642 @@ namespace MIVORIO.BIZ.Properties {
         public static string Client_Datenbank__0__wird_aktualisiert {
             get {
                 return ResourceManager.GetString("Client_Datenbank__0__wird_aktualisiert", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_518 {
+            get {
+                return ResourceManager.GetString("Client_Schema_518", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_519 {
+            get {
+                return ResourceManager.GetString("Client_Schema_519", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_521 {
+            get {
+                return ResourceManager.GetString("Client_Schema_521", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_523 {
+            get {
+                return ResourceManager.GetString("Client_Schema_523", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_525 {
+            get {
+                return ResourceManager.GetString("Client_Schema_525", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_526 {
+            get {
+                return ResourceManager.GetString("Client_Schema_526", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_527 {
+            get {
+                return ResourceManager.GetString("Client_Schema_527", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_528 {
+            get {
+                return ResourceManager.GetString("Client_Schema_528", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_600 {
+            get {
+                return ResourceManager.GetString("Client_Schema_600", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_603 {
+            get {
+                return ResourceManager.GetString("Client_Schema_603", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_606 {
+            get {
+                return ResourceManager.GetString("Client_Schema_606", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_607 {
+            get {
+                return ResourceManager.GetString("Client_Schema_607", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_610 {
+            get {
+                return ResourceManager.GetString("Client_Schema_610", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_611 {
+            get {
+                return ResourceManager.GetString("Client_Schema_611", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_612 {
+            get {
+                return ResourceManager.GetString("Client_Schema_612", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_613 {
+            get {
+                return ResourceManager.GetString("Client_Schema_613", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_614 {
+            get {
+                return ResourceManager.GetString("Client_Schema_614", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_615 {
+            get {
+                return ResourceManager.GetString("Client_Schema_615", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_616 {
+            get {
+                return ResourceManager.GetString("Client_Schema_616", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_617 {
+            get {
+                return ResourceManager.GetString("Client_Schema_617", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_619 {
+            get {
+                return ResourceManager.GetString("Client_Schema_619", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_620 {
+            get {
+                return ResourceManager.GetString("Client_Schema_620", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_621 {
+            get {
+                return ResourceManager.GetString("Client_Schema_621", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_622 {
+            get {
+                return ResourceManager.GetString("Client_Schema_622", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_623 {
+            get {
+                return ResourceManager.GetString("Client_Schema_623", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_624 {
+            get {
+                return ResourceManager.GetString("Client_Schema_624", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_625 {
+            get {
+                return ResourceManager.GetString("Client_Schema_625", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_626 {
+            get {
+                return ResourceManager.GetString("Client_Schema_626", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_627 {
+            get {
+                return ResourceManager.GetString("Client_Schema_627", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_628 {
+            get {
+                return ResourceManager.GetString("Client_Schema_628", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_629 {
+            get {
+                return ResourceManager.GetString("Client_Schema_629", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_641 {
+            get {
+                return ResourceManager.GetString("Client_Schema_641", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_700 {
+            get {
+                return ResourceManager.GetString("Client_Schema_700", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_701 {
+            get {
+                return ResourceManager.GetString("Client_Schema_701", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_702 {
+            get {
+                return ResourceManager.GetString("Client_Schema_702", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_709 {
+            get {
+                return ResourceManager.GetString("Client_Schema_709", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_710 {
+            get {
+                return ResourceManager.GetString("Client_Schema_710", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_720 {
+            get {
+                return ResourceManager.GetString("Client_Schema_720", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_721 {
+            get {
+                return ResourceManager.GetString("Client_Schema_721", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_730 {
+            get {
+                return ResourceManager.GetString("Client_Schema_730", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_731 {
+            get {
+                return ResourceManager.GetString("Client_Schema_731", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_733 {
+            get {
+                return ResourceManager.GetString("Client_Schema_733", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_735 {
+            get {
+                return ResourceManager.GetString("Client_Schema_735", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_737 {
+            get {
+                return ResourceManager.GetString("Client_Schema_737", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_738 {
+            get {
+                return ResourceManager.GetString("Client_Schema_738", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_739 {
+            get {
+                return ResourceManager.GetString("Client_Schema_739", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_740 {
+            get {
+                return ResourceManager.GetString("Client_Schema_740", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_741 {
+            get {
+                return ResourceManager.GetString("Client_Schema_741", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_745 {
+            get {
+                return ResourceManager.GetString("Client_Schema_745", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_746 {
+            get {
+                return ResourceManager.GetString("Client_Schema_746", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_747 {
+            get {
+                return ResourceManager.GetString("Client_Schema_747", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_748 {
+            get {
+                return ResourceManager.GetString("Client_Schema_748", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_751 {
+            get {
+                return ResourceManager.GetString("Client_Schema_751", resourceCulture);
+            }
+        }
+        
+        public static string Client_Schema_800 {
+            get {
+                return ResourceManager.GetString("Client_Schema_800", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_515 {
+            get {
+                return ResourceManager.GetString("Client_Update_515", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_516 {
+            get {
+                return ResourceManager.GetString("Client_Update_516", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_517 {
+            get {
+                return ResourceManager.GetString("Client_Update_517", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_522 {
+            get {
+                return ResourceManager.GetString("Client_Update_522", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_523 {
+            get {
+                return ResourceManager.GetString("Client_Update_523", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_524 {
+            get {
+                return ResourceManager.GetString("Client_Update_524", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_525 {
+            get {
+                return ResourceManager.GetString("Client_Update_525", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_526 {
+            get {
+                return ResourceManager.GetString("Client_Update_526", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_530 {
+            get {
+                return ResourceManager.GetString("Client_Update_530", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_531 {
+            get {
+                return ResourceManager.GetString("Client_Update_531", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_532 {
+            get {
+                return ResourceManager.GetString("Client_Update_532", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_602 {
+            get {
+                return ResourceManager.GetString("Client_Update_602", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_604 {
+            get {
+                return ResourceManager.GetString("Client_Update_604", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_605 {
+            get {
+                return ResourceManager.GetString("Client_Update_605", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_608 {
+            get {
+                return ResourceManager.GetString("Client_Update_608", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_609 {
+            get {
+                return ResourceManager.GetString("Client_Update_609", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_609_1 {
+            get {
+                return ResourceManager.GetString("Client_Update_609_1", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_613 {
+            get {
+                return ResourceManager.GetString("Client_Update_613", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_614 {
+            get {
+                return ResourceManager.GetString("Client_Update_614", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_617 {
+            get {
+                return ResourceManager.GetString("Client_Update_617", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_619 {
+            get {
+                return ResourceManager.GetString("Client_Update_619", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_620 {
+            get {
+                return ResourceManager.GetString("Client_Update_620", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_621 {
+            get {
+                return ResourceManager.GetString("Client_Update_621", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_624 {
+            get {
+                return ResourceManager.GetString("Client_Update_624", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_630 {
+            get {
+                return ResourceManager.GetString("Client_Update_630", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_631 {
+            get {
+                return ResourceManager.GetString("Client_Update_631", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_640 {
+            get {
+                return ResourceManager.GetString("Client_Update_640", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_641 {
+            get {
+                return ResourceManager.GetString("Client_Update_641", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_642 {
+            get {
+                return ResourceManager.GetString("Client_Update_642", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_645 {
+            get {
+                return ResourceManager.GetString("Client_Update_645", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_703 {
+            get {
+                return ResourceManager.GetString("Client_Update_703", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_704 {
+            get {
+                return ResourceManager.GetString("Client_Update_704", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_705 {
+            get {
+                return ResourceManager.GetString("Client_Update_705", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_706 {
+            get {
+                return ResourceManager.GetString("Client_Update_706", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_708 {
+            get {
+                return ResourceManager.GetString("Client_Update_708", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_721 {
+            get {
+                return ResourceManager.GetString("Client_Update_721", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_722 {
+            get {
+                return ResourceManager.GetString("Client_Update_722", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_732 {
+            get {
+                return ResourceManager.GetString("Client_Update_732", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_734 {
+            get {
+                return ResourceManager.GetString("Client_Update_734", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_736 {
+            get {
+                return ResourceManager.GetString("Client_Update_736", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_737 {
+            get {
+                return ResourceManager.GetString("Client_Update_737", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_738 {
+            get {
+                return ResourceManager.GetString("Client_Update_738", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_740 {
+            get {
+                return ResourceManager.GetString("Client_Update_740", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_741 {
+            get {
+                return ResourceManager.GetString("Client_Update_741", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_742 {
+            get {
+                return ResourceManager.GetString("Client_Update_742", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_743 {
+            get {
+                return ResourceManager.GetString("Client_Update_743", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_744 {
+            get {
+                return ResourceManager.GetString("Client_Update_744", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_747 {
+            get {
+                return ResourceManager.GetString("Client_Update_747", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_749 {
+            get {
+                return ResourceManager.GetString("Client_Update_749", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_750 {
+            get {
+                return ResourceManager.GetString("Client_Update_750", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update_800 {
+            get {
+                return ResourceManager.GetString("Client_Update_800", resourceCulture);
+            }
+        }
+        
+        public static string Client_Update__801 {
+            get {
+                return ResourceManager.GetString("Client_Update__801", resourceCulture);
             }
         }
         
@@ -501,6 +1147,16 @@ namespace MIVORIO.BIZ.Properties {
         public static byte[] distributor {
             get {
                 object obj = ResourceManager.GetObject("distributor", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        public static byte[] Distributor {
+            get {
+                object obj = ResourceManager.GetObject("Distributor", resourceCulture);
                 return ((byte[])(obj));
             }
         }
@@ -2141,6 +2797,174 @@ namespace MIVORIO.BIZ.Properties {
             }
         }
         
+        public static string MasterDb_Schema_1100 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_1100", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Schema_1200 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_1200", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Schema_1300 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_1300", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Schema_1400 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_1400", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Schema_1600 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_1600", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Schema_1800 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_1800", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Schema_1900 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_1900", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Schema_2000 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_2000", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Schema_2200 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_2200", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Schema_2400 {
+            get {
+                return ResourceManager.GetString("MasterDb_Schema_2400", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_1300 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_1300", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_1400 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_1400", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_1500 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_1500", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_1600 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_1600", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_1700 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_1700", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_1800 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_1800", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_1900 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_1900", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2000 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2000", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2100 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2100", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2200 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2200", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2400 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2400", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2500 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2500", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2600 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2600", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2610 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2610", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2620 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2620", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2630 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2630", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2640 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2640", resourceCulture);
+            }
+        }
+        
+        public static string MasterDb_Update_2650 {
+            get {
+                return ResourceManager.GetString("MasterDb_Update_2650", resourceCulture);
+            }
+        }
+        
         /// <summary>
         ///   Looks up a localized string similar to MDI Flagmigration.
         /// </summary>
@@ -2391,6 +3215,16 @@ namespace MIVORIO.BIZ.Properties {
         public static string ModelType_Monatsmodell {
             get {
                 return ResourceManager.GetString("ModelType_Monatsmodell", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        public static byte[] Municipalities {
+            get {
+                object obj = ResourceManager.GetObject("Municipalities", resourceCulture);
+                return ((byte[])(obj));
             }
         }
         
@@ -4679,6 +5513,16 @@ namespace MIVORIO.BIZ.Properties {
             get {
                 object obj = ResourceManager.GetObject("Thurgau_matt_svg", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        public static byte[] Topal_Payroll {
+            get {
+                object obj = ResourceManager.GetObject("Topal_Payroll", resourceCulture);
+                return ((byte[])(obj));
             }
         }
         
