@@ -55,6 +55,9 @@ namespace MigrationService.Impl
         protected override void Task(UnitOfWork uow)
         {
             Logger.Debug("Start " + _text);
+            // As in SqlMigrationTask, a script that is not in the resources arrives as null.
+            if (_sql == null)
+                throw new System.InvalidOperationException("SQL script missing: " + _text);
             var cmd = uow.DataLayer.Connection.CreateCommand();
             cmd.CommandText = _sql;
             // Each parameter is added to the command before its type and value are set; the same

@@ -1,3 +1,4 @@
+using System;
 using DevExpress.Xpo;
 using MigrationService.API;
 using NLog;
@@ -23,6 +24,9 @@ namespace MigrationService.Impl
         protected override void Task(UnitOfWork uow)
         {
             Logger.Debug("Start " + _text);
+            // A script that is not in the resources arrives as null: the error names the task it belongs to.
+            if (_sql == null)
+                throw new InvalidOperationException("SQL script missing: " + _text);
             uow.ExecuteNonQuery(_sql);
             Logger.Debug(_text + " executed");
         }
