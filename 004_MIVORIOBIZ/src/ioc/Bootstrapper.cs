@@ -49,9 +49,11 @@ namespace MIVORIO.BIZ.ioc
                 {
                     c.For(type).Use(type).Transient();
                 }
-                // The formula parser and the report state store are internal, so the loop above does not see them; BizRegistry maps them so.
+                // The formula parser, the report state store and the wage-code mapping migrator are internal, so the loop above
+                // does not see them; BizRegistry (SimpleManagerRegistry for the migrator) maps them so.
                 c.For<Parser.IParser>().Use<Parser.JintParser>();
                 c.For<Service.IReportStateStoreService>().Use<Service.ReportStateStoreService>();
+                c.For<Migration.Suites.Client.Impl.LohncodeMappingMigrator>().Use<Migration.Suites.Client.Impl.LohncodeMappingMigrator>();
                 // The e-mail and e-post registries receive a factory rather than a config object,
                 // so SMTPConfig and EPostConfig are resolved from the container each time a config
                 // is requested.

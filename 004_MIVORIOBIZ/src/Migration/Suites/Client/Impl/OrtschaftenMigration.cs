@@ -109,7 +109,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
                 toInsert.Add(new sal_ortschaften(uow)
                 {
                     kt = item.Kantonskürzel,
-                    fk_kanton = kantone,
+                    fk_kanton = kantone?.FK_Kanton,
                     land = "CH",
                     ort = item.Ortschaftsname,
                     plz = item.PLZ.ToString(),
@@ -156,7 +156,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
                     // its old canton.
                     if (ktMappings.TryGetValue(item.Kantonskürzel, out var k))
                     {
-                        ortschaft.fk_kanton = k;
+                        ortschaft.fk_kanton = k.FK_Kanton;
                     }
 
                     shouldUpdate = true;
