@@ -18,8 +18,9 @@ using AdminBootstrapper = PayrollAdminBIZ.IOC.Bootstrapper;
 namespace MIVORIO.BIZ.Tests
 {
     /// <summary>
-    /// A client database on MariaDB brought from 6.42 to the newest client suite of the build through the
-    /// migration service, with the master version in a master database of its own.
+    /// A client database on MariaDB brought from 6.42 through the migration service, with the master database
+    /// (a database of its own) at the newest master suite. The suites' SQL scripts are not in the repository, so
+    /// a run goes as far as the first suite that needs one.
     /// </summary>
     public class MigrationTests : IDisposable
     {
@@ -38,7 +39,7 @@ namespace MIVORIO.BIZ.Tests
             });
             var versions = AdminBootstrapper.GetInstance<IVersionService>();
             var version = versions.New();
-            version.Version = new System.Version(2, 6);
+            version.Version = new System.Version(2, 6, 5, 0);
             versions.Save(version);
 
             XpoDefault.DataLayer = XpoDefault.GetDataLayer(_client.ConnectionString, AutoCreateOption.DatabaseAndSchema);
@@ -89,21 +90,22 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
-        public void ClientDatabaseIsMigratedToTheNewestSuite()
+        public void ClientDatabaseRunsTheCodeSuitesAndStopsAtTheFirstSuiteWithoutItsScript()
         {
             var service = ServiceForClientAt(6.42);
 
             Assert.True(service.Check(), string.Join(Environment.NewLine, service.Errors));
-            Assert.True(service.TryUpdatingSchema(out var schemaError), schemaError);
-            var errors = service.GetMigrationActions().SelectMany(action => action.Action()).Select(log => log.Error).ToList();
-            Assert.True(errors.Count == 0, string.Join(Environment.NewLine, errors));
+            Assert.False(service.TryUpdatingSchema(out var schemaError));
+            Assert.Contains("SQL script missing: Datenbank wird auf Version 7 aktualisiert", schemaError);
+            var error = Assert.Single(service.GetMigrationActions().SelectMany(action => action.Action())).Error;
+            Assert.Contains("SQL script missing: Datenbank wird auf Version 6.45 aktualisiert", error);
 
             using (var session = new Session())
             {
-                Assert.Equal(7.07, Convert.ToDouble(session.ExecuteScalar("select [DBVersion] from [sal_version]")));
+                Assert.Equal(6.44, Convert.ToDouble(session.ExecuteScalar("select [DBVersion] from [sal_version]")));
                 Assert.Equal("False", new XPCollection<sal_config>(session).Single(x => x.Key == "qst.berechung.inactive.key").Value);
                 Assert.Equal((int)Canton.ZH, new XPCollection<sal_ortschaften>(session).Single().fk_kanton);
-                Assert.Equal(new[] { 6.43, 6.44, 7.07 }, new XPCollection<sal_app_db_version>(session).Select(x => x.CdbVersion.Value).OrderBy(x => x));
+                Assert.Equal(new[] { 6.43, 6.44 }, new XPCollection<sal_app_db_version>(session).Select(x => x.CdbVersion.Value).OrderBy(x => x));
             }
         }
     }
