@@ -337,7 +337,8 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
-        /// The browser rows of the firm's employees (or, with templates, of its templates): one row
+        /// The browser rows of the session firm's employees, or with no session of every firm's (or,
+        /// with templates, the templates): one row
         /// per employee with the position of the latest entry, if any. sqlAddition is a further
         /// condition on sal_mitarbeiter and sal_xxmitarbeiterstelle, such as the active-position
         /// filter.
@@ -349,11 +350,11 @@ namespace MIVORIO.BIZ
                 + "FROM sal_mitarbeiter "
                 + "LEFT JOIN sal_xxmitarbeiterstelle ON sal_xxmitarbeiterstelle.fk_mitarbeiter = sal_mitarbeiter.key_mitarbeiter "
                 + "AND sal_xxmitarbeiterstelle.Stelle_Eintritt = (SELECT MAX(t2.Stelle_Eintritt) FROM sal_xxmitarbeiterstelle t2 WHERE t2.fk_mitarbeiter = sal_mitarbeiter.key_mitarbeiter) "
-                + "WHERE sal_mitarbeiter.FK_Firma = @firma AND sal_mitarbeiter.template = @template"
+                + "WHERE (@firma IS NULL OR sal_mitarbeiter.FK_Firma = @firma) AND sal_mitarbeiter.template = @template"
                 + (string.IsNullOrEmpty(sqlAddition) ? "" : " AND " + sqlAddition)
                 + " ORDER BY sal_mitarbeiter.PersNr";
             var data = (session ?? XpoDefault.Session).ExecuteQuery(sql, new[] { "firma", "template" },
-                new object[] { SessionManager.Current?.Firma ?? 1, templates ? 1 : 0 });
+                new object[] { SessionManager.Current?.Firma, templates ? 1 : 0 });
             return data.ResultSet[0].Rows.Select(r => new MIVORIO.BIZ.Model.PersBrowserStruct
             {
                 key_mitarbeiter = Convert.ToInt32(r.Values[0]),

@@ -25,8 +25,8 @@ namespace TopalLohnDataExporter.Tests
     /// <summary>
     /// Read and export as the window joins them (reader, provider, 005's builder, export service) against MariaDB
     /// (server from PAYROLL_TEST_DB_SERVER, default 127.0.0.1, login payroll/payroll), in a database of its own
-    /// that is created through the XPO stand-in and dropped afterwards. P001 and P002 are complete; P003 has no
-    /// pay-slip address.
+    /// that is created through the XPO stand-in and dropped afterwards. The firm's key is 7 (the exporter opens no
+    /// session, so no firm is chosen). P001 and P002 are complete; P003 has no pay-slip address.
     /// </summary>
     public class ExporterTests : IDisposable
     {
@@ -43,7 +43,7 @@ namespace TopalLohnDataExporter.Tests
             using (var layer = new SimpleDataLayer(dictionary, new MSSqlConnectionProvider(new SqlConnection(_database.ConnectionString), AutoCreateOption.DatabaseAndSchema)))
             using (var uow = new UnitOfWork(layer))
             {
-                var firma = new sal_firma(uow) { key_firma = 1 };
+                var firma = new sal_firma(uow) { key_firma = 7 };
                 var bank = new sal_bankenstamm(uow) { key_bank = 1, ort = "Zürich", bcnummer = "700", Swift = "ZKBKCHZZ80A" };
                 Employee(uow, firma, bank, 1, "P001", "Muster", "Hans", true);
                 Employee(uow, firma, bank, 2, "P002", "Beispiel", "Eva", true);
