@@ -67,6 +67,34 @@ namespace CommonsUI.Tests
         }
 
         [Fact]
+        public void CheckBoxSelection_AClickOnTheBoxTogglesItsRowAndKeepsTheOthers()
+        {
+            using (var form = new Form())
+            using (var grid = new GridControl())
+            {
+                var view = View(grid, "Bezeichnung0");
+                view.OptionsSelection.MultiSelect = true;
+                view.OptionsSelection.MultiSelectMode = GridMultiSelectMode.CheckBoxRowSelect;
+                form.Controls.Add(grid);
+                form.Show();
+                grid.DataSource = new List<Row> { new Row(), new Row(), new Row() };
+                var cells = grid.Controls.OfType<DataGridView>().Single();
+                var mouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic);
+                Action<int> clickBox = r =>
+                {
+                    var box = cells.GetCellDisplayRectangle(0, r, false);
+                    mouseDown.Invoke(cells, new object[] { new MouseEventArgs(MouseButtons.Left, 1, box.X + box.Width / 2, box.Y + box.Height / 2, 0) });
+                };
+
+                clickBox(0);
+                clickBox(2);
+                Assert.Equal(new[] { 0, 2 }, view.GetSelectedRows());
+                clickBox(0);
+                Assert.Equal(new[] { 2 }, view.GetSelectedRows());
+            }
+        }
+
+        [Fact]
         public void CustomGrid_NumbersItsRowsFromOne()
         {
             using (var grid = new MyGridControl())

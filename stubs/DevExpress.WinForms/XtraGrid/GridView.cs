@@ -142,19 +142,23 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         internal bool CheckColumn { get; set; }
 
-        protected override void OnCellMouseDown(DataGridViewCellMouseEventArgs e)
+        protected override void OnMouseDown(MouseEventArgs e)
         {
-            if (CheckColumn && e.RowIndex >= 0 && e.Button == MouseButtons.Left)
+            var hit = HitTest(e.X, e.Y);
+            if (!CheckColumn || hit.Type != DataGridViewHitTestType.Cell || e.Button != MouseButtons.Left)
             {
-                // The check box toggles the row; a click elsewhere only moves the focus and keeps the selection.
-                var selected = SelectedRows.Cast<DataGridViewRow>().ToList();
-                CurrentCell = Rows[e.RowIndex].Cells[Math.Max(0, e.ColumnIndex)];
-                ClearSelection();
-                foreach (var row in selected) row.Selected = true;
-                if (e.ColumnIndex == 0) Rows[e.RowIndex].Selected = !selected.Contains(Rows[e.RowIndex]);
+                base.OnMouseDown(e);
                 return;
             }
-            base.OnCellMouseDown(e);
+            // The check box toggles the row; Ctrl+click on a cell adds or removes the row as the DataGridView does; any
+            // other click only moves the focus. The DataGridView selects while it handles the press, so the selection
+            // it had is put back afterwards.
+            var selected = SelectedRows.Cast<DataGridViewRow>().ToList();
+            base.OnMouseDown(e);
+            if (hit.ColumnIndex != 0 && (ModifierKeys & Keys.Control) != 0) return;
+            ClearSelection();
+            foreach (var row in selected) row.Selected = true;
+            if (hit.ColumnIndex == 0) Rows[hit.RowIndex].Selected = !selected.Contains(Rows[hit.RowIndex]);
         }
 
         protected override void OnColumnHeaderMouseClick(DataGridViewCellMouseEventArgs e)
