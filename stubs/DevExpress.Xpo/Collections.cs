@@ -342,7 +342,14 @@ namespace DevExpress.Xpo
 
         IQueryable<TElement> IQueryProvider.CreateQuery<TElement>(Expression expression) => new Query<TElement>(_session, expression);
 
-        object IQueryProvider.Execute(Expression expression) => Expression.Lambda(Bind(expression)).Compile().DynamicInvoke();
+        object IQueryProvider.Execute(Expression expression)
+        {
+            // As the SQL aggregate runs: Max or Min over no rows gives the type's default (the code adds 1 for a first key).
+            if (expression is MethodCallExpression call && call.Method.DeclaringType == typeof(Queryable) && (call.Method.Name == "Max" || call.Method.Name == "Min")
+                && !((IQueryable)Expression.Lambda(Bind(call.Arguments[0])).Compile().DynamicInvoke()).Cast<object>().Any())
+                return call.Type.IsValueType ? Activator.CreateInstance(call.Type) : null;
+            return Expression.Lambda(Bind(expression)).Compile().DynamicInvoke();
+        }
 
         TResult IQueryProvider.Execute<TResult>(Expression expression) => (TResult)((IQueryProvider)this).Execute(expression);
 
