@@ -112,8 +112,11 @@ namespace Commons
 		ExBerErrQstNotInCodes = 1033,
 		ExBerErrQstTypeMissing = 1034,
 		ErrVersicherungFehlt = 1035,
-		// Other names the payroll's checks use: IsBerechenbar's reasons in the order of the 1-5 codes,
+		// Other names the payroll's checks use: IsBerechenbar's reasons in the order of the 1-5 codes
+		// (IS_BERECHENBAR, a position without entry/exit record or entry date, shares 1 with a later entry),
 		// the follow-up and fixed checks, and the run's own names for existing codes.
+		[LocalizedDescription("BerechnungErrors_Keine_Stelle_Noch_Nicht_Eingetreten", typeof(Properties.Resources))]
+		IS_BERECHENBAR = Keine_Stelle_Noch_Nicht_Eingetreten,
 		[LocalizedDescription("BerechnungErrors_Keine_Stelle_Noch_Nicht_Eingetreten", typeof(Properties.Resources))]
 		BERECHENBAR_AB = Keine_Stelle_Noch_Nicht_Eingetreten,
 		[LocalizedDescription("BerechnungErrors_Geburtsdatum_Fehlt", typeof(Properties.Resources))]
@@ -151,9 +154,8 @@ namespace Commons
 		AHV_DYN_SUVA = 1043,
 		VERS_NOT_FOUND = 1044,
 		EckdatenNichtGefunden = 1045,
-		// IsBerechenbar's success results (compared with OK by its caller).
+		// IsBerechenbar's success result (compared with OK by its caller).
 		NONE = OK,
-		IS_BERECHENBAR = OK,
 		// Other names the payroll run uses: a back payment after exit with no exit date, and a net-paid
 		// job with no net wage type.
 		[LocalizedDescription("BerechnungErrors_MissingAustrittsdatum", typeof(Properties.Resources))]
