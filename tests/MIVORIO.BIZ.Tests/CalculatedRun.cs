@@ -26,7 +26,7 @@ namespace MIVORIO.BIZ.Tests
     /// </summary>
     public sealed class CalculatedRun : IDisposable
     {
-        public const int Salary = 1000, Bonus = 1100, Gross = 50000, Alv = 52000, Net = 80000, AlvBase = 91100, AlvWage = 93800;
+        public const int Salary = 1000, Bonus = 1100, Gross = 50000, Alv = 52000, Net = 70000, AlvBase = 91100, AlvWage = 93800;
 
         public static readonly DateTime BillingDate = new DateTime(2024, 1, 31);
 

@@ -15,8 +15,7 @@ namespace MIVORIO.BIZ.Tests
     /// <summary>
     /// The payouts of <see cref="CalculatedRun"/>'s January run (<see cref="PaymentsService"/>) and their pain.001 file
     /// (<see cref="Iso20022Factory"/>), both as <see cref="Bootstrapper"/> hands them out: Anna is paid by bank
-    /// transfer in CHF from the firm's account, Beat in cash. The payouts read the payout wage type 70000, so the firm
-    /// names it as its payout wage type and the run is calculated once more.
+    /// transfer in CHF from the firm's account, Beat in cash; the payouts read the run's net wage type 70000.
     /// </summary>
     public class PaymentTests : IClassFixture<CalculatedRun>
     {
@@ -29,19 +28,6 @@ namespace MIVORIO.BIZ.Tests
             _run = run;
             var session = XpoDefault.Session;
             if (session.GetObjectByKey<sal_waehrungen>(1) != null) return;
-
-            session.GetObjectByKey<sal_swissdecdef>(1).Feld3 = Lohnart.NETTO.ToString();
-            session.GetObjectByKey<sal_swissdecdef>(1).Save();
-            Bootstrapper.GetInstance<Lohnart>().Save(new LoaStruct
-            {
-                Key_Lohnart = Lohnart.NETTO, Loa_Nr = Lohnart.NETTO.ToString(), Bezeichnung0 = "Auszahlung", loastatus = 2, einheit = "0", ansatz = "1",
-                rundung = 2, aufabrundungsdelta = 0.05, b_betrag = 1
-            }, true);
-            Bootstrapper.Dispose();
-            Bootstrapper.GetInstance<Loer>().BerechneLohnLaufUI(new List<PersBrowserStruct>
-            {
-                new PersBrowserStruct { key_mitarbeiter = _run.AnnaKey }, new PersBrowserStruct { key_mitarbeiter = _run.BeatKey }
-            }, _run.RunKey);
 
             var firm = Firma.StandardFirmaData(session);
             var chf = new sal_waehrungen(session) { key_waehrung = 1, isocode = "CHF", kuerzel = "CHF", Kurs = 1, Einheit = 1 };
@@ -70,10 +56,6 @@ namespace MIVORIO.BIZ.Tests
             return Bootstrapper.GetInstance<PaymentsService>().GeneratePayments(_run.RunKey, PayDay, PayDay, null);
         }
 
-        /// <summary>The amount of the payout wage type that the run calculated for the employee.</summary>
-        double PayoutWage(int employee) =>
-            new XPQuery<sal_jahr>(new Session()).Single(j => j.FK_LohnLauf.key_Lohnlauf == _run.RunKey && j.FK_Pers.key_mitarbeiter == employee && j.FK_Lohnart == Lohnart.NETTO).Betrag;
-
         [Fact]
         public void RunPaysAnnasPayoutToHerIbanFromTheFirmAccountAndBeatsInCash()
         {
@@ -81,10 +63,9 @@ namespace MIVORIO.BIZ.Tests
 
             Assert.Equal(2, payouts.Count);
             var anna = payouts[_run.AnnaKey];
-            Assert.True(PayoutWage(_run.AnnaKey) > 6000);
-            Assert.Equal(((int?)KontoArt.Bank, AnnaIban, FirmIban, "CHF", PayoutWage(_run.AnnaKey)), (anna.auszahlungstyp, anna.kontonr, anna.firma_kontonr, anna.firma_kurzwaehrung, anna.betrag));
+            Assert.Equal(((int?)KontoArt.Bank, AnnaIban, FirmIban, "CHF", 6428.50), (anna.auszahlungstyp, anna.kontonr, anna.firma_kontonr, anna.firma_kurzwaehrung, anna.betrag));
             var beat = payouts[_run.BeatKey];
-            Assert.Equal(((int?)KontoArt.Bar, PayoutWage(_run.BeatKey)), (beat.auszahlungstyp, beat.betrag));
+            Assert.Equal(((int?)KontoArt.Bar, 15064.15), (beat.auszahlungstyp, beat.betrag));
             Assert.Equal(2, new XPQuery<sal_jahrauszahlung>(new Session()).Count(x => x.fk_lohnlauf == _run.RunKey));
         }
 
@@ -102,7 +83,7 @@ namespace MIVORIO.BIZ.Tests
             var transfer = Assert.Single(paymentInfo.Elements(ns + "CdtTrfTxInf"));
             Assert.Equal(AnnaIban, transfer.Element(ns + "CdtrAcct").Element(ns + "Id").Element(ns + "IBAN").Value);
             var amount = transfer.Element(ns + "Amt").Element(ns + "InstdAmt");
-            Assert.Equal(("CHF", Math.Round((decimal)PayoutWage(_run.AnnaKey), 2)), (amount.Attribute("Ccy").Value, decimal.Parse(amount.Value, System.Globalization.CultureInfo.InvariantCulture)));
+            Assert.Equal(("CHF", 6428.50m), (amount.Attribute("Ccy").Value, decimal.Parse(amount.Value, System.Globalization.CultureInfo.InvariantCulture)));
         }
 
         [Fact]
