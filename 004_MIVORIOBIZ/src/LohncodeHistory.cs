@@ -153,7 +153,7 @@ namespace MIVORIO.BIZ
             XPCollection<sal_lohncodeHist> xpc = new XPCollection<sal_lohncodeHist>(session)
             {
                 Criteria = CriteriaOperator.And(
-                    CriteriaOperator.Parse("fk_mitarbeiter.key_mitarbeiter == {0}", mitarbeiterKey),
+                    CriteriaOperator.Parse("fk_mitarbeiter.key_mitarbeiter == ?", mitarbeiterKey),
                     new BinaryOperator(
                         new FunctionOperator(FunctionOperatorType.GetMonth, new[] { new OperandProperty("Von") }),
                         new FunctionOperator(FunctionOperatorType.GetMonth, new OperandValue(date)),

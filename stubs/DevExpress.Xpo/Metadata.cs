@@ -61,19 +61,22 @@ namespace DevExpress.Xpo.Metadata
         }
     }
 
-    /// <summary>One column of a table: a simple member, a reference (its key), or one field of a key struct.</summary>
+    /// <summary>One column of a table: a simple member, a reference (its key, or one field of its composite key), or one
+    /// field of a key struct.</summary>
     internal sealed class XPColumn
     {
         public string Name;
         public XPMemberInfo Member;
         public XPMemberInfo Sub;
+        /// <summary>For a reference to a class with a key struct: the field of that key this column holds.</summary>
+        public XPMemberInfo RefSub;
         public XPMemberInfo Leaf => Sub ?? Member;
 
         public Type StorageType
         {
             get
             {
-                var leaf = Leaf;
+                var leaf = RefSub ?? Leaf;
                 if (leaf.Converter != null) return leaf.Converter.StorageType;
                 if (leaf.ReferenceType != null) return leaf.ReferenceType.KeyProperty.MemberType;
                 return leaf.MemberType;
@@ -136,6 +139,10 @@ namespace DevExpress.Xpo.Metadata
                 if (member.IsStruct)
                     foreach (var sub in member.SubMembers)
                         Columns.Add(new XPColumn { Name = sub.MappingField, Member = member, Sub = sub });
+                else if (member.ReferenceType?.KeyProperty?.IsStruct == true)
+                    // As XPO names them: the reference's name followed by each field of the referenced key.
+                    foreach (var sub in member.ReferenceType.KeyProperty.SubMembers)
+                        Columns.Add(new XPColumn { Name = member.MappingField + sub.MappingField, Member = member, RefSub = sub });
                 else
                     Columns.Add(new XPColumn { Name = member.MappingField, Member = member });
             }

@@ -216,6 +216,17 @@ namespace DevExpress.Xpo
                     foreach (var x in group) x.c.Sub.SetValue(boxed, FromStorage(x.c.Sub, x.v));
                     values[member] = boxed;
                 }
+                else if (group.First().c.RefSub != null)
+                {
+                    // A reference to a class with a key struct: its key from the columns, none where all are empty.
+                    object referenced = null;
+                    if (group.Any(x => !(x.v is DBNull) && x.v != null))
+                    {
+                        referenced = Activator.CreateInstance(member.ReferenceType.KeyProperty.MemberType);
+                        foreach (var x in group) x.c.RefSub.SetValue(referenced, FromStorage(x.c.RefSub, x.v));
+                    }
+                    values[member] = referenced == null ? null : GetObjectByKey(member.ReferenceType, referenced);
+                }
                 else values[member] = FromStorage(member, group.First().v);
             }
             var key = values[classInfo.KeyProperty];
@@ -358,7 +369,8 @@ namespace DevExpress.Xpo
                 var c = columns[i];
                 var value = c.Member.GetValue(obj);
                 if (c.Sub != null) value = c.Sub.GetValue(value);
-                command.Parameters.AddWithValue(prefix + i, XPMemberInfo.ToStorage(c.Leaf, value));
+                if (c.RefSub != null) value = value is PersistentBase reference ? c.RefSub.GetValue(reference.ClassInfo.GetKey(reference)) : null;
+                command.Parameters.AddWithValue(prefix + i, XPMemberInfo.ToStorage(c.RefSub ?? c.Leaf, value));
             }
         }
 

@@ -83,6 +83,7 @@ namespace DevExpress.Xpo
                 return parts.Length == 2 || IsKeyOf(column.Sub, parts[2]) && parts.Length == 3 ? column : null;
             }
             var own = classInfo.Columns.First(c => c.Member == member);
+            if (own.RefSub != null) return null;
             if (parts.Length == 1) return own;
             return parts.Length == 2 && IsKeyOf(member, parts[1]) ? own : null;
         }

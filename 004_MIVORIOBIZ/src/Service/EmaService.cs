@@ -7,6 +7,7 @@ using Payroll.Model;
 using Payroll.Model.Impl;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.Model;
+using MIVORIO.BIZ.SwissDecXml.Models;
 using StructureMap;
 
 namespace MIVORIO.BIZ.Service
