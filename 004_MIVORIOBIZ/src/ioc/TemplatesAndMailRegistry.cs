@@ -7,7 +7,7 @@ using StructureMap;
 
 namespace MIVORIO.BIZ.ioc
 {
-    class TemplatesAndMailRegistry : Registry
+    public class TemplatesAndMailRegistry : Registry
     {
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
         public TemplatesAndMailRegistry()
