@@ -27,7 +27,7 @@ public class TranslatorProvider
 
       // Both values must be non-empty; if either is missing the method returns null instead of a
       // client, so callers must handle null.
-      if (url.Value.IsNotNullOrEmpty() && apiKey.Value.IsNotNullOrEmpty())
+      if ((url?.Value).IsNotNullOrEmpty() && (apiKey?.Value).IsNotNullOrEmpty())
       {
          return GetDeeplTranslator(new DeeplConfiguration
                                    {

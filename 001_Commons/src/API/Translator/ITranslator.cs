@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace Commons.API.Translator
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace Commons.API.Translator
     /// </summary>
     public interface ITranslator
     {
+        /// <summary>
+        /// The text translated from the source into the target language (language codes as the service names them).
+        /// </summary>
+        Task<string> TranslateAsync(string text, string sourceLanguageCode, string targetLanguageCode);
     }
 }
