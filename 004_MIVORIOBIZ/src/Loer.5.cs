@@ -810,7 +810,7 @@ public partial class Loer
     }
 
     /// <summary>
-    /// First looks for a record dated after the current billing date, then for a fixed record in
+    /// First looks for a record dated after datum, then for a fixed record in
     /// the current run. A later run therefore takes precedence over a fixed one, and null means
     /// neither was found.
     /// </summary>
@@ -822,7 +822,7 @@ public partial class Loer
                     "   on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " +
                     $"WHERE sal_firmaLohnlaeufe.lohnlauftyp = {(int) Lohnlauf.LohnlaufTyp.DEFAULT} " +
                     $" AND FK_Pers = {lPersKey} " +
-                    $" AND datum > '{Lohnlauf.GetAbrechnungsDatum().ToString("s", CultureInfo.InvariantCulture)}' ";
+                    $" AND datum > '{datum.ToString("s", CultureInfo.InvariantCulture)}' ";
 
         if (Convert.ToInt32(session.ExecuteScalar(query)) > 0)
         {
