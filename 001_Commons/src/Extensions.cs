@@ -26,6 +26,8 @@ namespace Commons
 
         public static bool IsNotNullOrEmpty(this string s) => !string.IsNullOrEmpty(s);
 
+        public static bool IsNullOrWhiteSpace(this string s) => string.IsNullOrWhiteSpace(s);
+
         public static bool IsNullOrEmpty<T>(this IEnumerable<T> items) => items == null || !items.Any();
 
         public static bool IsNotNullOrEmpty<T>(this IEnumerable<T> items) => !items.IsNullOrEmpty();
@@ -34,6 +36,21 @@ namespace Commons
         {
             foreach (var item in items)
                 action(item);
+        }
+
+        /// <summary>
+        /// Runs first on the first item, pair on each item with the one after it, and last on the last item, in
+        /// that order; a list of one item gets first and last.
+        /// </summary>
+        public static void ForEach<T>(this IList<T> items, Action<T> first, Action<T> last, Action<T, T> pair)
+        {
+            if (items.Count == 0)
+                return;
+
+            first(items[0]);
+            for (var i = 1; i < items.Count; i++)
+                pair(items[i - 1], items[i]);
+            last(items[items.Count - 1]);
         }
 
         /// <summary>
@@ -91,6 +108,22 @@ namespace Commons
         public static bool InYearMonthRange(this IRange<DateTime> range, DateTime date) => date.InYearMonthRange(range.Start, range.End);
 
         /// <summary>
+        /// As above; a null from or to leaves that side open.
+        /// </summary>
+        public static bool InYearMonthRange(this DateTime date, DateTime? from, DateTime? to) =>
+            (from == null || date.Date >= from.Value.FirstDayOfMonth()) && (to == null || date.Date <= to.Value.LastDayOfMonth());
+
+        /// <summary>
+        /// The same range one year earlier.
+        /// </summary>
+        public static IRange<DateTime> PrevYear(this IRange<DateTime> range) => new Range<DateTime>(range.Start.AddYears(-1), range.End.AddYears(-1));
+
+        /// <summary>
+        /// True when both ranges start and end in the same years.
+        /// </summary>
+        public static bool SameYear(this IRange<DateTime> range, IRange<DateTime> other) => range.Start.Year == other.Start.Year && range.End.Year == other.End.Year;
+
+        /// <summary>
         /// True when a payroll run of that date lies in the reporting month, the month of the
         /// range's end.
         /// </summary>
@@ -105,6 +138,13 @@ namespace Commons
         /// True when the date lies between from and to, both included; a null from or to is open.
         /// </summary>
         public static bool InRange(this DateTime date, DateTime? from, DateTime? to) => (from == null || date >= from.Value) && (to == null || date <= to.Value);
+
+        /// <summary>
+        /// True when the date lies between from and to, each bound included when its flag says so; a null from
+        /// or to is open.
+        /// </summary>
+        public static bool Between(this DateTime date, DateTime? from, DateTime? to, bool includeFrom, bool includeTo) =>
+            (from == null || (includeFrom ? date >= from.Value : date > from.Value)) && (to == null || (includeTo ? date <= to.Value : date < to.Value));
 
         /// <summary>
         /// True when the value lies between the start and the end of the range, both included.
@@ -141,6 +181,20 @@ namespace Commons
         public static double? ChangeSign(this double? value) => -value;
 
         public static bool IsNumericNullOrZero(this double? value) => value == null || value == 0;
+
+        public static bool IsNumericNullOrZero(this double value) => value == 0;
+
+        /// <summary>
+        /// A database value as bool: null (or DBNull) is false, anything else as Convert.ToBoolean reads it.
+        /// </summary>
+        public static bool ToBoolean(this object value) => value != null && value != DBNull.Value && Convert.ToBoolean(value);
+
+        /// <summary>
+        /// A number written with the invariant culture (as the declaration writes its amounts); null for null or
+        /// empty text.
+        /// </summary>
+        public static double? ToDouble(this string value) =>
+            string.IsNullOrEmpty(value) ? (double?)null : double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 
         /// <summary>
         /// The last length characters; see <see cref="Helper.Right"/>.

@@ -20,11 +20,19 @@ namespace Commons
 
 		public TValue Get(TKey key)
 		{
+			return GetCache().TryGetValue(key, out var value) ? value : default(TValue);
+		}
+
+		/// <summary>
+		/// The whole dictionary, loaded on first use.
+		/// </summary>
+		public Dictionary<TKey, TValue> GetCache()
+		{
 			if (_items == null)
 			{
 				_items = _loader();
 			}
-			return _items.TryGetValue(key, out var value) ? value : default(TValue);
+			return _items;
 		}
 	}
 }

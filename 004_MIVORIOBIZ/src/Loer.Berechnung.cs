@@ -87,5 +87,10 @@ namespace MIVORIO.BIZ
         /// </summary>
         public static int? ToInt32(this double value) =>
             value >= int.MinValue && value <= int.MaxValue ? (int)value : (int?)null;
+
+        /// <summary>
+        /// As above; null stays null.
+        /// </summary>
+        public static int? ToInt32(this double? value) => value?.ToInt32();
     }
 }

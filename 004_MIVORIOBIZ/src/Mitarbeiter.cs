@@ -219,6 +219,11 @@ namespace MIVORIO.BIZ
         }
 
         public List<sal_mitarbeiter> ByPKs(List<int> mitIds) => ByPKs(XpoDefault.Session, mitIds);
+
+        /// <summary>
+        /// The employees of the export rows (each row's makey_org).
+        /// </summary>
+        public List<sal_mitarbeiter> BySelectionKeys(List<sal_mitarbeiterExport> selection) => ByPKs(selection.Select(x => x.makey_org).ToList());
         /// <summary>
         /// A null session falls back to XpoDefault.Session; an empty key list gives an empty
         /// result.

@@ -163,6 +163,17 @@ namespace MIVORIO.BIZ.Dao
         }
 
         /// <summary>
+        /// The employee as the snapshot shows it: a new employee object in the snapshot's session, not saved, with
+        /// the employee's key and the snapshot's values.
+        /// </summary>
+        public static sal_mitarbeiter GetByHistory(sal_mitarbeiter_h history)
+        {
+            var mitarbeiter = new sal_mitarbeiter(history.Session) { key_mitarbeiter = history.FK_mitarbeiter };
+            new MitarbeiterHistoryDao().CopyBackAttributes(history.Session, history, mitarbeiter);
+            return mitarbeiter;
+        }
+
+        /// <summary>
         /// Mirror of CopyAttributes without the run and employee keys: the target keeps its own
         /// identity and only the data fields are overwritten. Any field added to one copy method
         /// has to be added to the other as well, or restore and snapshot will drift apart.

@@ -356,6 +356,17 @@ namespace MIVORIO.BIZ.Dao
             return c0.FirstOrDefault();
         }
 
+        /// <summary>
+        /// The position as the snapshot shows it: a new position object in the snapshot's session, not saved, with
+        /// the position's key and the snapshot's values.
+        /// </summary>
+        public static sal_xxmitarbeiterstelle GetByHistory(sal_xxmitarbeiterstelle_h history)
+        {
+            var stelle = new sal_xxmitarbeiterstelle(history.Session) { Key_MaStelle = history.FK_MaStelle };
+            new MitarbeiterStelleHistoryDao().CopyBackAttributes(history.Session, history, stelle);
+            return stelle;
+        }
+
         private void CopyBackAttributes(Session session, sal_xxmitarbeiterstelle_h source, sal_xxmitarbeiterstelle target)
         {
             if (target == null || source == null)

@@ -76,6 +76,15 @@ namespace MIVORIO.BIZ.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Kein Austritts- und Eintritsdatum gefunden auf Stelle {0}.
+        /// </summary>
+        public static string AHVEASalaryBuilder_AHV_AVS_DeclarationCategory_Kein_Austritts__und_Eintritsdatum_gefunden_auf_Stelle__0_ {
+            get {
+                return ResourceManager.GetString("AHVEASalaryBuilder_AHV_AVS_DeclarationCategory_Kein_Austritts__und_Eintritsdatum_gefunden_auf_Stelle__0_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Fehler {0}.
         /// </summary>
         public static string Allegemein_Fehler__0_ {
@@ -402,6 +411,24 @@ namespace MIVORIO.BIZ.Properties {
         public static string Client_Datenbank__0__wird_aktualisiert {
             get {
                 return ResourceManager.GetString("Client_Datenbank__0__wird_aktualisiert", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Keine Stunden/Lektionen erfasst für BUR (Id {0}, Name {1}).
+        /// </summary>
+        public static string CompanyBuilder_CompanyWorkingTime_Keine_Stunden_Lektionen_erfasst_für_BUR__Id__0___Name__1_ {
+            get {
+                return ResourceManager.GetString("CompanyBuilder_CompanyWorkingTime_Keine_Stunden_Lektionen_erfasst_für_BUR__Id__0___Name__1_", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ortschaft mit ID {0} bei BUR {1} wurde nicht gefunden..
+        /// </summary>
+        public static string CompanyBuilder_Workplace_Ortschaft_mit_ID__0___bei_BUR__1__wurde_nicht_gefunden_ {
+            get {
+                return ResourceManager.GetString("CompanyBuilder_Workplace_Ortschaft_mit_ID__0___bei_BUR__1__wurde_nicht_gefunden_", resourceCulture);
             }
         }
         
@@ -1099,6 +1126,15 @@ namespace MIVORIO.BIZ.Properties {
         public static string EZAGOptionenNichtErfasst {
             get {
                 return ResourceManager.GetString("EZAGOptionenNichtErfasst", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kanton mit Kürzel {0} und Id {1} bei Stelle {2} wurde nicht gefunden..
+        /// </summary>
+        public static string FAKSalaryBuilder_Build_Kanton_mit_kürzel__0__und_id__1__bei_stelle__2__wurde_nicht_gefunden_ {
+            get {
+                return ResourceManager.GetString("FAKSalaryBuilder_Build_Kanton_mit_kürzel__0__und_id__1__bei_stelle__2__wurde_nicht_gefunden_", resourceCulture);
             }
         }
         
@@ -2490,6 +2526,15 @@ namespace MIVORIO.BIZ.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Keine lohnrelevanten Mitarbeiter in der Auswahl.
+        /// </summary>
+        public static string NoLohnRelevanteMitarbeiterInSelection {
+            get {
+                return ResourceManager.GetString("NoLohnRelevanteMitarbeiterInSelection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Fehler.
         /// </summary>
         public static string NotificationType_ERROR {
@@ -3204,6 +3249,24 @@ namespace MIVORIO.BIZ.Properties {
         public static string PersExImport_Unbekannt {
             get {
                 return ResourceManager.GetString("PersExImport_Unbekannt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Heimadresse: Adresse/PLZ fehlt.
+        /// </summary>
+        public static string PersonBuilder_HeimadresseAdressePLZfehlt {
+            get {
+                return ResourceManager.GetString("PersonBuilder_HeimadresseAdressePLZfehlt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kanton mit Kürzel {0} und Id {1} wurde nicht gefunden..
+        /// </summary>
+        public static string PersonBuilder_Particulars_Kanton_mit_kürzel__0__und_id__1___wurde_nicht_gefunden_ {
+            get {
+                return ResourceManager.GetString("PersonBuilder_Particulars_Kanton_mit_kürzel__0__und_id__1___wurde_nicht_gefunden_", resourceCulture);
             }
         }
         
@@ -4442,6 +4505,24 @@ namespace MIVORIO.BIZ.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Person wird verarbeitet.
+        /// </summary>
+        public static string Swissdec_Wait_Form_person_Processing {
+            get {
+                return ResourceManager.GetString("Swissdec_Wait_Form_person_Processing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Mehr als 1 {0} definiert.
+        /// </summary>
+        public static string SwissDecDataProvider_Adresse_Mehr_als_1__0__definiert {
+            get {
+                return ResourceManager.GetString("SwissDecDataProvider_Adresse_Mehr_als_1__0__definiert", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Verarbeitung beendet...
         ///.
         /// </summary>
@@ -4735,6 +4816,15 @@ namespace MIVORIO.BIZ.Properties {
             get {
                 object obj = ResourceManager.GetObject("TX_Topal_Prod_ELM5_Transmitter_pfx", resourceCulture);
                 return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ortschaft auf Versicherung {0} is not set.
+        /// </summary>
+        public static string TypeConverters_ConvertQST_Ortschaft_auf_Versicherung__0__is_not_set {
+            get {
+                return ResourceManager.GetString("TypeConverters_ConvertQST_Ortschaft_auf_Versicherung__0__is_not_set", resourceCulture);
             }
         }
         

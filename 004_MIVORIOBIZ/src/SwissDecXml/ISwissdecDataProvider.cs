@@ -58,7 +58,7 @@ namespace MIVORIO.BIZ.SwissDecXml
 
         sal_mitarbeiteradressen LohnblattAdresse(sal_mitarbeiter key);
 
-        sal_mitarbeiteradressen Adresse( sal_mitarbeiter key, AdressTyp typ );
+        sal_mitarbeiteradressen Adresse( sal_mitarbeiter key, Commons.AdressTyp typ );
 
         string LandBezeichnung(int? plz);
         

@@ -79,7 +79,7 @@ namespace MIVORIO.BIZ.SwissDecXml
 
             if (!HasSalaryData())
             {
-                Logger.Debug("No salary data for basis " + Utils.GetDescription(_basis) + "..");
+                Logger.Debug("No salary data for basis " + Commons.Utils.GetDescription(_basis) + "..");
                 return null;
             }
 
@@ -119,11 +119,11 @@ namespace MIVORIO.BIZ.SwissDecXml
 
         private List<SalaryExtended> FilterByTypes(IEnumerable<SalaryExtended> salaries)
         {
-            Logger.Debug("Filtering Data for basis " + Utils.GetDescription(_basis) + "..");
+            Logger.Debug("Filtering Data for basis " + Commons.Utils.GetDescription(_basis) + "..");
             // The && chain short-circuits, so _filter sees only salaries that passed the null
             // checks. The basis itself is not checked here.
             var filtered = salaries.Where(a => a.TypJahresAuswertung != null && a.VersicherungKey != null && a.Lohncode != null && _filter(a)).ToList();
-            Logger.Debug($"{filtered.Count} Filtered Data for basis {Utils.GetDescription(_basis)} to be grouped ");
+            Logger.Debug($"{filtered.Count} Filtered Data for basis {Commons.Utils.GetDescription(_basis)} to be grouped ");
             return filtered;
         }
 

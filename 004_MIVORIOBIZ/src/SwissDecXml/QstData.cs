@@ -63,20 +63,20 @@ namespace MIVORIO.BIZ.SwissDecXml
 			// against the input date.
 			var kantoneIds = GetOrtschaften(Mutationen)
 				.Where(x => x.fk_kanton != null)
-				.Select(x => x.fk_kanton.FK_Kanton).ToHashSet();
+				.Select(x => x.fk_kanton.Value).ToHashSet();
 
 			if (!CodeHistory.IsNullOrEmpty())
 			{
 				kantoneIds.UnionWith(CodeHistory
 					.Where(x => x.fk_kanton != null && Extensions.InYearMonthRange(_dataprovider.InputParams.Date, x.fk_lohnlauf.abrechnungsdatum))
-					.Select(x => x.fk_kanton.FK_Kanton).ToHashSet());
+					.Select(x => x.fk_kanton.Value).ToHashSet());
 			}
 
 			if (!Corrections.IsNullOrEmpty())
 			{
 				kantoneIds.UnionWith(Corrections
 					.Where(x => x.fk_kanton != null && Extensions.InYearMonthRange(_dataprovider.InputParams.Date, x.fk_lohnlauf.abrechnungsdatum))
-					.Select(x => x.fk_kanton.FK_Kanton).ToHashSet());
+					.Select(x => x.fk_kanton.Value).ToHashSet());
 			}
 
 			result.AddRange(_dataprovider.GetKantonen(kantoneIds));

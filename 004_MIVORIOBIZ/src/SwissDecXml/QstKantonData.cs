@@ -39,7 +39,7 @@ namespace MIVORIO.BIZ.SwissDecXml
         private readonly Func<sal_mitarbQstKorr, bool> _hadCantonChange =
             corr =>
             {
-                var history = MitarbQSTKorrektur.GetBetrifftQstHistory(corr);
+                var history = MitarbQSTKorrektur.GetBetrifftQstHistory(corr.fk_betrifftlohnlauf.key_Lohnlauf, corr.FK_Mitarbeiter.key_mitarbeiter);
 
                 if (history == null)
                 {
@@ -48,7 +48,7 @@ namespace MIVORIO.BIZ.SwissDecXml
 
                 Logger.Debug($"HadCantonChange:{corr.fk_kanton} vs {history.fk_kanton}");
 
-                return corr.fk_kanton.FK_Kanton != history.fk_kanton.FK_Kanton;
+                return corr.fk_kanton != history.fk_kanton;
             };
 
         /// <summary>
@@ -59,9 +59,9 @@ namespace MIVORIO.BIZ.SwissDecXml
             (b, corr) =>
             {
                 Logger.Debug(
-                    $"IsOldKantonSameAsCurrent:{corr.fk_kanton.Kanton_kurz.SecureTrim().ToUpper()} vs {b.Kanton_kurz.SecureTrim().ToUpper()}");
+                    $"IsOldKantonSameAsCurrent:{corr.fk_kanton} vs {b.FK_Kanton}");
 
-                return corr.fk_kanton.FK_Kanton == b.FK_Kanton;
+                return corr.fk_kanton == b.FK_Kanton;
             };
 
         /// <summary>
@@ -193,9 +193,9 @@ namespace MIVORIO.BIZ.SwissDecXml
 
             // If no entry is found, the null-conditional comparison yields false, and the && stops
             // before history.fk_kanton is read.
-            var liable = history?.FK_qst > 0 && Equals(history.fk_kanton?.Id, Canton?.Id);
+            var liable = history?.FK_qst > 0 && Equals(history.fk_kanton, Canton?.Id);
             Logger.Debug(
-                $"Mitarbeiter {Mitarbeiter} is QST relevant for Kt:{Canton?.Kanton_kurz} => {liable}(Abzug:{history?.FK_qst}, Kanton:{history?.fk_kanton?.Kanton_kurz})");
+                $"Mitarbeiter {Mitarbeiter} is QST relevant for Kt:{Canton?.Kanton_kurz} => {liable}(Abzug:{history?.FK_qst}, Kanton:{history?.fk_kanton})");
 
             return liable;
         }
@@ -376,7 +376,7 @@ namespace MIVORIO.BIZ.SwissDecXml
             list.AddRange(mutationen.Where(x => (x.Typ == 1 || x.Typ == 0) && (
                 x.fk_qstort != null
                 && mappings.ContainsKey(x.fk_qstort.Value)
-                && canton.FK_Kanton == mappings[x.fk_qstort.Value].fk_kanton.FK_Kanton
+                && canton.FK_Kanton == mappings[x.fk_qstort.Value].fk_kanton
             )));
 
             // Non-location types are appended after the location-based ones, so the result is not
@@ -418,7 +418,7 @@ namespace MIVORIO.BIZ.SwissDecXml
             return new List<sal_mitarbQstCodeHist>(history.Where(x =>
                 x.FK_qst > 0 && x.fk_kanton != null
                              && canton.FK_Kanton ==
-                             x.fk_kanton?.FK_Kanton
+                             x.fk_kanton
                              && HistTillCurrentLL(_dataprovider, x)
             ));
         }

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using MIVORIO.BIZ.SwissDecXml.Models;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml;
 
@@ -183,7 +183,7 @@ public class SalaryData
             .ToList();
     }
 
-    public List<global::Topal.Payroll.Swissdec.Xml.AHV_AVS_Salary> AHVSalaries(sal_mitarbeiter mitarbeiter)
+    public List<Obbenix.Payroll.Swissdec.Xml.AHV_AVS_Salary> AHVSalaries(sal_mitarbeiter mitarbeiter)
     {
         Logger.Debug($"Building  AHV_AVS_Salary Data for {mitarbeiter}..");
         if (this._dataProvider.InputParams.IsAHVEintrittAustrittSelected)

@@ -391,7 +391,7 @@ namespace MIVORIO.BIZ.SwissDecXml
             return GetVersicherungen()
                  .FirstOrDefault(x => x.VersTyp == (int)LohncodePerson.FAKVerband
                                       && x.fk_kanton != null
-                                      && x.fk_kanton.FK_Kanton == 0);
+                                      && x.fk_kanton == 0);
         }
 
         /// <summary>
@@ -481,7 +481,7 @@ namespace MIVORIO.BIZ.SwissDecXml
             var query = from burs in bur
                         join ortschaft in ortschaften
                             on burs.PLZOrt_ID equals ortschaft.key_plzortnr
-                        where ortschaft.fk_kanton.FK_Kanton == cantonId
+                        where ortschaft.fk_kanton == cantonId
                         select burs;
 
             return query.FirstOrDefault() == null ? null : (int?)query.First().BUR_ID;
@@ -557,9 +557,9 @@ namespace MIVORIO.BIZ.SwissDecXml
         /// never match. When several match, a validation error naming the employee is recorded
         /// under Particulars, but the first match is still returned, so the report continues.
         /// </summary>
-        public sal_mitarbeiteradressen Adresse(sal_mitarbeiter key, AdressTyp typ)
+        public sal_mitarbeiteradressen Adresse(sal_mitarbeiter key, Commons.AdressTyp typ)
         {
-            var result = _adressenCache.Get(key.key_mitarbeiter).Where(x => x.fk_adresstyp?.key_adresstyp == (int)typ).ToList();
+            var result = _adressenCache.Get(key.key_mitarbeiter).Where(x => x.fk_adresstyp == (int)typ).ToList();
             if (result.Count > 1)
             {
                 AddValidationError(new XmlErrorData("Particulars",
@@ -672,7 +672,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                 case LohncodePerson.QST:
                     // With no canton link, the null-conditional yields an empty interpolation and
                     // the reference is just "#".
-                    return $"#{v.fk_kanton?.Kanton_kurz.SecureTrim()}";
+                    return $"#{GetKanton(v.fk_kanton ?? 0)?.Kanton_kurz.SecureTrim()}";
                 default:
                     return $"#ID-NOT-FOUND-{v.Id}";
             }
@@ -1120,7 +1120,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                              StelleKey = stelleKey,
                              Betrag = betrag,
                              Fixiert = fixiert,
-                             Lohnlauf = new Lohnlauf { Id = lohnlaufKey, AbrechnungsDatum = abrechnungsDatum },
+                             Lohnlauf = new Models.Lohnlauf { Id = lohnlaufKey, AbrechnungsDatum = abrechnungsDatum },
                              From = from,
                              To = to,
                              StellenEintritt = stellenEintritt,
@@ -1481,7 +1481,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                 var extended = new QstSalaryExtended
                                {
                                    MitarbeiterKey = mitarbeiterKey,
-                                   Lohnlauf = new Lohnlauf
+                                   Lohnlauf = new Models.Lohnlauf
                                               {
                                                   Id = (int)row.Values[columnNames["LLKey"]],
                                                   AbrechnungsDatum = (DateTime)row.Values[columnNames["Abrechnungsdatum"]],
@@ -1533,14 +1533,14 @@ namespace MIVORIO.BIZ.SwissDecXml
                                                     Id = (int)row.Values[columnNames["KeyJahr"]],
                                                 };
 
-                    extended.Stelle = new Stelle
+                    extended.Stelle = new Models.Stelle
                                        {
                                            Id = (int)row.Values[columnNames["StelleKey"]],
                                            Eintritt = (DateTime)row.Values[columnNames["Stelle_Eintritt"]],
                                            Austritt = (DateTime?)row.Values[columnNames["Stelle_Austritt"]],
                                        };
 
-                    extended.Lohnart = new Lohnart
+                    extended.Lohnart = new Models.Lohnart
                                         {
                                             TypJahresAuswertung = (TypJahresAuswertung?)(int?)row.Values[columnNames["TypJahresAuswertung"]],
                                             StatistikKuerzel = (string)row.Values[columnNames["StatistikKuerzel"]],
@@ -1560,7 +1560,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                                                      Start = InputParams.Date.Start,
                                                      End = date
                                                  });
-                    extended.Stelle = new Stelle
+                    extended.Stelle = new Models.Stelle
                                       {
                                           Id = stelle.Key_MaStelle,
                                           Eintritt = stelle.Stelle_Eintritt ?? InputParams.Date.Start,
@@ -1620,7 +1620,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                                                                NewValue = (string)row.Values[columnNames["QstCorrCodeNew"]],
                                                                OldValue = (string)row.Values[columnNames["QstCorrCodeOld"]]
                                                            },
-                                                 Lohnlauf = new Lohnlauf
+                                                 Lohnlauf = new Models.Lohnlauf
                                                             {
                                                                 Id = (int)row.Values[columnNames["QstCorrLL"]],
                                                                 AbrechnungsDatum = _lohnlaufMappings.Get((int)row.Values[columnNames["QstCorrLL"]])
@@ -1632,7 +1632,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                                                               NewValue = (int)row.Values[columnNames["QstCorrKinderNew"]],
                                                               OldValue = (int)row.Values[columnNames["QstCorrKinderOld"]],
                                                           },
-                                                 BetrifftLohnlauf = new Lohnlauf
+                                                 BetrifftLohnlauf = new Models.Lohnlauf
                                                                     {
                                                                         Id = (int)row.Values[columnNames["QstCorrBetrifftLL"]],
                                                                         AbrechnungsDatum = _lohnlaufMappings.Get((int)row.Values[columnNames["QstCorrBetrifftLL"]])
@@ -1874,13 +1874,13 @@ namespace MIVORIO.BIZ.SwissDecXml
                    .Where(x => date.InYearMonthRange(x.fk_lohnlauf.abrechnungsdatum) && x.Abgerechnet == false)
                    .Select(correction => new QstCorrection
                                          {
-                                             Lohnlauf = new Lohnlauf
+                                             Lohnlauf = new Models.Lohnlauf
                                                         {
                                                             Id = correction.fk_lohnlauf.key_Lohnlauf,
                                                             AbrechnungsDatum = correction.fk_lohnlauf.abrechnungsdatum,
                                                         },
                                              Id = correction.Key_mitarbQst,
-                                             KantonKey = correction.fk_kanton.FK_Kanton,
+                                             KantonKey = correction.fk_kanton.Value,
                                              QstCode = new BaseValueChange<string>
                                                        {
                                                            NewValue = correction.QSTCode,
@@ -1891,7 +1891,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                                                           NewValue = correction.KinderNew.GetValueOrDefault(0),
                                                           OldValue = correction.KinderOld.GetValueOrDefault(0)
                                                       },
-                                             BetrifftLohnlauf = new Lohnlauf
+                                             BetrifftLohnlauf = new Models.Lohnlauf
                                                                 {
                                                                     Id = correction.fk_betrifftlohnlauf.key_Lohnlauf,
                                                                     AbrechnungsDatum = correction.fk_betrifftlohnlauf.abrechnungsdatum
@@ -1985,7 +1985,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                 return new QstCodeHistory
                        {
                            Id = mitarbQstCodeHist.Id * -1,
-                           KantonKey = mitarbQstCodeHist.fk_kanton.FK_Kanton,
+                           KantonKey = mitarbQstCodeHist.fk_kanton,
 
                            Sonderfall = mitarbQstCodeHist.Sonderfall,
                            QstCode = mitarbQstCodeHist.QstCode,

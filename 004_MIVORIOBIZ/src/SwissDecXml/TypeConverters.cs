@@ -9,12 +9,13 @@
  */
 using Commons;
 using Commons.API.i18n;
+using DevExpress.Xpo;
 using PayrollAdminBIZ;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Topal.Payroll.Swissdec;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml
 {
@@ -41,7 +42,8 @@ namespace MIVORIO.BIZ.SwissDecXml
             // Null propagation makes the switch value null when the employee or the permit is
             // missing, and that lands on the final return. Matching is exact and case-sensitive on
             // the abbreviation after SecureTrim, so "b" gives null while "B" gives "annual-B".
-            switch (mitarbeiter?.FK_Ausweis?.kuerzel.SecureTrim())
+            var ausweis = mitarbeiter?.FK_Ausweis == null ? null : XpoDefault.Session.GetObjectByKey<sal_ausweise>(mitarbeiter.FK_Ausweis.Value);
+            switch (ausweis?.kuerzel.SecureTrim())
             {
                 case "L":
                     return "shortTerm-L";
@@ -200,19 +202,19 @@ namespace MIVORIO.BIZ.SwissDecXml
         /// Null and any confession without a case both fall through to Affiliates, so this method
         /// never actually returns null despite the nullable return type.
         /// </summary>
-        public static Denomination? ConvertDenomination(Konfession? confession)
+        public static Denomination? ConvertDenomination(Commons.Konfession? confession)
         {
             if (confession != null)
             {
                 switch (confession)
                 {
-                    case Konfession.Protestantisch:
+                    case Commons.Konfession.Protestantisch:
                         return Denomination.Protestant;
-                    case Konfession.RömischKatholisch:
+                    case Commons.Konfession.RömischKatholisch:
                         return Denomination.RomanCatholic;
-                    case Konfession.ChristKatholisch:
+                    case Commons.Konfession.ChristKatholisch:
                         return Denomination.ChristCatholic;
-                    case Konfession.KeineChristlich:
+                    case Commons.Konfession.KeineChristlich:
                         return Denomination.NotChristian;
                 }
             }
@@ -488,7 +490,7 @@ namespace MIVORIO.BIZ.SwissDecXml
             {
                 // The canton abbreviation is read from the insurance's canton link; a missing link
                 // or an abbreviation not in the canton table gives null.
-                var canton = TypeConverters.ConvertCanton(versicherungen.fk_kanton?.Kanton_kurz.SecureTrim());
+                var canton = TypeConverters.ConvertCanton(provider.GetKanton(versicherungen.fk_kanton ?? 0)?.Kanton_kurz.SecureTrim());
                 // A missing canton is logged against the insurance's description, and the entry is
                 // still added, so callers learn about it from the provider's error list rather
                 // than from the result.

@@ -9,8 +9,8 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Commons;
-using Topal.Payroll.Swissdec;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml
 {

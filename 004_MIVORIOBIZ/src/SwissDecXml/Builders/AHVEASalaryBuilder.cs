@@ -11,7 +11,7 @@ using MIVORIO.BIZ.SwissDecXml.Models;
 using MIVORIO.BIZ.SwissDecXml.Validation;
 using System;
 using System.Globalization;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.Builders;
 

@@ -9,7 +9,7 @@ using Commons;
 using NLog;
 using MIVORIO.BIZ.SwissDecXml.Models;
 using System.Collections.Generic;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.Builders;
 

@@ -12,7 +12,7 @@ using MIVORIO.BIZ.SwissDecXml.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.Builders;
 

@@ -14,8 +14,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Topal.Payroll.Swissdec;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.Builders;
 
@@ -98,7 +98,7 @@ internal class CompanyBuilder : SwissdecBuilderBase<ISwissdecDataProvider, Compa
         Logger.Debug("Building Statistic");
         return new Statistic
         {
-            PayAgreement = TypeConverters.ConvertFirmaLseId(DataProvider.Company().Lohnvereinbarung)
+            PayAgreement = TypeConverters.ConvertFirmaLseId(DataProvider.Company().Lohnvereinbarung ?? 0)
         };
     }
 
@@ -144,7 +144,7 @@ internal class CompanyBuilder : SwissdecBuilderBase<ISwissdecDataProvider, Compa
             var errorMsg = String.Format(MIVORIO.BIZ.Properties.Resources.CompanyBuilder_Workplace_Ortschaft_mit_ID__0___bei_BUR__1__wurde_nicht_gefunden_, buritem.PLZOrt_ID, buritem.Nr.SecureTrim());
             DataProvider.AddValidationError(new Validation.XmlErrorData("Workplace", errorMsg));
         }
-        var canton = TypeConverters.ConvertCanton(ortschaft?.fk_kanton);
+        var canton = TypeConverters.ConvertCanton(DataProvider.GetKanton(ortschaft?.fk_kanton ?? 0));
         // WorkplaceID is the BUR_ID prefixed with "#", so 12 gives "#12".
         return new Workplace
                {

@@ -8,11 +8,11 @@
 using Commons;
 using NLog;
 using System;
-using Topal.Payroll.Swissdec;
-using Topal.Payroll.Swissdec.Xml;
-using Job = Topal.Payroll.Swissdec.Xml.Job;
-using RequestContext = Topal.Payroll.Swissdec.Xml.RequestContext;
-using TestCase = Topal.Payroll.Swissdec.Xml.TestCase;
+using Obbenix.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec.Xml;
+using Job = Obbenix.Payroll.Swissdec.Xml.Job;
+using RequestContext = Obbenix.Payroll.Swissdec.Xml.RequestContext;
+using TestCase = Obbenix.Payroll.Swissdec.Xml.TestCase;
 
 namespace MIVORIO.BIZ.SwissDecXml.Builders;
 

@@ -70,7 +70,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 			// supplement element entirely, even when such entries exist.
 			var income = SalaryGroup.Salaries.Where(x => x.TypJahresAuswertung == TypJahresAuswertung.FAKEK).Sum(x => x.Betrag) > 0.0d;
 			var incomeValue = GetValue(SalaryGroup, x => x.TypJahresAuswertung == TypJahresAuswertung.FAKEK, true);
-			var canton = kanton.ConvertCantonAndEx();
+			var canton = TypeConverters.ConvertCantonAndEx(kanton);
 			// A canton that cannot be converted is reported as a validation error naming the
 			// employee and the institution. The record is still built, with an empty workplace
 			// canton.

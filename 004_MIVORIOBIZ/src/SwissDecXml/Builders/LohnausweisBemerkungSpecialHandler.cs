@@ -59,7 +59,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 			var latestHistory = GetLatestHistory(qstData);
 			// The first insurance registered for the residence canton supplies the tax number, and
 			// any further matches are ignored.
-			var versicherung = _dataProvider.GetVersicherungen().FirstOrDefault(x => x.fk_kanton.FK_Kanton == mitarbeiter.QSTWohnsitzKanton);
+			var versicherung = _dataProvider.GetVersicherungen().FirstOrDefault(x => x.fk_kanton == mitarbeiter.QSTWohnsitzKanton);
 
 			if (versicherung == null)
 			{
@@ -141,15 +141,15 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 			return latestHistory;
 		}
 
-		private class StelleComparer : IEqualityComparer<Stelle>
+		private class StelleComparer : IEqualityComparer<Models.Stelle>
 		{
 			/// <summary>
 			/// Two nulls compare equal, and the fixed hash of -1 for null keeps GetHashCode
 			/// consistent with that.
 			/// </summary>
-			public bool Equals(Stelle x, Stelle y) => x?.Id == y?.Id;
+			public bool Equals(Models.Stelle x, Models.Stelle y) => x?.Id == y?.Id;
 
-			public int GetHashCode(Stelle obj)
+			public int GetHashCode(Models.Stelle obj)
 			{
 				if (obj == null)
 				{

@@ -17,11 +17,11 @@ using System.Linq;
 using Commons;
 using Commons.Exceptions;
 using MIVORIO.BIZ.Properties;
-using Topal.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec;
 using static Commons.Extensions;
 using static Commons.Helper;
-using Person = Topal.Payroll.Swissdec.Xml.Person;
-using Xml = Topal.Payroll.Swissdec.Xml;
+using Person = Obbenix.Payroll.Swissdec.Xml.Person;
+using Xml = Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.Builders
 {
@@ -125,7 +125,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 
       // With a null address, or one without a postal place, only a validation error is recorded;
       // every address field below then stays null through the null-conditional chains.
-      var adresse = DataProvider.Adresse(mitarbeiter, AdressTyp.Wohnort);
+      var adresse = DataProvider.Adresse(mitarbeiter, Commons.AdressTyp.Wohnort);
 
       if (adresse?.fk_plzort == null)
         DataProvider.AddValidationError(new XmlErrorData("Particulars", Resources.PersonBuilder_HeimadresseAdressePLZfehlt, mitarbeiter.Name + "," + mitarbeiter.Vorname, null));
@@ -144,12 +144,13 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
       if (civilStatus != CivilStatus.Single && mitarbeiter.ZivilStandGueltigAb != null)
         civilStateDate = mitarbeiter.ZivilStandGueltigAb;
 
-      var cantonAndEx = TypeConverters.ConvertCantonAndEx(adresse?.fk_plzort?.fk_kanton);
+      var kanton = DataProvider.GetKanton(adresse?.fk_plzort?.fk_kanton ?? 0);
+      var cantonAndEx = TypeConverters.ConvertCantonAndEx(kanton);
       // A canton that cannot be converted is reported against the company name and the employee,
       // but the particulars are still built with a null ResidenceCanton.
       if (cantonAndEx == null)
       {
-        var msg = string.Format(Resources.PersonBuilder_Particulars_Kanton_mit_kürzel__0__und_id__1___wurde_nicht_gefunden_, adresse?.fk_plzort?.fk_kanton.Kanton_kurz, adresse?.fk_plzort?.fk_kanton.Id);
+        var msg = string.Format(Resources.PersonBuilder_Particulars_Kanton_mit_kürzel__0__und_id__1___wurde_nicht_gefunden_, kanton?.Kanton_kurz, adresse?.fk_plzort?.fk_kanton);
         DataProvider.AddValidationError(new XmlErrorData("Particulars", msg, DataProvider.Company().bezeichnung.SecureTrim(), mitarbeiter.Name.SecureTrim() + ", " + mitarbeiter.Vorname.SecureTrim()));
       }
       var particulars = new Xml.Particulars

@@ -15,8 +15,8 @@ using System.Linq;
 using Commons;
 using DevExpress.Xpo;
 using NLog;
-using Topal.Payroll.Swissdec;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec.Xml;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Model;
@@ -48,7 +48,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
         /// </summary>
         static readonly List<Zivilstand> ConcubinatRelevant = new List<Zivilstand>
         {
-            Zivilstand.Ledig, Zivilstand.Verwitwet, Zivilstand.Geschieden, Zivilstand.Getrennt
+            Zivilstand.Ledig, Zivilstand.Verwitwet, Zivilstand.Geschieden, Zivilstand.getrennt
         };
         
         /// <summary>
@@ -117,10 +117,10 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
         /// Treats two payroll runs as equal when their Id values match; two null runs also compare
         /// equal, because both sides then yield null.
         /// </summary>
-        class LLEqualityComparer: IEqualityComparer<Lohnlauf>
+        class LLEqualityComparer: IEqualityComparer<Models.Lohnlauf>
         {
-            public bool Equals(Lohnlauf x, Lohnlauf y) => x?.Id == y?.Id;
-            public int GetHashCode(Lohnlauf obj) => obj.GetHashCode();
+            public bool Equals(Models.Lohnlauf x, Models.Lohnlauf y) => x?.Id == y?.Id;
+            public int GetHashCode(Models.Lohnlauf obj) => obj.GetHashCode();
         }
         
         /// <summary>
@@ -1014,11 +1014,11 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 
             switch (_mitarbeiter.QSTAufenthaltsTyp)
             {
-                case (int)QSTAufenthaltsTyp.Täglich_nach_Hause:
+                case (int)Aufenthaltstyp.Tagesaufenthalter:
                    return new KindOfResidence {Daily = new Daily()};
-                case (int)QSTAufenthaltsTyp.Wöchentlich_nach_Hause:
+                case (int)Aufenthaltstyp.Wochenaufenthalter:
                     // Weekly return home needs the employee's foreign residence address.
-                    var adresse = DataProvider.Adresse(_mitarbeiter, AdressTyp.Wohnsitz_Ausland);
+                    var adresse = DataProvider.Adresse(_mitarbeiter, Commons.AdressTyp.Wohnsitz_Ausland);
                     
                     // A missing address is recorded as a validation error and null is returned, so
                     // the build continues.
@@ -1032,7 +1032,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                     var kindOfResidence = new KindOfResidence();
                     // Street, ZIP code and place are trimmed; the country comes from the place key
                     // via LandBezeichnung.
-                    kindOfResidence.Weekly = new Topal.Payroll.Swissdec.Xml.Address
+                    kindOfResidence.Weekly = new Obbenix.Payroll.Swissdec.Xml.Address
                     {
                         Street = adresse.strasse.SecureTrim(),
                         ZIP_Code = adresse.fk_plzort?.plz.SecureTrim(),
@@ -1057,11 +1057,11 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
             // passes null.
             var additionalParticulars = new AdditionalParticulars
             {
-                Denomination = TypeConverters.ConvertDenomination((Konfession?)_mitarbeiter.FK_Konfession?.key_konfession),
+                Denomination = TypeConverters.ConvertDenomination((Commons.Konfession?)_mitarbeiter.FK_Konfession),
                 OtherActivities = TypeConverters.ConvertOtherActivities(_mitarbeiter.QSTandere),
                 MarriagePartner = GetMarriagePartner(),
                 ChildEntries = GetChildren(),
-                Employment = Convert.ToBoolean(_mitarbeiter.Nebenerwerb) ? Topal.Payroll.Swissdec.Employment.No : Topal.Payroll.Swissdec.Employment.Yes,
+                Employment = Convert.ToBoolean(_mitarbeiter.Nebenerwerb) ? Obbenix.Payroll.Swissdec.Employment.No : Obbenix.Payroll.Swissdec.Employment.Yes,
                 Annuity = Convert.ToBoolean(_mitarbeiter.QSTRente) ? String.Empty : null,
                 Concubinage = GetConcubinage(),
             };
@@ -1275,7 +1275,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 
             // Employment is Yes when Partner_Hauptbesch is set, read from the record chosen by the
             // fallback flag.
-            var employment = _isPartnerDataFallbackScenario ? (Convert.ToBoolean(_mitarbeiterOriginal.Partner_Hauptbesch) ? Topal.Payroll.Swissdec.Employment.Yes : Topal.Payroll.Swissdec.Employment.No) : (Convert.ToBoolean(_mitarbeiter.Partner_Hauptbesch) ? Topal.Payroll.Swissdec.Employment.Yes : Topal.Payroll.Swissdec.Employment.No);
+            var employment = _isPartnerDataFallbackScenario ? (Convert.ToBoolean(_mitarbeiterOriginal.Partner_Hauptbesch) ? Obbenix.Payroll.Swissdec.Employment.Yes : Obbenix.Payroll.Swissdec.Employment.No) : (Convert.ToBoolean(_mitarbeiter.Partner_Hauptbesch) ? Obbenix.Payroll.Swissdec.Employment.Yes : Obbenix.Payroll.Swissdec.Employment.No);
             // A null date interpolates to an empty string.
             var beschVon = _isPartnerDataFallbackScenario ? $"{_mitarbeiterOriginal.Partner_BeschVon:yyyy-MM-dd}" : $"{_mitarbeiter.Partner_BeschVon:yyyy-MM-dd}";
             var beschBis = _isPartnerDataFallbackScenario ? $"{_mitarbeiterOriginal.Partner_BeschBis:yyyy-MM-dd}" : $"{_mitarbeiter.Partner_BeschBis:yyyy-MM-dd}";
@@ -1332,7 +1332,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
         /// Gets an Address bases on the Partner-Data, via <see cref="DataProvider.LandBezeichnung" /> the country is specified.
         /// If the Partner-Data is empty, <see cref="sal_mitarbeiteradressen" /> with type "Partner" are used.
         /// </summary>
-        private Topal.Payroll.Swissdec.Xml.Address GetPartnerAddress()
+        private Obbenix.Payroll.Swissdec.Xml.Address GetPartnerAddress()
         {
             Logger.Debug($"Creating PartnerAddress for {_mitarbeiter}");
             // Street, ZIP code and place each fall back to the passed-in record when the month
@@ -1359,7 +1359,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
             if (!String.IsNullOrWhiteSpace(strasse)
                 && ortschaft != null)
             {
-                return new Topal.Payroll.Swissdec.Xml.Address
+                return new Obbenix.Payroll.Swissdec.Xml.Address
                 {
                     Street = strasse,
                     ZIP_Code = plz,
@@ -1370,10 +1370,10 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 
             // The fallback place is resolved again by its key through PlzOrtStruct, and the
             // country comes from that struct's key.
-            sal_mitarbeiteradressen adr = DataProvider.Adresse(_mitarbeiter, AdressTyp.Partner);
+            sal_mitarbeiteradressen adr = DataProvider.Adresse(_mitarbeiter, Commons.AdressTyp.Partner);
             PlzOrtStruct plzOrt = DataProvider.PlzOrtStruct(adr.fk_plzort.key_plzortnr);
             var land = DataProvider.LandBezeichnung(plzOrt.key);
-            return new Topal.Payroll.Swissdec.Xml.Address
+            return new Obbenix.Payroll.Swissdec.Xml.Address
             {
                 Street = adr.strasse.SecureTrim(),
                 ZIP_Code = plzOrt.plz.SecureTrim(),

@@ -12,7 +12,6 @@ using System.Globalization;
 using System.Linq;
 using Commons;
 using NLog;
-using MIVORIO.BIZ.SwissDecXml.Builders.Qst;
 using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.Builders

@@ -382,7 +382,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 return string.Empty;
             
             var kanton = DataProvider.GetKanton(_nla.ExpatriateGenehmigung.KantonKey);
-            return string.Format(Utils.Translate("TaxSalaryRemark_Expat", typeof(Properties.Resources),  _language),
+            return string.Format(Commons.Utils.Translate("TaxSalaryRemark_Expat", typeof(Properties.Resources),  _language),
                 kanton.Kanton_kurz.SecureTrim(),
                 _nla.ExpatriateGenehmigung.Date.ToString("yyyy-MM-dd"));
         }
@@ -406,20 +406,20 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
             {
                 case AnteilAussenDienstTyp.Effektiv:
                     text =  string.Format(
-                        Utils.Translate("TaxSalaryRemark_Aussendienst_Effektiv",
+                        Commons.Utils.Translate("TaxSalaryRemark_Aussendienst_Effektiv",
                             typeof(Properties.Resources),  _language),
                         anteilAussendiensStr);
                     break;
                 case AnteilAussenDienstTyp.PausschalBerufsgruppe:
                     text =  string.Format(
-                        Utils.Translate("TaxSalaryRemark_Aussendienst_Pauschal_Berufsgruppe",
+                        Commons.Utils.Translate("TaxSalaryRemark_Aussendienst_Pauschal_Berufsgruppe",
                             typeof(Properties.Resources),  _language),
                         anteilAussendiensStr);
                     break;
                 case AnteilAussenDienstTyp.PausschalVorabbescheid:
                     var kanton = DataProvider.GetKanton(_nla.AnteilAussendienst.KantonGenehmigung.KantonKey);
                     text =  string.Format(
-                        Utils.Translate("TaxSalaryRemark_Aussendienst_Pauschal_Vorabbescheid",
+                        Commons.Utils.Translate("TaxSalaryRemark_Aussendienst_Pauschal_Vorabbescheid",
                             typeof(Properties.Resources),  _language),
                         anteilAussendiensStr,
                         kanton.Kanton_kurz.SecureTrim(),
@@ -498,7 +498,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 standardRemark.StaffShareMarketValue =
                     new Grant
                     {
-                        Canton = kanton.ConvertCantonAndEx(),
+                        Canton = TypeConverters.ConvertCantonAndEx(kanton),
                         Allowed = $"{_nla.MitarbBeteilugungGenehmigung.Date:yyyy-MM-dd}"
                     };
             }
@@ -566,7 +566,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 chargesRule.WithRegulation = new Grant()
                 {
                     Allowed = $"{_nla.SpesenReglementGenehmigung.Date:yyyy-MM-dd}",
-                    Canton = kanton.ConvertCantonAndEx()
+                    Canton = TypeConverters.ConvertCantonAndEx(kanton)
                 };
             }
 

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.Models
 {
@@ -29,7 +29,8 @@ namespace MIVORIO.BIZ.SwissDecXml.Models
         /// <param name="source">the list to be filtered</param>
         /// <param name="dateFunc">the function that determines which attribute shall be used for filtering</param>
         /// <param name="accountingPeriod">the time period</param>
-        public static List<T> FilterByAccountingPeriod<T>(this List<T> source, Func<T, DateTime> dateFunc, AccountingPeriod accountingPeriod, bool ignoreDays = true)
+        /// <remarks>With useToIfNull a period without a start begins where it ends (its end's month).</remarks>
+        public static List<T> FilterByAccountingPeriod<T>(this List<T> source, Func<T, DateTime> dateFunc, AccountingPeriod accountingPeriod, bool ignoreDays = true, bool useToIfNull = false)
         {
             // A null or empty list is returned as the same instance, while any other input yields
             // a new filtered list.
@@ -39,6 +40,10 @@ namespace MIVORIO.BIZ.SwissDecXml.Models
             }
             DateTime? from = accountingPeriod.From;
             DateTime? to = accountingPeriod.To;
+            if (useToIfNull && from == null)
+            {
+                from = to;
+            }
 
             // legacy behaviour interprets a day as month in SwissDec XML generation.
             if (ignoreDays)

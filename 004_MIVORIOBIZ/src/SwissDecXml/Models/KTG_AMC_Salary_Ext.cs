@@ -2,8 +2,8 @@
  * Wraps a KTG_AMC_Salary in a new instance that also carries the employee's gender, so totals can
  * be split by gender the same way the builders above filter on MitarbeiterGender.
  */
-using Topal.Payroll.Swissdec;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.Models
 {

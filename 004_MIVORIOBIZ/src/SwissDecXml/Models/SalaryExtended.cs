@@ -6,7 +6,7 @@
  */
 using System;
 using Commons;
-using Topal.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec;
 
 namespace MIVORIO.BIZ.SwissDecXml.Models {
 	public class SalaryExtended : ISalary {

@@ -4,7 +4,7 @@
  */
 using System.Collections.Generic;
 using NLog;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
 {

@@ -7,8 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using NLog;
 using Commons;
-using Topal.Payroll.Swissdec;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
 {

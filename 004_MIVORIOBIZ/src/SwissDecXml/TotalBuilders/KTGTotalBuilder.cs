@@ -8,8 +8,8 @@ using System.Linq;
 using Commons;
 using NLog;
 using MIVORIO.BIZ.SwissDecXml.Models;
-using Topal.Payroll.Swissdec;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
 {

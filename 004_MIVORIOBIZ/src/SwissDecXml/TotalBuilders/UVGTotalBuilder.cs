@@ -9,8 +9,8 @@ using MIVORIO.BIZ.SwissDecXml.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Topal.Payroll.Swissdec;
-using Topal.Payroll.Swissdec.Xml;
+using Obbenix.Payroll.Swissdec;
+using Obbenix.Payroll.Swissdec.Xml;
 
 namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
 {
