@@ -1,10 +1,10 @@
 /*
- * Validates a declaration XML string against the three salary declaration schemas found next to
- * the executable. Every schema event is collected in a ValidationContext supplied by the caller.
- * Each recorded error keeps its element name, line and position. It also keeps the name of the
- * enclosing person and the insurer reference of the enclosing salary element, both found by
- * walking up and down the tree. The handler set with WhenHasErrors runs once after validation, and
- * only if the context then holds errors.
+ * Validates a declaration XML string against the three salary declaration schemas found in the
+ * program's folder (the application's base directory). Every schema event is collected in a
+ * ValidationContext supplied by the caller. Each recorded error keeps its element name, line and
+ * position. It also keeps the name of the enclosing person and the insurer reference of the
+ * enclosing salary element, both found by walking up and down the tree. The handler set with
+ * WhenHasErrors runs once after validation, and only if the context then holds errors.
  */
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Validation
     public SwissdecXmlValidator(ValidationContext context)
     {
       _validationContext = context;
-      var path = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
+      var path = AppDomain.CurrentDomain.BaseDirectory;
       _schemas = new XmlSchemaSet();
       _schemas.Add("http://www.swissdec.ch/schema/sd/20130514/SalaryDeclarationServiceTypes", System.IO.Path.Combine(path, @"SwissDecXml/Validation/xsd/SalaryDeclarationServiceTypes.xsd"));
       _schemas.Add("http://www.swissdec.ch/schema/sd/20130514/SalaryDeclarationContainer", System.IO.Path.Combine(path, @"SwissDecXml/Validation/xsd/SalaryDeclarationContainer.xsd"));
