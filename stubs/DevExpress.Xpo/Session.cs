@@ -517,8 +517,41 @@ namespace DevExpress.Xpo
             return RawValue(result);
         }
 
-        /// <summary>Raw SQL with SQL Server's default schema prefix (dbo. or [dbo].) dropped: in MariaDB the tables stand in the current database.</summary>
-        static string RawSql(string sql) => System.Text.RegularExpressions.Regex.Replace(sql, @"(\[dbo\]|\bdbo)\.", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        /// <summary>
+        /// Raw SQL with SQL Server's default schema prefix (dbo. or [dbo].) dropped, since in MariaDB the tables stand in
+        /// the current database, and each SELECT TOP n (or TOP(n)) written as MariaDB's LIMIT n at the end of that SELECT.
+        /// </summary>
+        static string RawSql(string sql) => TopAsLimit(System.Text.RegularExpressions.Regex.Replace(sql, @"(\[dbo\]|\bdbo)\.", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
+
+        static readonly System.Text.RegularExpressions.Regex SelectTop = new System.Text.RegularExpressions.Regex(
+            @"\bselect(\s+distinct)?\s+top\s*(\(\s*(?<n>\d+)\s*\)|(?<n>\d+))", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// Drops TOP from the first SELECT TOP and appends LIMIT where that SELECT ends: before the parenthesis that closes
+        /// its subquery, before a semicolon or at the end of the text (text in quotes is skipped); then the next one.
+        /// </summary>
+        static string TopAsLimit(string sql)
+        {
+            var match = SelectTop.Match(sql);
+            if (!match.Success) return sql;
+            var end = match.Index + match.Length;
+            int depth = 0, i = end;
+            for (; i < sql.Length; i++)
+            {
+                var c = sql[i];
+                if (c == '\'')
+                {
+                    i = sql.IndexOf('\'', i + 1);
+                    if (i < 0) { i = sql.Length; break; }
+                }
+                else if (c == '(') depth++;
+                else if (c == ')' && depth-- == 0) break;
+                else if (c == ';' && depth == 0) break;
+            }
+            var select = "select" + match.Groups[1].Value;
+            var rewritten = sql.Substring(0, match.Index) + select + sql.Substring(end, i - end) + " LIMIT " + match.Groups["n"].Value + " " + sql.Substring(i);
+            return TopAsLimit(rewritten);
+        }
 
         /// <summary>
         /// A raw value as SQL Server would give it: null for DBNull, and a whole number that MariaDB returns as
