@@ -3,7 +3,6 @@ using System.Linq;
 using Commons;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using DevExpress.Xpo.DB.Exceptions;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Service;
 using PayrollAdminBIZ.BIZ.Model;
@@ -22,14 +21,16 @@ namespace MIVORIO.BIZ.Tests
 
         public EmaChangeTests()
         {
-            XpoDefault.DataLayer = XpoDefault.GetDataLayer(_database.ConnectionString, AutoCreateOption.DatabaseAndSchema);
+            var schema = new DevExpress.Xpo.Metadata.ReflectionDictionary();
+            schema.GetDataStoreSchema(new[] { typeof(sal_jahr).Assembly });
+            XpoDefault.DataLayer = new SimpleDataLayer(schema, new MSSqlConnectionProvider(new System.Data.SqlClient.SqlConnection(_database.ConnectionString), AutoCreateOption.DatabaseAndSchema));
             XpoDefault.Session = new Session();
             SessionManager.NewSession(null, new UserAuthContext { User = new User { Id = 7, Login = "tester" } });
             using (var uow = new UnitOfWork())
             {
                 var firma = new sal_firma(uow) { key_firma = Firma.STD_FIRMA_KEY };
                 var fak = new sal_familienak(uow) { key_familienak = 1, bezeichnung = "FAK ZH" };
-                var employee = new sal_mitarbeiter(uow) { key_mitarbeiter = 1, PersNr = "1", Name = "Muster", Vorname = "Anna", FK_Firma = firma, FK_FAK = fak };
+                var employee = new sal_mitarbeiter(uow) { key_mitarbeiter = 1, PersNr = "1", Name = "Muster", Vorname = "Anna", FK_Firma = firma, FK_FAK = fak, FK_Anrede = new sal_anreden(uow) { key_anrede = 2 } };
                 var position = new sal_xxmitarbeiterstelle(uow)
                 {
                     Key_MaStelle = 3, fk_mitarbeiter = employee, Stelle_Eintritt = new DateTime(2024, 3, 1), FK_Lohnstatus = 1,
@@ -64,15 +65,13 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
-        public void AnEntryStoresItsBvgForecastAndStopsAtTheEmployeeQueryThatOnlySqlServerRuns()
+        public void AnEntryGivesItsAhvFakAndBvgNoticesAndStoresTheBvgForecast()
         {
-            var service = Bootstrapper.GetInstance<EmaService>();
+            var changes = Bootstrapper.GetInstance<EmaService>().GetChanges(new DateTime(2024, 3, 31));
 
-            // The AHV and FAK notices and the BVG entry are worked out; then the employee list of the
-            // BVG mutations is read with the given T-SQL (SELECT TOP 1), which MariaDB refuses.
-            var error = Assert.Throws<SqlExecutionErrorException>(() => service.GetChanges(new DateTime(2024, 3, 31)));
-
-            Assert.Contains("select top 1 BURStell_ID from sal_burstelle", error.Message);
+            Assert.Equal(new[] { EmaType.Ahv, EmaType.Fak, EmaType.Bvg }, changes.Select(x => x.InsuranceType).ToArray());
+            Assert.All(changes, x => Assert.Equal((1, 3), (x.FkEmployeeId, x.FkEmploymentId)));
+            Assert.Equal(new DateTime(2024, 3, 1), changes.Single(x => x.InsuranceType == EmaType.Bvg).EntryValidAsOf);
             var forecast = Assert.Single(Bootstrapper.GetInstance<BvgDataService>().ByDate(new DateTime(2024, 3, 1)));
             Assert.Equal((1, 7), (forecast.FkMitarbeiterId, forecast.CreatedBy));
         }
