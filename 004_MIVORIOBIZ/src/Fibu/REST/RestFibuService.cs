@@ -573,7 +573,7 @@ namespace MIVORIO.BIZ.Fibu.REST
                 List<sal_mwst> wasteMwsts = new List<sal_mwst>();
                 foreach (sal_mwst sal_mwst in mwsts.Values)
                 {
-                    if (data.FindVATByCode(sal_mwst.Code) == null)
+                    if (data.VatCodes.All(x => x.code != sal_mwst.Code))
                     {
                         wasteMwsts.Add(sal_mwst);
                         Logger.Debug(
@@ -700,7 +700,7 @@ namespace MIVORIO.BIZ.Fibu.REST
                 List<FibuKontoStruct> accounts = _fibuKontoDao.DataList(ll.key_Lohnlauf).Where(x => x.key_konto > 0).ToList();
                 foreach (MIVORIO.BIZ.Model.FibuKontoStruct account in accounts)
                 {
-                    TopalRest.Models.Account a = data.FindAccountByCode(account.fibukontonr);
+                    TopalRest.Models.Account a = data.Accounts.FirstOrDefault(x => x.code == account.fibukontonr);
                     if (a == null || a.isInactiv)
                     {
                         Logger.Debug("Deleting account " + account.fibukontonr);
