@@ -295,5 +295,16 @@ namespace MIVORIO.BIZ
             get { return fungerundet; }
             set { SetPropertyValue("ungerundet", ref fungerundet, value); }
         }
+
+        /// <summary>
+        /// The pre-entry's free text, which the account assignment copies onto its rows and the
+        /// posting sends as the line's free code.
+        /// </summary>
+        string ffibuFreeText;
+        public string fibuFreeText
+        {
+            get { return ffibuFreeText; }
+            set { SetPropertyValue("fibuFreeText", ref ffibuFreeText, value); }
+        }
     }
 }

@@ -21,8 +21,9 @@ namespace MIVORIO.BIZ.Tests
     /// <summary>
     /// The accounting of <see cref="CalculatedRun"/>'s run: its account assignment (<see cref="RWManager"/>) and the
     /// REST link to the ledger (<see cref="FibuServiceProvider"/> as the options choose it), against the ledger's
-    /// stand-in on a free loopback port that the options (TopalIP) name. Ledger chart: 1020 bank, 1091 payroll
-    /// transit, 2271 unemployment insurance, 5000 wages; fiscal year 2024 with number range 3 at document 100.
+    /// stand-in, started for each test on a free loopback port that the options (TopalIP) name. Ledger chart: 1020
+    /// bank, 1091 payroll transit, 2271 unemployment insurance, 5000 wages; fiscal year 2024 with number range 3 at
+    /// document 100.
     /// </summary>
     public class LedgerTests : IClassFixture<CalculatedRun>, IDisposable
     {
@@ -108,13 +109,104 @@ namespace MIVORIO.BIZ.Tests
             Assert.Equal(-1, FibuConfigBasis.GetBelegNr(_run.RunKey));
         }
 
-        /// <summary>The run's accounting configuration (transit account 1091), saved once per fixture.</summary>
+        /// <summary>Runs only against SQL Server: the assignment writes each row with the given T-SQL of RWManager.Schreibe
+        /// (its INSERT starts with SET DATEFORMAT) and copies free texts with LEN, both of which MariaDB refuses.</summary>
+        [Fact(Skip = "RWManager.Schreibe (SET DATEFORMAT ... INSERT) and WriteFreeText (LEN) are T-SQL that MariaDB refuses")]
+        public void AssignmentOfTheRunGivesOneRowPerAssignedWageTypeOnItsAccounts()
+        {
+            var config = Configuration();
+            var loas = Bootstrapper.GetInstance<FibuConfigLoa>();
+            loas.DataEinlesen(config);
+            // Salary and bonus charge wages, the ALV deduction is owed to 2271, net wages leave the bank, each against the
+            // transit account.
+            var assigned = new Dictionary<int, (string, string)>
+            {
+                [CalculatedRun.Salary] = ("5000", null), [CalculatedRun.Bonus] = ("5000", null), [CalculatedRun.Alv] = (null, "2271"), [CalculatedRun.Net] = (null, "1020")
+            };
+            foreach (var row in loas.Data(config).ToList().Where(r => assigned.ContainsKey(r.key.fk_loa)))
+            {
+                var (debit, credit) = assigned[row.key.fk_loa];
+                row.kontierung = 1;
+                row.fk_fibusoll = debit == null ? (int?)null : FibuKonto.FibuKontoKey(debit, _run.RunKey);
+                row.fk_fibuhaben = credit == null ? (int?)null : FibuKonto.FibuKontoKey(credit, _run.RunKey);
+                row.Save();
+            }
+
+            var errors = Bootstrapper.GetInstance<RWManager>().StartLaufUI(config, CalculatedRun.BillingDate, "Lohn Januar", null);
+
+            Assert.Empty(errors);
+            int anna = _run.AnnaPosition, beat = _run.BeatPosition;
+            Assert.Equal(new[]
+            {
+                (anna, CalculatedRun.Salary, "5000", "1091", 6000m), (anna, CalculatedRun.Bonus, "5000", "1091", 500m),
+                (anna, CalculatedRun.Alv, "1091", "2271", 71.5m), (anna, CalculatedRun.Net, "1091", "1020", 6428.5m),
+                (beat, CalculatedRun.Salary, "5000", "1091", 15000m), (beat, CalculatedRun.Bonus, "5000", "1091", 200m),
+                (beat, CalculatedRun.Alv, "1091", "2271", 135.85m), (beat, CalculatedRun.Net, "1091", "1020", 15064.15m),
+            }, Rows());
+        }
+
+        [Fact]
+        public void PostedRunIsOneBalancedTransactionOfItsAssignedRows()
+        {
+            WriteAssignment();
+            var rows = Rows();
+            var names = Bootstrapper.GetInstance<Lohnart>().GetDataStruct().ToDictionary(l => l.Key_Lohnart, l => l.Bezeichnung0);
+
+            var docNum = Bootstrapper.GetInstance<RWManager>().VerbucheInTopal(_run.RunKey, Range, "L", null);
+
+            Assert.Equal((100, 100), (docNum, FibuConfigBasis.GetBelegNr(_run.RunKey)));
+            var posted = Assert.Single(_book.Transactions);
+            Assert.Equal((100, Range, CalculatedRun.BillingDate), (posted.Key, posted.Value.numRangeFID, posted.Value.docDate));
+            var code = _book.Accounts.ToDictionary(a => a.id, a => a.code);
+            var lines = posted.Value.postings.Select(p => (code[p.accountFID], code[p.contraAccountFID.Value], p.amount, p.isDebit, p.text)).ToList();
+            Assert.Equal(lines.Where(l => l.isDebit).Sum(l => l.amount), lines.Where(l => !l.isDebit).Sum(l => l.amount));
+            Assert.Equal(rows.SelectMany(r => new[] { (r.Debit, r.Credit, r.Amount, true, names[r.WageType]), (r.Credit, r.Debit, r.Amount, false, names[r.WageType]) }).OrderBy(l => l),
+                lines.OrderBy(l => l));
+        }
+
+        /// <summary>The run's assigned rows in the order of position and wage type.</summary>
+        List<(int Position, int WageType, string Debit, string Credit, decimal Amount)> Rows() =>
+            new XPQuery<sal_jahrfibu>(new Session()).ToList()
+                .Select(r => (r.FK_PersStelle.Key_MaStelle, r.FK_Lohnart, FibuKonto.Kuerzel(r.FK_FibuSoll, _run.RunKey), FibuKonto.Kuerzel(r.FK_FibuHaben, _run.RunKey), Convert.ToDecimal(r.Betrag)))
+                .OrderBy(r => r.Item1).ThenBy(r => r.Item2).ToList();
+
+        /// <summary>
+        /// Where the run has no rows yet, writes those the assignment test above expects (one per assigned wage type and
+        /// position, the amount without its sign) as RWManager.Schreibe writes them, since its INSERT does not run here.
+        /// </summary>
+        void WriteAssignment()
+        {
+            var config = Configuration();
+            var accounts = new Dictionary<int, (string, string)>
+            {
+                [CalculatedRun.Salary] = ("5000", "1091"), [CalculatedRun.Bonus] = ("5000", "1091"), [CalculatedRun.Alv] = ("1091", "2271"), [CalculatedRun.Net] = ("1091", "1020")
+            };
+            using (var session = new Session())
+            {
+                if (new XPQuery<sal_jahrfibu>(session).Any())
+                    return;
+                foreach (var jahr in new XPQuery<sal_jahr>(session).Where(j => j.FK_LohnLauf.key_Lohnlauf == _run.RunKey).ToList().Where(j => accounts.ContainsKey(j.FK_Lohnart)))
+                {
+                    var (debit, credit) = accounts[jahr.FK_Lohnart];
+                    new sal_jahrfibu(session)
+                    {
+                        Key_Jahrfibu = Bootstrapper.GetInstance<JahrFibu>().GetUniqueKey(), FK_KonfigFibu = session.GetObjectByKey<sal_fibuconfigbasis>(config),
+                        FK_PersStelle = jahr.FK_PersStelle, FK_Firma = jahr.FK_Firma, FK_Lohnart = jahr.FK_Lohnart, FK_Jahr = jahr,
+                        FK_FibuSoll = FibuKonto.FibuKontoKey(debit, _run.RunKey), FK_FibuHaben = FibuKonto.FibuKontoKey(credit, _run.RunKey),
+                        Betrag = Math.Abs(jahr.Betrag), datum = CalculatedRun.BillingDate, buchungstext = "Lohn Januar", SHFaktor = 1
+                    }.Save();
+                }
+            }
+        }
+
+        /// <summary>The ledger's chart imported into the run and the run's accounting configuration (transit account 1091), saved once per fixture.</summary>
         int Configuration()
         {
+            Ledger.FibuKontoImport(Lohnlauf.GetAktuellerLohnlauf(_run.RunKey));
             var key = FibuConfigBasis.GetConfigfromLL(_run.RunKey);
             return key != -1 ? key : Bootstrapper.GetInstance<FibuConfigBasis>().Save(new FibuconfigbasisStruct
             {
-                key_config = -1, fk_lohnlauf = _run.RunKey, fk_lohndurchlaufkto = 2, techverteilschluessel = 0, Bezeichnung0 = "Januar"
+                key_config = -1, fk_lohnlauf = _run.RunKey, fk_lohndurchlaufkto = FibuKonto.FibuKontoKey("1091", _run.RunKey), techverteilschluessel = 0, Bezeichnung0 = "Januar"
             }, null);
         }
     }

@@ -7,7 +7,7 @@ namespace MIVORIO.BIZ.Fibu
 {
     /// <summary>
     /// Reads the accounting rows of a payroll run (sal_jahrfibu) with the account, cost-centre and
-    /// project-view codes that the posting to the accounting server needs.
+    /// project-view codes and the wage type's names that the posting to the accounting server needs.
     /// </summary>
     public static class Topal
     {
@@ -34,7 +34,7 @@ namespace MIVORIO.BIZ.Fibu
         {
             const string sql = "SELECT sal_jahrfibu.FK_Lohnart, sal_jahrfibu.datum, sal_jahrfibu.Betrag, soll.fibukontonr, haben.fibukontonr, " +
                 "kstsoll.kstnr, ksthaben.kstnr, sichtsoll.kstnr, sichthaben.kstnr, sal_jahrfibu.fibuFreeText, sal_xxmitarbeiterstelle.FibuFreeText, " +
-                "sal_jahrfibu.Buchungstext0, sal_jahrfibu.Buchungstext1, sal_jahrfibu.Buchungstext2, sal_jahrfibu.Buchungstext3 " +
+                "loa.bezeichnung0, loa.bezeichnung1, loa.bezeichnung2, loa.bezeichnung3 " +
                 "FROM sal_jahrfibu INNER JOIN sal_jahr ON sal_jahrfibu.FK_Jahr = sal_jahr.Key_Jahr " +
                 "LEFT JOIN sal_fibukonto soll ON soll.key_konto = sal_jahrfibu.FK_FibuSoll AND soll.fk_lohnlauf = sal_jahr.FK_LohnLauf " +
                 "LEFT JOIN sal_fibukonto haben ON haben.key_konto = sal_jahrfibu.FK_FibuHaben AND haben.fk_lohnlauf = sal_jahr.FK_LohnLauf " +
@@ -43,6 +43,7 @@ namespace MIVORIO.BIZ.Fibu
                 "LEFT JOIN sal_kstsichtweisen sichtsoll ON sichtsoll.key_kst = sal_jahrfibu.FK_Sicht3Soll AND sichtsoll.fk_lohnlauf = sal_jahr.FK_LohnLauf " +
                 "LEFT JOIN sal_kstsichtweisen sichthaben ON sichthaben.key_kst = sal_jahrfibu.FK_Sicht3Haben AND sichthaben.fk_lohnlauf = sal_jahr.FK_LohnLauf " +
                 "LEFT JOIN sal_xxmitarbeiterstelle ON sal_jahrfibu.FK_PersStelle = sal_xxmitarbeiterstelle.key_mastelle " +
+                "LEFT JOIN sal_lohnarten loa ON loa.Key_Lohnart = sal_jahrfibu.FK_Lohnart AND loa.FK_Firma = sal_jahrfibu.FK_Firma " +
                 "WHERE sal_jahr.FK_LohnLauf = @llKey AND sal_jahrfibu.Betrag <> 0 ORDER BY sal_jahrfibu.Key_Jahrfibu";
             var result = new List<RecordTopalFibu>();
             SelectedData data = XpoDefault.Session.ExecuteQuery(sql, new[] { "llKey" }, new object[] { llKey });
