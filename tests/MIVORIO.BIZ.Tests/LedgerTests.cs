@@ -15,6 +15,7 @@ using Xunit;
 namespace MIVORIO.BIZ.Tests
 {
     using Client = TopalRest.Models.Client;
+    using CostCenter = TopalRest.Models.CostCenter;
     using FiscalYear = TopalRest.Models.FiscalYear;
     using NumRange = TopalRest.Models.NumRange;
 
@@ -69,18 +70,24 @@ namespace MIVORIO.BIZ.Tests
         static IFibuService Ledger => FibuServiceProvider.GetFibuService(Bootstrapper.GetInstance<Optionen>().DataStru());
 
         [Fact]
-        public void AccountsAndVatCodesImportedFromTheLedgerFillTheirTablesAndReplaceThoseItLacks()
+        public void AccountsVatCodesAndCostCentresImportedFromTheLedgerFillTheirTablesAndReplaceThoseItLacks()
         {
             Bootstrapper.GetInstance<FibuKonto>().Save(_run.RunKey, new FibuKontoStruct { key_konto = 99, fibukontonr = "9999" });
             new sal_mwst(XpoDefault.Session) { Code = "UN77" }.Save();
+            Bootstrapper.GetInstance<Kostenstelle>().CheckData(_run.RunKey);
+            _ledger.CostCenters[ClientId] = new List<CostCenter> { new CostCenter { id = 5, code = "100", name = "Verwaltung" } };
 
-            Ledger.FibuKontoImport(Lohnlauf.GetAktuellerLohnlauf(_run.RunKey));
+            var run = Lohnlauf.GetAktuellerLohnlauf(_run.RunKey);
+            Ledger.FibuKontoImport(run);
             Ledger.ImportMwst();
+            Ledger.KostenStelleImport(run);
 
             var accounts = Bootstrapper.GetInstance<FibuKonto>().Data(new Session(), _run.RunKey).OrderBy(a => a.fibukontonr);
             Assert.Equal(Chart.Select((code, i) => (code, "Konto " + code, 11 + i)), accounts.Select(a => (a.fibukontonr, a.Bezeichnung0, a.TopalID.GetValueOrDefault())));
             var vat = Assert.Single(Mwst.DataList());
             Assert.Equal(("UN81", "Umsatzsteuer 8.1 %", "2271", 8.1), (vat.Code, vat.Beschreibung, vat.Konto, vat.Satz));
+            var costCentre = Assert.Single(Kostenstelle.DataList(_run.RunKey));
+            Assert.Equal(("100", "Verwaltung", 5), (costCentre.kstnr.Trim(), costCentre.bezeichnung0.Trim(), costCentre.TopalID));
         }
 
         [Fact]

@@ -819,7 +819,7 @@ namespace MIVORIO.BIZ.Fibu.REST
                     // are deleted.
                     foreach (sal_kostenstellen c in Kostenstelle.DataList(ll.key_Lohnlauf, session))
                     {
-                        TopalRest.Models.CostCenter cc = data.FindCostCenterByCode(c.kstnr.SecureTrim());
+                        TopalRest.Models.CostCenter cc = data.CostCenters.FirstOrDefault(x => x.code == c.kstnr.SecureTrim());
                         if (cc == null || cc.isInactive)
                         {
                             c.Delete();
