@@ -64,6 +64,11 @@ namespace Commons
         public static string GetLocalizedBoolean(bool? value) => value == true ? Properties.Resources.Boolean_Ja : Properties.Resources.Boolean_Nein;
 
         /// <summary>
+        /// Ja or Nein for a flag stored as a number: any value but 0 is Ja, null is Nein.
+        /// </summary>
+        public static string GetLocalizedBoolean(int? value) => GetLocalizedBoolean(value.HasValue && value.Value != 0);
+
+        /// <summary>
         /// The overlap of two periods; null when they do not overlap.
         /// </summary>
         public static IRange<DateTime> GetIntersection(IRange<DateTime> a, IRange<DateTime> b) => Intersect(new List<IRange<DateTime>> { a, b });

@@ -50,8 +50,6 @@ namespace Commons
         FibuLoaFibuKst,
         Lohnarten,
         Auszahlung,
-        rptxxx,
-        LDAllMA,
         Invoices,
         rptvrclxPAR00200,
         LEAllMA,
@@ -75,6 +73,11 @@ namespace Commons
         DevExpress,
         rptVerarbeitungsprotokoll,
         rptVorerfassungDaten,
-        rptVorerfassung
+        rptVorerfassung,
+
+        // The report data providers read every column of their view with these two: no record property is marked
+        // Notwendig for them, so they select and copy as Keine does.
+        rptxxx = Keine,
+        LDAllMA = Keine
     }
 }

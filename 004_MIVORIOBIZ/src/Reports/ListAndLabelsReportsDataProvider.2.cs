@@ -13,7 +13,6 @@ using Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs;
 using Payroll.DataAccess.Reports.DataProviders.Lohnkonto;
 using Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 using Payroll.DataAccess.Reports.DataProviders.Personalstamm;
-using PayrollAdminBIZ.Model;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Properties;
 using MIVORIO.BIZ.Reports.Lohnkonto;

@@ -216,24 +216,5 @@ namespace MIVORIO.BIZ.Reports
 
             return (dps, result.Item2);
         }
-        /// <summary>
-        /// Loads the birthday list.
-        /// </summary>
-        private async Task<(DataProviderCollection DataProviders, Dictionary<string, object> Parameters)> GetGeburtstagReportDataAsync(ReportParams p)
-        {
-            var rep = Bootstrapper.GetInstance<GeburstagDapperDataProvider>();
-            // This report takes no filters at all: p is never read, and the company is not passed
-            // either.
-            var result = await rep.AddParameters().GetDataAsync();
-
-            var converted = new GeburstagConverter().Get(result.Item1.ToList()); 
-
-            var dps = new DataProviderCollection
-                            {
-                                new ObjectDataProvider(converted), 
-                            };
-
-            return (dps, result.Item2);
-        }
     }
 }

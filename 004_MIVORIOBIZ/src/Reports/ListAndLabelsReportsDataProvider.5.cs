@@ -89,5 +89,55 @@ namespace MIVORIO.BIZ.Reports
                     throw new NotSupportedException("Selected report is not supported");
             }
         }
+
+        /// <summary>
+        /// Loads the birthday list.
+        /// </summary>
+        private async Task<(DataProviderCollection DataProviders, Dictionary<string, object> Parameters)> GetGeburtstagReportDataAsync(ReportParams p)
+        {
+            var rep = Bootstrapper.GetInstance<GeburstagDapperDataProvider>();
+            // This report takes no filters at all: p is never read, and the company is not passed
+            // either.
+            var result = await rep.AddParameters().GetDataAsync();
+
+            var converted = new GeburstagConverter().Get(result.Item1.ToList()); 
+
+            var dps = new DataProviderCollection
+                            {
+                                new ObjectDataProvider(converted), 
+                            };
+
+            return (dps, result.Item2);
+        }
+
+        private static async Task<(DataProviderCollection, Dictionary<string, object>)> LohnartenAsync(ReportParams p)
+        {
+            var lne = ioc.Bootstrapper
+                .GetInstance<LohnartenDapperDataProvider>()
+                .AddParameters(p.MitarbeiterList, p.LohnartenItems, p.AbteilungKey, p.Language);
+            var (pQuery, pParam) = await lne.GetDataAsync();
+            var lohnartenListe = pQuery.ToList();
+
+            var providers = new DataProviderCollection();
+            providers.Add(new ObjectDataProvider(lohnartenListe));
+
+            return (providers, pParam);
+        }
+
+        /// <summary>
+        /// Report data provider for the QST Bestätigung
+        /// </summary>
+        public async Task<(DataProviderCollection DataProvider, Dictionary<string, object> ParamsDictionary)> GetQstABestätigungDataProviderAsync(ReportParams p)
+        {
+            var result = await Bootstrapper.GetInstance<QSTABestätigungDapperDataProvider>()
+                .AddParameters(p.VonMonat ?? 1, p.BisMonat ?? 12, p.Jahr ?? DateTime.Today.Year,
+                    string.IsNullOrEmpty(p.Kanton) || p.Kanton.StartsWith("Alle") ? string.Empty : p.Kanton,
+                    p.MitarbeiterList, SessionManager.Current.Firma, p.Language, p.GroupByCanton)
+                .GetDataAsync();
+
+            var dataProvider = new DataProviderCollection();
+            dataProvider.Add(new ObjectDataProvider(result.DataModels.ToList()));
+            return (dataProvider, result.Params);
+        }
     }
 }

@@ -7,9 +7,6 @@ using System.Threading.Tasks;
 using combit.Reporting;
 using combit.Reporting.DataProviders;
 using Commons;
-using Payroll.BIZ.H4.Excels;
-using Payroll.BIZ.H4.Excels.TemplateTypes;
-using Payroll.BIZ.Wrappers;
 using Payroll.DataAccess.Reports;
 using Payroll.DataAccess.Reports.DataProviders;
 using Payroll.DataAccess.Reports.DataProviders.Auszahlungsliste;
@@ -22,10 +19,8 @@ using Payroll.Model;
 using MIVORIO.BIZ.Model;
 using MIVORIO.Biz.Reports.Parameters;
 using MIVORIO.BIZ.ioc;
-using MIVORIO.BIZ.Logging;
 using MIVORIO.BIZ.Properties;
 using MIVORIO.BIZ.Reports.Parameters;
-using MIVORIO.Service.H4;
 
 #endregion
 
@@ -128,20 +123,6 @@ namespace MIVORIO.BIZ.Reports
             return (providers, param);
         }
    
-        private static async Task<(DataProviderCollection, Dictionary<string, object>)> LohnartenAsync(ReportParams p)
-        {
-            var lne = ioc.Bootstrapper
-                .GetInstance<LohnartenDapperDataProvider>()
-                .AddParameters(p.MitarbeiterList, p.LohnartenItems, p.AbteilungKey, p.Language);
-            var (pQuery, pParam) = await lne.GetDataAsync();
-            var lohnartenListe = pQuery.ToList();
-
-            var providers = new DataProviderCollection();
-            providers.Add(new ObjectDataProvider(lohnartenListe));
-
-            return (providers, pParam);
-        }
-
         private async Task<(DataProviderCollection, Dictionary<string, object>)> LSEAsync(ReportParams p)
         {
             var lse = ioc.Bootstrapper

@@ -130,22 +130,5 @@ namespace MIVORIO.BIZ.Reports
 
             return (dataProvider, result.Params);
         }
-        
-        
-        /// <summary>
-        /// Report data provider for the QST Bestätigung
-        /// </summary>
-        public async Task<(DataProviderCollection DataProvider, Dictionary<string, object> ParamsDictionary)> GetQstABestätigungDataProviderAsync(ReportParams p)
-        {
-            var result = await Bootstrapper.GetInstance<QSTABestätigungDapperDataProvider>()
-                .AddParameters(p.VonMonat ?? 1, p.BisMonat ?? 12, p.Jahr ?? DateTime.Today.Year,
-                    string.IsNullOrEmpty(p.Kanton) || p.Kanton.StartsWith("Alle") ? string.Empty : p.Kanton,
-                    p.MitarbeiterList, SessionManager.Current.Firma, p.Language, p.GroupByCanton)
-                .GetDataAsync();
-
-            var dataProvider = new DataProviderCollection();
-            dataProvider.Add(new ObjectDataProvider(result.DataModels.ToList()));
-            return (dataProvider, result.Params);
-        }
     }
 }

@@ -35,7 +35,7 @@ namespace MIVORIO.BIZ.ioc
                 c.AddRegistry<QstTarifServiceRegistry>();
                 // The tariff service reads the master database through the one connection provider of 012.
                 c.For<Commons.API.DAL.IConnectionProvider>().Use(() => PayrollAdminBIZ.IOC.Bootstrapper.GetInstance<Commons.API.DAL.IConnectionProvider>());
-                // The registries of this assembly that are in the build (BizRegistry and ReportsRegistry are held out).
+                // The registries of this assembly that are in the build (BizRegistry is held out).
                 c.Scan(s => { s.AssemblyContainingType(typeof(Bootstrapper)); s.LookForRegistries(); s.WithDefaultConventions(); });
                 // While BizRegistry is held out: each class of the build as itself (an interface IX as X), a business
                 // object once per container as BizRegistry has it; persistent classes are made by their sessions.
@@ -44,11 +44,8 @@ namespace MIVORIO.BIZ.ioc
                 {
                     c.For(type, typeof(Basis).IsAssignableFrom(type) || typeof(Model.Basis).IsAssignableFrom(type) ? Lifecycles.Singleton : null).Use(type);
                 }
-                // While ReportsRegistry is held out: the (internal) DevExpress report data providers as themselves, Transient as it has them.
-                foreach (var type in typeof(Bootstrapper).Assembly.GetTypes().Where(t => t.Name.EndsWith("DevExpressDataProvider")))
-                {
-                    c.For(type).Use(type).Transient();
-                }
+                // The report data providers as ReportsRegistry has them, after the loop above so that its lifecycles hold.
+                c.AddRegistry<ReportsRegistry>();
                 // The formula parser, the report state store and the wage-code mapping migrator are internal, so the loop above
                 // does not see them; BizRegistry (SimpleManagerRegistry for the migrator) maps them so.
                 c.For<Parser.IParser>().Use<Parser.JintParser>();

@@ -46,7 +46,6 @@ using Payroll.DataAccess.Reports.DataProviders.Personalstamm;
 using Payroll.DataAccess.Reports.DataProviders.Lohnkonto;
 using Payroll.DataAccess.Reports.DataProviders.PKAbrechnung;
 using Payroll.DataAccess.Reports.DataProviders.QSTAbrechnungRekap;
-using Payroll.DataAccess.Reports.DataProviders.Rekap;
 using Payroll.DataAccess.Reports.DataProviders.QstABestätigung;
 using Payroll.DataAccess.Reports.DataProviders.Vorerfassung;
 using Payroll.DataAccess.Reports.DataProviders.VorerfassungLohnart;

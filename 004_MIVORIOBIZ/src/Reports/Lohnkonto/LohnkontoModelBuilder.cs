@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using Payroll.Model.Base;
 using Commons;
 using NLog;
+using Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 
 namespace MIVORIO.BIZ.Reports.Lohnkonto
 {

@@ -34,7 +34,7 @@ namespace MIVORIO.BIZ.Reports.Parameters
     /// listed in the switch are ignored, and a later parameter with the same name overwrites an
     /// earlier one.
     /// </summary>
-    internal class ReportParams
+    public class ReportParams
     {
         private readonly int? _keyPers;
         private readonly int? _lohnLauf;

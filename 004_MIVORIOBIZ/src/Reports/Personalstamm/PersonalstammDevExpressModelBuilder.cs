@@ -28,14 +28,14 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
         private System.Collections.Generic.Dictionary<int, sal_fuehrungsfunktionen> _ffunktionCache;
         private System.Collections.Generic.Dictionary<int, sal_funktionen> _funktionCache;
         private System.Collections.Generic.Dictionary<int, sal_abteilungen> _abteilungCache;
-        private System.Collections.Generic.Dictionary<int, Payroll.Model.BurStelleModel> _burCache;
+        private System.Collections.Generic.Dictionary<int, MIVORIO.BIZ.Model.BurStelleModel> _burCache;
         private System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<MIVORIO.BIZ.Model.LohncodeModel>> _lohncodesCache;
         private System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<sal_mitarbeiterreslohncode>> _stelleResLcCache;
         private System.Collections.Generic.Dictionary<int, sal_mitarbeitersalaer> _grundLohnCache;
         private System.Collections.Generic.Dictionary<int, sal_mitarbeitersalaer> _ferienanspruchCache;
         private System.Collections.Generic.Dictionary<int, Payroll.Model.StelleStatisticModel> _lseStelleCache;
-        private Payroll.Model.FirmaStruct _firma;
-        private Payroll.Model.PlzOrtStruct _firmaOrtschaft;
+        private MIVORIO.BIZ.Model.FirmaStruct _firma;
+        private MIVORIO.BIZ.Model.PlzOrtStruct _firmaOrtschaft;
         private System.Collections.Generic.List<MIVORIO.BIZ.Model.LohncodeModel> _qstLohncodes;
         private readonly Firmareslohncode _firmareslohncodeDao = MIVORIO.BIZ.ioc.Bootstrapper.GetInstance<Firmareslohncode>();
         private readonly Mitarbeiter _mitarbeiterDao = MIVORIO.BIZ.ioc.Bootstrapper.GetInstance<Mitarbeiter>();
@@ -125,7 +125,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             _qstLohncodes = _lohncodesDao.Data(LohncodePerson.QSTBetragKonf);
             // Children are grouped per employee, so an employee without children has no entry at
             // all. BuildKinder then returns an empty list.
-            _mitarbeiterKinderCache = _kinderDao.GetModels(null).GroupBy((MIVORIO.BIZ.Model.MitKinderModel x) => x.fk_mitarbeiter).ToDictionary((System.Linq.IGrouping<int, MIVORIO.BIZ.Model.MitKinderModel> g) => g.Key, (System.Linq.IGrouping<int, MIVORIO.BIZ.Model.MitKinderModel> g) => g.ToList());
+            _mitarbeiterKinderCache = _kinderDao.GetModels().GroupBy((MIVORIO.BIZ.Model.MitKinderModel x) => x.fk_mitarbeiter).ToDictionary((System.Linq.IGrouping<int, MIVORIO.BIZ.Model.MitKinderModel> g) => g.Key, (System.Linq.IGrouping<int, MIVORIO.BIZ.Model.MitKinderModel> g) => g.ToList());
             // Payment records are grouped by the employee key reached through the composite key.
             // An employee without payments gets an empty list from BuildAuszahlungen.
             _mitarbeiterAuszahlungCache = _auszahlungDao.BulkLoadAuszahlungen(null)
@@ -139,9 +139,9 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             _funktionCache = _funktionDao.GetAllActive(null).ToDictionary((sal_funktionen x) => x.Key_Funktion);
             _abteilungCache = _abteilungnDao.GetAll(null).ToDictionary((sal_abteilungen x) => x.key_abteilung);
             // BUR entries are taken as of _billingDate and keyed by FkStelleKey.
-            _burCache = _burStelleDao.GetAllActualBurStellen(_billingDate).ToDictionary((Payroll.Model.BurStelleModel x) => x.FkStelleKey);
+            _burCache = _burStelleDao.GetAllActualBurStellen(_billingDate).ToDictionary((MIVORIO.BIZ.Model.BurStelleModel x) => x.FkStelleKey);
 
-            var lohncodes = _lohncodeDao.GetModels(null);
+            var lohncodes = _lohncodeDao.GetModels();
             // Lohncodes are grouped by their fk_lohncode, which is the LohncodePerson value that
             // GetLohnstatus uses for lookup. Within a group, the entries are told apart by
             // lohncodenr.
@@ -157,7 +157,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             _grundLohnCache = _salaerDao.GrundlohnByStellen();
             _ferienanspruchCache = _salaerDao.SalaerbyStellen(null);
 
-            var stelleStatistics = _stelleStatisticDao.GetModels(null);
+            var stelleStatistics = _stelleStatisticDao.GetModels();
             // Statistics are keyed by EmploymentId and are looked up with Key_MaStelle in
             // BuildStelle.
             _lseStelleCache = stelleStatistics.ToDictionary((Payroll.Model.StelleStatisticModel x) => x.EmploymentId);

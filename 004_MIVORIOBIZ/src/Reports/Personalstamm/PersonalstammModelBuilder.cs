@@ -14,6 +14,7 @@ using MIVORIO.BIZ.Properties;
 namespace MIVORIO.BIZ.Reports.Personalstamm
 {
     using LSE = Commons.LSE;
+    using Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model;
 
     /// <summary>
     /// Collects all personnel master data for the selected employees into one Company model. Data

@@ -137,6 +137,13 @@ namespace Payroll.DataAccess.Reports.DataProviders.Lohnkonto
             return this;
         }
 
+        /// <summary>The settings of this build, by name, as the report shows them.</summary>
+        public Dictionary<string, object> FormattedParameters => new Dictionary<string, object>
+        {
+            { "Language", _language }, { "Jahr", _year }, { "MitRekap", _mitRekap }, { "ShowZero", _showZero },
+            { "ShowHilfslohnarten", _showHilfslohnarten }, { "Abteilung", _abteilung }, { "Arbeitsort", _arbeitsort }, { "Lohnstatus", _lohnstatus }
+        };
+
         /// <summary>
         /// Counts distinct employees for the progress maximum, with the same joins and filters as
         /// SalaryExtendedQuery, so the count and the rows agree.

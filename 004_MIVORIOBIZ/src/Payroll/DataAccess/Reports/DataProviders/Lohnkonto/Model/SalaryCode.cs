@@ -5,10 +5,18 @@ using System.Xml.Serialization;
 namespace Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model;
 
 /// <summary>
+/// A salary code row of either owner, as the reports sort the rows: by their wage type number, Code.
+/// </summary>
+public abstract class SalaryCode
+{
+    public string Code { get; set; }
+}
+
+/// <summary>
 /// One salary code row with twelve optional monthly entries; T is the owner type (Employee or
 /// Company).
 /// </summary>
-public abstract class SalaryCode<T>
+public abstract class SalaryCode<T> : SalaryCode
 {
     internal SalaryCode()
     {
@@ -114,7 +122,6 @@ public abstract class SalaryCode<T>
     public bool IsAuxiliary { get; set; }
     public int? YearlyOverviewType { get; set; }
     public bool IsExcess { get; set; }
-    public string Code { get; set; }
     public int? Insurance { get; set; }
     public string WageStatement { get; set; }
     public SalaryItem January { get; set; }

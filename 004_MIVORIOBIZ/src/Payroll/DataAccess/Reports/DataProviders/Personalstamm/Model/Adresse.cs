@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Commons.API.Model.Reports;
 
-namespace MIVORIO.BIZ.Reports.Personalstamm
+namespace Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model
 {
     public class Adresse
     {
@@ -18,6 +18,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
         public string Kanton { get; set; }
         public string Land { get; set; }
         public string TelefonPrivat { get; set; }
+        public string HouseNr { get; set; }
         /// <summary>
         /// Typ 2 marks the residence address that Employee.WohnsitzOrt picks out.
         /// </summary>
@@ -42,6 +43,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
         public DateTime? ZeitlichBegrenztBis { get; set; }
         public string AndereZahlungsempfänger { get; set; }
         public string Aufteilung { get; set; }
+        public string Auszahlungsart { get; set; }
     }
 
     public class Kinder
@@ -124,6 +126,9 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
         public string AuszahlungMonatslohn13 { get; set; }
         public string RückstellungMonatslohn13 { get; set; }
         public string AutomLohnfortZahlung { get; set; }
+        public string WorkingType { get; set; }
+        public string Lohnzahlung { get; set; }
+        public Statistic Statistic { get; set; }
         /// <summary>
         /// These are non-nullable doubles, so a missing value deserializes to 0 and cannot be told
         /// apart from a real zero.
@@ -134,6 +139,30 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
         public string Ausbildung { get; set; }
         public string Arbeitsvertrag { get; set; }
         public string BeruflicheStellung { get; set; }
+    }
+
+    /// <summary>
+    /// The wage statistics data of a position (written from PersonalstammDevExpressModelBuilder, which fills it): the
+    /// enum values as text in the report language and the wage component flags.
+    /// </summary>
+    public class Statistic
+    {
+        public string Lohnvereinbarung { get; set; }
+        public string Lohnart { get; set; }
+        public string Ausbildung { get; set; }
+        public string BeruflicheStellung { get; set; }
+        public string Vertragsart { get; set; }
+        public bool Monatslohn { get; set; }
+        public bool _13Monatslohn { get; set; }
+        public bool _14Monatslohn { get; set; }
+        public bool Stdlohn { get; set; }
+        public bool FeiertagsEntsch { get; set; }
+        public bool FerienVergütung { get; set; }
+        public bool WeitereLohnbestandsteile { get; set; }
+        public bool VerliehenesPersonal { get; set; }
+        public bool StammPersonal { get; set; }
+        public string Bezeichnung { get; set; }
+        public string Profiling { get; set; }
     }
 
     public class Versicherung
@@ -150,6 +179,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
         public string VersNr4 { get; set; }
         public Adresse Adresse { get; set; }
         public string PoliceNr { get; set; }
+        public string VersNr { get; set; }
         public string PoliceAbrNr { get; set; }
         public string UID { get; set; }
     }
@@ -192,6 +222,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
 
         public string Name { get; set; }
         public string Vorname { get; set; }
+        public string Kürzel { get; set; }
         public DateTime? Geburtsdatum { get; set; }
         public string Geschlecht { get; set; }
         public string SozialVersNr { get; set; }

@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 using Commons;
 
-namespace MIVORIO.BIZ.Reports.KurzarbeitEntschädigung
+namespace Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs.Model
 {
     /// <summary>
     /// One flat row per employee and wage type; KurzarbeitEntry builds its report line from an AHV

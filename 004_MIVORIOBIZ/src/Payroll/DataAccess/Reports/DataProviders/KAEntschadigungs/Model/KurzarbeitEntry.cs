@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 
-namespace MIVORIO.BIZ.Reports.KurzarbeitEntschädigung
+namespace Payroll.DataAccess.Reports.DataProviders.KAEntschadigungs.Model
 {
     [XmlRoot("KurzarbeitEntry")]
     public class KurzarbeitEntry
