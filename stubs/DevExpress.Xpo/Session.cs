@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -517,8 +518,50 @@ namespace DevExpress.Xpo
             return RawValue(result);
         }
 
-        /// <summary>Raw SQL with SQL Server's default schema prefix (dbo. or [dbo].) dropped: in MariaDB the tables stand in the current database.</summary>
-        static string RawSql(string sql) => System.Text.RegularExpressions.Regex.Replace(sql, @"(\[dbo\]|\bdbo)\.", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        /// <summary>
+        /// Raw SQL in MariaDB's forms of three SQL Server ones: the default schema prefix (dbo. or [dbo].) dropped, since
+        /// in MariaDB the tables stand in the current database; SET DATEFORMAT dropped, since the dates the code writes
+        /// are ISO (year-month-day) or parameters; and SELECT TOP n as LIMIT n at the end of that SELECT.
+        /// </summary>
+        static string RawSql(string sql)
+        {
+            sql = Regex.Replace(sql, @"(\[dbo\]|\bdbo)\.", "", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bSET\s+DATEFORMAT\s+\w+\s*;?", "", RegexOptions.IgnoreCase);
+            // Last first, so that a TOP inside another SELECT is moved before the outer one looks for its end.
+            foreach (Match top in Regex.Matches(sql, @"\bSELECT\s+(DISTINCT\s+)?(TOP\s*\(?\s*(\d+)\s*\)?\s+)", RegexOptions.IgnoreCase).Cast<Match>().Reverse())
+            {
+                var end = EndOfSelect(sql, top.Index + top.Length);
+                sql = sql.Substring(0, end) + " LIMIT " + top.Groups[3].Value + sql.Substring(end);
+                sql = sql.Remove(top.Groups[2].Index, top.Groups[2].Length);
+            }
+            return sql;
+        }
+
+        /// <summary>Where the SELECT that goes on from start ends: at the bracket that closes around it, a ; or the end.</summary>
+        static int EndOfSelect(string sql, int start)
+        {
+            var depth = 0;
+            for (var i = start; i < sql.Length; i++)
+            {
+                switch (sql[i])
+                {
+                    case '\'':
+                        i = sql.IndexOf('\'', i + 1);
+                        if (i < 0) return sql.Length;
+                        break;
+                    case '(':
+                        depth++;
+                        break;
+                    case ')':
+                        if (depth-- == 0) return i;
+                        break;
+                    case ';':
+                        if (depth == 0) return i;
+                        break;
+                }
+            }
+            return sql.Length;
+        }
 
         /// <summary>
         /// A raw value as SQL Server would give it: null for DBNull, and a whole number that MariaDB returns as
