@@ -1,9 +1,9 @@
 namespace Commons
 {
     /// <summary>
-    /// How a payout split takes its share (sal_mitarbeiterauszahlung.auszahlungsart, stored as a number): a fixed amount,
-    /// a percentage, or the rest as given by the split's amount field. The code gives no numbers: they are numbered from 0
-    /// in the order PersonalstammDevExpressModelBuilder names them.
+    /// How a payout split takes its share (sal_mitarbeiterauszahlung.auszahlungsart, stored as a number), as an enum for
+    /// the report texts: the numbers of FixTyp, which the payouts read (a fixed amount, a percentage, the amount of the
+    /// wage type that the split's amount field names).
     /// </summary>
     public enum ZahlungsArt
     {
