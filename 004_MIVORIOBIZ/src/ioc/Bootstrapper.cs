@@ -44,7 +44,8 @@ namespace MIVORIO.BIZ.ioc
                 {
                     c.For(type, typeof(Basis).IsAssignableFrom(type) || typeof(Model.Basis).IsAssignableFrom(type) ? Lifecycles.Singleton : null).Use(type);
                 }
-                // The report data providers as ReportsRegistry has them, after the loop above so that its lifecycles hold.
+                // The report data providers, builders and ReportDataProvider (the scan above may find the registry first;
+                // the container adds a registry once).
                 c.AddRegistry<ReportsRegistry>();
                 // The formula parser, the report state store and the wage-code mapping migrator are internal, so the loop above
                 // does not see them; BizRegistry (SimpleManagerRegistry for the migrator) maps them so.

@@ -10,8 +10,8 @@ namespace Payroll.DataAccess.Reports.DataProviders.LohnlaufJournal
 {
     /// <summary>
     /// The payroll-run journal for List &amp; Label, written from its caller (no other file holds its query): each
-    /// employee's wage types in the run (sal_jahr) with unit, rate and amount summed over the positions, the wage
-    /// type's name in the report language, for the wage-type and amount range, department, workplace, wage status and
+    /// employee's wage types in the run (sal_jahr) with unit and amount summed over the positions and the highest rate,
+    /// the wage type's name in the report language, for the wage-type and amount range, department, workplace, wage status and
     /// employees given; the filters come back as report parameters.
     /// </summary>
     public class LohnlaufJournalDapperDataProvider

@@ -15,7 +15,7 @@ namespace Payroll.DataAccess.Reports.DataProviders.Personalstamm
         protected int _year;
         protected DateTime _billingDate;
         protected int _lohnlaufCurrentKey;
-        protected int _firma;
+        protected int _firmaKey;
         protected List<int> _selection;
 
         /// <summary>Sets every setting back to its default and the report language.</summary>
@@ -25,7 +25,7 @@ namespace Payroll.DataAccess.Reports.DataProviders.Personalstamm
             _year = 0;
             _billingDate = default;
             _lohnlaufCurrentKey = 0;
-            _firma = 0;
+            _firmaKey = 0;
             _selection = new List<int>();
             return this;
         }
@@ -50,7 +50,7 @@ namespace Payroll.DataAccess.Reports.DataProviders.Personalstamm
 
         public virtual PersonalstammModelBuilderBase Firma(int firma)
         {
-            _firma = firma;
+            _firmaKey = firma;
             return this;
         }
 
@@ -118,7 +118,7 @@ namespace Payroll.DataAccess.Reports.DataProviders.Personalstamm
         /// <summary>The settings of this build, by name, as the report shows them.</summary>
         public Dictionary<string, object> FormattedParameters => new Dictionary<string, object>
         {
-            { "Language", _language }, { "Jahr", _year }, { "Abrechnungsdatum", _billingDate }, { "Lohnlauf", _lohnlaufCurrentKey }, { "Firma", _firma }
+            { "Language", _language }, { "Jahr", _year }, { "Abrechnungsdatum", _billingDate }, { "Lohnlauf", _lohnlaufCurrentKey }, { "Firma", _firmaKey }
         };
     }
 }
