@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -530,39 +531,48 @@ namespace DevExpress.Xpo
         }
 
         /// <summary>
-        /// Raw SQL with SQL Server's default schema prefix (dbo. or [dbo].) dropped, since in MariaDB the tables stand in
-        /// the current database, and each SELECT TOP n (or TOP(n)) written as MariaDB's LIMIT n at the end of that SELECT.
+        /// Raw SQL in MariaDB's forms of three SQL Server ones: the default schema prefix (dbo. or [dbo].) dropped, since
+        /// in MariaDB the tables stand in the current database; SET DATEFORMAT dropped, since the dates the code writes
+        /// are ISO (year-month-day) or parameters; and SELECT TOP n as LIMIT n at the end of that SELECT.
         /// </summary>
-        static string RawSql(string sql) => TopAsLimit(System.Text.RegularExpressions.Regex.Replace(sql, @"(\[dbo\]|\bdbo)\.", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
-
-        static readonly System.Text.RegularExpressions.Regex SelectTop = new System.Text.RegularExpressions.Regex(
-            @"\bselect(\s+distinct)?\s+top\s*(\(\s*(?<n>\d+)\s*\)|(?<n>\d+))", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-
-        /// <summary>
-        /// Drops TOP from the first SELECT TOP and appends LIMIT where that SELECT ends: before the parenthesis that closes
-        /// its subquery, before a semicolon or at the end of the text (text in quotes is skipped); then the next one.
-        /// </summary>
-        static string TopAsLimit(string sql)
+        static string RawSql(string sql)
         {
-            var match = SelectTop.Match(sql);
-            if (!match.Success) return sql;
-            var end = match.Index + match.Length;
-            int depth = 0, i = end;
-            for (; i < sql.Length; i++)
+            sql = Regex.Replace(sql, @"(\[dbo\]|\bdbo)\.", "", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bSET\s+DATEFORMAT\s+\w+\s*;?", "", RegexOptions.IgnoreCase);
+            // Last first, so that a TOP inside another SELECT is moved before the outer one looks for its end.
+            foreach (Match top in Regex.Matches(sql, @"\bSELECT\s+(DISTINCT\s+)?(TOP\s*\(?\s*(\d+)\s*\)?\s+)", RegexOptions.IgnoreCase).Cast<Match>().Reverse())
             {
-                var c = sql[i];
-                if (c == '\'')
-                {
-                    i = sql.IndexOf('\'', i + 1);
-                    if (i < 0) { i = sql.Length; break; }
-                }
-                else if (c == '(') depth++;
-                else if (c == ')' && depth-- == 0) break;
-                else if (c == ';' && depth == 0) break;
+                var end = EndOfSelect(sql, top.Index + top.Length);
+                sql = sql.Substring(0, end) + " LIMIT " + top.Groups[3].Value + sql.Substring(end);
+                sql = sql.Remove(top.Groups[2].Index, top.Groups[2].Length);
             }
-            var select = "select" + match.Groups[1].Value;
-            var rewritten = sql.Substring(0, match.Index) + select + sql.Substring(end, i - end) + " LIMIT " + match.Groups["n"].Value + " " + sql.Substring(i);
-            return TopAsLimit(rewritten);
+            return sql;
+        }
+
+        /// <summary>Where the SELECT that goes on from start ends: at the bracket that closes around it, a ; or the end.</summary>
+        static int EndOfSelect(string sql, int start)
+        {
+            var depth = 0;
+            for (var i = start; i < sql.Length; i++)
+            {
+                switch (sql[i])
+                {
+                    case '\'':
+                        i = sql.IndexOf('\'', i + 1);
+                        if (i < 0) return sql.Length;
+                        break;
+                    case '(':
+                        depth++;
+                        break;
+                    case ')':
+                        if (depth-- == 0) return i;
+                        break;
+                    case ';':
+                        if (depth == 0) return i;
+                        break;
+                }
+            }
+            return sql.Length;
         }
 
         /// <summary>
