@@ -286,9 +286,20 @@ namespace DevExpress.Xpo
             var left = Path(binary.Left, parameter);
             var right = Path(binary.Right, parameter);
             if (left != null && right == null && !Uses(binary.Right, parameter))
-                parts.Add(new BinaryOperator(new OperandProperty(left), new OperandValue(Value(binary.Right)), type));
+                parts.Add(new BinaryOperator(new OperandProperty(left), new OperandValue(Value(binary.Left, binary.Right)), type));
             else if (right != null && left == null && !Uses(binary.Left, parameter))
-                parts.Add(new BinaryOperator(new OperandProperty(right), new OperandValue(Value(binary.Left)), Mirror(type)));
+                parts.Add(new BinaryOperator(new OperandProperty(right), new OperandValue(Value(binary.Right, binary.Left)), Mirror(type)));
+        }
+
+        /// <summary>
+        /// The value a member is compared with. C# compares a char member as its number (<c>t.Fixiert == '0'</c> is
+        /// <c>(int)t.Fixiert == 48</c>): that number is taken back as the char, as the member holds it.
+        /// </summary>
+        static object Value(Expression member, Expression value)
+        {
+            var v = Value(value);
+            while (member.NodeType == ExpressionType.Convert) member = ((UnaryExpression)member).Operand;
+            return (member.Type == typeof(char) || member.Type == typeof(char?)) && v is int code ? (char)code : v;
         }
 
         static BinaryOperatorType Mirror(BinaryOperatorType type)

@@ -517,8 +517,11 @@ namespace DevExpress.Xpo
             return RawValue(result);
         }
 
-        /// <summary>Raw SQL with SQL Server's default schema prefix (dbo. or [dbo].) dropped: in MariaDB the tables stand in the current database.</summary>
-        static string RawSql(string sql) => System.Text.RegularExpressions.Regex.Replace(sql, @"(\[dbo\]|\bdbo)\.", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        /// <summary>
+        /// Raw SQL with SQL Server's default schema prefix (dbo. or [dbo].) dropped: in MariaDB the tables stand in the current
+        /// database. T-SQL forms that MariaDB writes otherwise are carried over (<see cref="TSql"/>).
+        /// </summary>
+        static string RawSql(string sql) => TSql.Batch(TSql.Forms(System.Text.RegularExpressions.Regex.Replace(sql, @"(\[dbo\]|\bdbo)\.", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase)));
 
         /// <summary>
         /// A raw value as SQL Server would give it: null for DBNull, and a whole number that MariaDB returns as

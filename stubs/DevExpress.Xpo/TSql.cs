@@ -1,0 +1,131 @@
+// Part of the XPO stand-in: T-SQL forms of the raw SQL that MariaDB writes otherwise, carried over to MariaDB's form
+// with the same meaning. No statement's logic is changed: a batch keeps its statements, conditions and order.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace DevExpress.Xpo
+{
+    static class TSql
+    {
+        static readonly Regex Token = new Regex(
+            @"'(?:[^']|'')*'|\[[^\]]*\]|""[^""]*""|--[^\n]*|/\*.*?\*/|(?<w>[A-Za-z_@#][\w@#$.]*)|(?<n>\d+(?=AS\b))|\d[\w.]*|\s+|.",
+            RegexOptions.Singleline | RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// T-SQL's ISNULL(a, b) is MariaDB's IFNULL(a, b) (MariaDB's ISNULL takes one argument), and a number that
+        /// runs into AS (<c>SELECT 1AS k</c>, which T-SQL reads as <c>1 AS k</c>) gets the space that MariaDB needs,
+        /// since there a name may begin with digits.
+        /// </summary>
+        internal static string Forms(string sql)
+        {
+            var tokens = Tokens(sql);
+            return string.Concat(tokens.Select((t, i) =>
+                t.Word == "ISNULL" && tokens.Skip(i + 1).FirstOrDefault(n => !n.Blank)?.Text == "(" ? "IFNULL" : t.Number ? t.Text + " " : t.Text));
+        }
+
+        /// <summary>
+        /// A batch of several statements: T-SQL lets them follow one another without separators and runs
+        /// <c>IF cond statement</c> and <c>IF cond BEGIN … END</c> anywhere in it; MariaDB needs ";" after each
+        /// statement and runs <c>IF cond THEN … END IF</c> in a compound statement (<c>BEGIN NOT ATOMIC … END</c>).
+        /// A single statement without IF stays as it is.
+        /// </summary>
+        internal static string Batch(string sql)
+        {
+            var tokens = Tokens(sql);
+            var pos = 0;
+            var compound = false;
+            var items = new List<string>();
+            while (Next(tokens, ref pos) != null)
+                items.Add(Item(tokens, ref pos, ref compound));
+            if (items.Count <= 1 && !compound) return sql;
+            var batch = string.Join("\n", items);
+            return compound ? "BEGIN NOT ATOMIC\n" + batch + "\nEND" : batch;
+        }
+
+        sealed class Tok
+        {
+            public string Text;
+            public string Word;
+            public bool Number;
+            public bool Blank => Text.Trim().Length == 0 || Text.StartsWith("--") || Text.StartsWith("/*");
+        }
+
+        static List<Tok> Tokens(string sql) => Token.Matches(sql).Cast<Match>().Select(m => new Tok
+        {
+            Text = m.Value, Word = m.Groups["w"].Success ? m.Value.ToUpperInvariant() : null, Number = m.Groups["n"].Success
+        }).ToList();
+
+        /// <summary>The next token that is neither blank nor a separator, or null at the end.</summary>
+        static Tok Next(List<Tok> tokens, ref int pos)
+        {
+            while (pos < tokens.Count && (tokens[pos].Blank || tokens[pos].Text == ";")) pos++;
+            return pos < tokens.Count ? tokens[pos] : null;
+        }
+
+        /// <summary>An IF with its statement or BEGIN … END block, or one statement, each ended by ";".</summary>
+        static string Item(List<Tok> tokens, ref int pos, ref bool compound)
+        {
+            if (tokens[pos].Word != "IF") return Statement(tokens, ref pos, tokens[pos].Word) + ";";
+            compound = true;
+            pos++;
+            var condition = Statement(tokens, ref pos, "IF");
+            var body = new List<string>();
+            if (Next(tokens, ref pos)?.Word == "BEGIN")
+            {
+                pos++;
+                while (Next(tokens, ref pos) != null && tokens[pos].Word != "END")
+                    body.Add(Item(tokens, ref pos, ref compound));
+                pos++;
+            }
+            else if (Next(tokens, ref pos) != null)
+                body.Add(Item(tokens, ref pos, ref compound));
+            return "IF " + condition + " THEN\n" + string.Join("\n", body) + "\nEND IF;";
+        }
+
+        /// <summary>
+        /// The tokens up to where the next statement begins (a top-level INSERT, UPDATE, DELETE, IF, BEGIN, an END that
+        /// closes no CASE, a SELECT that is no part of this statement) or up to ";". Only statements that begin with
+        /// INSERT, UPDATE, DELETE or SELECT, and IF conditions, are split; any other stays whole.
+        /// </summary>
+        static string Statement(List<Tok> tokens, ref int pos, string head)
+        {
+            var start = head == "IF" ? pos : pos++;
+            int depth = 0, cases = 0;
+            var source = false;
+            string previous = null;
+            var split = head == "IF" || head == "INSERT" || head == "UPDATE" || head == "DELETE" || head == "SELECT";
+            for (; pos < tokens.Count; pos++)
+            {
+                var t = tokens[pos];
+                if (t.Text == "(") depth++;
+                else if (t.Text == ")") depth--;
+                else if (t.Text == ";" && depth == 0) break;
+                if (depth != 0 || t.Word == null) continue;
+                if (split && Begins(t.Word, head, source, previous, cases)) break;
+                if (t.Word == "CASE") cases++;
+                else if (t.Word == "END") cases--;
+                else if (t.Word == "SELECT" || t.Word == "VALUES") source = true;
+                previous = t.Word;
+            }
+            var end = pos;
+            while (end > start && tokens[end - 1].Blank) end--;
+            return string.Concat(tokens.Skip(start).Take(end - start).Select(t => t.Text)).Trim();
+        }
+
+        static bool Begins(string word, string head, bool source, string previous, int cases)
+        {
+            switch (word)
+            {
+                case "INSERT": case "UPDATE": case "DELETE": case "IF": case "BEGIN":
+                    return true;
+                case "END":
+                    return cases == 0;
+                case "SELECT":
+                    return previous != "UNION" && previous != "ALL" && previous != "EXCEPT" && previous != "INTERSECT"
+                           && (head == "IF" || head == "UPDATE" || head == "DELETE" || head == "SELECT" || head == "INSERT" && source);
+            }
+            return false;
+        }
+    }
+}
