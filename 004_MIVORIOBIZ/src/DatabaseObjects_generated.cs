@@ -213,8 +213,22 @@ namespace MIVORIO.BIZ
 			}
 		}
 	
+		int? ffk_mwst;
+		/// <summary>The VAT code of the account; carrying a run forward copies it.</summary>
+		public int? fk_mwst {
+			get
+			{
+				return ffk_mwst;
+			}
+			set
+			{
+				SetPropertyValue("fk_mwst", ref ffk_mwst, value);
+			}
+		}
+	
 		[Size(200),]
 		string fbemerkung;
+		[Persistent("bemerkungen")]
 		public string bemerkung {
 			get
 			{

@@ -223,6 +223,14 @@ namespace MIVORIO.BIZ
             set { SetPropertyValue("buchungskreis", ref fbuchungskreis, value); }
         }
 
+        private string fbezeichnung;
+        /// <summary>The one-language description beside Bezeichnung0-3; carrying a run forward copies it.</summary>
+        public string bezeichnung
+        {
+            get { return fbezeichnung; }
+            set { SetPropertyValue("bezeichnung", ref fbezeichnung, value); }
+        }
+
         /// <summary>
         /// A plain int, not a reference, so XPO keeps no link to another persisted object for it.
         /// </summary>

@@ -134,6 +134,14 @@ namespace MIVORIO.BIZ
             set { SetPropertyValue<DateTime?>(nameof(vortragenbis), ref fvortragenbis, value); }
         }
 
+        private string fbemerkung;
+        /// <summary>The one-language remark beside Bemerkung0-3; carrying a run forward copies it.</summary>
+        public string bemerkung
+        {
+            get { return fbemerkung; }
+            set { SetPropertyValue<string>(nameof(bemerkung), ref fbemerkung, value); }
+        }
+
         public sal_lohnblattbemerkungen(Session session) : base(session)
         {
         }
