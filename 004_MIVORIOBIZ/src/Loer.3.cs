@@ -489,10 +489,10 @@ namespace MIVORIO.BIZ {
 
 		private void SaveBerechnungen(Session session, int lLoaKey, List<sal_jahr> berechnungen) {
 			var firma = Firma.StandardFirmaData(session);
-			var berechnungenInDB = session.Query<sal_jahr>().Where(t => t.Fixiert == '0' && t.FK_Lohnart == lLoaKey && t.FK_Firma.key_firma == firma.key_firma).OrderBy(t => t.FK_Lohnart).ToList();
+			var berechnungenInDB = session.Query<sal_jahr>().Where(t => t.Fixiert == '0' && t.FK_LohnLauf.key_Lohnlauf == lLoaKey && t.FK_Firma.key_firma == firma.key_firma).OrderBy(t => t.FK_Lohnart).ToList();
 			var mappingsInDB = GetMappings(berechnungenInDB);
 			var neueMappings = GetMappings(berechnungen);
-			foreach (var cpn in neueMappings.Where(t => !mappingsInDB.ContainsKey(t.Key))) {
+			foreach (var cpn in neueMappings.Where(t => mappingsInDB.ContainsKey(t.Key))) {
 				mappingsInDB.TryGetValue(cpn.Key, out var correspondingMatch);
 				correspondingMatch?.Delete();
 			}

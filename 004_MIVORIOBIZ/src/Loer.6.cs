@@ -825,9 +825,10 @@ namespace MIVORIO.BIZ
 
         /// <summary>
         /// Holds an employee, wage type and job key; the properties are private, so nothing outside
-        /// the class can read them.
+        /// the struct can read them. Two keys of the same three values are equal (SaveBerechnungen
+        /// matches the stored rows with the new ones by them).
         /// </summary>
-        private class JahrBerechnungsKey
+        private struct JahrBerechnungsKey
         {
             public JahrBerechnungsKey(int ma, int lohnart, int stelle)
             {
