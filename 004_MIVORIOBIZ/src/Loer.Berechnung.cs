@@ -41,14 +41,15 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
-        /// Boolean field of the current position by number (PersBFelder); other numbers give false.
+        /// Boolean field of the current position by number (PersBFelder); other numbers, and a
+        /// Loer with no position yet (the booking asks before it sets one), give false.
         /// </summary>
         public bool GetBFeld(int iIndex)
         {
             switch ((PersBFelder)iIndex)
             {
                 case PersBFelder.Austritt_aufheben:
-                    return System.Convert.ToBoolean(LoerCache.StellenData(StellenKey).austrittaufheben);
+                    return System.Convert.ToBoolean(LoerCache.StellenData(StellenKey)?.austrittaufheben);
             }
 
             return false;
