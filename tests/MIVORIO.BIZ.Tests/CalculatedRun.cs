@@ -99,13 +99,13 @@ namespace MIVORIO.BIZ.Tests
             }, RunKey);
         }
 
-        /// <summary>Saves the employee, a position with its salary and the wage-code history that maps the AHV insurance.</summary>
+        /// <summary>Saves the employee, its main position (sorted first) with its salary and the wage-code history that maps the AHV insurance.</summary>
         static int Employ(int employee, string name, string firstName, DateTime birth, DateTime entry, double salary, int ahv)
         {
             Bootstrapper.GetInstance<Mitarbeiter>().Save(new PersStruct { Key_mitarbeiter = employee, PersNr = employee.ToString(), Name = name, Vorname = firstName, GebDatum = birth });
             var position = Bootstrapper.GetInstance<MitarbeiterStelle>().Save(new StelleStruct
             {
-                Key_MaStelle = -1, fk_mitarbeiter = employee, FK_Stelle = 1, Stelle_Eintritt = entry, Stelle_Pensum = 100, Stelle_Aktiv = 1
+                Key_MaStelle = -1, fk_mitarbeiter = employee, FK_Stelle = 1, Stelle_Eintritt = entry, Stelle_Pensum = 100, Stelle_Aktiv = 1, StelleSortierung = 1
             }, ohneBUR: true);
             Bootstrapper.GetInstance<Salaer>().Save(position, 1, salary);
             Bootstrapper.GetInstance<LohncodeHistory>().Save(new LcHistory { FkMitarbeiter = employee, Von = entry });
