@@ -531,9 +531,10 @@ namespace DevExpress.Xpo
         }
 
         /// <summary>
-        /// Raw SQL in MariaDB's forms of three SQL Server ones: the default schema prefix (dbo. or [dbo].) dropped, since
+        /// Raw SQL in MariaDB's forms of SQL Server ones: the default schema prefix (dbo. or [dbo].) dropped, since
         /// in MariaDB the tables stand in the current database; SET DATEFORMAT dropped, since the dates the code writes
-        /// are ISO (year-month-day) or parameters; and SELECT TOP n as LIMIT n at the end of that SELECT.
+        /// are ISO (year-month-day) or parameters; SELECT TOP n as LIMIT n at the end of that SELECT; and the T-SQL forms
+        /// and batches that <see cref="TSql"/> carries over.
         /// </summary>
         static string RawSql(string sql)
         {
@@ -546,7 +547,7 @@ namespace DevExpress.Xpo
                 sql = sql.Substring(0, end) + " LIMIT " + top.Groups[3].Value + sql.Substring(end);
                 sql = sql.Remove(top.Groups[2].Index, top.Groups[2].Length);
             }
-            return sql;
+            return TSql.Batch(TSql.Forms(sql));
         }
 
         /// <summary>Where the SELECT that goes on from start ends: at the bracket that closes around it, a ; or the end.</summary>
