@@ -2,6 +2,7 @@
 // with the same meaning. No statement's logic is changed: a batch keeps its statements, conditions and order.
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace DevExpress.Xpo
@@ -13,15 +14,37 @@ namespace DevExpress.Xpo
             RegexOptions.Singleline | RegexOptions.IgnoreCase);
 
         /// <summary>
-        /// T-SQL's ISNULL(a, b) is MariaDB's IFNULL(a, b) (MariaDB's ISNULL takes one argument), and a number that
-        /// runs into AS (<c>SELECT 1AS k</c>, which T-SQL reads as <c>1 AS k</c>) gets the space that MariaDB needs,
-        /// since there a name may begin with digits.
+        /// T-SQL's ISNULL(a, b) is MariaDB's IFNULL(a, b) (MariaDB's ISNULL takes one argument); T-SQL's LEN(x), the
+        /// length without trailing blanks, is MariaDB's CHAR_LENGTH(RTRIM(x)); and a number that runs into AS
+        /// (<c>SELECT 1AS k</c>, which T-SQL reads as <c>1 AS k</c>) gets the space that MariaDB needs, since there a
+        /// name may begin with digits.
         /// </summary>
         internal static string Forms(string sql)
         {
             var tokens = Tokens(sql);
-            return string.Concat(tokens.Select((t, i) =>
-                t.Word == "ISNULL" && tokens.Skip(i + 1).FirstOrDefault(n => !n.Blank)?.Text == "(" ? "IFNULL" : t.Number ? t.Text + " " : t.Text));
+            var text = new StringBuilder();
+            var lens = new Stack<bool>();   // per open bracket: whether it opens a LEN
+            for (var i = 0; i < tokens.Count; i++)
+            {
+                var t = tokens[i];
+                var open = tokens.FindIndex(i + 1, n => !n.Blank);
+                var call = open >= 0 && tokens[open].Text == "(";
+                if (t.Word == "ISNULL" && call) text.Append("IFNULL");
+                else if (t.Word == "LEN" && call)
+                {
+                    text.Append("CHAR_LENGTH(RTRIM(");
+                    lens.Push(true);
+                    i = open;
+                }
+                else if (t.Text == "(")
+                {
+                    text.Append(t.Text);
+                    lens.Push(false);
+                }
+                else if (t.Text == ")") text.Append(lens.Count > 0 && lens.Pop() ? "))" : ")");
+                else text.Append(t.Number ? t.Text + " " : t.Text);
+            }
+            return text.ToString();
         }
 
         /// <summary>
