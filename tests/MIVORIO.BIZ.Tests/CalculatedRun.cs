@@ -99,6 +99,40 @@ namespace MIVORIO.BIZ.Tests
             }, RunKey);
         }
 
+        List<RwError> _assignment;
+
+        /// <summary>
+        /// The run's account assignment (<see cref="RWManager.StartLaufUI"/>), run at the first call (later calls give its errors),
+        /// with a small chart where the run has none (1020 bank, 1091 payroll transit, 2271 unemployment insurance, 5000
+        /// wages) and the run's accounting setup (transit account 1091): salary and bonus charge wages, the ALV deduction
+        /// is owed to 2271, net wages leave the bank, each against the transit account.
+        /// </summary>
+        public List<RwError> Assign() => _assignment ?? (_assignment = Assignment());
+
+        List<RwError> Assignment()
+        {
+            var chart = Bootstrapper.GetInstance<FibuKonto>();
+            foreach (var (number, name) in new[] { ("1020", "Bank"), ("1091", "Lohndurchlauf"), ("2271", "ALV"), ("5000", "Lohnaufwand") })
+                if (FibuKonto.FibuKontoKey(number, RunKey) == -1)
+                    chart.Save(RunKey, new FibuKontoStruct { key_konto = chart.GetUniqueKey(), fibukontonr = number, Bezeichnung0 = name });
+            var config = Bootstrapper.GetInstance<FibuConfigBasis>().Save(new FibuconfigbasisStruct
+            {
+                key_config = -1, fk_lohnlauf = RunKey, fk_lohndurchlaufkto = FibuKonto.FibuKontoKey("1091", RunKey), techverteilschluessel = 0, Bezeichnung0 = "Januar"
+            }, null);
+            var loas = Bootstrapper.GetInstance<FibuConfigLoa>();
+            loas.DataEinlesen(config);
+            var accounts = new Dictionary<int, (string, string)> { [Salary] = ("5000", null), [Bonus] = ("5000", null), [Alv] = (null, "2271"), [Net] = (null, "1020") };
+            foreach (var row in loas.Data(config).ToList().Where(r => accounts.ContainsKey(r.key.fk_loa)))
+            {
+                var (debit, credit) = accounts[row.key.fk_loa];
+                row.kontierung = 1;
+                row.fk_fibusoll = debit == null ? (int?)null : FibuKonto.FibuKontoKey(debit, RunKey);
+                row.fk_fibuhaben = credit == null ? (int?)null : FibuKonto.FibuKontoKey(credit, RunKey);
+                row.Save();
+            }
+            return Bootstrapper.GetInstance<RWManager>().StartLaufUI(config, BillingDate, "Lohn Januar", null);
+        }
+
         /// <summary>Saves the employee, its main position (sorted first) with its salary and the wage-code history that maps the AHV insurance.</summary>
         static int Employ(int employee, string name, string firstName, DateTime birth, DateTime entry, double salary, int ahv)
         {

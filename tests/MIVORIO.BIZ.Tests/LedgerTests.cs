@@ -20,11 +20,11 @@ namespace MIVORIO.BIZ.Tests
     using NumRange = TopalRest.Models.NumRange;
 
     /// <summary>
-    /// The accounting of <see cref="CalculatedRun"/>'s run: its account assignment (<see cref="RWManager"/>) and the
-    /// REST link to the ledger (<see cref="FibuServiceProvider"/> as the options choose it), against the ledger's
-    /// stand-in, started for each test on a free loopback port that the options (TopalIP) name. Ledger chart: 1020
-    /// bank, 1091 payroll transit, 2271 unemployment insurance, 5000 wages; fiscal year 2024 with number range 3 at
-    /// document 100.
+    /// The accounting of <see cref="CalculatedRun"/>'s run: its account assignment (<see cref="CalculatedRun.Assign"/>)
+    /// and the REST link to the ledger (<see cref="FibuServiceProvider"/> as the options choose it), against the ledger's
+    /// stand-in, started for each test on a free loopback port that the options (TopalIP) name. Ledger chart: the run's
+    /// (1020 bank, 1091 payroll transit, 2271 unemployment insurance, 5000 wages); fiscal year 2024 with number range 3
+    /// at document 100.
     /// </summary>
     public class LedgerTests : IClassFixture<CalculatedRun>, IDisposable
     {
@@ -107,7 +107,7 @@ namespace MIVORIO.BIZ.Tests
         {
             _book.Transactions[100] = new Transaction { id = 7, numRangeFID = Range };
             _book.Transactions[101] = new Transaction { id = 8, numRangeFID = Range };
-            Configuration();
+            _run.Assign();
             FibuConfigBasis.Save(_run.RunKey, 100);
 
             Assert.Equal(-1, Bootstrapper.GetInstance<RWManager>().DeleteBelegTopal(_run.RunKey));
@@ -119,27 +119,7 @@ namespace MIVORIO.BIZ.Tests
         [Fact]
         public void AssignmentOfTheRunGivesOneRowPerAssignedWageTypeOnItsAccounts()
         {
-            var config = Configuration();
-            var loas = Bootstrapper.GetInstance<FibuConfigLoa>();
-            loas.DataEinlesen(config);
-            // Salary and bonus charge wages, the ALV deduction is owed to 2271, net wages leave the bank, each against the
-            // transit account.
-            var assigned = new Dictionary<int, (string, string)>
-            {
-                [CalculatedRun.Salary] = ("5000", null), [CalculatedRun.Bonus] = ("5000", null), [CalculatedRun.Alv] = (null, "2271"), [CalculatedRun.Net] = (null, "1020")
-            };
-            foreach (var row in loas.Data(config).ToList().Where(r => assigned.ContainsKey(r.key.fk_loa)))
-            {
-                var (debit, credit) = assigned[row.key.fk_loa];
-                row.kontierung = 1;
-                row.fk_fibusoll = debit == null ? (int?)null : FibuKonto.FibuKontoKey(debit, _run.RunKey);
-                row.fk_fibuhaben = credit == null ? (int?)null : FibuKonto.FibuKontoKey(credit, _run.RunKey);
-                row.Save();
-            }
-
-            var errors = Bootstrapper.GetInstance<RWManager>().StartLaufUI(config, CalculatedRun.BillingDate, "Lohn Januar", null);
-
-            Assert.Empty(errors);
+            Assert.Empty(_run.Assign());
             int anna = _run.AnnaPosition, beat = _run.BeatPosition;
             Assert.Equal(new[]
             {
@@ -151,9 +131,22 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
+        public void FixingTheAssignmentFixesItsRowsAndItsSetup()
+        {
+            _run.Assign();
+            var config = FibuConfigBasis.GetConfigfromLL(_run.RunKey);
+            var setup = Bootstrapper.GetInstance<FibuConfigBasis>();
+
+            Bootstrapper.GetInstance<RWManager>().FixiereKontierungslauf(null, config);
+
+            Assert.Empty(setup.GetNichtFixierteKontos());
+            Assert.Equal(1, setup.Data(config, new Session()).fixiert);
+        }
+
+        [Fact]
         public void PostedRunIsOneBalancedTransactionOfItsAssignedRows()
         {
-            WriteAssignment();
+            _run.Assign();
             var rows = Rows();
             var names = Bootstrapper.GetInstance<Lohnart>().GetDataStruct().ToDictionary(l => l.Key_Lohnart, l => l.Bezeichnung0);
 
@@ -169,50 +162,10 @@ namespace MIVORIO.BIZ.Tests
                 lines.OrderBy(l => l));
         }
 
-        /// <summary>The run's assigned rows in the order of position and wage type.</summary>
+        /// <summary>The rows of the run's assignment, in the order of position and wage type.</summary>
         List<(int Position, int WageType, string Debit, string Credit, decimal Amount)> Rows() =>
             new XPQuery<sal_jahrfibu>(new Session()).ToList()
                 .Select(r => (r.FK_PersStelle.Key_MaStelle, r.FK_Lohnart, FibuKonto.Kuerzel(r.FK_FibuSoll, _run.RunKey), FibuKonto.Kuerzel(r.FK_FibuHaben, _run.RunKey), Convert.ToDecimal(r.Betrag)))
                 .OrderBy(r => r.Item1).ThenBy(r => r.Item2).ToList();
-
-        /// <summary>
-        /// Where the run has no rows yet, writes those the assignment test above expects (one per assigned wage type and
-        /// position, the amount without its sign) as RWManager.Schreibe writes them, since its INSERT does not run here.
-        /// </summary>
-        void WriteAssignment()
-        {
-            var config = Configuration();
-            var accounts = new Dictionary<int, (string, string)>
-            {
-                [CalculatedRun.Salary] = ("5000", "1091"), [CalculatedRun.Bonus] = ("5000", "1091"), [CalculatedRun.Alv] = ("1091", "2271"), [CalculatedRun.Net] = ("1091", "1020")
-            };
-            using (var session = new Session())
-            {
-                if (new XPQuery<sal_jahrfibu>(session).Any())
-                    return;
-                foreach (var jahr in new XPQuery<sal_jahr>(session).Where(j => j.FK_LohnLauf.key_Lohnlauf == _run.RunKey).ToList().Where(j => accounts.ContainsKey(j.FK_Lohnart)))
-                {
-                    var (debit, credit) = accounts[jahr.FK_Lohnart];
-                    new sal_jahrfibu(session)
-                    {
-                        Key_Jahrfibu = Bootstrapper.GetInstance<JahrFibu>().GetUniqueKey(), FK_KonfigFibu = session.GetObjectByKey<sal_fibuconfigbasis>(config),
-                        FK_PersStelle = jahr.FK_PersStelle, FK_Firma = jahr.FK_Firma, FK_Lohnart = jahr.FK_Lohnart, FK_Jahr = jahr,
-                        FK_FibuSoll = FibuKonto.FibuKontoKey(debit, _run.RunKey), FK_FibuHaben = FibuKonto.FibuKontoKey(credit, _run.RunKey),
-                        Betrag = Math.Abs(jahr.Betrag), datum = CalculatedRun.BillingDate, buchungstext = "Lohn Januar", SHFaktor = 1
-                    }.Save();
-                }
-            }
-        }
-
-        /// <summary>The ledger's chart imported into the run and the run's accounting configuration (transit account 1091), saved once per fixture.</summary>
-        int Configuration()
-        {
-            Ledger.FibuKontoImport(Lohnlauf.GetAktuellerLohnlauf(_run.RunKey));
-            var key = FibuConfigBasis.GetConfigfromLL(_run.RunKey);
-            return key != -1 ? key : Bootstrapper.GetInstance<FibuConfigBasis>().Save(new FibuconfigbasisStruct
-            {
-                key_config = -1, fk_lohnlauf = _run.RunKey, fk_lohndurchlaufkto = FibuKonto.FibuKontoKey("1091", _run.RunKey), techverteilschluessel = 0, Bezeichnung0 = "Januar"
-            }, null);
-        }
     }
 }

@@ -139,31 +139,14 @@ namespace MIVORIO.BIZ.Tests
         [Fact]
         public void LedgerJournalListsTheAssignedRowsOfTheChosenAccounts()
         {
-            // The account assignment of a run (RWManager) writes these rows; here they are saved as it saves them.
-            var session = XpoDefault.Session;
-            var firm = Firma.StandardFirmaData(session);
-            void Account(int key, string number, string name) =>
-                new sal_fibukonto(session) { key = new FibuKontoKey(key, _run.RunKey), fk_firma = firm, fibukontonr = number, bezeichnung0 = name }.Save();
-            Account(1, "5000", "Lohnaufwand");
-            Account(2, "5010", "Zulagen");
-            Account(3, "1091", "Lohndurchlauf");
-            foreach (var (wageType, debit) in new[] { (CalculatedRun.Salary, 1), (CalculatedRun.Bonus, 2) })
-            {
-                var row = new XPQuery<sal_jahr>(session).Single(j => j.FK_LohnLauf.key_Lohnlauf == _run.RunKey && j.FK_Pers.key_mitarbeiter == _run.AnnaKey && j.FK_Lohnart == wageType);
-                new sal_jahrfibu(session)
-                {
-                    Key_Jahrfibu = wageType, FK_Jahr = row, FK_PersStelle = row.FK_PersStelle, FK_Firma = firm, FK_Lohnart = wageType,
-                    FK_FibuSoll = debit, FK_FibuHaben = 3, Betrag = row.Betrag, datum = CalculatedRun.BillingDate, SHFaktor = 1
-                }.Save();
-            }
+            _run.Assign();
 
             var rows = Bootstrapper.GetInstance<FibuDetailDapperDataProvider>()
-                .AddParameters(null, _run.RunKey, null, null, null, null, null, null, new List<string> { "5000" }, null, _run.FirmKey, Language.DE)
+                .AddParameters(null, _run.RunKey, null, null, null, null, null, null, new List<string> { "2271" }, null, _run.FirmKey, Language.DE)
                 .GetDataAsync().Result.DataModels.ToList();
-            var line = Assert.Single(new FibuDetailConverter().Get(rows));
 
-            Assert.Equal(("5000", "Lohnaufwand", "1091", "Muster", CalculatedRun.Salary, 6000.0),
-                (line.FibuSollNo, line.FibuSollL1, line.FibuHabenNo, line.EmplName, line.SalCodeKey, line.Amount));
+            Assert.Equal(new[] { ("1091", "Lohndurchlauf", "2271", "Beispiel", CalculatedRun.Alv, 135.85), ("1091", "Lohndurchlauf", "2271", "Muster", CalculatedRun.Alv, 71.5) },
+                new FibuDetailConverter().Get(rows).Select(l => (l.FibuSollNo, l.FibuSollL1, l.FibuHabenNo, l.EmplName, l.SalCodeKey, Math.Round(l.Amount, 2))).OrderBy(l => l.EmplName));
         }
     }
 }
