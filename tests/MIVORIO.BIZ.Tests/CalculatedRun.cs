@@ -102,10 +102,10 @@ namespace MIVORIO.BIZ.Tests
         List<RwError> _assignment;
 
         /// <summary>
-        /// The run's account assignment (<see cref="RWManager.StartLaufUI"/>), run at the first call (later calls give its errors),
-        /// with a small chart where the run has none (1020 bank, 1091 payroll transit, 2271 unemployment insurance, 5000
-        /// wages) and the run's accounting setup (transit account 1091): salary and bonus charge wages, the ALV deduction
-        /// is owed to 2271, net wages leave the bank, each against the transit account.
+        /// The run's account assignment (<see cref="RWManager.StartLaufUI"/>), run at the first call (later calls give its
+        /// errors), with a small chart where the run has none (1020 bank, 1091 payroll transit, 2271 unemployment
+        /// insurance, 5000 wages) and the run's accounting setup (transit account 1091): salary and bonus charge wages, the
+        /// ALV deduction is owed to 2271, net wages leave the bank, each against the transit account.
         /// </summary>
         public List<RwError> Assign() => _assignment ?? (_assignment = Assignment());
 
