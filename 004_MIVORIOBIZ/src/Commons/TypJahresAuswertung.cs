@@ -3,7 +3,11 @@ namespace Commons
     /// <summary>
     /// Kind of yearly evaluation a wage type feeds (sal_lohnarten.TypJahresAuswertung, stored as a number).
     /// 0 is None: the queries take a set type as ">= 1". The code gives no other numbers; the others are
-    /// numbered in the order the code first names them.
+    /// numbered in the order the code first names them. A wage type has one type, and its rows reach a
+    /// Swissdec section only as the type that the year coordination links (JahrBerKoordDao), the section's
+    /// basis and filter admit (SalaryData) and its builder sums: the AHV wage is linked as AHV_IV_EO, admitted
+    /// as Ahv_Lohn and summed as AHV_UVG_Lohn; the UVG wage linked as UVG, admitted as UVG_Lohn and summed as
+    /// UNFALLZEILE_Unfall. Each is one type under three names, numbered where the code first names it.
     /// </summary>
     public enum TypJahresAuswertung
     {
@@ -17,7 +21,9 @@ namespace Commons
         FinSt_Kant_Teil4_Verg,
         FinSt_Kant_Teil4,
         KTG_KVG_UVG,
-        AHV_IV_EO,
+        AHV_UVG_Lohn,
+        AHV_IV_EO = AHV_UVG_Lohn,
+        Ahv_Lohn = AHV_UVG_Lohn,
         ALV,
         ALVZ,
         FAK,
@@ -27,7 +33,9 @@ namespace Commons
         Bruttolohn,
         Qstn_Teil2,
         FinSt_Teil2,
-        UVG,
+        UNFALLZEILE_Unfall,
+        UVG = UNFALLZEILE_Unfall,
+        UVG_Lohn = UNFALLZEILE_Unfall,
         UVG_NBU,
         UVG_BU,
         BVG,
@@ -59,7 +67,6 @@ namespace Commons
         PKMontag,
         QSTSchlagbetrag,
         AHV_Frei_Lohn,
-        AHV_UVG_Lohn,
         AHV_Basislohn_der_Ergänzenden_Meldung,
         ALV_Brutto,
         ALV_AVIG_Basislohn,
@@ -71,7 +78,6 @@ namespace Commons
         QstCalculation_TaxAtSource2,
         QstCalculation_Value,
         QstCalculation_Value2,
-        UNFALLZEILE_Unfall,
         UNFALLZEILE_NBU,
         INS_Beitragspflichtige_Zeile_UVG_calc_Unfall,
         INS_Beitragspflichtige_Zeile_UVG_calc_NBU,
@@ -84,7 +90,6 @@ namespace Commons
         Qst_Sonderzahlung,
         Spesenentschaedigung,
         Qst_Verguetung,
-        Ahv_Lohn,
         MutterschaftsEntschaedigung,
         WehrdienstEOEntschaedigung,
         Loehne_Jahresende,
@@ -98,7 +103,6 @@ namespace Commons
         KTG_Lohnanteil_Jahresende,
         KTG_Loehne_Jahresende,
         KTG_MutterschaftsEntschaedigung,
-        UVG_Lohn,
         Lohnanteil_Jahresende,
         UVG_Loehne_Jahresende,
         UVGZ_Lohn,
