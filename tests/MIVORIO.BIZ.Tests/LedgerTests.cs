@@ -116,9 +116,9 @@ namespace MIVORIO.BIZ.Tests
             Assert.Equal(-1, FibuConfigBasis.GetBelegNr(_run.RunKey));
         }
 
-        /// <summary>Runs only against SQL Server: the assignment writes each row with the given T-SQL of RWManager.Schreibe
-        /// (its INSERT starts with SET DATEFORMAT) and copies free texts with LEN, both of which MariaDB refuses.</summary>
-        [Fact(Skip = "RWManager.Schreibe (SET DATEFORMAT ... INSERT) and WriteFreeText (LEN) are T-SQL that MariaDB refuses")]
+        /// <summary>Runs only against SQL Server: the assignment writes its rows on MariaDB (RWManager.Schreibe's SET DATEFORMAT
+        /// is dropped by the XPO stand-in), then copies the free texts with LEN (WriteFreeText), which MariaDB lacks.</summary>
+        [Fact(Skip = "RWManager.WriteFreeText calls LEN, a function that MariaDB lacks")]
         public void AssignmentOfTheRunGivesOneRowPerAssignedWageTypeOnItsAccounts()
         {
             var config = Configuration();
