@@ -533,7 +533,7 @@ namespace DevExpress.Xpo
         /// <summary>
         /// Raw SQL in MariaDB's forms of SQL Server ones: the default schema prefix (dbo. or [dbo].) dropped, since
         /// in MariaDB the tables stand in the current database; SET DATEFORMAT dropped, since the dates the code writes
-        /// are ISO (year-month-day) or parameters; SELECT TOP n as LIMIT n at the end of that SELECT; and the T-SQL forms
+        /// are ISO (year-month-day) or parameters; SELECT TOP n as LIMIT n at the end of that SELECT (in a derived table inside IN (…)); and the T-SQL forms
         /// and batches that <see cref="TSql"/> carries over.
         /// </summary>
         static string RawSql(string sql)
@@ -544,8 +544,11 @@ namespace DevExpress.Xpo
             foreach (Match top in Regex.Matches(sql, @"\bSELECT\s+(DISTINCT\s+)?(TOP\s*\(?\s*(\d+)\s*\)?\s+)", RegexOptions.IgnoreCase).Cast<Match>().Reverse())
             {
                 var end = EndOfSelect(sql, top.Index + top.Length);
-                sql = sql.Substring(0, end) + " LIMIT " + top.Groups[3].Value + sql.Substring(end);
+                // MariaDB takes no LIMIT in a subquery of IN (…), but in a derived table there.
+                var inSubquery = Regex.IsMatch(sql.Substring(0, top.Index), @"\bIN\s*\(\s*$", RegexOptions.IgnoreCase);
+                sql = sql.Substring(0, end) + " LIMIT " + top.Groups[3].Value + (inSubquery ? ") AS top_in" : "") + sql.Substring(end);
                 sql = sql.Remove(top.Groups[2].Index, top.Groups[2].Length);
+                if (inSubquery) sql = sql.Insert(top.Index, "SELECT * FROM (");
             }
             return TSql.Batch(TSql.Forms(sql));
         }
