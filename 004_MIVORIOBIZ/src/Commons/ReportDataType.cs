@@ -51,8 +51,6 @@ namespace Commons
         Lohnarten,
         Auszahlung,
         Invoices,
-        rptvrclxPAR00200,
-        LEAllMA,
         GENERELLE_LOHNDATEN,
         SalaryReceipt,
         Letter,
@@ -64,20 +62,29 @@ namespace Commons
         ReportPayrollListPensionInformation,
         ReportEmployerControlListIncomeStatement,
         KurzarbeitEntschädigung,
-        LOHNBLATT,
         rptPkAbrechnung,
         PdfBatch,
         PdfMail,
         PdfPartialMail,
         PdfSingle,
         DevExpress,
-        rptVerarbeitungsprotokoll,
-        rptVorerfassungDaten,
-        rptVorerfassung,
 
         // The report data providers read every column of their view with these two: no record property is marked
         // Notwendig for them, so they select and copy as Keine does.
         rptxxx = Keine,
-        LDAllMA = Keine
+        LDAllMA = Keine,
+        // GenerelleLohndaten reads FK_Zivilstand, which no record property marks for any type, from the rows it
+        // copies with LEAllMA: it too selects and copies every column.
+        LEAllMA = Keine,
+
+        // The names that a provider selects its record's columns with, for the type the record's columns are marked
+        // with: each of these records is read by that one provider alone, and no other type marks its columns (the
+        // processing log's firm column is marked for the cost-centre pre-entry list as well; the payslip record marks
+        // sal_bur's postcode, which only the payslip query joins).
+        LOHNBLATT = Landesvorlage,
+        rptvrclxPAR00200 = PE03_Lohndifferenzen,
+        rptVerarbeitungsprotokoll = VerarbeitungsProtokoll,
+        rptVorerfassungDaten = Vorerfassungsliste_KST,
+        rptVorerfassung = Vorerfassungsliste
     }
 }
