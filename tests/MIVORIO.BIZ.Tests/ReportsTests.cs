@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using DevExpress.Xpo;
+using DevExpress.XtraReports.Parameters;
 using MIVORIO.Biz.Reports.Parameters;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Reports;
+using MIVORIO.BIZ.Service;
 using Payroll.DataAccess.Reports.API;
 using Payroll.DataAccess.Reports.DataProviders.FibuDetail;
 using Payroll.DataAccess.Reports.DataProviders.FibuDetail.Model;
@@ -23,9 +25,11 @@ namespace MIVORIO.BIZ.Tests
     /// <summary>
     /// The report data of <see cref="CalculatedRun"/>'s January run as <see cref="Bootstrapper"/> hands out its providers
     /// (ReportsRegistry): the wage account for the PDF batch, the run journal and its recap, the short-time work list
-    /// through the List &amp; Label provider, the personnel master data. Both positions get a workplace (BUR), which the
-    /// wage account's query joins, and both employees a payslip address, which it reads; the report views are installed
-    /// (views.sql).
+    /// through the List &amp; Label provider, the personnel master data, and the DevExpress reports that
+    /// <see cref="ReportDaten.GetReportData"/> serves from the report views (payouts, payslip, wage types, anniversaries,
+    /// paid child allowances, pre-entries, processing log, differences, ledger). Both positions get a workplace (BUR),
+    /// which the wage account's and the payslip's queries join, and both employees a payslip address, which they read;
+    /// the report views are installed (views.sql).
     /// </summary>
     public class ReportsTests : IClassFixture<CalculatedRun>
     {
@@ -137,7 +141,7 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
-        public void LedgerJournalListsTheAssignedRowsOfTheChosenAccounts()
+        public void LedgerJournalBalancesAndWageTypeAccountsListTheAssignedRowsOfTheRun()
         {
             // The account assignment of a run (RWManager) writes these rows; here they are saved as it saves them.
             var session = XpoDefault.Session;
@@ -164,6 +168,93 @@ namespace MIVORIO.BIZ.Tests
 
             Assert.Equal(("5000", "Lohnaufwand", "1091", "Muster", CalculatedRun.Salary, 6000.0),
                 (line.FibuSollNo, line.FibuSollL1, line.FibuHabenNo, line.EmplName, line.SalCodeKey, line.Amount));
+
+            // The balances take each row on its debit and on its credit account; the wage-type accounts add the run's total of the wage type.
+            var balances = Report(ReportDataType.FibuSaldo, ("LohnLauf", _run.RunKey)).Cast<ReportDaten.RecordvrACC01500>();
+            Assert.Equal(new[] { ("1091", "H", 6500.0), ("5000", "S", 6000.0), ("5010", "S", 500.0) },
+                balances.GroupBy(b => (b.FibuNo, b.SHTyp)).Select(g => (g.Key.FibuNo, g.Key.SHTyp, g.Sum(b => b.Amount))).OrderBy(b => b.FibuNo));
+            var accounts = Report(ReportDataType.FibuLoaFibuKst, ("LohnLauf", _run.RunKey)).Cast<ReportDaten.RecordvrACC00300>()
+                .Single(a => a.SalCodeKey == CalculatedRun.Salary);
+            Assert.Equal(("5000", "1091", 6000.0, 6000.0, 21000.0), (accounts.FibuSollNo, accounts.FibuHabenNo, accounts.AmountAcc, accounts.AmountYearPositiv, accounts.AmountYearTotalPositiv));
         }
+
+        [Fact]
+        public void PayoutListAndPayslipHoldTheRunsFixedPayoutsAndEachEmployeesWageTypeRows()
+        {
+            var payouts = Bootstrapper.GetInstance<PaymentsService>().GeneratePayments(_run.RunKey, CalculatedRun.BillingDate, CalculatedRun.BillingDate, null);
+            Bootstrapper.GetInstance<Jahrauszahlung>().UpdateStatus(payouts.Select(p => p.key_zahlung).ToList());
+            var employees = new List<int> { _run.AnnaKey, _run.BeatKey };
+
+            var list = Report(ReportDataType.Auszahlung, ("LohnLauf", _run.RunKey), ("MitarbeiterList", employees)).Cast<ReportDaten.RecordvrPAO00100>();
+            var payslip = Report(ReportDataType.LohnBlatt, ("LohnLauf", _run.RunKey), ("MitarbeiterList", new List<int> { _run.AnnaKey }))
+                .Cast<ReportDaten.RecordvrPAR00800>().ToList();
+
+            Assert.Equal(new[] { ("Beispiel", 15064.15, CalculatedRun.BillingDate), ("Muster", 6428.50, CalculatedRun.BillingDate) },
+                list.Select(p => (p.PayoffEmplName, p.PayOffAmount, p.ParRunDate)).OrderBy(p => p.PayoffEmplName));
+            Assert.Equal(new[] { CalculatedRun.Salary, CalculatedRun.Bonus, CalculatedRun.Gross, CalculatedRun.Alv, CalculatedRun.Net, CalculatedRun.AlvBase, CalculatedRun.AlvWage },
+                payslip.OrderBy(l => l.SalaryStatementKey).Select(l => l.SalCodeKey));
+            var bonus = payslip.Single(l => l.SalCodeKey == CalculatedRun.Bonus);
+            Assert.Equal(("Muster", "Bahnhofstrasse 1", 8000, "Treueprämie", 1.0, 500.0, 500.0),
+                (bonus.EmplName, bonus.EmplAddress, bonus.BurPlzId, bonus.SalCodeCaptionL1, bonus.SalaryStatementUnit, bonus.SalaryStatementRate, bonus.SalaryStatementAmount));
+        }
+
+        [Fact]
+        public void WageTypesAnniversariesAndPaidChildAllowancesListTheFirmsMasterDataAndTheCantonsAllowances()
+        {
+            // Anna's family compensation fund is Zurich's, and the bonus counts as a paid family allowance.
+            var session = XpoDefault.Session;
+            var anna = session.GetObjectByKey<sal_mitarbeiter>(_run.AnnaKey);
+            anna.FK_FAK = new sal_familienak(session) { key_familienak = 1, bezeichnung = "ZH" };
+            anna.Save();
+            var wageTypes = Bootstrapper.GetInstance<Lohnart>();
+            var bonusType = wageTypes.DataStru(CalculatedRun.Bonus);
+            bonusType.TypJahresAuswertung = (int)TypJahresAuswertung.FAKEK;
+            wageTypes.Save(bonusType);
+
+            var types = Report(ReportDataType.Lohnarten, ("VonLoa", CalculatedRun.Salary), ("BisLoa", CalculatedRun.Bonus)).Cast<ReportDaten.RecordvrcSAL00400>();
+            var anniversaries = Report(ReportDataType.Jubilaeum, ("VonMonat", 4), ("BisMonat", 4)).Cast<ReportDaten.RecordvrcPER00400>();
+            var allowances = Report(ReportDataType.Auszahlungsliste, ("Jahr", 2024), ("Kanton", "ZH")).Cast<ReportDaten.RecordvrPER01200>();
+
+            Assert.Equal(new[] { (CalculatedRun.Salary, "Monatslohn", 1), (CalculatedRun.Bonus, "Treueprämie", 1) },
+                types.Select(t => (t.SalCodeKey, t.SalCodeCaptionL1, t.SalCodeRequiringALV)).OrderBy(t => t.SalCodeKey));
+            var entry = new DateTime(2015, 4, 1);
+            Assert.Equal(("Muster", entry, DateTime.Today.Year - entry.Year), anniversaries.Select(a => (a.EmplName, a.EmplEntranceDate, a.EmplYearsOfService)).Single());
+            Assert.Equal(("Muster", 500.0, "ZH"), allowances.Select(a => (a.EmplName, a.Amount, a.EmplChildBonusState)).Single());
+        }
+
+        [Fact]
+        public void PreEntriesProcessingLogAndDifferencesListTheRunsEntriesItsErrorsAndTheNetWagesAgainstAnotherRun()
+        {
+            Bootstrapper.GetInstance<Vorerfassung>().Save(new VorerfassungStruct
+            {
+                key_vorerfassung = -1, fk_mastelle = _run.AnnaPosition, fk_lohnart = CalculatedRun.Bonus, einheit = 1, ansatz = 300, vortragen_bis = new DateTime(2024, 3, 31), FK_LohnLauf = _run.RunKey
+            });
+            Bootstrapper.GetInstance<Dao.LohnLaufErrorDao>().AddLohnlaufError(BerechnungErrors.MissingAustrittsdatum, "Austritt fehlt", _run.AnnaKey, _run.AnnaPosition, _run.RunKey);
+            var runs = Bootstrapper.GetInstance<Lohnlauf>();
+            var february = new DateTime(2024, 2, 29);
+            runs.AddSalaryCycle(runs.CreateLL(february));
+            var other = new XPQuery<sal_firmaLohnlaeufe>(new Session()).Single(r => r.abrechnungsdatum == february).key_Lohnlauf;
+
+            var preEntries = Report(ReportDataType.Vorerfassung, ("LohnLauf", _run.RunKey));
+            var byWageType = Report(ReportDataType.VorerfassungLohnart, ("LohnLauf", _run.RunKey)).Cast<ReportDaten.RecordvrPAR00700>();
+            var log = Report(ReportDataType.VerarbeitungsProtokoll, ("LohnLauf", _run.RunKey)).Cast<ReportDaten.RecordvrPAR00100>();
+            var differences = Report(ReportDataType.Differenzen, ("LohnLauf", _run.RunKey), ("LohnLauf2", other)).Cast<object>();
+
+            Assert.Equal(("Muster", CalculatedRun.Bonus, 300.0), preEntries.Cast<object>().Select(p => ((string)Field(p, "EmplName"), (int)Field(p, "BeforeCollectionPayCodeKey"), (double)Field(p, "BeforeCollectionRate"))).Single());
+            Assert.Equal(("Muster", "Treueprämie", 300.0), byWageType.Select(p => (p.EmplName, p.BeforeCollectionPayCodeCaption, p.BeforeCollectionRate)).Single());
+            Assert.Equal(("Muster", (int)BerechnungErrors.MissingAustrittsdatum, "Austritt fehlt"), log.Select(e => (e.EmplName, e.ParRunErrorType, e.ParRunErrorAdditionText)).Single());
+            Assert.Equal(new[] { ("Beispiel", 15064.15), ("Muster", 6428.50) }, differences.Select(d => ((string)Field(d, "EmplName"), Math.Round((double)Field(d, "JobAmount_Diff"), 2))));
+        }
+
+        /// <summary>The report data that the DevExpress report of this type gets, with the given parameters.</summary>
+        static System.Collections.ArrayList Report(ReportDataType type, params (string Name, object Value)[] parameters)
+        {
+            var collection = new ParameterCollection();
+            foreach (var (name, value) in parameters) collection.Add(new Parameter { Name = name, Value = value });
+            return Bootstrapper.GetInstance<ReportDaten>().GetReportData(collection, type);
+        }
+
+        /// <summary>A column of a row that the provider built as a class of its own (the columns its report type needs).</summary>
+        static object Field(object row, string name) => row.GetType().GetProperty(name).GetValue(row);
     }
 }
