@@ -332,7 +332,7 @@ namespace MIVORIO.BIZ
 
                 // The run's detail rows. An empty result aborts with the "no data" message before
                 // any posting is built.
-                var buchungen = Fibu.Topal.FibuDetail(LLKey);
+                var buchungen = Topal.FibuDetail(LLKey);
                 if (buchungen.Count == 0)
                 {
                     throw new Exception(String.Format(Resources.FibuSandbox_VerbucheInTopal_, Resources.KeineDaten));
@@ -340,7 +340,7 @@ namespace MIVORIO.BIZ
 
                 // Fibuzeilen erstellen
                 var ctr = 1;
-                foreach (Fibu.Topal.RecordTopalFibu record in buchungen)
+                foreach (Topal.RecordTopalFibu record in buchungen)
                 {
                     // ctr++ passes the value before the increment, so with 3 records the callback
                     // sees 1/3, 2/3 and 3/3.
@@ -615,7 +615,7 @@ namespace MIVORIO.BIZ
         /// Gets bezeichnung for the posting line text
         /// </summary>
         /// <returns></returns>
-        private string GetBezeichnung(Fibu.Topal.RecordTopalFibu record, Language language)
+        private string GetBezeichnung(Topal.RecordTopalFibu record, Language language)
         {
             // Maps the user's language to one of the four wage-type description columns. Any other
             // value throws ArgumentOutOfRangeException, which aborts the whole booking before it

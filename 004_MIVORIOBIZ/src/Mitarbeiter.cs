@@ -10,7 +10,7 @@ using Payroll.Model;
 using Payroll.DataAccess.Extensions;
 using MIVORIO.BIZ.Connection;
 using MIVORIO.BIZ.Dao;
-using static MIVORIO.BIZ.Dao.PersonalExportData;
+using static MIVORIO.BIZ.Dao.PersonalExportDataDao;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Properties;
 using MIVORIO.BIZ.Service;

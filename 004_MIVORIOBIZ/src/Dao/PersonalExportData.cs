@@ -14,7 +14,7 @@ namespace MIVORIO.BIZ.Dao
     /// state from one call to the next.
     /// </summary>
     [Singleton]
-    public class PersonalExportData
+    public class PersonalExportDataDao
     {
         /// <summary>
         /// Resolves a result column position by its alias. If the alias is absent, it throws

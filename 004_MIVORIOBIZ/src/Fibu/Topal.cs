@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 
-namespace MIVORIO.BIZ.Fibu
+namespace MIVORIO.BIZ
 {
     /// <summary>
     /// Reads the accounting rows of a payroll run (sal_jahrfibu) with the account, cost-centre and
     /// project-view codes and the wage type's names that the posting to the accounting server needs.
     /// </summary>
-    public static class Topal
+    public class Topal
     {
         public class RecordTopalFibu
         {
