@@ -2,6 +2,7 @@ using System;
 using MIVORIO.BIZ.ioc;
 using Payroll.EmailService.API;
 using Payroll.EmailService.TemplateEngine;
+using Payroll.LicenseService.API;
 using Xunit;
 
 namespace MIVORIO.BIZ.Tests
@@ -20,6 +21,7 @@ namespace MIVORIO.BIZ.Tests
         public void HandsOutTheServicesOfThePartRegistriesAndRefusesAnUnregisteredType()
         {
             Assert.IsType<TemplateServiceProvider>(Bootstrapper.GetInstance<ITemplateServiceProvider>());
+            Assert.IsType<LicenseManagerV2>(Bootstrapper.GetInstance<ILicenseManagerV2>());
 
             var error = Assert.Throws<Exception>(() => Bootstrapper.GetInstance<INothingRegistersThis>());
             Assert.Contains(nameof(INothingRegistersThis), error.Message);

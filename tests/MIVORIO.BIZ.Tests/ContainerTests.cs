@@ -6,8 +6,8 @@ using Xunit;
 namespace MIVORIO.BIZ.Tests
 {
     /// <summary>
-    /// The BIZ container hands out 004's classes, a DAO also for its interface IX, and a business object (with the
-    /// service it takes) once per container.
+    /// The BIZ container hands out what BizRegistry maps (a DAO for its interface, a business object once per
+    /// container) and builds a class that no registry names (KantonDao, which the declaration's data provider takes).
     /// </summary>
     public class ContainerTests : IDisposable
     {
@@ -16,7 +16,7 @@ namespace MIVORIO.BIZ.Tests
         [Fact]
         public void HandsOutTheDaosServicesAndOneBusinessObjectPerContainer()
         {
-            Assert.IsType<SpracheDao>(Bootstrapper.GetInstance<SpracheDao>());
+            Assert.IsType<KantonDao>(Bootstrapper.GetInstance<KantonDao>());
             Assert.IsType<ConfigDao>(Bootstrapper.GetInstance<IConfigDao>());
             Assert.Same(Bootstrapper.GetInstance<PLZOrt>(), Bootstrapper.GetInstance<PLZOrt>());
         }

@@ -19,9 +19,6 @@ using StructureMap;
 using Commons.API;
 using Commons.Service.Notifications;
 using NLog;
-using Payroll.BankMasterDataService;
-using Payroll.BankMasterDataService.API;
-using PayrollAdmin.API.API;
 using MIVORIO.BIZ.Fibu.Com;
 using Commons.Service;
 using MIVORIO.BIZ.Mail;
@@ -34,10 +31,8 @@ using MIVORIO.BIZ.Elm;
 using MIVORIO.BIZ.Iso20022_2025;
 using Commons.Service.ReleaseNotes;
 using MIVORIO.BIZ.Fibu.REST;
-using MIVORIO.BIZ.Iso20022;
 using MIVORIO.BIZ.Parser;
 using Payroll.Swissdec;
-using Payroll.Swissdec.api;
 using Payroll.Swissdec.API;
 
 
@@ -179,8 +174,6 @@ namespace MIVORIO.BIZ.ioc
             For<DynPK>().Singleton().Use<DynPK>();
             For<DynSUVA>().Singleton().Use<DynSUVA>();
             For<ELMConfig>().Singleton().Use<ELMConfig>();
-            For<ELMResult>().Singleton().Use<ELMResult>();
-            For<ELMStatus>().Singleton().Use<ELMStatus>();
             For<Fak>().Singleton().Use<Fak>();
             For<FamilienAK>().Singleton().Use<FamilienAK>();
             For<Feldbez>().Singleton().Use<Feldbez>();

@@ -7,7 +7,7 @@ using StructureMap;
 
 namespace MIVORIO.BIZ.ioc
 {
-    public class TemplatesAndMailRegistry : Registry
+    class TemplatesAndMailRegistry : Registry
     {
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
         public TemplatesAndMailRegistry()
