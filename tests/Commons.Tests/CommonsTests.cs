@@ -11,6 +11,9 @@ using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using Xunit;
 
+// The test host under Mono crashes now and then while test classes load types in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Commons.Tests
 {
     public class CommonsTests
