@@ -139,8 +139,9 @@ namespace Commons
         KIGA,
         KTG_KVG,
         ALV,
-        UVG_NBU,
-        UVG_BU,
+        // UVG_NBU is the UVG mapping (VersCtrl NBU, 5002) that the run reads as UV_AG and checks for a code change.
+        UVG_NBU = NBU,
+        UVG_BU = 7035,
         // BVG_AG is another name of BVG (below); 7036 stays unused.
         BVG_AG_Sonderbeitrag = 7037,
         PK_AN,
