@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Commons;
 using DevExpress.Xpo;
+using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.ioc;
 using MIVORIO.BIZ.Model;
 using Xunit;
@@ -68,6 +69,66 @@ namespace MIVORIO.BIZ.Tests
             var amounts = Amounts(february);
             Assert.Equal(6000, amounts[(_run.AnnaKey, CalculatedRun.Salary)]);
             Assert.DoesNotContain(amounts.Keys, k => k.Item1 == _run.BeatKey);
+        }
+    }
+
+    /// <summary>
+    /// The accident insurance deduction (SUVABZUG()) of <see cref="CalculatedRun"/>'s January: salary and bonus are UVG wages,
+    /// the UVG insurer's ceiling (code 101) is 148'200 a year, and from 20 January both employees have a new wage-code
+    /// history: Beat's UVG code goes from A1 to A3 (a change), Anna's from A1 to A2 (1 and 2 count as no change).
+    /// </summary>
+    public class AccidentInsuranceDeductionTests : IClassFixture<CalculatedRun>
+    {
+        const int UvgBase = 91500, UvgWage = 93900, Nbu = 52100;
+        readonly CalculatedRun _run;
+
+        public AccidentInsuranceDeductionTests(CalculatedRun run) => _run = run;
+
+        [Fact]
+        public void TheUvgCeilingCountsFromTheDayTheCodeChanged()
+        {
+            var wageTypes = Bootstrapper.GetInstance<Lohnart>();
+            foreach (var key in new[] { CalculatedRun.Salary, CalculatedRun.Bonus })
+            {
+                var wageType = wageTypes.DataStru(key);
+                wageType.b_pflichtsuva = 1;
+                wageTypes.Save(wageType);
+            }
+            foreach (var (key, einheit, ansatz) in new[] { (Nbu, "SUVABZUG()", "1.5 / 100"), (UvgBase, "EINHEIT()", "1"), (UvgWage, "EINHEIT()", "1") })
+                wageTypes.Save(new LoaStruct
+                {
+                    Key_Lohnart = key, Loa_Nr = key.ToString(), Bezeichnung0 = key.ToString(), loastatus = 2, einheit = einheit, ansatz = ansatz, rundung = 2,
+                    aufabrundungsdelta = key == Nbu ? 0.05 : 0.01, b_betrag = 1, b_abzug = key == Nbu ? 1 : 0, b_nichtrechnen = key == Nbu ? 0 : 1
+                }, true);
+            var uvg = new VersicherungModel { VersTyp = (int)LohncodePerson.NBU, Bezeichnung0 = "UVG" };
+            Bootstrapper.GetInstance<VersicherungDao>().Save(uvg);
+            Bootstrapper.GetInstance<IVersicherungsHistory>().Save(new VersHistory { FkVersicherung = uvg.Id, Von = new DateTime(2024, 1, 1) });
+            var mappings = Bootstrapper.GetInstance<LohncodeMAHistMappingDao>();
+            using (var session = new Session())
+            {
+                var period = VersicherungsHistory.Data(session, uvg.Id).Single();
+                new sal_firmaversicherungen(session) { key = new FirmaversicherungenKey(uvg.Id, 101), fk_versicherungenHist = period, wert = 148200 }.Save();
+                foreach (var (employee, code) in new[] { (_run.AnnaKey, "A2"), (_run.BeatKey, "A3") })
+                {
+                    var old = new XPQuery<sal_lohncodeHist>(session).Single(h => h.fk_mitarbeiter.key_mitarbeiter == employee).key_lohncodeHist;
+                    mappings.SaveOrUpdateEntry(session, old, new IdMappingContainerEntry(uvg.Id, LohncodePerson.VERS_UVG, "A1", (int)LohncodePerson.NBU));
+                    Bootstrapper.GetInstance<LohncodeHistory>().Save(new LcHistory { FkMitarbeiter = employee, Von = new DateTime(2024, 1, 20) });
+                    var changed = LohncodeHistory.GetActualData(employee, CalculatedRun.BillingDate, session).key_lohncodeHist;
+                    mappings.SaveOrUpdateEntry(session, changed, new IdMappingContainerEntry(uvg.Id, LohncodePerson.VERS_UVG, code, (int)LohncodePerson.NBU));
+                }
+            }
+
+            Bootstrapper.GetInstance<Loer>().BerechneLohnLaufUI(new List<PersBrowserStruct>
+            {
+                new PersBrowserStruct { key_mitarbeiter = _run.AnnaKey }, new PersBrowserStruct { key_mitarbeiter = _run.BeatKey }
+            }, _run.RunKey);
+
+            // Anna: no change, so the ceiling is that of the month's 30 days, 12'350, and her 6'500 stay whole: 1.5 % = 97.50.
+            // Beat: changed on the 20th, so the ceiling is that of the 12 days from it, 148'200 * 12 / 360 = 4'940: 1.5 % = 74.10.
+            var amounts = Runs.Amounts(_run.RunKey);
+            Assert.Empty(new XPQuery<sal_lohnlauferrors>(new Session()).Where(e => e.FK_Lohnlauf.key_Lohnlauf == _run.RunKey).Select(e => e.Details));
+            Assert.Equal((6500.0, 6500.0, -97.50), (amounts[(_run.AnnaKey, UvgBase)], amounts[(_run.AnnaKey, UvgWage)], amounts[(_run.AnnaKey, Nbu)]));
+            Assert.Equal((15200.0, 4940.0, -74.10), (amounts[(_run.BeatKey, UvgBase)], amounts[(_run.BeatKey, UvgWage)], amounts[(_run.BeatKey, Nbu)]));
         }
     }
 }
