@@ -623,7 +623,7 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
         /// Counts distinct employees for the progress maximum. Must apply the same joins and
         /// filters as SalaryExtendedQuery, or the count and the rows disagree.
         /// </summary>
-        private static string EmployeeCount(IRange<DateTime> date, List<int> mitarbeiterPKs, int? abteilung, int? arbeitsort, int? lohnstatus, bool showHilfsLohnarten)
+        internal static string EmployeeCount(IRange<DateTime> date, List<int> mitarbeiterPKs, int? abteilung, int? arbeitsort, int? lohnstatus, bool showHilfsLohnarten)
         {
 
             //in the interest of performance: only check start month/year and end month/year, not as precise as the range
@@ -685,7 +685,7 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
         /// Loads the salary entries with wage type, insurance and position data; the column aliases
         /// must match the names read in GetSalaryExtendedFromQuery.
         /// </summary>
-        private static string SalaryExtendedQuery(IRange<DateTime> date, List<int> mitarbeiterPKs, int? abteilung, int? arbeitsort, int? lohnstatus, bool showHilfsLohnarten)
+        internal static string SalaryExtendedQuery(IRange<DateTime> date, List<int> mitarbeiterPKs, int? abteilung, int? arbeitsort, int? lohnstatus, bool showHilfsLohnarten)
         {
             string extendedQuery =
                 @"select sal_jahrberkoord.VersTyp,sal_jahrberkoord.VersCtrl,sal_lohncodeHist.Von,sal_lohncodeHist.Bis,sal_xxmitarbeiterstelle.austrittaufheben as IsNachzahlungNachAustritt,sal_xxmitarbeiterstelle.FK_Abteilung as AbteilungsKey,sal_ortschaften.key_plzortnr as ArbeitsortKey,sal_xxmitarbeiterstelle.FK_Lohnstatus as LohnstatusNr,sal_jahr.Key_Jahr as KeyJahr,sal_jahr.Einheit as Einheit, sal_jahr.FK_Pers as MitarbeiterKey,sal_jahr.FK_PersStelle as StelleKey,sal_jahr.Betrag as Betrag,sal_jahr.Fixiert as Fixiert,sal_jahr.FK_LohnLauf as LohnlaufKey,sal_jahr.datum as Abrechnungsdatum,sal_jahr.fk_vorerfassung as VorerfassungsKey, sal_jahr.Ansatz, sal_xxmitarbeiterstelle.Stelle_Eintritt as Stelle_Eintritt,sal_xxmitarbeiterstelle.Stelle_Austritt as Stelle_Austritt,sal_jahrberkoord.key_jahrberkoor as KeyJahrBerKoord,sal_jahrberkoord.fk_vers as VersicherungKey,sal_jahrberkoord.IsUeberschuss as Ueberschuss,sal_jahrberkoord.Lohncode as Lohncode,sal_lohnarten.Key_Lohnart as KeyLohnart,sal_lohnarten.b_immersichtbar as IsAlwaysVisible,sal_lohnarten.b_unsichtbar as IsInvisible,sal_lohnarten.b_basislohnart as IsBase,sal_lohnarten.b_hilfslohnart as IsAuxiliary,sal_lohnarten.TypJahresAuswertung as TypJahresAuswertung,sal_lohnarten.bezeichnung0, sal_lohnarten.bezeichnung1, sal_lohnarten.bezeichnung2, sal_lohnarten.bezeichnung3 from sal_jahr left outer join sal_jahrberkoord on sal_jahr.Key_Jahr = sal_jahrberkoord.fk_jahr inner join sal_lohnarten on sal_jahr.FK_Lohnart = sal_lohnarten.Key_Lohnart inner join sal_xxmitarbeiterstelle on sal_jahr.FK_PersStelle = sal_xxmitarbeiterstelle.Key_MaStelle inner join sal_burstelle " +
