@@ -26,7 +26,12 @@ namespace Payroll.Tests
         /// <summary>Runs a SQL file copied beside the tests (e.g. a stored procedure the code calls) in this database.</summary>
         public void RunScript(string fileName) => Execute(System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName)), Name);
 
-        public void Dispose() => Execute($"DROP DATABASE IF EXISTS `{Name}`", null);
+        /// <summary>Drops the database and closes the idle pooled connections, so the server's connection limit holds.</summary>
+        public void Dispose()
+        {
+            Execute($"DROP DATABASE IF EXISTS `{Name}`", null);
+            MySqlConnection.ClearAllPools();
+        }
 
         static void Execute(string sql, string database)
         {
