@@ -150,7 +150,6 @@ namespace Commons
         PK_AN_NOCHNET,
         UVGZ_BU,
         UVGZ_NBU,
-        KTG,
         BVG_KTG,
         UvgPlicht,
         BuvPlicht,
@@ -185,6 +184,9 @@ namespace Commons
         LcVorsorge2 = BVG2,
         [LocalizedDescription("LohncodePerson_PK", typeof(Properties.Resources))]
         VERS_PK = PK,
+        // KTG is KTG1 (the mapping migrator writes the KTG1 mapping as KTG; the run pairs KTG with KTG2).
+        [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
+        KTG = KTG1,
         [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]
         VERS_KTG1 = KTG1,
         [LocalizedDescription("LohncodePerson_KTG", typeof(Properties.Resources))]

@@ -131,4 +131,33 @@ namespace MIVORIO.BIZ.Tests
             Assert.Equal((15200.0, 4940.0, -74.10), (amounts[(_run.BeatKey, UvgBase)], amounts[(_run.BeatKey, UvgWage)], amounts[(_run.BeatKey, Nbu)]));
         }
     }
+
+    /// <summary>
+    /// The code-change check that the sickness insurance's deduction (KTGABZUG1, <c>Loer.KtgAbzug</c>) asks with the
+    /// run's KTG mapping (KTG_AG): a KTG code other than the one of the history before counts from the newer history.
+    /// </summary>
+    public class SicknessInsuranceCodeChangeTests : IClassFixture<CalculatedRun>
+    {
+        readonly CalculatedRun _run;
+
+        public SicknessInsuranceCodeChangeTests(CalculatedRun run) => _run = run;
+
+        [Fact]
+        public void AnotherKtgCodeCountsFromTheNewerHistory()
+        {
+            var ktg = new VersicherungModel { VersTyp = (int)LohncodePerson.KTG1, Bezeichnung0 = "KTG" };
+            Bootstrapper.GetInstance<VersicherungDao>().Save(ktg);
+            var mappings = Bootstrapper.GetInstance<LohncodeMAHistMappingDao>();
+            using (var session = new Session())
+            {
+                var old = new XPQuery<sal_lohncodeHist>(session).Single(h => h.fk_mitarbeiter.key_mitarbeiter == _run.BeatKey).key_lohncodeHist;
+                mappings.SaveOrUpdateEntry(session, old, new IdMappingContainerEntry(ktg.Id, LohncodePerson.VERS_KTG1, "K1", (int)LohncodePerson.KTG1));
+                Bootstrapper.GetInstance<LohncodeHistory>().Save(new LcHistory { FkMitarbeiter = _run.BeatKey, Von = new DateTime(2024, 1, 20) });
+                var changed = LohncodeHistory.GetActualData(_run.BeatKey, CalculatedRun.BillingDate, session).key_lohncodeHist;
+                mappings.SaveOrUpdateEntry(session, changed, new IdMappingContainerEntry(ktg.Id, LohncodePerson.VERS_KTG1, "K2", (int)LohncodePerson.KTG1));
+            }
+
+            Assert.Equal(new DateTime(2024, 1, 20), mappings.WhenHasCodeChanged(_run.BeatKey, CalculatedRun.BillingDate, LohncodePerson.KTG_AG));
+        }
+    }
 }
