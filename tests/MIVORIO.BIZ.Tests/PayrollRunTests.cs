@@ -103,19 +103,12 @@ namespace MIVORIO.BIZ.Tests
             var uvg = new VersicherungModel { VersTyp = (int)LohncodePerson.NBU, Bezeichnung0 = "UVG" };
             Bootstrapper.GetInstance<VersicherungDao>().Save(uvg);
             Bootstrapper.GetInstance<IVersicherungsHistory>().Save(new VersHistory { FkVersicherung = uvg.Id, Von = new DateTime(2024, 1, 1) });
-            var mappings = Bootstrapper.GetInstance<LohncodeMAHistMappingDao>();
             using (var session = new Session())
             {
                 var period = VersicherungsHistory.Data(session, uvg.Id).Single();
                 new sal_firmaversicherungen(session) { key = new FirmaversicherungenKey(uvg.Id, 101), fk_versicherungenHist = period, wert = 148200 }.Save();
                 foreach (var (employee, code) in new[] { (_run.AnnaKey, "A2"), (_run.BeatKey, "A3") })
-                {
-                    var old = new XPQuery<sal_lohncodeHist>(session).Single(h => h.fk_mitarbeiter.key_mitarbeiter == employee).key_lohncodeHist;
-                    mappings.SaveOrUpdateEntry(session, old, new IdMappingContainerEntry(uvg.Id, LohncodePerson.VERS_UVG, "A1", (int)LohncodePerson.NBU));
-                    Bootstrapper.GetInstance<LohncodeHistory>().Save(new LcHistory { FkMitarbeiter = employee, Von = new DateTime(2024, 1, 20) });
-                    var changed = LohncodeHistory.GetActualData(employee, CalculatedRun.BillingDate, session).key_lohncodeHist;
-                    mappings.SaveOrUpdateEntry(session, changed, new IdMappingContainerEntry(uvg.Id, LohncodePerson.VERS_UVG, code, (int)LohncodePerson.NBU));
-                }
+                    CodeChangesOn20January(session, employee, uvg.Id, LohncodePerson.VERS_UVG, LohncodePerson.NBU, "A1", code);
             }
 
             Bootstrapper.GetInstance<Loer>().BerechneLohnLaufUI(new List<PersBrowserStruct>
@@ -129,6 +122,20 @@ namespace MIVORIO.BIZ.Tests
             Assert.Empty(new XPQuery<sal_lohnlauferrors>(new Session()).Where(e => e.FK_Lohnlauf.key_Lohnlauf == _run.RunKey).Select(e => e.Details));
             Assert.Equal((6500.0, 6500.0, -97.50), (amounts[(_run.AnnaKey, UvgBase)], amounts[(_run.AnnaKey, UvgWage)], amounts[(_run.AnnaKey, Nbu)]));
             Assert.Equal((15200.0, 4940.0, -74.10), (amounts[(_run.BeatKey, UvgBase)], amounts[(_run.BeatKey, UvgWage)], amounts[(_run.BeatKey, Nbu)]));
+        }
+
+        /// <summary>
+        /// Maps the insurer with <paramref name="oldCode"/> on the employee's wage-code history and with
+        /// <paramref name="newCode"/> on a new history from 20 January 2024.
+        /// </summary>
+        internal static void CodeChangesOn20January(Session session, int employee, int insurer, LohncodePerson versCtrl, LohncodePerson versTyp, string oldCode, string newCode)
+        {
+            var mappings = Bootstrapper.GetInstance<LohncodeMAHistMappingDao>();
+            var old = new XPQuery<sal_lohncodeHist>(session).Single(h => h.fk_mitarbeiter.key_mitarbeiter == employee).key_lohncodeHist;
+            mappings.SaveOrUpdateEntry(session, old, new IdMappingContainerEntry(insurer, versCtrl, oldCode, (int)versTyp));
+            Bootstrapper.GetInstance<LohncodeHistory>().Save(new LcHistory { FkMitarbeiter = employee, Von = new DateTime(2024, 1, 20) });
+            var changed = LohncodeHistory.GetActualData(employee, CalculatedRun.BillingDate, session).key_lohncodeHist;
+            mappings.SaveOrUpdateEntry(session, changed, new IdMappingContainerEntry(insurer, versCtrl, newCode, (int)versTyp));
         }
     }
 
@@ -147,17 +154,11 @@ namespace MIVORIO.BIZ.Tests
         {
             var ktg = new VersicherungModel { VersTyp = (int)LohncodePerson.KTG1, Bezeichnung0 = "KTG" };
             Bootstrapper.GetInstance<VersicherungDao>().Save(ktg);
-            var mappings = Bootstrapper.GetInstance<LohncodeMAHistMappingDao>();
             using (var session = new Session())
-            {
-                var old = new XPQuery<sal_lohncodeHist>(session).Single(h => h.fk_mitarbeiter.key_mitarbeiter == _run.BeatKey).key_lohncodeHist;
-                mappings.SaveOrUpdateEntry(session, old, new IdMappingContainerEntry(ktg.Id, LohncodePerson.VERS_KTG1, "K1", (int)LohncodePerson.KTG1));
-                Bootstrapper.GetInstance<LohncodeHistory>().Save(new LcHistory { FkMitarbeiter = _run.BeatKey, Von = new DateTime(2024, 1, 20) });
-                var changed = LohncodeHistory.GetActualData(_run.BeatKey, CalculatedRun.BillingDate, session).key_lohncodeHist;
-                mappings.SaveOrUpdateEntry(session, changed, new IdMappingContainerEntry(ktg.Id, LohncodePerson.VERS_KTG1, "K2", (int)LohncodePerson.KTG1));
-            }
+                AccidentInsuranceDeductionTests.CodeChangesOn20January(session, _run.BeatKey, ktg.Id, LohncodePerson.VERS_KTG1, LohncodePerson.KTG1, "K1", "K2");
 
-            Assert.Equal(new DateTime(2024, 1, 20), mappings.WhenHasCodeChanged(_run.BeatKey, CalculatedRun.BillingDate, LohncodePerson.KTG_AG));
+            Assert.Equal(new DateTime(2024, 1, 20),
+                Bootstrapper.GetInstance<LohncodeMAHistMappingDao>().WhenHasCodeChanged(_run.BeatKey, CalculatedRun.BillingDate, LohncodePerson.KTG_AG));
         }
     }
 }
