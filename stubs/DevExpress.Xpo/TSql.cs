@@ -51,7 +51,7 @@ namespace DevExpress.Xpo
         /// A batch of several statements: T-SQL lets them follow one another without separators and runs
         /// <c>IF cond statement</c> and <c>IF cond BEGIN … END</c> anywhere in it; MariaDB needs ";" after each
         /// statement and runs <c>IF cond THEN … END IF</c> in a compound statement (<c>BEGIN NOT ATOMIC … END</c>).
-        /// A single statement without IF stays as it is.
+        /// A single statement without IF stays as it is, but for <see cref="UpdateFrom"/>.
         /// </summary>
         internal static string Batch(string sql)
         {
@@ -61,7 +61,7 @@ namespace DevExpress.Xpo
             var items = new List<string>();
             while (Next(tokens, ref pos) != null)
                 items.Add(Item(tokens, ref pos, ref compound));
-            if (items.Count <= 1 && !compound) return sql;
+            if (items.Count <= 1 && !compound) return UpdateFrom(sql);
             var batch = string.Join("\n", items);
             return compound ? "BEGIN NOT ATOMIC\n" + batch + "\nEND" : batch;
         }
@@ -89,7 +89,7 @@ namespace DevExpress.Xpo
         /// <summary>An IF with its statement or BEGIN … END block, or one statement, each ended by ";".</summary>
         static string Item(List<Tok> tokens, ref int pos, ref bool compound)
         {
-            if (tokens[pos].Word != "IF") return Statement(tokens, ref pos, tokens[pos].Word) + ";";
+            if (tokens[pos].Word != "IF") return UpdateFrom(Statement(tokens, ref pos, tokens[pos].Word)) + ";";
             compound = true;
             pos++;
             var condition = Statement(tokens, ref pos, "IF");
@@ -104,6 +104,31 @@ namespace DevExpress.Xpo
             else if (Next(tokens, ref pos) != null)
                 body.Add(Item(tokens, ref pos, ref compound));
             return "IF " + condition + " THEN\n" + string.Join("\n", body) + "\nEND IF;";
+        }
+
+        /// <summary>
+        /// T-SQL's <c>UPDATE t SET … FROM t JOIN u ON … WHERE …</c> is MariaDB's <c>UPDATE t JOIN u ON … SET … WHERE …</c>:
+        /// the FROM clause stands in the target's place. Any other statement stays as it is.
+        /// </summary>
+        static string UpdateFrom(string statement)
+        {
+            var tokens = Tokens(statement);
+            int first = tokens.FindIndex(t => !t.Blank), set = -1, from = -1, where = -1, end = tokens.Count, depth = 0;
+            for (var i = 0; i < tokens.Count; i++)
+            {
+                var t = tokens[i];
+                if (t.Text == "(") depth++;
+                else if (t.Text == ")") depth--;
+                else if (depth != 0) continue;
+                else if (t.Text == ";") { end = i; break; }
+                else if (t.Word == "SET" && set < 0) set = i;
+                else if (t.Word == "FROM" && set >= 0 && from < 0) from = i;
+                else if (t.Word == "WHERE" && from >= 0 && where < 0) where = i;
+            }
+            if (first < 0 || tokens[first].Word != "UPDATE" || from < 0) return statement;
+            if (where < 0) where = end;
+            string Text(int start, int stop) => string.Concat(tokens.Skip(start).Take(stop - start).Select(t => t.Text)).Trim();
+            return "UPDATE " + Text(from + 1, where) + " " + Text(set, from) + " " + Text(where, tokens.Count);
         }
 
         /// <summary>

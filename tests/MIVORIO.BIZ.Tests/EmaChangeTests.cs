@@ -75,5 +75,29 @@ namespace MIVORIO.BIZ.Tests
             var forecast = Assert.Single(Bootstrapper.GetInstance<BvgDataService>().ByDate(new DateTime(2024, 3, 1)));
             Assert.Equal((1, 7), (forecast.FkMitarbeiterId, forecast.CreatedBy));
         }
+
+        [Fact]
+        public void AnExitGivesItsAhvFakAndBvgNoticesAndTheBvgNoticeCarriesTheExitDate()
+        {
+            using (var uow = new UnitOfWork())
+            {
+                var position = uow.GetObjectByKey<sal_xxmitarbeiterstelle>(3);
+                position.Stelle_Austritt = new DateTime(2024, 8, 31);
+                position.Stelle_Aktiv = 1;
+                uow.GetObjectByKey<sal_firmaLohnlaeufe>(1).aktiv = 0;
+                var year = new sal_firmaLohnlaufjahr(uow) { key_jahr = 2024, fk_firma = position.fk_mitarbeiter.FK_Firma };
+                var july = new sal_firmaLohnlaeufe(uow) { key_Lohnlauf = 7, fk_jahr = year, abrechnungsdatum = new DateTime(2024, 7, 31) };
+                var august = new sal_firmaLohnlaeufe(uow) { key_Lohnlauf = 8, fk_jahr = year, abrechnungsdatum = new DateTime(2024, 8, 31), aktiv = 1 };
+                new sal_jahr(uow) { Key_Jahr = 7, FK_Pers = position.fk_mitarbeiter, FK_PersStelle = position, FK_LohnLauf = july, FK_Lohnart = 100, Betrag = 5000 };
+                new sal_jahr(uow) { Key_Jahr = 8, FK_Pers = position.fk_mitarbeiter, FK_PersStelle = position, FK_LohnLauf = august, FK_Lohnart = 100, Betrag = 5000 };
+                uow.CommitChanges();
+            }
+
+            var changes = Bootstrapper.GetInstance<EmaService>().GetChanges(new DateTime(2024, 8, 31));
+
+            Assert.Equal(new[] { EmaType.Ahv, EmaType.Fak, EmaType.Bvg }, changes.Select(x => x.InsuranceType).ToArray());
+            var bvg = changes.Single(x => x.InsuranceType == EmaType.Bvg);
+            Assert.Equal((1, 3, new DateTime(2024, 8, 31)), (bvg.FkEmployeeId, bvg.FkEmploymentId, bvg.LeaveValidAsOf));
+        }
     }
 }

@@ -131,13 +131,19 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
-        public void FixingTheAssignmentFixesItsRowsAndItsSetup()
+        public void FixingTheAssignmentOrTheRunFixesItsRowsAndReleasingTheRunFreesThem()
         {
             _run.Assign();
             var config = FibuConfigBasis.GetConfigfromLL(_run.RunKey);
             var setup = Bootstrapper.GetInstance<FibuConfigBasis>();
+            var manager = Bootstrapper.GetInstance<RWManager>();
 
-            Bootstrapper.GetInstance<RWManager>().FixiereKontierungslauf(null, config);
+            manager.FixiereKontierungslauf(null, lLohnlaufKey: _run.RunKey);
+            Assert.Empty(setup.GetNichtFixierteKontos());
+            manager.FixiereKontierungslauf(null, lLohnlaufKey: _run.RunKey, lFixieren: 0);
+            Assert.NotEmpty(setup.GetNichtFixierteKontos());
+
+            manager.FixiereKontierungslauf(null, config);
 
             Assert.Empty(setup.GetNichtFixierteKontos());
             Assert.Equal(1, setup.Data(config, new Session()).fixiert);

@@ -2,7 +2,8 @@ namespace Commons
 {
     /// <summary>
     /// Kind of a pension fund (BVG) change. Stored as a number in sal_ema.Type; the code gives no
-    /// numbers, so the members are numbered in the order the code first names them.
+    /// numbers, so the members are numbered in the order the code first names them. A position's exit is one
+    /// kind under two names: the tracker reports it as Withdrawal, the EMA notice reads it as Leave.
     /// </summary>
     public enum BVGChangeType
     {
@@ -11,11 +12,11 @@ namespace Commons
         Mutation,
         ChangeOfPensum,
         Adress,
-        Withdrawal,
         Salary,
         AustrittAnstellung,
         Modified,
         New,
-        Deleted
+        Deleted,
+        Withdrawal = Leave
     }
 }
