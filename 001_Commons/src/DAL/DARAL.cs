@@ -76,7 +76,12 @@ namespace Commons.DAL
                 return;
 
             var dataLayer = CreateDataLayer(config);
-            _concurrentLayerDictionary.TryAdd(config.Database, dataLayer);
+            if (!_concurrentLayerDictionary.TryAdd(config.Database, dataLayer))
+            {
+                dataLayer?.Connection?.Close();
+                dataLayer?.Connection?.Dispose();
+                dataLayer?.Dispose();
+            }
         }
 
         public virtual Session GetSession(Database database)
