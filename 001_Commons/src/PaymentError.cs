@@ -63,7 +63,7 @@ namespace Commons
         /// to combine.
         /// </summary>
         [LocalizedDescription("PaymentError_ERROR_BIC_FIRMA_EMPTY", typeof(Properties.Resources))]
-        ERROR_BIC_FIRMA_EMPTY = 10000,
+        ERROR_BIC_FIRMA_EMPTY = 100000,
 
         [LocalizedDescription("PaymentError_ERROR_BIC_MIT_EMPTY", typeof(Properties.Resources))]
         ERROR_BIC_MIT_EMPTY = 100001,
