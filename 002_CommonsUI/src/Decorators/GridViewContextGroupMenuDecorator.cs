@@ -6,8 +6,8 @@ using DevExpress.XtraGrid.Views.Grid;
 namespace CommonsUI.Decorators
 {
     /// <summary>
-    /// Context menu for group rows; every action receives the distinct data rows directly below the
-    /// clicked group.
+    /// Context menu for group rows; every action receives the distinct data rows under the clicked
+    /// group, at every grouping level.
     /// </summary>
     public class GridViewContextGroupMenuDecorator<T> : GridViewContexMenuDecoratorBase<Dictionary<DXMenuItem, Action<List<T>, DXMenuItem>>>, IDisposable
     {
@@ -65,8 +65,8 @@ namespace CommonsUI.Decorators
         }
 
         /// <summary>
-        /// Returns only immediate children; with nested grouping these are group rows, whose GetRow
-        /// result may be null.
+        /// Returns the data rows under the group; with nested grouping, child group rows are walked
+        /// down to their data rows.
         /// </summary>
         private static List<T> GetChildRows(GridView view, int groupRowHandle)
         {
@@ -79,6 +79,13 @@ namespace CommonsUI.Decorators
             for (var i = 0; i < rowCount; i++)
             {
                 int childRowHandle = view.GetChildRowHandle(groupRowHandle, i);
+                if (view.IsGroupRow(childRowHandle))
+                {
+                    foreach (var childRow in GetChildRows(view, childRowHandle))
+                        if (!results.Contains(childRow))
+                            results.Add(childRow);
+                    continue;
+                }
                 var row = (T) view.GetRow(childRowHandle);
                 // Keeps the first occurrence only, so a row returned twice is listed once;
                 // Contains makes this quadratic in group size.
