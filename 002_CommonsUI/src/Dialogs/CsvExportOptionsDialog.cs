@@ -126,7 +126,7 @@ namespace CommonsUI.Dialogs
 				result = false;
 			}
 
-			if (textEditSeparator.Text.IsNullOrEmpty())
+			if (GetSeparator().IsNullOrEmpty())
 			{
 				textEditSeparator.ErrorText = Resources.Bitte_ausfüllen;
 				result = false;
