@@ -83,6 +83,12 @@ namespace CommonsUI.Dialogs
 		{
 			textEditName.ErrorText = null;
 
+			if ((OverwriteSelection)radioGroupSelectOption.EditValue == OverwriteSelection.Rename && string.IsNullOrWhiteSpace(textEditName.Text))
+			{
+				textEditName.ErrorText = Resources.Bitte_ausfüllen;
+				return false;
+			}
+
 			// The original name is compared ignoring case. Entries in allFiles match only if
 			// stored in lower case.
 			if (textEditName.Text.ToLowerInvariant().Equals(_originalName.ToLowerInvariant()) || _allFiles.Contains(textEditName.Text.ToLowerInvariant()))
