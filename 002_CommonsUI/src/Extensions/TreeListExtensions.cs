@@ -10,7 +10,7 @@ namespace CommonsUI.Extensions {
 		/// </summary>
 		public static TreeListNode FindByTag<T>(this TreeList list, T value, Func<object, T> converter)
 		{
-			return list.FindNode(n => converter(n.Tag).Equals(value));
+			return list.FindNode(n => object.Equals(converter(n.Tag), value));
 		}
 	}
 }
