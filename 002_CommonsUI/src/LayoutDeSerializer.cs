@@ -36,6 +36,11 @@ namespace CommonsUI
 
 		public void SaveLayout(Control[] controls)
 		{
+			var fileDir = Path.GetDirectoryName(_path);
+			if (fileDir != null && Directory.Exists(fileDir) == false)
+			{
+				Directory.CreateDirectory(fileDir);
+			}
 			SaveLayout(controls, _path, FILE_NAME);
 		}
 
