@@ -17,12 +17,12 @@ namespace CommonsUI
 		}
 
 		/// <summary>
-		/// Shows 1-based row numbers in the indicator, so handle 0 shows "1". The invalid handle
-		/// int.MinValue keeps its default text.
+		/// Shows 1-based row numbers in the indicator, so handle 0 shows "1". Negative handles (group
+		/// rows, special rows and the invalid handle int.MinValue) keep their default text.
 		/// </summary>
 		private void MyGridView_CustomDrawRowIndicator(object sender, RowIndicatorCustomDrawEventArgs e)
 		{
-			if (e.RowHandle != int.MinValue)
+			if (e.RowHandle >= 0)
 			{
 				e.Info.DisplayText = (e.RowHandle + 1).ToString();
 			}
