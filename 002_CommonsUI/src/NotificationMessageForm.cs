@@ -68,7 +68,8 @@ namespace CommonsUI
     private void NotificationMessageForm_Paint(object sender, PaintEventArgs e)
     {
       // Draws a 3-pixel dark grey frame, since the form has no border.
-      e.Graphics.DrawRectangle(new Pen(Color.DarkGray, 3), this.DisplayRectangle);
+      using (var pen = new Pen(Color.DarkGray, 3))
+        e.Graphics.DrawRectangle(pen, this.DisplayRectangle);
     }
   }
 }
