@@ -60,9 +60,9 @@ namespace CommonsUI
             }
             catch (Exception ex)
             {
-                // Setting DialogResult on a modal dialog closes it, so this error panel may be
-                // shown only briefly.
-                DialogResult = DialogResult.Cancel;
+                // DialogResult stays None so the modal dialog remains open and the error panel
+                // stays visible.
+                DialogResult = DialogResult.None;
                 labelControlError.Text = ex.Message;
                 panelControlError.Visible = true;
                 return;
