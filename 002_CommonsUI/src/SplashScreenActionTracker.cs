@@ -130,7 +130,16 @@ namespace CommonsUI
                 if (_postProcessAction != null)
                 {
                     Logger.Debug("Processing postprocessor " + _postProcessAction.Info);
-                    PerformActionAndUpdate(_postProcessAction, counter);
+                    try
+                    {
+                        PerformActionAndUpdate(_postProcessAction, counter);
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.Error($"An error occurred while processing postprocessor {_postProcessAction.Info}{Environment.NewLine}{e}");
+                        _exceptions.Add(e);
+                        _exceptionAction?.Invoke(e);
+                    }
 
                 }
             }
@@ -184,11 +193,24 @@ namespace CommonsUI
                 if (_postProcessAction != null)
                 {
                     Logger.Debug("Processing postprocessor " + _postProcessAction.Info);
-                    PerformActionAndUpdate(_postProcessAction, counter);
+                    try
+                    {
+                        PerformActionAndUpdate(_postProcessAction, counter);
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.Error($"An error occurred while processing postprocessor {_postProcessAction.Info}{Environment.NewLine}{e}");
+                        _exceptions.Add(e);
+                        _exceptionAction?.Invoke(e);
+                    }
                 }
             }
             Logger.Debug(string.Format("Finished Processing {0} actions", GetCount()));
             SplashScreenManager.CloseForm();
+            if (_errors.IsNotNullOrEmpty())
+            {
+                _processErrorsAction?.Invoke(_errors);
+            }
             return this;
         }
 
