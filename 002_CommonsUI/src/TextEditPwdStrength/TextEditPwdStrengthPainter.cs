@@ -24,9 +24,9 @@ namespace CommonsUI.TextEditPwdStrength
             {
                 Rectangle bounds = viewInfo.ClientRect;
                 bounds.Height = 3;
-                // Anchors the bar to the bottom rows of the client area; with a client height of
+                // Anchors the bar to the bottom rows of the client area; with a client bottom of
                 // 20 the bar covers Y 17 to 19.
-                bounds.Y = viewInfo.ClientRect.Height - bounds.Height;
+                bounds.Y = viewInfo.ClientRect.Bottom - bounds.Height;
                 Brush brush = Brushes.Green;
                 switch (PwdStrengthCalculator.GetPasswordStrength(viewInfo.EditValue))
                 {
