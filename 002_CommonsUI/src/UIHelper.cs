@@ -230,7 +230,7 @@ namespace CommonsUI
                     edit.ReadOnly = readOnly;
                 }
 
-                DevExpress.XtraGrid.Views.Grid.GridView grid = c as DevExpress.XtraGrid.Views.Grid.GridView;
+                DevExpress.XtraGrid.Views.Grid.GridView grid = (c as GridControl)?.MainView as DevExpress.XtraGrid.Views.Grid.GridView;
                 if (grid != null)
                 {
                     grid.OptionsBehavior.Editable = !readOnly;
