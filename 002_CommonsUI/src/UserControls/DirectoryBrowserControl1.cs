@@ -67,14 +67,15 @@ namespace CommonsUI.UserControls {
         }
 
         private void buttonEditPath_ButtonClick(object sender, ButtonPressedEventArgs e) {
-            var folderBrowserDialog = new DevExpress.XtraEditors.XtraFolderBrowserDialog() {
+            using (var folderBrowserDialog = new DevExpress.XtraEditors.XtraFolderBrowserDialog() {
                 RootFolder = Environment.SpecialFolder.Desktop,
                 Description = Resources.DirectoryBrowserControl1_SelectFolder,
                 SelectedPath = buttonEditPath.Text
-            };
-            if (folderBrowserDialog.ShowDialog() == DialogResult.OK) {
-                // Assigning Text does not validate; the checks run when focus leaves the editor.
-                buttonEditPath.Text = folderBrowserDialog.SelectedPath;
+            }) {
+                if (folderBrowserDialog.ShowDialog() == DialogResult.OK) {
+                    // Assigning Text does not validate; the checks run when focus leaves the editor.
+                    buttonEditPath.Text = folderBrowserDialog.SelectedPath;
+                }
             }
         }
 
