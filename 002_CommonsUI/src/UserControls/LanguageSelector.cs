@@ -188,6 +188,7 @@ namespace CommonsUI.UserControls
 			this.imageComboBoxLanguage.Properties.Appearance.Options.UseBackColor = true;
 			this.imageComboBoxLanguage.Properties.Appearance.Options.UseFont = true;
 			this.imageComboBoxLanguage.Properties.AutoHeight = ((bool)(resources.GetObject("imageComboBoxLanguage.Properties.AutoHeight")));
+			this.imageComboBoxLanguage.Properties.SmallImages = this.imageList1;
 			this.imageComboBoxLanguage.Properties.Buttons.AddRange(new EditorButton[] {
 				new EditorButton(((ButtonPredefines)(resources.GetObject("imageComboBoxLanguage.Properties.Buttons"))))});
 			this.imageComboBoxLanguage.EditValueChanged += new EventHandler(this.imageComboBoxLanguage_EditValueChanged);

@@ -105,6 +105,8 @@ namespace DevExpress.XtraEditors.Repository
 
         public new ImageComboBoxItemCollection Items => _items;
         internal override ComboBoxItemCollection ItemsCore => _items;
+        // Only holds its value: the combo box shows captions, no images.
+        public object SmallImages { get; set; }
     }
 
     public class RepositoryItemDateEdit : RepositoryItemPopupBase
