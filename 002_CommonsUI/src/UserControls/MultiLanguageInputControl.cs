@@ -104,11 +104,14 @@ namespace CommonsUI.UserControls
 					}
 					// Cancel keeps the item unchanged. Any other result adopts the dialog's value
 					// and refreshes the text.
-					if (formSingle.ShowDialog(this) == DialogResult.Cancel)
+					DialogResult singleResult = formSingle.ShowDialog(this);
+					var singleValue = formSingle.Value;
+					formSingle.Dispose();
+					if (singleResult == DialogResult.Cancel)
 					{
 						return;
 					}
-					MultiLanguageItem = formSingle.Value;
+					MultiLanguageItem = singleValue;
 					break;
 				case InputType.MULTI_LINE:
 					MultiLanguageInputForm form = new MultiLanguageInputForm() { Value = _multiLanguageItem };
@@ -116,11 +119,14 @@ namespace CommonsUI.UserControls
 					{
 						form.MaxLength = this._maxLength;
 					}
-					if (form.ShowDialog(this) == DialogResult.Cancel)
+					DialogResult multiResult = form.ShowDialog(this);
+					var multiValue = form.Value;
+					form.Dispose();
+					if (multiResult == DialogResult.Cancel)
 					{
 						return;
 					}
-					MultiLanguageItem = form.Value;
+					MultiLanguageItem = multiValue;
 					break;
 			}
 		}
