@@ -60,10 +60,13 @@ namespace CommonsUI.UserControls
         {
             DialogResult = System.Windows.Forms.DialogResult.OK;
 
-            _multiLanguageItem.Set(Commons.Language.DE, memoEditDE.Text);
-            _multiLanguageItem.Set(Commons.Language.FR, memoEditFR.Text);
-            _multiLanguageItem.Set(Commons.Language.IT, memoEditIT.Text);
-            _multiLanguageItem.Set(Commons.Language.EN, memoEditEN.Text);
+            if (_multiLanguageItem != null)
+            {
+                _multiLanguageItem.Set(Commons.Language.DE, memoEditDE.Text);
+                _multiLanguageItem.Set(Commons.Language.FR, memoEditFR.Text);
+                _multiLanguageItem.Set(Commons.Language.IT, memoEditIT.Text);
+                _multiLanguageItem.Set(Commons.Language.EN, memoEditEN.Text);
+            }
 
             Close();
         }
