@@ -60,10 +60,13 @@ namespace CommonsUI.UserControls
         {
             DialogResult = System.Windows.Forms.DialogResult.OK;
 
-            _multiLanguageItem.Set(Commons.Language.DE, textEditDE.Text);
-            _multiLanguageItem.Set(Commons.Language.FR, textEditFR.Text);
-            _multiLanguageItem.Set(Commons.Language.IT, textEditIT.Text);
-            _multiLanguageItem.Set(Commons.Language.EN, textEditEN.Text);
+            if (_multiLanguageItem != null)
+            {
+                _multiLanguageItem.Set(Commons.Language.DE, textEditDE.Text);
+                _multiLanguageItem.Set(Commons.Language.FR, textEditFR.Text);
+                _multiLanguageItem.Set(Commons.Language.IT, textEditIT.Text);
+                _multiLanguageItem.Set(Commons.Language.EN, textEditEN.Text);
+            }
 
             Close();
         }
