@@ -84,9 +84,9 @@ namespace MIVORIO.BIZ
             next_key = DBHelper.GetUNIQUEKey("sal_abteilungen");
             if (next_key == -1)
             {
-                // Max over an empty table throws, and two callers can compute the same value
+                // An empty table starts at 1, and two callers can compute the same value
                 // before either saves.
-                next_key = new XPQuery<sal_abteilungen>(session).Max(t => t.key_abteilung) + 1;
+                next_key = (new XPQuery<sal_abteilungen>(session).Max(t => (int?)t.key_abteilung) ?? 0) + 1;
             }
 
             return next_key;
