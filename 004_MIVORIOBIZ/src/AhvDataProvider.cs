@@ -191,7 +191,8 @@ namespace MIVORIO.BIZ
             using (var session = new Session())
             {
                 // additional request to local db (different object type may require different data sets and additional client side casting)
-                return new DynAhvModel(_dynAhvDao.GetVerwaltungskostenItem(session, history.Id));
+                var vkItem = _dynAhvDao.GetVerwaltungskostenItem(session, history.Id);
+                return vkItem == null ? null : new DynAhvModel(vkItem);
             }
         }
     }
