@@ -111,9 +111,11 @@ namespace MIVORIO.BIZ
     
     public static string Bezeichnung(int? key)
     {
+      if (key == null)
+        return null;
       using (var session = new Session())
       {
-        return ((sal_ausbildung)session.GetObjectByKey<sal_ausbildung>(key)).GetBezeichnung();
+        return ((sal_ausbildung)session.GetObjectByKey<sal_ausbildung>(key.Value))?.GetBezeichnung();
       }
     }
     
