@@ -166,7 +166,7 @@ namespace MIVORIO.BIZ {
 			sal_burstelle burstelle = DataClass(stellkey);
 			if (burstelle == null)
 				return string.Empty;
-			// Takes any assignment of the Stelle, not the one valid at a date.
+			// Takes the newest assignment of the Stelle, not the one valid at a date.
 			return burstelle.fk_bur.Nr;
 		}
 
@@ -239,9 +239,9 @@ namespace MIVORIO.BIZ {
 				foreach (var burStelleList in burStellenPerStelle)
 				{
 					if (HasCantonChanged(burStelleList.Value, date, out var cantonChange)) {
-						// The key is the employee key, not the Stelle key; Dictionary.Add throws
-						// if two Stellen of one employee both report a change for the month.
-						fakCantonChanges.Add(burStelleList.Key.fk_mitarbeiter.key_mitarbeiter, cantonChange);
+						// The key is the employee key, not the Stelle key; if two Stellen of one
+						// employee both report a change for the month, the last one found is kept.
+						fakCantonChanges[burStelleList.Key.fk_mitarbeiter.key_mitarbeiter] = cantonChange;
 					}
 				}
 
@@ -330,9 +330,10 @@ namespace MIVORIO.BIZ {
 		public static sal_burstelle DataClass(int stellkey) {
 			XPCollection<sal_burstelle> zlColl = new XPCollection<sal_burstelle>(XpoDefault.Session);
 			zlColl.Criteria = CriteriaOperator.Parse($"fk_Stelle_Key.Key_MaStelle == {stellkey}");
+			zlColl.Sorting.Add(new SortProperty("Von", DevExpress.Xpo.DB.SortingDirection.Descending));
 			zlColl.Reload();
 
-			// Without sorting, which assignment comes first is not defined when a Stelle has
+			// Sorted by Von descending, so the newest assignment comes first when a Stelle has
 			// several.
 			return zlColl.FirstOrDefault();
 		}
