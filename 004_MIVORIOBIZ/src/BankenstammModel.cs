@@ -168,9 +168,8 @@ namespace MIVORIO.BIZ
             target.bankengruppe = source.Bankengruppe;
             target.sicnummer = source.Sicnummer;
             target.hauptsitz = source.Hauptsitz;
-            // Nullable ToString gives an empty string when Bcart has no value, and for example "5"
-            // when it is 5.
-            target.bcart = source.Bcart.ToString();
+            // A Bcart with no value is stored as null, and for example "5" when it is 5.
+            target.bcart = source.Bcart?.ToString();
             target.sicteilnahme = source.Sicteilnahme;
             target.eurosicteilnahme = source.Eurosicteilnahme;
             target.sprachcode = source.Sprachcode;
@@ -215,9 +214,8 @@ namespace MIVORIO.BIZ
     {
       if (ReferenceEquals(x, y)) return true;
       if (x == null || y == null) return false;
-      // The key of x must not be null, because Equals is called on it; equal keys make the two
-      // models equal.
-      return KeySelector(x).Equals(KeySelector(y));
+      // Null keys are allowed; equal keys make the two models equal.
+      return object.Equals(KeySelector(x), KeySelector(y));
     }
     public int GetHashCode(IBankenstammModel obj)
     {
