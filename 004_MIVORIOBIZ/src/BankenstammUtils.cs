@@ -25,7 +25,7 @@ namespace MIVORIO.BIZ
             target.bankengruppe = source.Bankengruppe;
             target.sicnummer = source.Sicnummer;
             target.hauptsitz = source.Hauptsitz;
-            target.bcart = source.Bcart.ToString();
+            target.bcart = source.Bcart?.ToString();
             target.sicteilnahme = source.Sicteilnahme;
             target.eurosicteilnahme = source.Eurosicteilnahme;
             target.sprachcode = source.Sprachcode;
@@ -73,9 +73,9 @@ namespace MIVORIO.BIZ
                 if (x == null || y == null)
                     return false;
 
-                // Two models whose keys are both null make Equals call a method on null and throw;
+                // Two models whose keys are both null count as equal;
                 // GetHashCode returns 0 in that case.
-                return KeySelector.Invoke(x).Equals(KeySelector.Invoke(y));
+                return object.Equals(KeySelector.Invoke(x), KeySelector.Invoke(y));
             }
 
             public int GetHashCode(IBankenstammModel obj)
