@@ -151,15 +151,14 @@ namespace MIVORIO.BIZ
                 int countNew = currentMonthEntries.Count;
                 int countOld = prevMonthEntries.Count;
 
-                // Whatever the count, only the first, smallest-Betrag entry of each side is
-                // returned here.
+                // With equal counts, every entry of each side is paired by index.
                 if(countOld == countNew)
                 {   // number of items in both lists are the same => insert current LL item and set old LL item to PreviousBetrag
                     Logger.Debug($"Only one item found on both sides for Lohnart {g.Key}: insert it");
-                    return new Model.CalculationItem(currentMonthEntries.First())
+                    return currentMonthEntries.Zip(prevMonthEntries, (c, p) => new Model.CalculationItem(c)
                     {
-                        PreviousBetrag = prevMonthEntries.First().Betrag
-                    }.AsList();
+                        PreviousBetrag = p.Betrag
+                    }).ToList();
                 }
                 else
                     if (countOld < countNew)
