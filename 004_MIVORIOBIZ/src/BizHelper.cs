@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.CodeDom;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Dynamic;
@@ -95,6 +96,7 @@ namespace MIVORIO.BIZ
             {
                 // Runs on success and on failure, after the commit or the rollback.
                 u.PurgeDeletedObjects();
+                u.Dispose();
             }
         }
         
@@ -130,6 +132,7 @@ namespace MIVORIO.BIZ
             finally
             {
                 u.PurgeDeletedObjects();
+                u.Dispose();
             }
         }
 
@@ -384,10 +387,10 @@ namespace MIVORIO.BIZ
 
                     foreach (ClassFields field in lstFields)
                     {
-                        // The field type is written through Type.ToString, which gives a form like
-                        // "System.Int32", and the generated source uses that text as the property
-                        // type.
-                        string tmpstr = string.Format("{0} {1} ", "public", field.typ);
+                        // The field type is written through the compiler's type output, which gives
+                        // valid C# text also for generic types, and the generated source uses that
+                        // text as the property type.
+                        string tmpstr = string.Format("{0} {1} ", "public", RuntimeCompiler.GetTypeOutput(new CodeTypeReference(field.typ)));
                         SB.Append(tmpstr);
 
                         SB.Append(field.name + "{ get; set; }");
@@ -572,8 +575,8 @@ namespace MIVORIO.BIZ
                             try
                             {
                                 PropertyInfo p2 = type1.GetProperty(p1.Name);
-                                // The index advances only for properties that are actually copied,
-                                // so DontCopy and untagged properties take up no slot in values.
+                                // The index advances for every property selected for rtype, so
+                                // only untagged properties take up no slot in values.
                                 object val = values.GetValue(count++);
                                 // A null value leaves the property's current value in place rather
                                 // than clearing it.
@@ -592,6 +595,14 @@ namespace MIVORIO.BIZ
                             }
 
                         }
+                        else if (myRtypFound)
+                        {
+                            count++;
+                        }
+                    }
+                    else if (rtype == ReportDataType.Keine || ((NotwendigAttribute[])(p1.GetCustomAttributes(typeof(NotwendigAttribute), false))).Any(a => a.RTyp == rtype))
+                    {
+                        count++;
                     }
 
                 }
@@ -681,7 +692,7 @@ namespace MIVORIO.BIZ
                                     throw new ArgumentException("not nullable");
                                 }
                             }
-                            else if (property.Value.GetType() != propertyType)
+                            else if (property.Value.GetType() != (Nullable.GetUnderlyingType(propertyType) ?? propertyType))
                             {
                                 throw new ArgumentException("type mismatch");
                             }
