@@ -191,11 +191,14 @@ namespace MIVORIO.BIZ
                 }
 
                 Logger.Debug("Inserting new banks");
+                var assignedKeys = new HashSet<int>();
                 foreach (var model in inserted)
                 {
+                    var newKey = GetUniqueKey();
+                    while (!assignedKeys.Add(newKey)) newKey++;
                     var entity = new sal_bankenstamm(unitOfWork)
                     {
-                        key_bank = GetUniqueKey(),
+                        key_bank = newKey,
                         insertmachine = Environment.MachineName,
                         insertuser = SessionManager.Current.LoggedInUser.Loginname,
                         insertdate = utc
