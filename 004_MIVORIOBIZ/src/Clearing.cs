@@ -235,12 +235,14 @@ namespace MIVORIO.BIZ
             }
 
             Logger.Debug("Inserting new banks");
+            var lastKey = 0;
             foreach (var m in insertList)
             {
                 // Each new bank's key is taken before its attributes are copied.
                 var bank = new sal_bankenstamm(uow);
 
-                bank.key_bank = GetUniqueKey();
+                bank.key_bank = Math.Max(GetUniqueKey(uow), lastKey + 1);
+                lastKey = bank.key_bank;
 
                 bank.insertmachine = Environment.MachineName;
                 bank.insertuser = SessionManager.Current.LoggedInUser.Loginname;
