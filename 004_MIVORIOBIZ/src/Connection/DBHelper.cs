@@ -30,9 +30,9 @@ namespace MIVORIO.BIZ.Connection
                 return id;
             }
             Logger.Debug("-->unable to get key, trying custom query");
-            // MAX+1 on an empty table yields NULL, so the cast throws; concurrent callers can
+            // An empty table counts as a maximum of 0, so the first number is 1; concurrent callers can
             // receive the same number.
-            id = (int) XpoDefault.Session.ExecuteQuery("SELECT MAX(" + keyName + ")+1 FROM " + tableName).ResultSet[0].Rows[0].Values[0];
+            id = (int) XpoDefault.Session.ExecuteQuery("SELECT COALESCE(MAX(" + keyName + "),0)+1 FROM " + tableName).ResultSet[0].Rows[0].Values[0];
             Logger.Debug($"-->Id: {id}");
             return id;
         }
