@@ -43,6 +43,7 @@ namespace MIVORIO.BIZ.Converters
             catch (Exception ex)
             {
                 Logger.Error("Error writing file " + sOutputFileName + ": " + ex.Message);
+                throw;
             }
         }
 
