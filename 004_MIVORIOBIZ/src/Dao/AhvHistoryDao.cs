@@ -36,9 +36,9 @@ public class AhvHistoryDao : BaseModelDao<sal_ahv_h, AhvHistory, int>
     {
         // Picks the run with the latest billing date on or before the given date. SET DATEFORMAT
         // ymd makes the server read the formatted date literal as year-month-day. If two runs
-        // share that date, the "=" subquery returns more than one row and the query fails.
+        // share that date, the first history row returned for those runs is used.
         var query =
-            $"SET DATEFORMAT ymd select key_sal_ahv_h from sal_ahv_h where fk_lohnlauf =(   select key_Lohnlauf from sal_firmaLohnlaeufe   where abrechnungsdatum =    (        select max(abrechnungsdatum)        from sal_firmaLohnlaeufe      where abrechnungsdatum <= {SQLDateHelper.MsSqlDate(date)}   ))";
+            $"SET DATEFORMAT ymd select key_sal_ahv_h from sal_ahv_h where fk_lohnlauf in (   select key_Lohnlauf from sal_firmaLohnlaeufe   where abrechnungsdatum =    (        select max(abrechnungsdatum)        from sal_firmaLohnlaeufe      where abrechnungsdatum <= {SQLDateHelper.MsSqlDate(date)}   ))";
         using (var session = new Session())
         {
             var result = session.ExecuteQueryWithMetadata(query);
