@@ -44,9 +44,9 @@ namespace MIVORIO.BIZ.Dao
 
         public override int GetNextKey(object arg = null)
         {
-            // Loads every row and returns the highest id plus one; on an empty table Max throws.
+            // Loads every row and returns the highest id plus one; on an empty table this is 1.
             // Two sessions asking at once can get the same id.
-            return new XPCollection<sal_config>(arg as Session).ToList().Max(kt => kt.sal_config_id) + 1;
+            return new XPCollection<sal_config>(arg as Session).ToList().Select(kt => kt.sal_config_id).DefaultIfEmpty(0).Max() + 1;
         }
 
         public void SetValue(string key, string value, Session session = null)
@@ -118,9 +118,12 @@ namespace MIVORIO.BIZ.Dao
         {
             if (session == null)
             {
-                // A fresh session is never disposed here; only the caller-supplied session is
+                // A fresh session is disposed after the lookup; only the caller-supplied session is
                 // reused.
-                session = new Session();
+                using (var ownSession = new Session())
+                {
+                    return GetValue(key, ownSession);
+                }
             }
 
             return new XPCollection<sal_config>(session)
