@@ -164,6 +164,7 @@ namespace MIVORIO.BIZ.Dao
                 // The old PG is captured before overwriting, because the linked dynamic codes are
                 // found by prefix of the old value.
                 var oldPG = data.PG;
+                var archivePrefix = oldPG;
                 data.Bezeichnung0 = toSave.Bezeichnung0;
                 data.Bezeichnung1 = toSave.Bezeichnung1;
                 data.Bezeichnung2 = toSave.Bezeichnung2;
@@ -196,16 +197,17 @@ namespace MIVORIO.BIZ.Dao
 
                     var newChar = toSave.PG.ToCharArray()[0];
                     var oldChar = oldPG.ToCharArray()[0];
-                    // Replaces every occurrence of the old first character in the code, not just
-                    // the leading one; e.g. old PG "A", new "B" turns "A1A" into "B1B".
-                    dynahvs.ForEach(x => x.Code = x.Code.Replace(oldChar, newChar));
+                    // Replaces only the leading character of the code; e.g. old PG "A", new "B"
+                    // turns "A1A" into "B1A".
+                    dynahvs.ForEach(x => x.Code = newChar + x.Code.Substring(1));
+                    archivePrefix = newChar + oldPG.Substring(1);
                     session.Save(dynahvs);
                 }
-                if (changingArchive)
+                if (changingArchive && archivePrefix.IsNotNullOrEmpty())
                 {
                     var dynahvs = new XPCollection<sal_dynahv>(session)
                     {
-                        Criteria = CriteriaOperator.FromLambda<sal_dynahv>(x => x.fk_versichhist.Id == toSave.FkVersicherungenHist && x.Code.StartsWith(oldPG)),
+                        Criteria = CriteriaOperator.FromLambda<sal_dynahv>(x => x.fk_versichhist.Id == toSave.FkVersicherungenHist && x.Code.StartsWith(archivePrefix)),
                     };
 
                     if (dynahvs.IsNullOrEmpty()) return;
@@ -280,7 +282,7 @@ namespace MIVORIO.BIZ.Dao
                 {
                     Criteria = CriteriaOperator.FromLambda<sal_dynahv>(x => x.fk_versichhist.Id == toDelete.FkVersicherungenHist && x.Code.StartsWith(toDelete.PG)),
                 };
-                if (dynahvs.IsNotNullOrEmpty())
+                if (toDelete.PG.IsNotNullOrEmpty() && dynahvs.IsNotNullOrEmpty())
                 {
                     session.Delete(dynahvs);
                 }
@@ -293,10 +295,13 @@ namespace MIVORIO.BIZ.Dao
         {
             using (var session = new Session())
             {
-                // Looks up an insurance entry by the history period's Id.
-                var toDel = session.GetObjectByKey<sal_firmaversicherungen>(toDelete.Id);
+                // Collects the insurance entries of the history period.
+                var toDel = new XPCollection<sal_firmaversicherungen>(session)
+                {
+                    Criteria = CriteriaOperator.FromLambda<sal_firmaversicherungen>(x => x.fk_versicherungenHist.key_versicherungshist == toDelete.key_versicherungshist),
+                };
 
-                if (toDel == null) return;
+                if (toDel.IsNullOrEmpty()) return;
 
                 var dynahvs = new XPCollection<sal_dynahv>(session)
                 {
@@ -307,7 +312,7 @@ namespace MIVORIO.BIZ.Dao
                     session.Delete(dynahvs);
                 }
 
-                toDel.Delete();
+                session.Delete(toDel);
             }
         }
     }
