@@ -64,7 +64,7 @@ namespace MIVORIO.BIZ.Dao
                 {
                     sb
                         .where($"ma.{m_MAengesamt.col.persNr} > -1 AND vers.{m_Versicherung.col.VERSICHERUNGCODE} = '{mode}'")
-                        .and($"NVL(qst.{m_QstPersTypeHist.col.bis}, TO_DATE('01.' || (SUBSTR({monat}, 5, 2)) || '.' || SUBSTR({monat}, 1, 4))) = (select max(qst_inner.{m_QstPersTypeHist.col.bis}) from {m_QstPersTypeHist.__tableName} qst_inner where qst_inner.{m_QstPersTypeHist.col.keyMitarbeiter} = qst.{m_QstPersTypeHist.col.keyMitarbeiter} AND qst.{m_QstPersTypeHist.col.von} <= TO_DATE('01.' || (SUBSTR({monat}, 5, 2)) || '.' || SUBSTR({monat}, 1, 4)) AND (qst_inner.{m_QstPersTypeHist.col.bis} IS NULL OR qst_inner.{m_QstPersTypeHist.col.bis} >= TO_DATE('01.'|| (SUBSTR({monat}, 5, 2)) || '.' || SUBSTR({monat}, 1, 4))))")
+                        .and($"NVL(qst.{m_QstPersTypeHist.col.bis}, TO_DATE('01.' || (SUBSTR({monat}, 5, 2)) || '.' || SUBSTR({monat}, 1, 4))) = (select max(qst_inner.{m_QstPersTypeHist.col.bis}) from {m_QstPersTypeHist.__tableName} qst_inner where qst_inner.{m_QstPersTypeHist.col.keyMitarbeiter} = qst.{m_QstPersTypeHist.col.keyMitarbeiter} AND qst_inner.{m_QstPersTypeHist.col.von} <= TO_DATE('01.' || (SUBSTR({monat}, 5, 2)) || '.' || SUBSTR({monat}, 1, 4)) AND (qst_inner.{m_QstPersTypeHist.col.bis} IS NULL OR qst_inner.{m_QstPersTypeHist.col.bis} >= TO_DATE('01.'|| (SUBSTR({monat}, 5, 2)) || '.' || SUBSTR({monat}, 1, 4))))")
                         .and($"NVL(abt.{m_Abteilung.col.BIS}, TO_DATE(FLOOR({monat}), 'YYYYMM')) = (select max(abt_inner.{m_Abteilung.col.BIS}) from {m_Abteilung.__tableName} abt_inner where abt_inner.{m_Abteilung.col.keyMitarbeiter} = abt.{m_Abteilung.col.keyMitarbeiter} and abt_inner.{m_Abteilung.col.VON} <= TO_DATE(FLOOR({monat}), 'YYYYMM') and (abt_inner.{m_Abteilung.col.BIS} IS null or abt_inner.{m_Abteilung.col.BIS} >= TO_DATE(FLOOR({monat}), 'YYYYMM')))");
 
                     if (mode == GlobalMutationenMitGlobalmutSettings.MODE.VERSICHERUNG)
@@ -78,12 +78,12 @@ namespace MIVORIO.BIZ.Dao
                             .and($"NVL(ma.{m_MAengesamt.col.VERSICHERUNGDATUMVON}, TO_DATE('{monat}', 'YYYYMM')) <= add_months(TO_DATE(substr({monat},0,4) || '.' || substr({monat},5,2),'YYYY.MM') - 1 , 1) - 1")
                             .and($"NVL(ma.{m_MAengesamt.col.VERSICHERUNGDATUMBIS}, TO_DATE('{monat}', 'YYYYMM')) >= TO_DATE('{monat}', 'YYYYMM') + -1");
                     }
+                }
 
-                    if (mode == GlobalMutationenMitGlobalmutSettings.MODE.VERSICHERUNG_HOLD)
-                    {
-                        sb
-                            .and($"ma.{m_MAengesamt.col.VERSICHERUNGDATUMBIS}").check(CustomSqlFunction.eq_null);
-                    }
+                if (mode == GlobalMutationenMitGlobalmutSettings.MODE.VERSICHERUNG_HOLD)
+                {
+                    sb
+                        .and($"ma.{m_MAengesamt.col.VERSICHERUNGDATUMBIS}").check(CustomSqlFunction.eq_null);
                 }
 
                 // The plant-section filter is added only when it is non-blank after trimming. An
@@ -319,29 +319,29 @@ namespace MIVORIO.BIZ.Dao
                                    let abteilungFR = Commons.Extensions.SecureTrim(x.Values[8])
                                    let abteilungEN = Commons.Extensions.SecureTrim(x.Values[9])
                                    let abteilungIT = Commons.Extensions.SecureTrim(x.Values[10])
-                                   let ort = Commons.Extensions.SecureTrim(x.Values[17])
-                                   let plz = Commons.Extensions.SecureTrim(x.Values[18])
-                                   let lohncodeDE = Commons.Extensions.SecureTrim(x.Values[19])
-                                   let lohncodeFR = Commons.Extensions.SecureTrim(x.Values[20])
-                                   let lohncodeEN = Commons.Extensions.SecureTrim(x.Values[21])
-                                   let lohncodeIT = Commons.Extensions.SecureTrim(x.Values[22])
-                                   let versicherungDE = Commons.Extensions.SecureTrim(x.Values[23])
-                                   let versicherungFR = Commons.Extensions.SecureTrim(x.Values[24])
-                                   let versicherungEN = Commons.Extensions.SecureTrim(x.Values[26])
-                                   let versicherungIT = Commons.Extensions.SecureTrim(x.Values[25])
-                                   let lohncodeVersDE = Commons.Extensions.SecureTrim(x.Values[27])
-                                   let lohncodeVersFR = Commons.Extensions.SecureTrim(x.Values[28])
-                                   let lohncodeVersEN = Commons.Extensions.SecureTrim(x.Values[29])
-                                   let lohncodeVersIT = Commons.Extensions.SecureTrim(x.Values[30])
-                                   let lohncodeHistKey = (int?)x.Values.secureTrimAsLong(14)
-                                   let lohncodeHistVon = x.Values.nullSaveTrimAsDateTime(15)
-                                   let lohncodeHistBis = x.Values.nullSaveTrimAsDateTime(16)
-                                   let betriebsteilDE = Commons.Extensions.SecureTrim(x.Values[31])
-                                   let betriebsteilFR = Commons.Extensions.SecureTrim(x.Values[32])
-                                   let betriebsteilEN = Commons.Extensions.SecureTrim(x.Values[33])
-                                   let betriebsteilIT = Commons.Extensions.SecureTrim(x.Values[34])
-                                   let versCode = Commons.Extensions.SecureTrim(x.Values[35])
-                                   let code = x.Values.Length > 36 ? Commons.Extensions.SecureTrim(x.Values[36]) : null
+                                   let ort = Commons.Extensions.SecureTrim(x.Values[15])
+                                   let plz = Commons.Extensions.SecureTrim(x.Values[16])
+                                   let lohncodeDE = Commons.Extensions.SecureTrim(x.Values[17])
+                                   let lohncodeFR = Commons.Extensions.SecureTrim(x.Values[18])
+                                   let lohncodeEN = Commons.Extensions.SecureTrim(x.Values[19])
+                                   let lohncodeIT = Commons.Extensions.SecureTrim(x.Values[20])
+                                   let versicherungDE = Commons.Extensions.SecureTrim(x.Values[21])
+                                   let versicherungFR = Commons.Extensions.SecureTrim(x.Values[22])
+                                   let versicherungEN = Commons.Extensions.SecureTrim(x.Values[24])
+                                   let versicherungIT = Commons.Extensions.SecureTrim(x.Values[23])
+                                   let lohncodeVersDE = Commons.Extensions.SecureTrim(x.Values[25])
+                                   let lohncodeVersFR = Commons.Extensions.SecureTrim(x.Values[26])
+                                   let lohncodeVersEN = Commons.Extensions.SecureTrim(x.Values[27])
+                                   let lohncodeVersIT = Commons.Extensions.SecureTrim(x.Values[28])
+                                   let lohncodeHistKey = (int?)x.Values.secureTrimAsLong(12)
+                                   let lohncodeHistVon = x.Values.nullSaveTrimAsDateTime(13)
+                                   let lohncodeHistBis = x.Values.nullSaveTrimAsDateTime(14)
+                                   let betriebsteilDE = Commons.Extensions.SecureTrim(x.Values[29])
+                                   let betriebsteilFR = Commons.Extensions.SecureTrim(x.Values[30])
+                                   let betriebsteilEN = Commons.Extensions.SecureTrim(x.Values[31])
+                                   let betriebsteilIT = Commons.Extensions.SecureTrim(x.Values[32])
+                                   let versCode = Commons.Extensions.SecureTrim(x.Values[33])
+                                   let code = x.Values.Length > 34 ? Commons.Extensions.SecureTrim(x.Values[34]) : null
                                    select new MitarbeiterMitLc
                                    {
                                        KeyMitarbeiter = keyMitarbeiter,
@@ -466,7 +466,7 @@ namespace MIVORIO.BIZ.Dao
                 return mitarbeiter;
             }
             // Maps rows from the layout that includes the salary and pension-fund subquery
-            // columns. The pension-fund and deduction-type values start at index 36.
+            // columns. The deduction-type values start at index 34, followed by the pension-fund values.
             if (mode == GlobalMutationenMitGlobalmutSettings.MODE.VERSICHERUNG && abzugsartMlcs.isNotEmpty())
             {
                 if (sts[0].Rows.All(x => Commons.Extensions.IsNullOrEmpty(x.Values)))
@@ -486,28 +486,28 @@ namespace MIVORIO.BIZ.Dao
                                    let abteilungFR = Commons.Extensions.SecureTrim(x.Values[8])
                                    let abteilungEN = Commons.Extensions.SecureTrim(x.Values[9])
                                    let abteilungIT = Commons.Extensions.SecureTrim(x.Values[10])
-                                   let ort = Commons.Extensions.SecureTrim(x.Values[17])
-                                   let plz = Commons.Extensions.SecureTrim(x.Values[18])
-                                   let lohncodeDE = Commons.Extensions.SecureTrim(x.Values[19])
-                                   let lohncodeFR = Commons.Extensions.SecureTrim(x.Values[20])
-                                   let lohncodeEN = Commons.Extensions.SecureTrim(x.Values[21])
-                                   let lohncodeIT = Commons.Extensions.SecureTrim(x.Values[22])
-                                   let versicherungDE = Commons.Extensions.SecureTrim(x.Values[23])
-                                   let versicherungFR = Commons.Extensions.SecureTrim(x.Values[24])
-                                   let versicherungEN = Commons.Extensions.SecureTrim(x.Values[26])
-                                   let versicherungIT = Commons.Extensions.SecureTrim(x.Values[25])
-                                   let lohncodeHistKey = (int?)x.Values.secureTrimAsLong(14)
-                                   let lohncodeHistVon = x.Values.nullSaveTrimAsDateTime(15)
-                                   let lohncodeHistBis = x.Values.nullSaveTrimAsDateTime(16)
-                                   let bvgPKBezeichnungDE = Commons.Extensions.SecureTrim(x.Values[36])
-                                   let bvgPKBezeichnungFR = Commons.Extensions.SecureTrim(x.Values[37])
-                                   let bvgPKBezeichnungEN = Commons.Extensions.SecureTrim(x.Values[39])
-                                   let bvgPKBezeichnungIT = Commons.Extensions.SecureTrim(x.Values[38])
-                                   let bvgPKCode = Commons.Extensions.SecureTrim(x.Values[40])
-                                   let abzugsartDE = Commons.Extensions.SecureTrim(x.Values[41])
-                                   let abzugsartFR = Commons.Extensions.SecureTrim(x.Values[42])
-                                   let abzugsartEN = Commons.Extensions.SecureTrim(x.Values[43])
-                                   let abzugsartIT = Commons.Extensions.SecureTrim(x.Values[44])
+                                   let ort = Commons.Extensions.SecureTrim(x.Values[15])
+                                   let plz = Commons.Extensions.SecureTrim(x.Values[16])
+                                   let lohncodeDE = Commons.Extensions.SecureTrim(x.Values[17])
+                                   let lohncodeFR = Commons.Extensions.SecureTrim(x.Values[18])
+                                   let lohncodeEN = Commons.Extensions.SecureTrim(x.Values[19])
+                                   let lohncodeIT = Commons.Extensions.SecureTrim(x.Values[20])
+                                   let versicherungDE = Commons.Extensions.SecureTrim(x.Values[21])
+                                   let versicherungFR = Commons.Extensions.SecureTrim(x.Values[22])
+                                   let versicherungEN = Commons.Extensions.SecureTrim(x.Values[24])
+                                   let versicherungIT = Commons.Extensions.SecureTrim(x.Values[23])
+                                   let lohncodeHistKey = (int?)x.Values.secureTrimAsLong(12)
+                                   let lohncodeHistVon = x.Values.nullSaveTrimAsDateTime(13)
+                                   let lohncodeHistBis = x.Values.nullSaveTrimAsDateTime(14)
+                                   let bvgPKBezeichnungDE = x.Values.Length > 39 ? Commons.Extensions.SecureTrim(x.Values[39]) : null
+                                   let bvgPKBezeichnungFR = x.Values.Length > 40 ? Commons.Extensions.SecureTrim(x.Values[40]) : null
+                                   let bvgPKBezeichnungEN = x.Values.Length > 41 ? Commons.Extensions.SecureTrim(x.Values[41]) : null
+                                   let bvgPKBezeichnungIT = x.Values.Length > 42 ? Commons.Extensions.SecureTrim(x.Values[42]) : null
+                                   let bvgPKCode = x.Values.Length > 38 ? Commons.Extensions.SecureTrim(x.Values[38]) : null
+                                   let abzugsartDE = Commons.Extensions.SecureTrim(x.Values[34])
+                                   let abzugsartFR = Commons.Extensions.SecureTrim(x.Values[35])
+                                   let abzugsartEN = Commons.Extensions.SecureTrim(x.Values[36])
+                                   let abzugsartIT = Commons.Extensions.SecureTrim(x.Values[37])
                                    select new MitarbeiterMitLc
                                    {
                                        KeyMitarbeiter = keyMitarbeiter,
