@@ -120,7 +120,9 @@ SELECT DISTINCT
 	[LohncodeVersIT],
 	[loh].key as LohncodeHistoryKey,
     [loh].[lohn_code_von] as [LohncodeVon],
-	[loh].[lohn_code_bis] as [LohncodeBis]
+	[loh].[lohn_code_bis] as [LohncodeBis],
+	[mla].[Lohncode],
+	[mla].[BETRAG]
 FROM [MITARBEITERLOHNART] AS [mla] with (nolock)
 INNER JOIN [MITARBEITER] AS [ma] with (nolock) ON [ma].[KEY] = [mla].[LOHNMITARBEITER]
 LEFT OUTER JOIN (SELECT 
@@ -229,7 +231,7 @@ ORDER BY
 	[mla].[BETRAG] ASC;
 
 ";
-            using (var connection = DevExpress.Xpo.Session.DefaultSession.Connection)
+            var connection = DevExpress.Xpo.Session.DefaultSession.Connection;
             {
                 // The column positions are looked up by name, so the row mapping below stays
                 // correct if the SELECT list is reordered. The names used below must keep matching
