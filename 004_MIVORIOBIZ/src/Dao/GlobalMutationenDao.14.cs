@@ -35,7 +35,7 @@ INNER JOIN
             WHERE (Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  ='{DateTime.Now.ToString("yyyyMMdd")}' and lh.undo = 0) or
             (Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  >'{DateTime.Now.ToString("yyyyMMdd")}' and undo = 0)
             ) as iv1  WHERE iv1.Versionsrang = 1
-    ) as lcv ON lcv.MitarbeiterKey = m.KeyMitarbeiter
+    ) as lcv ON lcv.MitarbeiterKey = m.KeyMitarbeiter AND lcv.Sprache = ({(int)eLanguage.eDeutsch})
 LEFT JOIN
     (
         SELECT iv2.MitarbeiterKey, iv2.Lohncode, iv2.LohncodeHistoryKey, iv2.Datum_von, iv2.Datum_bis, iv2.Sprache,''as undo
@@ -74,55 +74,55 @@ LEFT JOIN
     ) as lcv4 ON lcv4.MitarbeiterKey = m.KeyMitarbeiter AND lcv4.LohncodeHistoryKey=lcv.LohncodeHistoryKey AND lcv4.Sprache = ({(int)eLanguage.eItalienisch})
 LEFT JOIN Betriebsteil as bt ON bt.KeyBetriebsteil in
     (
-        SELECT  bh.BetriebsteilKey
+        SELECT  IV1.BetriebsteilKey
         FROM
-             (SELECT bh.MitarbeiterKey, b2.Bezeichnung, bh.Datum_von, bh.Datum_bis, bh.Sprache,
+             (SELECT b2.KeyBetriebsteil as BetriebsteilKey, bh.MitarbeiterKey, b2.Bezeichnung, bh.Datum_von, bh.Datum_bis, bh.Sprache,
                 RANK () OVER(PARTITION BY bh.MitarbeiterKey, bh.Datum_von, bh.Sprache  ORDER BY bh.BetriebsteilHistoryDBKey desc)as Versionsrang
                 FROM BetriebsteilHistory as bh
                 INNER JOIN Betriebsteil as b2 ON bh.betriebsteil=b2.KeyBetriebsteil
                 WHERE (bh.Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  ='{DateTime.Now.ToString("yyyyMMdd")}' and bh.undo = 0) or
                 (bh.Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  >'{DateTime.Now.ToString("yyyyMMdd")}' and undo = 0)
             )as	IV1
-        WHERE Versionsrang =1  AND bh.MitarbeiterKey = m.KeyMitarbeiter AND bh.Sprache = ({(int)eLanguage.eDeutsch})
+        WHERE Versionsrang =1  AND IV1.MitarbeiterKey = m.KeyMitarbeiter AND IV1.Sprache = ({(int)eLanguage.eDeutsch})
     )
 LEFT JOIN Betriebsteil as bt2 ON bt2.KeyBetriebsteil in
     (
-        SELECT  bh.BetriebsteilKey
+        SELECT  IV1.BetriebsteilKey
         FROM
-        (SELECT bh.BetriebsteilHistoryDBKey,bh.MitarbeiterKey, b2.Bezeichnung, bh.Datum_von, bh.Datum_bis, bh.Sprache,
+        (SELECT b2.KeyBetriebsteil as BetriebsteilKey, bh.BetriebsteilHistoryDBKey,bh.MitarbeiterKey, b2.Bezeichnung, bh.Datum_von, bh.Datum_bis, bh.Sprache,
             RANK () OVER(PARTITION BY bh.MitarbeiterKey, bh.Datum_von, bh.Sprache  ORDER BY bh.BetriebsteilHistoryDBKey desc)as Versionsrang
             FROM BetriebsteilHistory as bh
             INNER JOIN Betriebsteil as b2 ON bh.betriebsteil=b2.KeyBetriebsteil
              WHERE (bh.Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  ='{DateTime.Now.ToString("yyyyMMdd")}' and bh.undo = 0) or
             (bh.Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  >'{DateTime.Now.ToString("yyyyMMdd")}' and undo = 0)
         )as	IV1
-        WHERE Versionsrang =1  AND bh.MitarbeiterKey = m.KeyMitarbeiter AND bh.Sprache = ({(int)eLanguage.eFranzosisch})
+        WHERE Versionsrang =1  AND IV1.MitarbeiterKey = m.KeyMitarbeiter AND IV1.Sprache = ({(int)eLanguage.eFranzosisch})
     )
 LEFT JOIN Betriebsteil as bt3 ON bt3.KeyBetriebsteil in
     (
-        SELECT  bh.BetriebsteilKey
+        SELECT  IV1.BetriebsteilKey
         FROM
-        (SELECT bh.BetriebsteilHistoryDBKey,bh.MitarbeiterKey, b2.Bezeichnung, bh.Datum_von, bh.Datum_bis, bh.Sprache,
+        (SELECT b2.KeyBetriebsteil as BetriebsteilKey, bh.BetriebsteilHistoryDBKey,bh.MitarbeiterKey, b2.Bezeichnung, bh.Datum_von, bh.Datum_bis, bh.Sprache,
             RANK () OVER(PARTITION BY bh.MitarbeiterKey, bh.Datum_von, bh.Sprache  ORDER BY bh.BetriebsteilHistoryDBKey desc)as Versionsrang
             FROM BetriebsteilHistory as bh
             INNER JOIN Betriebsteil as b2 ON bh.betriebsteil=b2.KeyBetriebsteil
              WHERE (bh.Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  ='{DateTime.Now.ToString("yyyyMMdd")}' and bh.undo = 0) or
             (bh.Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  >'{DateTime.Now.ToString("yyyyMMdd")}' and undo = 0)
         )as	IV1
-        WHERE Versionsrang =1  AND bh.MitarbeiterKey = m.KeyMitarbeiter AND bh.Sprache = ({(int)eLanguage.eEnglisch})
+        WHERE Versionsrang =1  AND IV1.MitarbeiterKey = m.KeyMitarbeiter AND IV1.Sprache = ({(int)eLanguage.eEnglisch})
     )
 LEFT JOIN Betriebsteil as bt4 ON bt4.KeyBetriebsteil in
     (
-        SELECT  bh.BetriebsteilKey
+        SELECT  IV1.BetriebsteilKey
         FROM
-        (SELECT bh.BetriebsteilHistoryDBKey,bh.MitarbeiterKey, b2.Bezeichnung, bh.Datum_von, bh.Datum_bis, bh.Sprache,
+        (SELECT b2.KeyBetriebsteil as BetriebsteilKey, bh.BetriebsteilHistoryDBKey,bh.MitarbeiterKey, b2.Bezeichnung, bh.Datum_von, bh.Datum_bis, bh.Sprache,
             RANK () OVER(PARTITION BY bh.MitarbeiterKey, bh.Datum_von, bh.Sprache  ORDER BY bh.BetriebsteilHistoryDBKey desc)as Versionsrang
             FROM BetriebsteilHistory as bh
             INNER JOIN Betriebsteil as b2 ON bh.betriebsteil=b2.KeyBetriebsteil
              WHERE (bh.Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  ='{DateTime.Now.ToString("yyyyMMdd")}' and bh.undo = 0) or
             (bh.Datum_von <= '{DateTime.Now.ToString("yyyyMMdd")}' and  {Literals.DateColumnNull15927(true)}  >'{DateTime.Now.ToString("yyyyMMdd")}' and undo = 0)
         )as	IV1
-        WHERE Versionsrang =1  AND bh.MitarbeiterKey = m.KeyMitarbeiter AND bh.Sprache = ({(int)eLanguage.eItalienisch})
+        WHERE Versionsrang =1  AND IV1.MitarbeiterKey = m.KeyMitarbeiter AND IV1.Sprache = ({(int)eLanguage.eItalienisch})
     )
 LEFT JOIN Versicherung as bv ON IIF(m.versicherung IS NULL,2,m.Versicherung)=bv.KeyVersicherung
 WHERE g.mitarbeiterkey in (SELECT DISTINCT MitarbeiterKey FROM Lohnsummen WHERE datum>='{DateTime.Now.Year-1}0101' AND datum<='{DateTime.Now.ToString("yyyyMMdd")}')";
@@ -309,6 +309,10 @@ WHERE g.mitarbeiterkey in (SELECT DISTINCT MitarbeiterKey FROM Lohnsummen WHERE 
                 // type, yields an empty list. Callers cannot tell an error apart from the case
                 // where no employee matched.
                 return new List<MutationGlobalBiz>();
+            }
+            finally
+            {
+                uow.Dispose();
             }
 
             // When the query succeeds but returns no rows, this is the empty list built by ToList,
