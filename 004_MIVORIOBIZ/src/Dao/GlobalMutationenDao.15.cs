@@ -110,9 +110,9 @@ namespace MIVORIO.BIZ.Dao
                 BetriebsteilFR = (string)row.Values[columnNames["BetriebsteilFR"]],
                 BetriebsteilEN = (string)row.Values[columnNames["BetriebsteilEN"]],
             }).ToList();
-            // Holding any one of the four rights is enough to mark every returned record as
+            // Holding any one of the insert, update or delete rights is enough to mark every returned record as
             // editable; without one of them CanWrite keeps the helper's default.
-            if (SecurityService.HasRight(MIVORIO.Model.Enums.Operation.OnlyRead) || SecurityService.HasRight(MIVORIO.Model.Enums.Operation.OnlyInsert) || SecurityService.HasRight(MIVORIO.Model.Enums.Operation.OnlyUpdate) || SecurityService.HasRight(MIVORIO.Model.Enums.Operation.OnlyDelete)) list = list.Select(x => { x.CanWrite = true; return x; }).ToList();
+            if (SecurityService.HasRight(MIVORIO.Model.Enums.Operation.OnlyInsert) || SecurityService.HasRight(MIVORIO.Model.Enums.Operation.OnlyUpdate) || SecurityService.HasRight(MIVORIO.Model.Enums.Operation.OnlyDelete)) list = list.Select(x => { x.CanWrite = true; return x; }).ToList();
             return list;
         }
     }
