@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
+using DevExpress.Xpo.DB;
 using MIVORIO.BIZ.businessObjects;
 using StructureMap;
 
@@ -114,7 +115,8 @@ namespace MIVORIO.BIZ.Dao
             // The column lookup below assumes that the first row carries the column names and the
             // data starts at the second row. If the set has no rows at all, the method returns an
             // empty list.
-            var rows = ((Session)uow).ExecuteQuery(query).ResultSet[0].Rows;
+            var data = ((Session)uow).ExecuteQueryWithMetadata(query);
+            var rows = new[] { new SelectStatementResultRow(data.ResultSet[0].Rows.Select(r => r.Values[0]).ToArray()) }.Concat(data.ResultSet[1].Rows);
 
             foreach (var row in rows) {
                 // The first row is turned into a name-to-index map, so the fields are read by
