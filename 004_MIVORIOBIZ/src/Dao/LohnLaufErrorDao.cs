@@ -100,7 +100,8 @@ namespace MIVORIO.BIZ.Dao
         {
             // The next key is the highest existing Key_Errors plus one. For example, keys 3, 7 and
             // 9 give 10.
-            return new XPQuery<sal_lohnlauferrors>(XpoDefault.Session).Max(t => t.Key_Errors) + 1;
+            var query = new XPQuery<sal_lohnlauferrors>(XpoDefault.Session);
+            return query.Any() ? query.Max(t => t.Key_Errors) + 1 : 1;
         }
 
         private XPCollection<sal_lohnlauferrors> Data(int stellenKey, Session session = null)
