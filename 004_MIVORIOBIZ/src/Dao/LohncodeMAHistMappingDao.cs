@@ -412,10 +412,14 @@ namespace MIVORIO.BIZ.Dao
             var personProps = new List<LohncodePerson>() { LohncodePerson.KvgBgTage, LohncodePerson.BginBgTage };
 
             var employeeIds = activeEmployees.Select(x => x.Id).Distinct().ToList();
+            if (employeeIds.Count == 0)
+            {
+                return new Dictionary<int, List<BvgChangeItem>>();
+            }
             // Selects the distinct employees that have a mapping with one of the person properties
             // above in any of their wage-code history records. The VersCtrl values are the integer
             // values of those enum members, and the employee ids are joined into the IN list, so
-            // with no active employees the list is empty and the statement has no valid IN clause.
+            // an empty employee list returns early above.
             var sqlStatement = "select distinct(fk_mitarbeiter) from sal_LohncodeMAHistMapping inner join sal_lohncodeHist on sal_lohncodeHist.key_lohncodeHist = sal_LohncodeMAHistMapping.fk_lchist where VersCtrl IN (" + string.Join(",", personProps.Select(x => Convert.ToInt32(x)))
                 + ") and fk_mitarbeiter IN (" + string.Join(",", employeeIds) + ")";
 
@@ -480,9 +484,9 @@ namespace MIVORIO.BIZ.Dao
             if (oldOne != null && newOne != null)
             {
                 // A mapping counts as modified when either its dynamic AHV key or its wage-code
-                // number differs. Both entries must have FkDynAHV and FkLohncodes set for this
-                // comparison to be evaluated.
-                if (oldOne.FkDynAHV.Key_dynahv != newOne.FkDynAHV.Key_dynahv || oldOne.FkLohncodes.Id.lohncodenr != newOne.FkLohncodes.Id.lohncodenr)
+                // number differs. Both entries must have FkLohncodes set for this comparison to be
+                // evaluated.
+                if (oldOne.FkDynAHV?.Key_dynahv != newOne.FkDynAHV?.Key_dynahv || oldOne.FkLohncodes.Id.lohncodenr != newOne.FkLohncodes.Id.lohncodenr)
                 {
                     // The employment used for the change item is always the one active at the
                     // current run's settlement date, including for additions and deletions.
