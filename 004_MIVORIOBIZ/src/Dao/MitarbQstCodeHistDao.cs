@@ -173,12 +173,27 @@ namespace MIVORIO.BIZ.Dao
                 var targetLl = unitOfWork.GetObjectByKey<sal_firmaLohnlaeufe>(toLL);
                 foreach (var source in sourceCollection)
                 {
-                    // Clearing Id and moving the row to the target run changes the loaded source
-                    // objects themselves. When they are saved, the source run loses these rows
-                    // instead of keeping them.
-                    source.Id = 0;
-                    source.fk_lohnlauf = targetLl;
-                    targetList.Add(source);
+                    // Each source row is copied into a new row for the target run, so the source
+                    // run keeps its own rows.
+                    var target = new sal_mitarbQstCodeHist(unitOfWork)
+                                 {
+                                     Nebenerwerb = source.Nebenerwerb,
+                                     NachzahlungAlsKorr = source.NachzahlungAlsKorr,
+                                     FK_qst = source.FK_qst,
+                                     CHTage = source.CHTage,
+                                     fk_lohnlauf = targetLl,
+                                     FK_Mitarbeiter = source.FK_Mitarbeiter,
+                                     fk_qstort = source.fk_qstort,
+                                     QstCode = source.QstCode,
+                                     Kinder = source.Kinder,
+                                     Sonderfall = source.Sonderfall,
+                                     fk_kanton = source.fk_kanton,
+                                     FK_Filiale = source.FK_Filiale,
+                                     PlaceOfBirth = source.PlaceOfBirth,
+                                     TaxID = source.TaxID,
+                                     CrossborderValidAsOf = source.CrossborderValidAsOf,
+                                 };
+                    targetList.Add(target);
                 }
                 unitOfWork.Save(targetList);
             }
@@ -191,18 +206,20 @@ namespace MIVORIO.BIZ.Dao
         }
 
         /// <summary>
-        /// If no session is passed, a new one is created and never disposed.
+        /// If no session is passed, a new one is created and disposed at the end.
         /// </summary>
         public void AddQstCodeHistory(int persKey, int lohnlaufKey, Session session = null)
         {
-            if (session == null)
-                session = new Session();
-            var assylum = Get(session, persKey, lohnlaufKey);
-            // An Id of 0 or less means Get made a fresh copy, and only that copy is saved. An
-            // existing row is left unchanged.
-            if (assylum.Id <= 0)
+            using (var ownSession = session == null ? new Session() : null)
             {
-                assylum?.Save();
+                session = session ?? ownSession;
+                var assylum = Get(session, persKey, lohnlaufKey);
+                // An Id of 0 or less means Get made a fresh copy, and only that copy is saved. An
+                // existing row is left unchanged.
+                if (assylum.Id <= 0)
+                {
+                    assylum?.Save();
+                }
             }
         }
 
