@@ -253,7 +253,7 @@ public class MitarbeiterAddressesHistoryDao : BaseDao<Mdo.sal_mitarbeiteradresse
             //there could be a case if someone change an address to belief.
             var duplicates = addresses.GroupBy(x => x.FKMitarbeiter)
                                       .ToDictionary(x => x.Key, x => x.OrderByDescending(a => a.Abrechnungsdatum))
-                                      .Where(x => x.Value.Count() > 1)
+                                      .Where(x => x.Value.Select(a => a.SalaryCyleId).Distinct().Count() > 1)
                                       .ToDictionary(x => x.Key, y => y.Value.OrderByDescending(a => a.Abrechnungsdatum).FirstOrDefault());
 
             var changed = new Dictionary<int, BvgChangeItem>();
