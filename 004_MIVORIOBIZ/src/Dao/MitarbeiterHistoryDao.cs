@@ -137,8 +137,8 @@ namespace MIVORIO.BIZ.Dao
         {
             // The next key is the current maximum plus one, read through the default session
             // instead of a caller's session. Two callers running at once can both get the same
-            // key, and Max on an empty table throws.
-            return new XPQuery<sal_mitarbeiter_h>(XpoDefault.Session).Max(t => t.key_mitarbeiter_h) + 1;
+            // key; an empty table yields the key 1.
+            return (new XPQuery<sal_mitarbeiter_h>(XpoDefault.Session).Max(t => (int?)t.key_mitarbeiter_h) ?? 0) + 1;
         }
 
         /// <summary>
