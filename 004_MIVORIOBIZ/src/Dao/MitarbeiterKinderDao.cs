@@ -27,9 +27,9 @@ namespace MIVORIO.BIZ.Dao
       // session makes rows pending in that session count too.
       var anr = session == null ? (from t in new XPQuery<sal_mitarbeiterkinder>()
                                    where t.key.fk_mitarbeiter.key_mitarbeiter == makey
-                                   select t.key.kindnr).Max() + 1 : (from t in new XPQuery<sal_mitarbeiterkinder>(session)
+                                   select t.key.kindnr).ToList().DefaultIfEmpty(0).Max() + 1 : (from t in new XPQuery<sal_mitarbeiterkinder>(session)
                                                                      where t.key.fk_mitarbeiter.key_mitarbeiter == makey
-                                                                     select t.key.kindnr).Max() + 1;
+                                                                     select t.key.kindnr).ToList().DefaultIfEmpty(0).Max() + 1;
       return anr;
     }
 
