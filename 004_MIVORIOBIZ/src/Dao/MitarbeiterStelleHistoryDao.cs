@@ -267,13 +267,12 @@ namespace MIVORIO.BIZ.Dao
                     }
 
                     // This check runs even when a workload change was already added for the same
-                    // employee. Dictionary.Add throws ArgumentException on a duplicate key, so an
-                    // employee whose workload and active flag both changed raises an exception
-                    // here.
+                    // employee. The indexer then replaces that item, so an employee whose workload
+                    // and active flag both changed is reported with the active-flag change.
                     if (Convert.ToBoolean(newStelleHistory.Stelle_Aktiv) != Convert.ToBoolean(oldStelleHistory.Stelle_Aktiv))
                     {
                         Logger.Debug($"Stelle Aktiv hat sich geändert {Convert.ToBoolean(oldStelleHistory.Stelle_Aktiv)}->{Convert.ToBoolean(newStelleHistory.Stelle_Aktiv)}");
-                        history.Add(employmentHistory.Key, new BvgChangeItem
+                        history[employmentHistory.Key] = new BvgChangeItem
                         {
                             FkEmploymentId = newStelleHistory.FK_MaStelle,
                             Type = Convert.ToBoolean(newStelleHistory.Stelle_Aktiv)
@@ -284,7 +283,7 @@ namespace MIVORIO.BIZ.Dao
                                 : Convert.ToInt32(BVGWithdrawalType.EndOfEmploymentRelationship),
                             Value = Convert.ToBoolean(newStelleHistory.Stelle_Aktiv),
                             ChangeText = string.Format(Resources.MitarbeiterStelleHistoryDao_GetEmploymentChanges_Stelle_aktiv___0______1_, oldStelleHistory.Stelle_Aktiv, newStelleHistory.Stelle_Aktiv)
-                        });
+                        };
                     }
                 }
             }
@@ -292,9 +291,8 @@ namespace MIVORIO.BIZ.Dao
         }
  
         /// <summary>
-        /// Groups snapshots by employee, but the order of snapshots inside each group is whatever
-        /// the query returns; nothing here sorts them by payroll date. GetEmploymentChanges treats
-        /// index 0 as the newer one.
+        /// Groups snapshots by employee and sorts each group by payroll date, newest first.
+        /// GetEmploymentChanges treats index 0 as the newer one.
         /// </summary>
         private Dictionary<int, List<StelleStructHistory>> GetLast2EmploymentHistoryByMitarbeiter(DateTime date, List<int> llIds, List<PersonProxy> activeEmployees)
         {
@@ -308,13 +306,13 @@ namespace MIVORIO.BIZ.Dao
                     .Where(p => llIds.Contains(p.fk_lohnlauf.key_Lohnlauf) && activeStellen.Contains(p.FK_MaStelle))
                     .ToList()
                     .GroupBy(p => p.fk_mitarbeiter.key_mitarbeiter)
-                    .ToDictionary(y => y.Key, y => y.ToList().ConvertAll(z => new StelleStructHistory(z)));
+                    .ToDictionary(y => y.Key, y => y.OrderByDescending(z => z.fk_lohnlauf.abrechnungsdatum).ToList().ConvertAll(z => new StelleStructHistory(z)));
             }
         }
 
         /// <summary>
-        /// Takes the largest existing key plus one, for example 41 -&gt; 42. On an empty table, Max
-        /// over a non-nullable int sequence has no value to return.
+        /// Takes the largest existing key plus one, for example 41 -&gt; 42. On an empty table the
+        /// first key is 1.
         /// </summary>
         public override int GetNextKey(object arg = null)
         {
@@ -323,7 +321,7 @@ namespace MIVORIO.BIZ.Dao
             var values = from t in new XPQuery<sal_xxmitarbeiterstelle_h>(session)
                          select t.key_xxmitarbeiterstelle_h;
             
-            return values.Max() + 1;
+            return (values.Max(v => (int?)v) ?? 0) + 1;
         }
 
         public List<sal_xxmitarbeiterstelle_h> ByStelle(int stelleKey, Session session = null)
