@@ -11,7 +11,7 @@ namespace MIVORIO.BIZ.Dao
     using static MIVORIO.BIZ.Dao.Helper;
 
     [Singleton]
-    public class PersonalExportData
+    public partial class PersonalExportData
     {
         private static readonly Logger _logger = LogManager.GetLogger("*");
         private int GetColumIndex(Dictionary<string,int> columnNames, string columnName)
