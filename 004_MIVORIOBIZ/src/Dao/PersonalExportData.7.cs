@@ -74,7 +74,12 @@ namespace MIVORIO.BIZ.Dao
 
             // Fill opens the connection if it is closed and closes it again afterwards; if the
             // connection is already open, it stays open.
-            sqlDataAdapter.Fill(dataTable);
+            using (selectStatementCommand)
+            using (sqlDataAdapter)
+            using (sqlDataAdapter.SelectCommand)
+            {
+                sqlDataAdapter.Fill(dataTable);
+            }
 
             // Maps each source column name to its index in the result set. FillExportPersonal
             // looks up every value by name through this map.
@@ -160,10 +165,9 @@ namespace MIVORIO.BIZ.Dao
                 ExportRowData.Add("H0");
             }
 
-            // The direct cast requires a string in this column; DBNull or any other type throws
-            // InvalidCastException.
+            // The value is passed as text; DBNull becomes an empty string through ToString.
             ExportRowData.Add(exportModelData.ConvertNationality(
-                (string)row[this.GetColumIndex(columnNames, "Nationalitaet")]));
+                row[this.GetColumIndex(columnNames, "Nationalitaet")].ToString()));
 
             // An empty value exports as null. Otherwise a numeric phone value is written with the
             // invariant culture, so the digits never pick up culture-specific separators.
