@@ -32,20 +32,23 @@ namespace MIVORIO.BIZ.Dao
                         ,SalarySetup.Ort AS SalaerFeld32
                         ,IF(SalarySetup.FeldCodeSGV AND (SalarySetup.FirstName OR SalarySetup.LastName), 88, MonthlyIncomeFirstPage.NumberOfChildren) AS SalaerFeld35
                         ,IF(SalarySetup.FeldCodeSGV AND (SalarySetup.FirstName OR SalarySetup.LastName), 1, MonthlyIncomeFirstPage.ExemptedType) AS SalaerFeld36
-                        ,IF(MonthlyIncomeFirstPage.IsHandicap, 1, '') AS SalaerFeld37
+                        ,IF(MonthlyIncomeFirstPage.IsHandicap, 1E0, NULL) AS SalaerFeld37
 ,
                         SalaryProfile.SalarySetupID
                        
                         FROM
                             SalaryProfile LEFT OUTER JOIN
-                            SalarySetup ON SalaryProfile.SalarySetupID = SalarySetup.ID
+                            SalarySetup ON SalaryProfile.SalarySetupID = SalarySetup.ID LEFT OUTER JOIN
+                            monthlyincomefirstpage AS MonthlyIncomeFirstPage ON MonthlyIncomeFirstPage.SalaryProfileID = SalaryProfile.SalarySetupID
                         WHERE {0}=SalaryProfile.ClientID AND {1} BETWEEN  SalaryProfile.ValidFrom and SalaryProfile.ValidUntil
                         AND SalaryProfile.SalarySetupID IN (SELECT SalaryProfileID FROM monthlyincomefirstpage WHERE {2}=SalaryProfile.ClientID AND monthlyincomefirstpage.MandantID = {3})
                         AND HoldSalaryTransactionLine = 0
-                        AND UNFPCApplying = 1",
+                        AND UNFPCApplying = 1
+                        AND MonthlyIncomeFirstPage.MandantID = {4}",
 				uow.CreateParameter(ClientID),
 				uow.CreateParameter(SalaryPeriod),
 				uow.CreateParameter(ClientID),
+				uow.CreateParameter(MandantID),
 				uow.CreateParameter(MandantID));
 			// If the query returns no result set, the list stays empty.
 			if (selectResult.ResultSet.Length > 0) {
