@@ -277,10 +277,9 @@ namespace MIVORIO.BIZ.Dao
                             lorrerelLohnRow[COLUMN_AUFENTHALTSORT_ISCHLUSSEL] = p.CityResidence == null ? " " : p.CityResidence.SwissDecCityKey;
                             lorrerelLohnRow[COLUMN_GEBURTSORT] = p.BirthPlace == null ? " " : p.BirthPlace;
                             lorrerelLohnRow[COLUMN_GEBURTSZUSATZ] = p.BirthPlaceAdditions == null ? " " : p.BirthPlaceAdditions;
-                            // The birthplace ZIP column is filled from BirthPlaceAdditions, the
-                            // same source as the column above, with "0" as the fallback when it is
-                            // null.
-                            lorrerelLohnRow[COLUMN_GEBURTSPLZ] = p.BirthPlaceAdditions == null ? "0" : p.BirthPlaceAdditions;
+                            // The birthplace ZIP column is filled from the birthplace city's ZIP
+                            // code, with "0" as the fallback when no birthplace city is set.
+                            lorrerelLohnRow[COLUMN_GEBURTSPLZ] = p.BirthPlaceCity == null ? "0" : p.BirthPlaceCity.ZIPCode;
                             lorrerelLohnRow[COLUMN_GEBURTSORT_ISCHLUSSEL] = p.BirthPlaceCity == null ? " " : p.BirthPlaceCity.SwissDecCityKey;
                             lorrerelLohnRow[COLUMN_GEBURTSKANTON] = p.BirthPlaceCity == null ? " " : p.BirthPlaceCity.CantonFKZPlz;
                             lorrerelLohnRow[COLUMN_LOGINID] = p.CurrentEmployee == null || p.CurrentUserInformationPayroll == null ? " " : p.CurrentUserInformationPayroll.LoginID;
