@@ -167,7 +167,7 @@ namespace MIVORIO.BIZ.Dao
                         "   ON sal_nationalitaeten.key_nationalitaet = sal_mitarbeiter.FK_Nationalitaet " +
                         "LEFT JOIN sal_stellestat ON sal_stellestat.fk_Stelle_Key = sal_xxmitarbeiterstelle.Key_MaStelle " +
                         "LEFT JOIN sal_Stellen ON sal_Stellen.Key_Stelle = sal_xxmitarbeiterstelle.FK_Stelle " +
-                        "LEFT JOIN sal_mitarbeiterorgcodes ON sal_mitarbeiterorgcodes.fk_mastelle = sal_xxmitarbeiterstelle.FK_Stelle " +
+                        "LEFT JOIN sal_mitarbeiterorgcodes ON sal_mitarbeiterorgcodes.fk_mastelle = sal_xxmitarbeiterstelle.Key_MaStelle " +
                         $" AND sal_mitarbeiterorgcodes.fk_lohnlauf = {lohnlauf} " +
                         "LEFT JOIN sal_organisationscodes ON sal_organisationscodes.key_orgcode = sal_mitarbeiterorgcodes.fk_orgcode " +
                         $" AND sal_organisationscodes.fk_lohnlauf = {lohnlauf} " +
