@@ -30,6 +30,9 @@ namespace MIVORIO.BIZ.Dao {
         /// range open.
         /// </summary>
         public List<PersonHistoryDataExportModel> GetPersonalHistoryExportData(List<int> employeeIds, DateTime? from, DateTime? to) {
+            if (employeeIds.Count == 0) {
+                return new List<PersonHistoryDataExportModel>();
+            }
             // Constructed without arguments, the UnitOfWork uses XPO's default data layer, and the
             // using block closes it before the list is returned.
             using (var ouw = new UnitOfWork()) {
