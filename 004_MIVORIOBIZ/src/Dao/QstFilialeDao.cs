@@ -113,10 +113,10 @@ public class QstFilialeDao : BaseModelDao<sal_qstfiliale, TaxAtSourceBranch, int
         mdo.FkVersicherung = model.FkInsuranceId;
         mdo.Adresszusatz = model.Address?.AdditionalText;
         mdo.Strasse = model.Address?.Street;
-        // Location and Zip are read without null checks, so a model without an Address or Locality
-        // throws here even though the neighbouring lines tolerate a null Address.
-        mdo.Ort = model.Address.Locality.Location;
-        mdo.Plz = model.Address.Locality.Zip;
+        // Location and Zip stay null when the model has no Address or Locality, like the
+        // neighbouring lines that tolerate a null Address.
+        mdo.Ort = model.Address?.Locality?.Location;
+        mdo.Plz = model.Address?.Locality?.Zip;
         mdo.Gdenr = model.Address?.Locality.MunicipalityNr;
         mdo.Kt = _cantonService.GetCantonShortName((int?)model.Address?.Locality.Canton);
         mdo.Land = model.Address?.Locality.Country?.IsoCode;
