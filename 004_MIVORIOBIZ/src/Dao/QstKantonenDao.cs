@@ -39,20 +39,16 @@ public class QstKantonenDao
                  $"              OR ( Month(sal_xxmitarbeiterstelle.stelle_austritt) >= {date.Start.Month} " +
                  $"                   AND Year(sal_xxmitarbeiterstelle.stelle_austritt) = {date.Start.Year} ) ) " +
                   "       AND ( sal_xxmitarbeiterstelle.stelle_aktiv = 1 ) " +
-                 $" and YEAR(sal_firmaLohnlaeufe.abrechnungsdatum) <= {date.End.Year} " +
-                 $" and YEAR(sal_firmaLohnlaeufe.abrechnungsdatum) >= {date.Start.Year} " +
-                 $" and MONTH(sal_firmaLohnlaeufe.abrechnungsdatum) >= {date.Start.Month} " +
-                 $" and MONTH(sal_firmaLohnlaeufe.abrechnungsdatum) <= {date.End.Month} " +
+                 $" and YEAR(sal_firmaLohnlaeufe.abrechnungsdatum) * 100 + MONTH(sal_firmaLohnlaeufe.abrechnungsdatum) <= {date.End.Year * 100 + date.End.Month} " +
+                 $" and YEAR(sal_firmaLohnlaeufe.abrechnungsdatum) * 100 + MONTH(sal_firmaLohnlaeufe.abrechnungsdatum) >= {date.Start.Year * 100 + date.Start.Month} " +
                   " and sal_mitarbQstCodeHist.fk_qst > 0 " +
                   " UNION " +
                    "select distinct sal_mitarbqstkorr.fk_kanton  as Canton " +
                   " from sal_mitarbqstkorr inner join sal_firmaLohnlaeufe " +
                   "   on sal_firmaLohnlaeufe.key_Lohnlauf = sal_mitarbQstKorr.fk_lohnlauf " +
                  $"where KorrekturTyp = {(int) KorrekturTyp.NEUER_KANTON} " +
-                 $"and YEAR(sal_firmaLohnlaeufe.abrechnungsdatum) <= {date.End.Year} " +
-                 $"and YEAR(sal_firmaLohnlaeufe.abrechnungsdatum) >= {date.Start.Year} " +
-                 $"and MONTH(sal_firmaLohnlaeufe.abrechnungsdatum) <= {date.End.Month} " +
-                 $"and MONTH(sal_firmaLohnlaeufe.abrechnungsdatum) >= {date.Start.Month} ";
+                 $"and YEAR(sal_firmaLohnlaeufe.abrechnungsdatum) * 100 + MONTH(sal_firmaLohnlaeufe.abrechnungsdatum) <= {date.End.Year * 100 + date.End.Month} " +
+                 $"and YEAR(sal_firmaLohnlaeufe.abrechnungsdatum) * 100 + MONTH(sal_firmaLohnlaeufe.abrechnungsdatum) >= {date.Start.Year * 100 + date.Start.Month} ";
 
         // A fresh session per call; nothing is cached, so each call hits the database.
         using (var tempSession = new Session())
