@@ -131,7 +131,7 @@ namespace MIVORIO.BIZ.Dao
                             Logger.Debug($"Nebenerwerb not found in month: {month}, the current one is {AktuellerMonat}");
                             // The last-known lookup runs at most once per call; once set, the
                             // carried value is reused for all later months.
-                            AktuellerMonat ??= GetLastKnown(mitarbeiterId);
+                            AktuellerMonat ??= GetLastKnownBefore(mitarbeiterId, new DateTime(year, month, 1));
 
                             Logger.Debug($"last known is {AktuellerMonat}");
                             monthlyNebenbesch = AktuellerMonat;
@@ -174,6 +174,27 @@ namespace MIVORIO.BIZ.Dao
 
             Logger.Debug($"Current Nebenerwerb found: {current}");
             return current;
+        }
+
+        private QstNebenbeschäftigung GetLastKnownBefore(int mitarbeiterId, DateTime before)
+        {
+            using var uow = new UnitOfWork();
+            return new XPCollection<sal_qstnebenbesch>(uow)
+            {
+                Criteria = CriteriaOperator.Parse($"FKMitarbeiterId = {mitarbeiterId}")
+            }.ToList()
+                .ConvertAll(item => new QstNebenbeschäftigung()
+                {
+                    Typ = (NebenbeschType)item.Typ,
+                    MitarbeiterId = item.FKMitarbeiterId,
+                    FKLohnlauf = _lohnlaufDao.ByPk(uow, item.FKLohnlauf),
+                    Id = item.Id,
+                    Pensum = item.Pensum,
+                    QstLohn = item.Qstlohn
+                })
+                .Where(x => x.FKLohnlauf.abrechnungsdatum < before)
+                .OrderByDescending(x => x.FKLohnlauf.abrechnungsdatum)
+                .FirstOrDefault();
         }
 
         public QstNebenbeschäftigung Get(int mitarbeiterId, int lohnlaufId)
