@@ -36,7 +36,7 @@ public partial class ReWeExportData
     {
         // The WHERE on ReWe.ReWeKey drops every row whose LLRecord is missing or has no ReWe. In
         // practice the first three LEFT JOINs therefore act like inner joins. ESC and SalCode stay
-        // optional at the SQL level, but the projection below still expects a value for
+        // optional at the SQL level, and the projection below accepts NULL for
         // SalCodeKey. The commented-out columns are not selected, so they must not be looked up in
         // columnNames.
         string strQry = @"
@@ -122,14 +122,15 @@ WHERE ReWe.ReWeKey = :reWeKey";
 
         // The column map is built from the first row only. Every row of one result set shares the
         // same layout, so one map serves them all. If the ReWe has no postings, the result is
-        // empty and First() throws InvalidOperationException, so the method never returns an empty
-        // JSON array.
+        // empty and the method returns an empty JSON array.
+        if (rows.Count == 0)
+            return "[]";
         Dictionary<string, int> columnNames = StatementResultRowUtil.ExtractColumnNames(rows.First(), "ReWe");
         // Each value is unboxed with a direct cast, so the declared tuple type must match the
         // provider's column type exactly. For example, a REAL read back as float would fail a
-        // (double?) cast. SalCodeKey, LlRecord2SalaryRecordKey and LlRecord2SalaryRecordIndex are
-        // cast to non-nullable types, so a NULL in any of them throws. A posting with no employee
-        // salary code, or no salary code, gives NULL for SalCodeKey and aborts the whole call.
+        // (double?) cast. LlRecord2SalaryRecordKey and LlRecord2SalaryRecordIndex are
+        // cast to non-nullable types, so a NULL in either of them throws. A posting with no employee
+        // salary code, or no salary code, gives NULL for SalCodeKey.
         var result = rows.Select(row =>
         {
             // Values are read by position through columnNames rather than by name, so the SQL
@@ -144,7 +145,7 @@ WHERE ReWe.ReWeKey = :reWeKey";
                 LLBezeichnungEN: (string)values[columnNames["LLBezeichnungEN"]],
                 LLDate: (DateTime?)values[columnNames["LLDate"]],
                 LLAccountingDate: (DateTime?)values[columnNames["LLAccountingDate"]],
-                SalCodeKey: (int)values[columnNames["SalCodeKey"]],
+                SalCodeKey: (int?)values[columnNames["SalCodeKey"]],
                 SalCodeNo: (string)values[columnNames["SalCodeNo"]],
                 SalCodeCaptionDE: (string)values[columnNames["SalCodeCaptionDE"]],
                 SalCodeCaptionFR: (string)values[columnNames["SalCodeCaptionFR"]],
