@@ -213,9 +213,8 @@ namespace MIVORIO.BIZ.Dao
             model.Comment3 = mdo.Comment3;
             model.Sortorder = mdo.sortorder;
             model.Orginalreport = mdo.originalreport;
-            // Id is read from file_name, but ModelToMdo writes Id into the name column. A model
-            // that is loaded and saved again therefore overwrites name with the file name.
-            model.Id = mdo.file_name;
+            // Id is read from the name column, which is where ModelToMdo writes it back.
+            model.Id = mdo.name;
             model.Enabled = mdo.Enabled;
             model.FavoritId = mdo.FavoritId;
             // GetSubReports already receives the master key. The extra filter keeps only
@@ -240,9 +239,8 @@ namespace MIVORIO.BIZ.Dao
             Save(mdo);
             Logger.Debug(string.Format("Model {0} successfully saved, mdo id:'{1}'", model.GetType(), mdo.key_report));
             // Copying back refreshes KeyReport with the key assigned on insert, so subreports
-            // below get the new master key. It also appends the stored subreports to
-            // model.SubReports again before they are saved.
-            MdoToModel(mdo, model);
+            // below get the new master key.
+            model.KeyReport = mdo.key_report;
             
             if (model.SubReports.Count > 0)
             {
@@ -417,15 +415,15 @@ namespace MIVORIO.BIZ.Dao
         private sal_report GetMDO(ReportModel model)
         {
             sal_report mdo = null;
-            // With no key, the lookup falls back to the name column. The first row with that name
-            // is updated, even if other languages share the name.
+            // With no key, the lookup falls back to the name column and the language. The first
+            // row with that name in the same language is updated.
             if (model.KeyReport > 0)
             {
                 mdo = ByPk(model.KeyReport);
             }
             else
             {
-                mdo = new XPQuery<sal_report>(XpoDefault.Session).FirstOrDefault(r => r.name == model.Id);
+                mdo = new XPQuery<sal_report>(XpoDefault.Session).FirstOrDefault(r => r.name == model.Id && r.fk_sprache == model.FkSprache);
             }
 
             return mdo;
@@ -490,9 +488,9 @@ namespace MIVORIO.BIZ.Dao
 
             using (var session = new Session()) {
                 // The filter runs in memory over all rows. More than one match throws. With no
-                // match, report is null and ToModel fails its null guard.
+                // match, null is returned.
                 var report = new XPQuery<sal_report>(session).ToList().SingleOrDefault(action);
-                return ToModel(report);
+                return report != null ? ToModel(report) : null;
             }
         }
 
@@ -501,8 +499,8 @@ namespace MIVORIO.BIZ.Dao
         /// </summary>
         /// <param name="model">model to delete</param>
         public void Delete(ReportModel model) {
-            // Criteria matches by name, so this collects the report in every language. Their
-            // subreports are removed, but only the row with model.KeyReport is deleted below.
+            // Criteria matches by name, so this collects the report in every language. Only the
+            // subreports and the row with model.KeyReport are deleted below.
             var toDelete = new XPCollection<sal_report>(XpoDefault.Session)
             {
                 Criteria =
@@ -514,7 +512,7 @@ namespace MIVORIO.BIZ.Dao
             // through the callback, so the caller gets no exception.
             BizHelper.ExecuteInOneTransaction(() =>
             {
-                _subReportDao.DeleteSubReports(toDelete.Select(r => r.key_report).ToList());
+                _subReportDao.DeleteSubReports(toDelete.Where(r => r.key_report == model.KeyReport).Select(r => r.key_report).ToList());
                 // Only the logged-in user's favorite entry is removed. Favorites of other users
                 // stay in place.
                 _reportFavoritesDao.Delete(XpoDefault.Session, SessionManager.Current.LoggedInUser.Id, model.FavoritId);
