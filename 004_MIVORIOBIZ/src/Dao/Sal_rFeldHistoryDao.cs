@@ -295,9 +295,9 @@ namespace MIVORIO.BIZ.Dao
                         // Only employees whose template flag is 0 are reported.
                         if (employee.template == 0)
                         {
-                            // Dictionary.Add throws if two employments of the same employee both
-                            // qualify, because the result is keyed by employee, not employment.
-                            result.Add(employee.key_mitarbeiter,new Model.BvgChangeItem
+                            // If two employments of the same employee both qualify, the later one
+                            // replaces the earlier, because the result is keyed by employee, not employment.
+                            result[employee.key_mitarbeiter] = new Model.BvgChangeItem
                             {
                                 FkEmploymentId = entry.Key,
                                 Type = Commons.BVGChangeType.Salary,
@@ -306,7 +306,7 @@ namespace MIVORIO.BIZ.Dao
                                 ChangeText= string.Format(
                                     Properties.Resources.SalärFeldHistoryDao_GetSalaryChanges_Saläränderung___0_,
                                     entry.Value.Salary)
-                            });
+                            };
                         }
 
                     }
