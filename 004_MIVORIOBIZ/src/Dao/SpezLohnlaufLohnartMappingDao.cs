@@ -61,8 +61,8 @@ namespace MIVORIO.BIZ.Dao
         public override int GetNextKey(object arg = null)
         {
             return
-                new XPQuery<Mdo.sal_template_lohnart_mappings>(DevExpress.Xpo.XpoDefault.Session).Max(
-                    kt => kt.KeySalTemplateLohnartMappings) + 1;
+                (new XPQuery<Mdo.sal_template_lohnart_mappings>(DevExpress.Xpo.XpoDefault.Session).Max(
+                    kt => (int?)kt.KeySalTemplateLohnartMappings) ?? 0) + 1;
         }
 
         public override void MdoToModel(Mdo.sal_template_lohnart_mappings mdo, SpezLohnlaufLohnartMapping model)
