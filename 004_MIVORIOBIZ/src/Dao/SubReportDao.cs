@@ -165,7 +165,10 @@ namespace MIVORIO.BIZ.Dao
                 result = FromModel(model);
             }
 
-            result.fk_masterreport = masterReport.key_report;
+            if (masterReport != null)
+            {
+                result.fk_masterreport = masterReport.key_report;
+            }
             return result;
         }
     }
