@@ -54,7 +54,7 @@ namespace MIVORIO.BIZ
         {
             // The row number is scoped to one history entry: if that entry's highest Zeile is 7,
             // the result is 8.
-            return new XPQuery<sal_dynahv>(XpoDefault.Session).Where(t => t.fk_versichhist == hist).Max(t => t.Zeile) + 1;
+            return new XPQuery<sal_dynahv>(XpoDefault.Session).Where(t => t.fk_versichhist == hist).Select(t => t.Zeile).ToList().DefaultIfEmpty().Max() + 1;
         }
 
         public static void Copy(Session session, sal_versicherungenHist alt, sal_versicherungenHist neu)
