@@ -87,13 +87,13 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
-        /// Selects the rows whose Code already starts with newPG's first character. In each of
+        /// Selects the rows whose Code starts with the old PG's first character. In each of
         /// them, every occurrence of the old PG's first character is replaced with the new one. For
-        /// example, with old "A" and new "B", the code "BA1" becomes "BB1".
+        /// example, with old "A" and new "B", the code "A1" becomes "B1".
         /// </summary>
         public void UpdatePG(sal_versicherungenHist versHistory, sal_firmaversicherungen fVers, string newPG)
         {
-            var list = Filter(Data(versHistory), newPG);
+            var list = Filter(Data(versHistory), fVers.PG);
 
             foreach (var qDynHv in list)
             {
@@ -105,7 +105,7 @@ namespace MIVORIO.BIZ
         public static int MaxZeile(sal_versicherungenHist hist)
         {
             // The result is the highest Zeile of this history entry plus one.
-            return new XPQuery<sal_dynahv>(XpoDefault.Session).Where(t => t.fk_versichhist == hist).Max(t => t.Zeile) + 1;
+            return (new XPQuery<sal_dynahv>(XpoDefault.Session).Where(t => t.fk_versichhist == hist).Max(t => (int?)t.Zeile) ?? 0) + 1;
         }
 
         public static void Copy(Session session, sal_versicherungenHist alt, sal_versicherungenHist neu)
