@@ -141,7 +141,7 @@ namespace MIVORIO.BIZ
                 return result;
             }
 
-            result = new sal_ELMStatus(session) { Declarations_ID = declarationId };
+            result = new sal_ELMStatus(session) { Declarations_ID = declarationId, ElmVersion = FormatElmVersion(Utils20200220.CreateUserAgent().StandardVersion) };
             result.Save();
 
             return result;
