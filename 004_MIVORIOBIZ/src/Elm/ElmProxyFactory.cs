@@ -40,13 +40,13 @@ namespace MIVORIO.BIZ.Elm {
             var serviceCertificate = new X509Certificate2();
             serviceCertificate.Import(settings.servicecertificate);
 
-            // Typ 0 gives NoProxy and any other value Manual, while Typ also selects the URL in
+            // ProxyAktiv gives Manual and otherwise NoProxy, while Typ selects the URL in
             // ElmServerProvider; the proxy Host is filled from ProxyPort.
             var elmSettings = new ElmProxySettings {
                 ClientCertificate = clientCertificate,
                 ServiceCertificate = serviceCertificate,
                 URL = ElmServerProvider.GetURL(),
-                ProxyType = settings.Typ == 0 ? ProxyType.NoProxy : ProxyType.Manual,
+                ProxyType = settings.ProxyAktiv ? ProxyType.Manual : ProxyType.NoProxy,
                 ProxyActive = settings.ProxyAktiv,
                 ElmWebProxy = new ElmWebProxy {
                     Host = settings.ProxyPort,
@@ -65,7 +65,7 @@ namespace MIVORIO.BIZ.Elm {
                 throw new ManagedException(Resources.ElmProxyFactory_Build_Client_Zertifikat_ist_nicht_gesetzt__bitte_ELM_Konfiguration_anpassen);
             }
 
-            if (settings.ClientCertificate == null) {
+            if (settings.ServiceCertificate == null) {
                 throw new ManagedException(Resources.ElmProxyFactory_Build_Service_Zertifikat_ist_nicht_gesetzt___bitte_ELM_Konfiguration_anpassen);
             }
 
@@ -109,8 +109,9 @@ namespace MIVORIO.BIZ.Elm {
                 // throw; the catch rethrows it as ManagedException.
                 proxy.Uri = new UriBuilder(settings.URL).Uri;
 
-                // For example, Typ 0 returns here even when ProxyAktiv is set.
+                // Without an active manual proxy any earlier static transport proxy is cleared.
                 if (!settings.ProxyActive || settings.ProxyType == ProxyType.NoProxy) {
+                    ElmProxy.TransportProxy = null;
                     Logger.Debug("No proxy or automatical proxy set,finished");
                     return proxy;
                 }
