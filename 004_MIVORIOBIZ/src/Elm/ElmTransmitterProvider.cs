@@ -33,9 +33,12 @@ namespace MIVORIO.BIZ.Elm
         {
             // Building happens only while the dictionary is empty; BuildConfigurations uses Add,
             // so a second build would throw on duplicate keys.
-            if (_instances.IsNullOrEmpty())
+            lock (Lock)
             {
-                BuildConfigurations();
+                if (_instances.IsNullOrEmpty())
+                {
+                    BuildConfigurations();
+                }
             }
 
             return _instances.Values.ToList();
@@ -58,9 +61,12 @@ namespace MIVORIO.BIZ.Elm
                 return null;
             }
 
-            if (_instances.IsNullOrEmpty())
+            lock (Lock)
             {
-                BuildConfigurations();
+                if (_instances.IsNullOrEmpty())
+                {
+                    BuildConfigurations();
+                }
             }
 
             Logger.Debug($"Accessing ELM Transmitter of type {typ}");
@@ -79,8 +85,8 @@ namespace MIVORIO.BIZ.Elm
 
         private void BuildConfigurations()
         {
-            // The lock serializes building, but the emptiness check runs outside it, so two
-            // callers that both saw an empty dictionary can each reach Add.
+            // The lock serializes building; callers run the emptiness check under the same lock,
+            // so only one caller that saw an empty dictionary reaches Add.
             lock (Lock)
             {
                 Logger.Debug("Building ELM Transmitter Configurations");
