@@ -118,8 +118,8 @@ namespace MIVORIO.BIZ.Fibu.Com
         }
 
         /// <summary>
-        /// Does nothing when there is no connection or the handle is not a Manager. FibuConnection
-        /// itself is left set.
+        /// Does nothing when there is no connection or the handle is not a Manager. After a
+        /// disconnect FibuConnection is cleared, so the next action connects again.
         /// </summary>
         public void Disconnect()
         {
@@ -131,6 +131,7 @@ namespace MIVORIO.BIZ.Fibu.Com
 
             DllFibuService.Logger.Debug("Disconnecting Fibu");
             manager.Disconnect(false);
+            FibuConnection = null;
         }
 
         public List<IClient> GetClients(bool direct = false)
