@@ -1,7 +1,7 @@
 /*
  * Connects to the accounting server through FibuConnectionActionHandler and selects the client
  * whose GUID is stored in the options, plus the fiscal year that contains the relevant payroll
- * year. With that session it does one of four things: books a payroll run as one transaction,
+ * date. With that session it does one of four things: books a payroll run as one transaction,
  * deletes that transaction, imports accounts, cost centres, project views and VAT codes into local
  * payroll tables while removing local rows the server no longer has active, or returns the number
  * ranges. Every operation opens its own Manager and logs out and closes it in a finally block, so
@@ -198,15 +198,13 @@ namespace MIVORIO.BIZ
                     throw new Exception(string.Format(Resources.FibuSandbox_DeleteBelegTopal_Angegebener_Lohnlauf_nicht_vorhanden));
                 }
 
-                // Fiscal years are matched by calendar year only. A fiscal year whose DateFrom
-                // lies in year N and DateUntil in N+1 matches runs of both N and N+1. The first
-                // match in the server's order is taken.
+                // The fiscal year whose date range holds the run's settlement date is used; the
+                // first match in the server's order wins.
                 int year = lc.abrechnungsdatum.Year;
                 var notFiscalYearFound = true;
                 foreach (IFiscalYear fiscalYear in manager.Client.FiscalYears)
                 {
-                    if (year >= fiscalYear.DateFrom.Year &&
-                        year <= fiscalYear.DateUntil.Year)
+                    if (lc.abrechnungsdatum.NoTime().InRange(fiscalYear.DateFrom.NoTime(), fiscalYear.DateUntil.NoTime()))
                     {
                         manager.SetGlobalFiscalYear(fiscalYear);
                         notFiscalYearFound = false;
@@ -292,7 +290,7 @@ namespace MIVORIO.BIZ
                 IFiscalYear fs = null;
                 foreach (IFiscalYear fiscalYear in fibuManager.Client.FiscalYears)
                 {
-                    if (year >= fiscalYear.DateFrom.Year && year <= fiscalYear.DateUntil.Year)
+                    if (lc.abrechnungsdatum.NoTime().InRange(fiscalYear.DateFrom.NoTime(), fiscalYear.DateUntil.NoTime()))
                     {
                         fs = fiscalYear;
                         notFiscalYearFound = false;
@@ -700,8 +698,7 @@ namespace MIVORIO.BIZ
                 var notFiscalYearFound = true;
                 foreach (IFiscalYear fiscalYear in manager.Client.FiscalYears)
                 {
-                    if (abrechnungsjahr >= fiscalYear.DateFrom.Year &&
-                        abrechnungsjahr <= fiscalYear.DateUntil.Year)
+                    if (Lohnlauf.Abrechnungsdatum.NoTime().InRange(fiscalYear.DateFrom.NoTime(), fiscalYear.DateUntil.NoTime()))
                     {
                         manager.SetGlobalFiscalYear(fiscalYear);
                         notFiscalYearFound = false;
@@ -776,8 +773,7 @@ namespace MIVORIO.BIZ
                 var notFiscalYearFound = true;
                 foreach (IFiscalYear fiscalYear in manager.Client.FiscalYears)
                 {
-                    if (abrechnungsjahr >= fiscalYear.DateFrom.Year &&
-                        abrechnungsjahr <= fiscalYear.DateUntil.Year)
+                    if (Lohnlauf.Abrechnungsdatum.NoTime().InRange(fiscalYear.DateFrom.NoTime(), fiscalYear.DateUntil.NoTime()))
                     {
                         manager.SetGlobalFiscalYear(fiscalYear);
                         notFiscalYearFound = false;
@@ -839,8 +835,7 @@ namespace MIVORIO.BIZ
                 var notFiscalYearFound = true;
                 foreach (IFiscalYear fiscalYear in manager.Client.FiscalYears)
                 {
-                    if (abrechnungsjahr >= fiscalYear.DateFrom.Year &&
-                        abrechnungsjahr <= fiscalYear.DateUntil.Year)
+                    if (Lohnlauf.Abrechnungsdatum.NoTime().InRange(fiscalYear.DateFrom.NoTime(), fiscalYear.DateUntil.NoTime()))
                     {
                         manager.SetGlobalFiscalYear(fiscalYear);
                         notFiscalYearFound = false;
@@ -938,8 +933,7 @@ namespace MIVORIO.BIZ
                 var notFiscalYearFound = true;
                 foreach (IFiscalYear fiscalYear in manager.Client.FiscalYears)
                 {
-                    if (abrechnungsjahr >= fiscalYear.DateFrom.Year &&
-                        abrechnungsjahr <= fiscalYear.DateUntil.Year)
+                    if (Lohnlauf.Abrechnungsdatum.NoTime().InRange(fiscalYear.DateFrom.NoTime(), fiscalYear.DateUntil.NoTime()))
                     {
                         manager.SetGlobalFiscalYear(fiscalYear);
                         notFiscalYearFound = false;
@@ -1085,8 +1079,7 @@ namespace MIVORIO.BIZ
                 var notFiscalYearFound = true;
                 foreach (IFiscalYear fiscalYear in manager.Client.FiscalYears)
                 {
-                    if (abrechnungsjahr >= fiscalYear.DateFrom.Year &&
-                        abrechnungsjahr <= fiscalYear.DateUntil.Year)
+                    if (Lohnlauf.Abrechnungsdatum.NoTime().InRange(fiscalYear.DateFrom.NoTime(), fiscalYear.DateUntil.NoTime()))
                     {
                         manager.SetGlobalFiscalYear(fiscalYear);
                         notFiscalYearFound = false;

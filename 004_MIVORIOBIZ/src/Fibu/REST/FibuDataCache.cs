@@ -151,9 +151,9 @@ namespace MIVORIO.BIZ.Fibu.REST
     private int GetFiscalYearId(int clientId, DateTime date)
     {
       var client = Clients?.FirstOrDefault(x => x.id.Equals(clientId)) ?? throw new ManagedException(string.Format(Resources.RestConnectionProvider_Connect_Fibu_Client__0__nicht_gefunden, clientId));
-      // Matches by calendar year only, so settlement 15.03.2024 finds a year running 01.07.2023 to
-      // 30.06.2024, and also one running 2024 to 2025. The first match in server order wins.
-      var fiscalYear = client.fiscalYears?.FirstOrDefault(x => date.Year >= x.dateFrom.Year && date.Year <= x.dateUntil.Year) ??
+      // Matches the fiscal year whose date range contains the settlement date. The first match in
+      // server order wins.
+      var fiscalYear = client.fiscalYears?.FirstOrDefault(x => date.Date >= x.dateFrom.Date && date.Date <= x.dateUntil.Date) ??
                        throw new ManagedException(string.Format(Resources.DllFibuService_ExecuteFibuAction_Jahr__0__nicht_gefunden_in_Fibu, date.Year));
 
       return fiscalYear.id;
