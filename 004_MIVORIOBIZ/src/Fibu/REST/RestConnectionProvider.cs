@@ -49,6 +49,7 @@ namespace MIVORIO.BIZ.Fibu.REST
                 // A new client is created on every connect, so a header from an earlier login is
                 // never carried over. The base address is Host and ApiVersion joined without a
                 // separator, so any slash between them must come from the configuration.
+                Disconnect();
                 _httpClient = new HttpClient
                 {
                     BaseAddress = new Uri(_configuration.Host + _configuration.ApiVersion)
@@ -72,9 +73,10 @@ namespace MIVORIO.BIZ.Fibu.REST
                     return true;
                 }
 
-                // A failed login leaves the client assigned, so IsConnected is true and later
-                // calls do not retry the login.
-                error = string.Format(Resources.RestConnectionProvider_Connect_Verbindungsfehler___0_, $"{response.Content} ({response.StatusCode})");
+                // A failed login releases the client, so IsConnected is false and later
+                // calls retry the login.
+                error = string.Format(Resources.RestConnectionProvider_Connect_Verbindungsfehler___0_, $"{response.Content.ReadAsStringAsync().Result} ({response.StatusCode})");
+                Disconnect();
                 return false;
             }
             catch (Exception ex)
@@ -82,6 +84,7 @@ namespace MIVORIO.BIZ.Fibu.REST
                 var message = "REST API Verbindungsfehler:" + ex.Message;
                 Logger.Error(ex, message);
                 error = message;
+                Disconnect();
                 return false;
             }
         }
@@ -91,6 +94,7 @@ namespace MIVORIO.BIZ.Fibu.REST
         /// </summary>
         public void Disconnect()
         {
+            _httpClient?.Dispose();
             _httpClient = null;
             _loginContent = null;
         }
@@ -110,7 +114,7 @@ namespace MIVORIO.BIZ.Fibu.REST
             }
             else
             {
-                Logger.Error($"Error REST POST request {request}:{response.StatusCode},{Environment.NewLine}{response.ReasonPhrase}{Environment.NewLine}{response.Content}");
+                Logger.Error($"Error REST POST request {request}:{response.StatusCode},{Environment.NewLine}{response.ReasonPhrase}{Environment.NewLine}{response.Content.ReadAsStringAsync().Result}");
                 throw new ManagedException($"Fehler beim speichern: {response.ReasonPhrase} ({response.StatusCode})");
             }
         }
@@ -127,8 +131,8 @@ namespace MIVORIO.BIZ.Fibu.REST
             }
             else
             {
-                Logger.Error($"Error REST DELETE request {request}:{response.StatusCode}->{response.Content}");
-                throw new ManagedException(string.Format(Resources.RestConnectionProvider_Delete_Fehler_beim_löschen___0___1__, response.Content, response.StatusCode));
+                Logger.Error($"Error REST DELETE request {request}:{response.StatusCode}->{response.Content.ReadAsStringAsync().Result}");
+                throw new ManagedException(string.Format(Resources.RestConnectionProvider_Delete_Fehler_beim_löschen___0___1__, response.Content.ReadAsStringAsync().Result, response.StatusCode));
             }
         }
 
@@ -146,7 +150,7 @@ namespace MIVORIO.BIZ.Fibu.REST
                 return objects;
             }
 
-            throw new ManagedException(string.Format(string.Format(Resources.RestConnectionProvider_TryGet_Response_unsuccessful__0_, $"{response.Content}({response.StatusCode})")));
+            throw new ManagedException(string.Format(string.Format(Resources.RestConnectionProvider_TryGet_Response_unsuccessful__0_, $"{response.Content.ReadAsStringAsync().Result}({response.StatusCode})")));
         }
 
         /// <summary>
