@@ -955,14 +955,15 @@ namespace MIVORIO.BIZ.Fibu.REST
             if (vat == null) return  new Posting();
             string endpointString =
                 $"clients/{cache.Client.id}/fiscalYears/{cache.FiscalYearId}/vatPosting";
-            // The service computes the VAT split. Account, contra account, side and text are then
-            // copied from the original posting, while the amounts come from the service.
-            string urlString= $"?vatCode={vat.code}&grossFcAmount={grossFcAmount}&grossAmount={grossAmount}&isInclusive={isInklusive}";
+            // The service computes the VAT split. Account, contra account, side, text and free code
+            // are then copied from the original posting, while the amounts come from the service.
+            string urlString= $"?vatCode={vat.code}&grossFcAmount={grossFcAmount.ToString(System.Globalization.CultureInfo.InvariantCulture)}&grossAmount={grossAmount.ToString(System.Globalization.CultureInfo.InvariantCulture)}&isInclusive={isInklusive}";
             Posting vatPosting = _connectionProvider.Get<Posting>(endpointString + urlString);
             vatPosting.accountFID = p.accountFID;
             vatPosting.contraAccountFID = p.contraAccountFID;
             vatPosting.isDebit = p.isDebit;
             vatPosting.text = p.text;
+            vatPosting.freeCode = p.freeCode;
 
             return vatPosting;
         }
