@@ -75,7 +75,7 @@ namespace MIVORIO.BIZ
             using (var session = new Session())
             {
                 return
-                new XPCollection<sal_fibuconfigbasis>(session).Where(x => x.fk_lohnlauf != null).ToDictionary(x => x.fk_lohnlauf.Id, y => new FibuconfigbasisStruct(y));
+                new XPCollection<sal_fibuconfigbasis>(session).Where(x => x.fk_lohnlauf != null).GroupBy(x => x.fk_lohnlauf.Id).ToDictionary(g => g.Key, g => new FibuconfigbasisStruct(g.First()));
             }
         }
         
@@ -588,7 +588,7 @@ namespace MIVORIO.BIZ
                                 exportiert = (int?)((object[])row.Values)[columnNames["exportiert"]] ?? default,
                                 aktiv = (int?)((object[])row.Values)[columnNames["aktiv"]] ?? default,
                                 sortkey = (int?)((object[])row.Values)[columnNames["sortkey"]] ?? default,
-                                Art = (int)((object[])row.Values)[columnNames["art"]]
+                                Art = (int?)((object[])row.Values)[columnNames["art"]] ?? default
                             });
                 }
 
