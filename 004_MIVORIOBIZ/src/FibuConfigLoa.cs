@@ -223,15 +223,15 @@ namespace MIVORIO.BIZ {
         }
 
         /// <summary>
-        /// Wage types of the config that have no entry yet. This query has no company filter on
-        /// either table, and the config key is inserted into the SQL text.
+        /// Wage types of the config that have no entry of the current company yet. The wage types
+        /// have no company filter, and the config key is inserted into the SQL text.
         /// </summary>
         public List<LoaStruct> LoaData(int configKey) {
             List<LoaStruct> model = new List<LoaStruct>();
             string sql = "SELECT key_lohnart,RTRIM(bezeichnung0),RTRIM(bezeichnung1),RTRIM(bezeichnung2),RTRIM(bezeichnung3) FROM sal_lohnarten WHERE Key_Lohnart NOT IN " +
-                                String.Format("(SELECT fk_loa FROM sal_fibuconfigloa WHERE fk_config = {0})", configKey);
+                                String.Format("(SELECT fk_loa FROM sal_fibuconfigloa WHERE fk_config = {0} AND fk_loafirma = @firma)", configKey);
             SelectedData dataset = null;
-            dataset = XpoDefault.Session.ExecuteQuery(sql);
+            dataset = XpoDefault.Session.ExecuteQuery(sql, new[] { "firma" }, new object[] { SessionManager.Current.Firma });
             if((dataset?.ResultSet != null) && (dataset.ResultSet[0].Rows.Any())) {
                 for(int c = 0; c < dataset.ResultSet[0].Rows.Count(); c++) {
                     LoaStruct ls = new LoaStruct();
