@@ -103,7 +103,7 @@ namespace MIVORIO.BIZ
                 var sta = new List<sal_fibukonto>(STD_KONTEN_NR.Length);
                 // Keys are handed out as key, key+1, key+2 and so on. Example: a unique key of 13
                 // and the first three entries give accounts 13, 14 and 15.
-                int key = GetUniqueKey(session);
+                int key = GetUniqueKey(session, lohnlauf);
                 // The mapping is read once before the loop, so every account resolves its currency
                 // from the same dictionary.
                 Dictionary<int, sal_waehrungen> _ws = Waehrung.Mappings(session);
@@ -464,9 +464,15 @@ namespace MIVORIO.BIZ
                 session = XpoDefault.Session;
             }
 
-            // The next key is the highest key_konto of the current run and the standard firm plus
-            // one. Example: existing keys 1 to 12 give 13.
-            return new XPQuery<sal_fibukonto>(session).Where(l => l.key.fk_lohnlauf == Lohnlauf.AktuellerKey && l.fk_firma.key_firma == Firma.StandardFirmaData().key_firma).Max(t => t.key.key_konto) + 1;
+            // The next key is taken from the current run.
+            return GetUniqueKey(session, Lohnlauf.AktuellerKey);
+        }
+
+        private int GetUniqueKey(Session session, int lohnlauf)
+        {
+            // The next key is the highest key_konto of the given run and the standard firm plus
+            // one, or 1 when there is none. Example: existing keys 1 to 12 give 13.
+            return new XPQuery<sal_fibukonto>(session).Where(l => l.key.fk_lohnlauf == lohnlauf && l.fk_firma.key_firma == Firma.StandardFirmaData().key_firma).Select(t => t.key.key_konto).ToList().DefaultIfEmpty(0).Max() + 1;
         }
 
         public Dictionary<sal_fibukonto, sal_fibukonto> CopyFrom(sal_firmaLohnlaeufe ll, sal_firmaLohnlaeufe newLL)
