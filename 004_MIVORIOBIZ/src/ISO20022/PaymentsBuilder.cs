@@ -496,7 +496,7 @@ namespace MIVORIO.BIZ.ISO20022
             // stays unchanged.
             if (bezahlterBetrag <= 0)
             {
-                return bezahlterBetrag;
+                return 0;
             }
 
             sal_firmakonto firmaAccount = null;
@@ -570,9 +570,9 @@ namespace MIVORIO.BIZ.ISO20022
                 BankStrasse = auszahlung.fk_clearingnr?.Postadresse.SecureTrim(),
                 BankPLZ = auszahlung.fk_clearingnr?.plz.SecureTrim(),
                 BankOrt = auszahlung.fk_clearingnr?.ort.SecureTrim(),
-                ValueCHF = !CHF_ISO_CODE.Equals(currency) ? GetBetrag(bezahlterBetrag, currencyInformation) ?? 0 : bezahlterBetrag,
+                ValueCHF = bezahlterBetrag,
                 FixBetrag = !CHF_ISO_CODE.Equals(currency) ? GetBetrag(auszahlung.fixbetrag ?? 0, currencyInformation) : auszahlung.fixbetrag,
-                FixBetragCHF = !CHF_ISO_CODE.Equals(currency) ? GetBetrag(auszahlung.fixbetrag ?? 0, currencyInformation) : auszahlung.fixbetrag,
+                FixBetragCHF = auszahlung.fixbetrag,
                 Von = auszahlung.vondatum,
                 Bis = auszahlung.bisdatum,
                 Auszahlungsart = auszahlung.auszahlungsart,
