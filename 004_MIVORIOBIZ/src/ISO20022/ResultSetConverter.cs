@@ -638,7 +638,7 @@ namespace MIVORIO.BIZ.ISO20022
                     firma_bankort = firmaBankOrt,
                     firma_bankplz = firmaBankPlz,
                     firma_bankstrasse = firmaBankStrasse,
-                    Iban = alv,
+                    Iban = iban,
                     mabank_swift = mabankSwift,
                     firmabank_swift = firmabankSwift,
                     markiert = 1,
