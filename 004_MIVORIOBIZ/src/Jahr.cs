@@ -700,7 +700,7 @@ namespace MIVORIO.BIZ
                 session = XpoDefault.Session;
             }
             // The Reload runs before the Criteria are set. If both keys are given, the employee
-            // filter replaces the position filter. With neither key, all rows are returned
+            // filter is combined with the position filter. With neither key, all rows are returned
             // unfiltered.
             var collection = new XPCollection<sal_jahr>(session);
             collection.Reload();
@@ -714,10 +714,10 @@ namespace MIVORIO.BIZ
 
             if (PersKey != -1)
             {
-                // Overwrites any position criteria set above.
-                collection.Criteria =
+                // Combined with any position criteria set above.
+                collection.Criteria = CriteriaOperator.And(collection.Criteria,
                     CriteriaOperator.Parse(
-                        $"FK_Pers == {PersKey} && FK_LohnLauf == {Lohnlauf.AktuellerKey}  && Fixiert == {(fixiert ? 1 : 0)}");
+                        $"FK_Pers == {PersKey} && FK_LohnLauf == {Lohnlauf.AktuellerKey}  && Fixiert == {(fixiert ? 1 : 0)}"));
             }
 
             return collection.ToList();
