@@ -97,13 +97,13 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
-        /// Results are cached for 180 under a key made by joining keyConfig and Loa. With no
-        /// separator, 1 and 23 produce the same key as 12 and 3.
+        /// Results are cached for 180 under a key made by joining keyConfig and Loa with a
+        /// separator between them.
         /// </summary>
         public static bool IstConfigOrgKontiert(int keyConfig, int Loa)
         {
 
-            object wert = LoerCache.GetCache($"IstConfigOrgKontiert{keyConfig}{Loa}");
+            object wert = LoerCache.GetCache($"IstConfigOrgKontiert{keyConfig}_{Loa}");
             if (wert != null)
             {
                 return Convert.ToBoolean(wert);
@@ -120,7 +120,7 @@ namespace MIVORIO.BIZ
             {
                 ret = Convert.ToBoolean(data.ResultSet[0].Rows[0].Values[0]);
             }
-            LoerCache.SetCache($"IstConfigOrgKontiert{keyConfig}{Loa}", ret, 180);
+            LoerCache.SetCache($"IstConfigOrgKontiert{keyConfig}_{Loa}", ret, 180);
             return ret;
         }
 
