@@ -64,7 +64,7 @@ namespace MIVORIO.BIZ
 
         public static bool IstConfigOrgKontiert(int keyConfig, int Loa)
         {
-            object o = LoerCache.GetCache(string.Format("IstConfigOrgKontiert{0}{1}", keyConfig, Loa));
+            object o = LoerCache.GetCache(string.Format("IstConfigOrgKontiert{0}_{1}", keyConfig, Loa));
             // A cached answer is returned without touching the database.
             if (o != null) return Convert.ToBoolean(o);
 
@@ -84,7 +84,7 @@ namespace MIVORIO.BIZ
             }
             // The result is cached even when false, so misses are not queried again for the cache
             // period.
-            LoerCache.SetCache(string.Format("IstConfigOrgKontiert{0}{1}", keyConfig, Loa), res, 180);
+            LoerCache.SetCache(string.Format("IstConfigOrgKontiert{0}_{1}", keyConfig, Loa), res, 180);
             return res;
         }
 
