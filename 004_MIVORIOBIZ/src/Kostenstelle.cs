@@ -116,7 +116,7 @@ namespace MIVORIO.BIZ
         {
             var data = DataList(sourceLL, null);
             // Target run is cleared first so copied keys reuse key_kst values without colliding;
-            // this delete is not limited to the current company.
+            // this delete is limited to the current company.
             Delete(zielLL);
 
             foreach (sal_kostenstellen k in data)
@@ -141,7 +141,7 @@ namespace MIVORIO.BIZ
                 sal_kostenstellen kst = new sal_kostenstellen();
                 kst.key.key_kst = GetUniqueKey();
                 kst.key.fk_lohnlauf = lohnlauf;
-                kst.FK_Firma = Firma.StandardFirmaData();
+                kst.FK_Firma = kst.Session.GetObjectByKey<sal_firma>(SessionManager.Current.Firma);
                 kst.fk_parent = 0;
                 kst.kstnr = Resources.Kostenstelle_neu;
                 // From, to and insert dates all start as the same moment.
@@ -156,7 +156,7 @@ namespace MIVORIO.BIZ
         private static void Delete(int lohnlauf)
         {
             XPCollection kst = new XPCollection(XpoDefault.Session, XpoDefault.Session.GetClassInfo(typeof(sal_kostenstellen)));
-            kst.Criteria = CriteriaOperator.Parse(string.Format("key.fk_lohnlauf == {0} ", lohnlauf));
+            kst.Criteria = CriteriaOperator.Parse(string.Format("key.fk_lohnlauf == {0} && FK_Firma.key_firma == {1}", lohnlauf, SessionManager.Current.Firma));
             kst.Reload();
 
             XpoDefault.Session.Delete(kst);
@@ -190,7 +190,7 @@ namespace MIVORIO.BIZ
         {
             // Querying while the session is saving objects is avoided; callers get null as if
             // nothing were found.
-            if (XpoDefault.Session.IsObjectsSaving)
+            if (XpoDefault.Session.IsObjectsSaving || !key.HasValue)
             {
                 return null;
             }
@@ -248,14 +248,14 @@ namespace MIVORIO.BIZ
                 return false;
             }
 
-            // Second pass narrows the same code to the given key: a code held only by the record
+            // Second pass looks for the same code under any other key: a code held only by the record
             // being edited is not a duplicate.
             kst = new XPCollection(XpoDefault.Session, XpoDefault.Session.GetClassInfo(typeof(sal_kostenstellen)));
-            kst.Criteria = CriteriaOperator.Parse(string.Format("key.fk_lohnlauf == {0} AND FK_Firma.key_firma == {1} AND Trim(kstnr) == ? AND key.key_kst == {2}", lohnlauf, SessionManager.Current.Firma, key), kuerzel);
+            kst.Criteria = CriteriaOperator.Parse(string.Format("key.fk_lohnlauf == {0} AND FK_Firma.key_firma == {1} AND Trim(kstnr) == ? AND key.key_kst != {2}", lohnlauf, SessionManager.Current.Firma, key), kuerzel);
 
             // The query here is never reloaded, so Count reflects whatever the collection loads on
-            // first access; returns true when the code exists but not exactly once under this key.
-            return kst.Count != 1;
+            // first access; returns true when another key holds the code.
+            return kst.Count > 0;
         }
 
         public override int GetUniqueKey(Session session = null)
