@@ -17,7 +17,7 @@ namespace MIVORIO.BIZ
 {
     /// <summary>
     /// Data access for cost-center views (sal_kstsichtweisen). Most queries are scoped to a payroll
-    /// run and to the company of the current session; the run-wide deletes and the key generator
+    /// run and to the company of the current session; the kind-4 delete and the key generator
     /// are scoped differently.
     /// </summary>
     public class KstSichten : Basis
@@ -83,8 +83,8 @@ namespace MIVORIO.BIZ
             List<sal_kstsichtweisen> dataList = DataList(sourceLL);
             // Removes kind-4 views across all runs and companies, not only the target run.
             Delete4Sicht();
-            // Clears the whole target run for every company, so the saved copies cannot collide
-            // with existing keys.
+            // Clears the current company's rows of the target run, so the saved copies cannot
+            // collide with its existing keys.
             Delete(zielLL);
             foreach (sal_kstsichtweisen sichtweisen in dataList)
             {
@@ -101,13 +101,13 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
-        /// Filters only on the run, so rows of every company in that run are deleted.
+        /// Deletes the current company's rows of that run.
         /// </summary>
         public static void Delete(int lohnlauf)
         {
             XPCollection<sal_kstsichtweisen> kstsichtweisens = new XPCollection<sal_kstsichtweisen>(XpoDefault.Session)
             {
-                Criteria = CriteriaOperator.Parse($"key.fk_lohnlauf == {lohnlauf} ")
+                Criteria = CriteriaOperator.Parse($"key.fk_lohnlauf == {lohnlauf} && FK_Firma.key_firma == {SessionManager.Current.Firma}")
             };
             kstsichtweisens.Reload();
             XpoDefault.Session.Delete(kstsichtweisens);
@@ -126,9 +126,8 @@ namespace MIVORIO.BIZ
 
         /// <summary>
         /// Returns false when no row of this kind in the run and company has the trimmed code.
-        /// Otherwise it returns true unless exactly one matching row carries the given key. For
-        /// example, if the code exists only on key 7, checking key 7 gives false and checking key 9
-        /// gives true.
+        /// Otherwise it returns true when a row with another key carries it. For example, if the
+        /// code exists only on key 7, checking key 7 gives false and checking key 9 gives true.
         /// </summary>
         public static bool CheckHatDuplicateKuerzel(int lohnlauf, string kuerzel, int key, Sichten sicht)
         {
@@ -143,15 +142,15 @@ namespace MIVORIO.BIZ
 
             x = new XPCollection<sal_kstsichtweisen>(XpoDefault.Session)
             {
-                Criteria = CriteriaOperator.Parse($"key.fk_lohnlauf == {lohnlauf} AND FK_Firma.key_firma == {SessionManager.Current.Firma} AND Trim(kstnr) == ? AND key.key_kst == {key}  && sichtweise == {(int)sicht}", kuerzel)
+                Criteria = CriteriaOperator.Parse($"key.fk_lohnlauf == {lohnlauf} AND FK_Firma.key_firma == {SessionManager.Current.Firma} AND Trim(kstnr) == ? AND key.key_kst != {key}  && sichtweise == {(int)sicht}", kuerzel)
             };
             x.Reload();
 
-            return !(x.Count == 1);
+            return x.Count > 0;
         }
 
         /// <summary>
-        /// Creates and saves a top-level active view (endstufe 1, no parent) for the standard
+        /// Creates and saves a top-level active view (endstufe 1, no parent) for the current
         /// company. The key comes from GetUniqueKey.
         /// </summary>
         public static sal_kstsichtweisen Neu(int lohnlauf, string Code, int TopalID, Guid TopalGUID, string Name, string Bemerk, DateTime StartDatum, DateTime EndDatum, Sichten sicht)
@@ -169,7 +168,7 @@ namespace MIVORIO.BIZ
             x.Enddatum = EndDatum;
             x.Startdatum = StartDatum;
             x.endstufe = 1;
-            x.FK_Firma = Firma.StandardFirmaData();
+            x.FK_Firma = x.Session.GetObjectByKey<sal_firma>(SessionManager.Current.Firma);
             x.fk_parent = null;
             x.todate = x.insertdate = x.fromdate = DateTime.Now;
             x.insertuser = SessionManager.Current.LoggedInUser.Loginname;
@@ -232,7 +231,7 @@ namespace MIVORIO.BIZ
             sal_kstsichtweisen sichtweisen = new sal_kstsichtweisen();
             sichtweisen.key.key_kst = GetUniqueKey();
             sichtweisen.key.fk_lohnlauf = lohnlauf;
-            sichtweisen.FK_Firma = Firma.StandardFirmaData();
+            sichtweisen.FK_Firma = sichtweisen.Session.GetObjectByKey<sal_firma>(SessionManager.Current.Firma);
             sichtweisen.fk_parent = 0;
             sichtweisen.sichtweise = (int)sicht;
             sichtweisen.kstnr = Resources.KstSichten_neu;
