@@ -34,7 +34,7 @@ namespace MIVORIO.BIZ
 	/// Reads the stored salary certificate entries for one employee and hands them back as display
 	/// rows.
 	/// </summary>
-	public class LA_Loa : LauweisLoaDaoBase
+	public partial class LA_Loa : LauweisLoaDaoBase
 	{
 		public List<LohnausweisStruct> ReadByFK(int employeeId)
 		{
