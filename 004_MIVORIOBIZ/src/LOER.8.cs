@@ -510,7 +510,7 @@ namespace MIVORIO.BIZ
                     } while (_memLoa.ContainsKey(key));
 
                     Logger.Info($"====> final key:{key}");
-                    _memLoa.Add(key, loa);
+                    _memLoa.Add(key, _lohnartDao.DataStru(vorerfassung.fk_lohnart));
                     record = MemLoa(key);
                 }
 

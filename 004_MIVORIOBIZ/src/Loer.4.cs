@@ -376,7 +376,7 @@ namespace MIVORIO.BIZ
 
 					Logger.Info($"====> final key:{new_key}");
 
-					_memLoa.Add(new_key, loa);
+					_memLoa.Add(new_key, _lohnartDao.DataStru(vor.fk_lohnart));
 					cached = MemLoa(new_key);
 				}
 
