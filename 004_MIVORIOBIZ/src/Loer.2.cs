@@ -132,7 +132,7 @@ namespace MIVORIO.BIZ
                 if (_optionen.keinegehaltstabelle == 1)
                     return (StellenJahreslohn());
                 else
-                    if (myStelle.fk_einstufung != null)
+                    if (myStelle?.fk_einstufung != null)
                         return (myStelle.fk_einstufung.jahreslohn);
             }
 
@@ -154,7 +154,7 @@ namespace MIVORIO.BIZ
             // 1011 gives the position's Stelle_Pensum, or 0 when it is unset.
             if (sNummer == 1011)
             {
-                return myStelle.Stelle_Pensum ?? 0;
+                return myStelle?.Stelle_Pensum ?? 0;
             }
 
             return 0;
@@ -198,8 +198,9 @@ namespace MIVORIO.BIZ
             var coll = new DevExpress.Xpo.XPQuery<sal_mitarbeiterkinder>(XpoDefault.Session).Where(t => t.key.fk_mitarbeiter == LoerCache.MitarbeiterData(PersKey)).ToList();
             foreach (sal_mitarbeiterkinder objMAKinder in coll)
             {
-                // A child without gebdatum makes this nullable cast throw
-                // InvalidOperationException, which ends the count.
+                // A child without gebdatum is not counted.
+                if (objMAKinder.gebdatum == null)
+                    continue;
                 System.DateTime gebDt = (System.DateTime)objMAKinder.gebdatum;
                 if (gebDt >= dtBis && gebDt <= dtVon)
                     dwAnzKinder++;
@@ -230,9 +231,9 @@ namespace MIVORIO.BIZ
                         return 0;
 
                     // The key joins history Id, insurance name, row and column; for example, Id
-                    // 12, "KTG", row 3 and column 4 give "12KTG34". A later call for the same
+                    // 12, "KTG", row 3 and column 4 give "12KTG3_4". A later call for the same
                     // history and cell is then served from LoerCache.
-                    cacheKey = string.Format("{0}{1}{2}{3}", _histLc.Id, vers, ktgAgLcMap.Zeile, spalte);
+                    cacheKey = string.Format("{0}{1}{2}_{3}", _histLc.Id, vers, ktgAgLcMap.Zeile, spalte);
                     if (LoerCache.TryGetValue<double>(cacheKey, out var dynTabKtg))
                         return dynTabKtg;
                     amt = DynAHVValue(ktgAgLcMap.FkVersicherung, ktgAgLcMap.Zeile.Value, spalte);
@@ -242,7 +243,7 @@ namespace MIVORIO.BIZ
                     if (LoerCache.GetLcMappings(LohncodePerson.KTG2_AG) is var ktg2AgLcMap && ktg2AgLcMap?.Zeile is null)
                         return 0;
 
-                    cacheKey = string.Format("{0}{1}{2}{3}", _histLc.Id, vers, ktg2AgLcMap.Zeile, spalte);
+                    cacheKey = string.Format("{0}{1}{2}_{3}", _histLc.Id, vers, ktg2AgLcMap.Zeile, spalte);
                     if (LoerCache.TryGetValue<double>(cacheKey, out var dynTabKtg2))
                         return dynTabKtg2;
                     amt = DynAHVValue(ktg2AgLcMap.FkVersicherung, ktg2AgLcMap.Zeile.Value, spalte);
@@ -252,7 +253,7 @@ namespace MIVORIO.BIZ
                     if (LoerCache.GetLcMappings(LohncodePerson.UVGZ_AG) is var uvgzAgMap && uvgzAgMap?.Zeile is null)
                         return 0;
 
-                    cacheKey = string.Format("{0}{1}{2}{3}", _histLc.Id, vers, uvgzAgMap.Zeile, spalte);
+                    cacheKey = string.Format("{0}{1}{2}_{3}", _histLc.Id, vers, uvgzAgMap.Zeile, spalte);
                     if (LoerCache.TryGetValue<double>(cacheKey, out var dynTabUvgz))
                         return dynTabUvgz;
                     amt = DynAHVValue(uvgzAgMap.FkVersicherung, uvgzAgMap.Zeile.Value, spalte);
@@ -262,7 +263,7 @@ namespace MIVORIO.BIZ
                     if (LoerCache.GetLcMappings(LohncodePerson.UVGZ2_AG) is var uvgz2AgMap && uvgz2AgMap?.Zeile is null)
                         return 0;
 
-                    cacheKey = string.Format("{0}{1}{2}{3}", _histLc.Id, vers, uvgz2AgMap.Zeile, spalte);
+                    cacheKey = string.Format("{0}{1}{2}_{3}", _histLc.Id, vers, uvgz2AgMap.Zeile, spalte);
                     if (LoerCache.TryGetValue<double>(cacheKey, out var dynTabUvgz2))
                     {
                         return dynTabUvgz2;
@@ -275,7 +276,7 @@ namespace MIVORIO.BIZ
                     if (LoerCache.GetLcMappings(LohncodePerson.UV_AG) is var uvgMap && uvgMap?.Zeile is null)
                         return 0;
 
-                    cacheKey = string.Format("{0}{1}{2}{3}", _histLc.Id, vers, uvgMap.Zeile, spalte);
+                    cacheKey = string.Format("{0}{1}{2}_{3}", _histLc.Id, vers, uvgMap.Zeile, spalte);
                     if (LoerCache.TryGetValue<double>(cacheKey, out var nbuData))
                         return nbuData;
                     // UVG passes the nullable Zeile and the mapping's VersCode to DynNBUValue
@@ -287,7 +288,7 @@ namespace MIVORIO.BIZ
                     if (LoerCache.GetLcMappings(LohncodePerson.BVG_AG) is var bvgMap && bvgMap?.Zeile is null)
                         return 0;
 
-                    cacheKey = string.Format("{0}{1}{2}{3}", _histLc.Id, vers, bvgMap.Zeile, spalte);
+                    cacheKey = string.Format("{0}{1}{2}_{3}", _histLc.Id, vers, bvgMap.Zeile, spalte);
                     if (LoerCache.TryGetValue<double>(cacheKey, out var bvgData))
                         return bvgData;
                     amt = DynAHVValue(bvgMap.FkVersicherung, bvgMap.Zeile.Value, spalte);
@@ -297,7 +298,7 @@ namespace MIVORIO.BIZ
                     if (LoerCache.GetLcMappings(LohncodePerson.BVG2_AG) is var bvg2Map && bvg2Map?.Zeile is null)
                         return 0;
 
-                    cacheKey = string.Format("{0}{1}{2}{3}", _histLc.Id, vers, bvg2Map.Zeile, spalte);
+                    cacheKey = string.Format("{0}{1}{2}_{3}", _histLc.Id, vers, bvg2Map.Zeile, spalte);
                     if (LoerCache.TryGetValue<double>(cacheKey, out var bvg2Data))
                         return bvg2Data;
                     amt = DynAHVValue(bvg2Map.FkVersicherung, bvg2Map.Zeile.Value, spalte);
@@ -446,7 +447,7 @@ namespace MIVORIO.BIZ
             // A VersCode ending in digit 1 or 2 is widened to both sub-codes built from its first
             // character, so "A1" or "A2" sums over "A1" and "A2". A code ending in another digit
             // is used alone. An empty code, or one ending in a non-digit, leaves the list empty.
-            if (uvgHist.VersCode.IsNotNullOrEmpty())
+            if (uvgHist?.VersCode.IsNotNullOrEmpty() == true)
             {
                 if (int.TryParse(uvgHist.VersCode[uvgHist.VersCode.Length - 1] + "", out var abte))
                 {
@@ -530,13 +531,11 @@ namespace MIVORIO.BIZ
             // No version history returns 0 without caching it.
             if (vHist == null)
                 return 0;
-            // Because && binds tighter than ||, a row matches when it has persLohn 1 equal to the
-            // mapping's PersLohn, when both are unset, or when the row has persLohn 0; the first
-            // such row wins.
+            // A row with persLohn 1 equal to the mapping's PersLohn is preferred; otherwise the
+            // first row where both are unset, or where the row has persLohn 0, is taken.
             var personalLohnVers = vHist.sal_dynahv?.FirstOrDefault(q => q.persLohn.HasValue && q.persLohn == 1
-                                                                && (uvgzAnLcMap.PersLohn.HasValue && q.persLohn == uvgzAnLcMap.PersLohn)
-                                                                || (!uvgzAnLcMap.PersLohn.HasValue && !q.persLohn.HasValue || q.persLohn.HasValue && q.persLohn == 0)
-                                                                );
+                                                                && (uvgzAnLcMap.PersLohn.HasValue && q.persLohn == uvgzAnLcMap.PersLohn))
+                                   ?? vHist.sal_dynahv?.FirstOrDefault(q => !uvgzAnLcMap.PersLohn.HasValue && !q.persLohn.HasValue || q.persLohn.HasValue && q.persLohn == 0);
             if (personalLohnVers == null)
             {
                 var vers = isUVGZ2 ? "UVGZ2" : "UVGZ";
@@ -571,6 +570,11 @@ namespace MIVORIO.BIZ
             dwUvgzRealBrutto += dwUvgzLohn;
 
             double dwUvgzBrutto = MaxLohn(lcPers, lTage);
+            if (dwUvgzBrutto == -999)
+            {
+                LoerCache.SetCache(cacheKey, 0d);
+                return 0;
+            }
 
             // wenn der lohn kleiner als die Grenze, dann darf der Lohn wegen der Rundung nicht auf die Grenze fest geschrieben werden...
             if (dwUvgzRealBrutto < dwUvgzBrutto)
@@ -688,12 +692,11 @@ namespace MIVORIO.BIZ
             var vHist = LoerCache.GetVersHist(ktgAnLcMap);
             if (vHist == null)
                 return 0;
-            // The match rule is the same as in UvgzAbzug: persLohn 1 equal to the mapping's, both
-            // unset, or row persLohn 0.
+            // The row is chosen as in UvgzAbzug: persLohn 1 equal to the mapping's first, otherwise
+            // both unset or row persLohn 0.
             var personalLohnVers = vHist.sal_dynahv?.FirstOrDefault(q => q.persLohn.HasValue && q.persLohn == 1
-                                                                && (ktgAnLcMap.PersLohn.HasValue && q.persLohn == ktgAnLcMap.PersLohn)
-                                                                || (!ktgAnLcMap.PersLohn.HasValue && !q.persLohn.HasValue || q.persLohn.HasValue && q.persLohn == 0)
-                                                                );
+                                                                && (ktgAnLcMap.PersLohn.HasValue && q.persLohn == ktgAnLcMap.PersLohn))
+                                   ?? vHist.sal_dynahv?.FirstOrDefault(q => !ktgAnLcMap.PersLohn.HasValue && !q.persLohn.HasValue || q.persLohn.HasValue && q.persLohn == 0);
             if (personalLohnVers == null)
             {
                 var vers = (betrifftLoa == 94001 ? "KTG2" : "KTG");

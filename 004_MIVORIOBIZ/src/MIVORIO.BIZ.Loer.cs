@@ -48,7 +48,7 @@ namespace MIVORIO.BIZ
 
                         // The key combines the history record, the insurance code, the table row
                         // and the column. One value is cached per cell for each wage-code history.
-                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}{spalte}";
+                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}_{spalte}";
                         if (LoerCache.TryGetValue(cachedKey, out double ktg))
                         {
                             return ktg;
@@ -68,7 +68,7 @@ namespace MIVORIO.BIZ
                         return 0.0;
                     }
 
-                    cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}{spalte}";
+                    cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}_{spalte}";
                     if (LoerCache.TryGetValue(cachedKey, out double ktg2))
                     {
                         return ktg2;
@@ -88,7 +88,7 @@ namespace MIVORIO.BIZ
                             return 0.0;
                         }
 
-                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}{spalte}";
+                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}_{spalte}";
                         if (LoerCache.TryGetValue(cachedKey, out double uvgz))
                         {
                             return uvgz;
@@ -108,7 +108,7 @@ namespace MIVORIO.BIZ
                             return 0.0;
                         }
 
-                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}{spalte}";
+                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}_{spalte}";
                         if (LoerCache.TryGetValue(cachedKey, out double uvgz2))
                         {
                             return uvgz2;
@@ -128,7 +128,7 @@ namespace MIVORIO.BIZ
                             return 0.0;
                         }
 
-                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}{spalte}";
+                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}_{spalte}";
                         if (LoerCache.TryGetValue(cachedKey, out double uvg))
                         {
                             return uvg;
@@ -150,7 +150,7 @@ namespace MIVORIO.BIZ
                             return 0.0;
                         }
 
-                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}{spalte}";
+                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}_{spalte}";
                         if (LoerCache.TryGetValue(cachedKey, out double bvg))
                         {
                             return bvg;
@@ -170,7 +170,7 @@ namespace MIVORIO.BIZ
                             return 0.0;
                         }
 
-                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}{spalte}";
+                        cachedKey = $"{_histLc.Id}{vers}{Mapping.Zeile}_{spalte}";
                         if (LoerCache.TryGetValue(cachedKey, out double bvg2))
                         {
                             return bvg2;
