@@ -199,7 +199,7 @@ public partial class Loer
 
         var ahvzarsal= Betrag(VersLColsCalcContext.LcColBrutto, true);
         // Gross over the months of the period from earlier runs plus the gross of the current run.
-        var brutto = JahresGesLohn(VersLColsCalcContext.LcColBrutto, relevanterArbeitsbereich.Start.Month, relevanterArbeitsbereich.End.Month, true, 1, true, false, -1, false, false, -1, false) + ahvzarsal;
+        var brutto = (relevanterArbeitsbereich != null ? JahresGesLohn(VersLColsCalcContext.LcColBrutto, relevanterArbeitsbereich.Start.Month, relevanterArbeitsbereich.End.Month, true, 1, true, false, -1, false, false, -1, false) : 0) + ahvzarsal;
         //relevant maxahvfrei muss um brutto verkleinert werden
         if (brutto >= 0)
         {
@@ -209,7 +209,7 @@ public partial class Loer
             maxAHVfrei = Math.Min(brutto, maxAHVfrei);
         }
         Logger.Debug($"Relevant maxahvfrei-> {maxAHVfrei}");
-        var ahvPreviousYear = JahresGesLohn(92800, relevanterArbeitsbereich.Start.Month, relevanterArbeitsbereich.End.Month, true, 1, true, false, -1, false, false, -1, false) +  Betrag(92800, true, true); //AHV bisher
+        var ahvPreviousYear = (relevanterArbeitsbereich != null ? JahresGesLohn(92800, relevanterArbeitsbereich.Start.Month, relevanterArbeitsbereich.End.Month, true, 1, true, false, -1, false, false, -1, false) : 0) +  Betrag(92800, true, true); //AHV bisher
 
             var ahvZahlungFolgejahrEmpl = Betrag(93000,false);
             var ahvZahlungFolgejahrCompany = Betrag(91100, false);
@@ -314,7 +314,7 @@ public partial class Loer
 
         // A lifted exit only leads to the previous-year path when the exit year lies before the
         // billing year; an exit in the billing year stays on this path.
-        var isNachZahlungNachAustrit = Convert.ToBoolean(LoerCache.StelleStruct(StellenKey).austrittaufheben) && (austritt.Value.Year < abrDate.Year);
+        var isNachZahlungNachAustrit = Convert.ToBoolean(LoerCache.StelleStruct(StellenKey).austrittaufheben) && austritt.HasValue && (austritt.Value.Year < abrDate.Year);
 
 
         if (isNachZahlungNachAustrit)
