@@ -235,8 +235,9 @@ namespace MIVORIO.BIZ
                 return 0;
             }
 
+            var notation = lcMapping.FkDynAHV?.Notation;
             var dyn = dynVers.sal_dynahv
-                             ?.FirstOrDefault(entry => entry.Notation == lcMapping.FkDynAHV.Notation);
+                             ?.FirstOrDefault(entry => entry.Notation == notation);
             if (dyn == null) {
                 return 0;
             }
@@ -263,8 +264,9 @@ namespace MIVORIO.BIZ
                 return 0;
             }
 
+            var notation = lcMapping.FkDynAHV?.Notation;
             var dyn = dynVers.sal_dynahv
-                             ?.FirstOrDefault(entry => entry.Notation == lcMapping.FkDynAHV.Notation);
+                             ?.FirstOrDefault(entry => entry.Notation == notation);
             if (dyn == null) {
                 return 0;
             }
@@ -324,7 +326,7 @@ namespace MIVORIO.BIZ
         /// </summary>
         private int AnzahlTageFrom(DateTime from)
         {
-            var cacheKey = $"{PersKey}_SVDays_Pers_From";
+            var cacheKey = $"{PersKey}_SVDays_Pers_From_{from:yyyyMMdd}";
             if (LoerCache.TryGetValue(cacheKey, out int svDays)) {
                 return svDays;
             }
