@@ -403,12 +403,11 @@ namespace MIVORIO.BIZ
     }
 
     /// <summary>
-    /// The result is cached per employee only, without the flag, so the first call's
-    /// considerFreeAmountRenounced decides what later calls get.
+    /// The result is cached per employee and per value of considerFreeAmountRenounced.
     /// </summary>
     public bool Rentner(bool considerFreeAmountRenounced = false)
     {
-      var cacheKey = $"Rentner_{PersKey}";
+      var cacheKey = $"Rentner_{considerFreeAmountRenounced}_{PersKey}";
 
       if (LoerCache.TryGetValue(cacheKey, out bool cachedResult))
       {

@@ -335,7 +335,7 @@ namespace MIVORIO.BIZ
         /// </summary>
         public bool Rentner(bool considerFreeAmountRenounced = false)
         {
-            string key = $"Rentner_{PersKey}";
+            string key = $"Rentner_{considerFreeAmountRenounced}_{PersKey}";
             if (LoerCache.TryGetValue(key, out bool result))
                 return result;
 
@@ -475,7 +475,7 @@ namespace MIVORIO.BIZ
             }
 
             // A tax place without canton stops the calculation with an error naming the place.
-            if (mita.fk_qstort.fk_kanton == null)
+            if (mita.fk_qstort?.fk_kanton == null)
             {
                 throw new BerechnungErrorException(BerechnungErrors.ExBerErrQstKantonMissing, mita.fk_qstort?.ort.SecureTrim());
             }
