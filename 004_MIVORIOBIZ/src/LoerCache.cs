@@ -401,7 +401,7 @@ public static class LoerCache
 
         public sal_versicherungenHist GetVersicherungenHist(MIVORIO.BIZ.Model.LohncodeHistMappingModelEntry entry)
         {
-            if (entry == null)
+            if (entry?.FkVersicherung == null)
             {
                 return null;
             }
