@@ -89,7 +89,7 @@ namespace MIVORIO.BIZ
                 key_jahr = GetUniqueKey(session),
                 jahr = date.Year.ToString(),
                 fk_firma = Firma.StandardFirmaData(session),
-                kuerzel = (date.Year % 100).ToString(),
+                kuerzel = (date.Year % 100).ToString("00"),
                 fixiert = 0,
                 Bezeichnung0 = Utils.Translate("LohnLaufJahr_NeuesJahr_Verarbeitungsjahr_", typeof(Properties.Resources), Language.de) + date.Year.ToString(),
                 Bezeichnung1 = Utils.Translate("LohnLaufJahr_NeuesJahr_Verarbeitungsjahr_", typeof(Properties.Resources), Language.en) + date.Year.ToString(),
