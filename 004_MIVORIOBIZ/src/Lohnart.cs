@@ -864,9 +864,9 @@ namespace MIVORIO.BIZ
 			var lohnarten = xpCol.Select(x => x.key.Key_Lohnart).ToList();
 
 			var neueLohnartNr = alteNr + 1;
-			// If no higher number exists, alteNr+1 is returned without the divisibility check.
-			// Example: 509 gives 510.
-			if (!lohnarten.IsNullOrEmpty())
+			// If no higher number exists, only the divisibility check applies.
+			// Example: 509 gives 511.
+			if (!lohnarten.IsNullOrEmpty() || neueLohnartNr % 10 == 0)
 			{
 				while (lohnarten.Contains(neueLohnartNr) || neueLohnartNr % 10 == 0)
 				{
