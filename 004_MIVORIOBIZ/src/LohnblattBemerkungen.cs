@@ -202,13 +202,14 @@ namespace MIVORIO.BIZ
                         default:
                             throw new ArgumentOutOfRangeException();
                     }
-                    // A row without text in the current language is deleted and not updated.
-                    // Nothing replaces it in this call, so the remark is only created again on a
-                    // later Set, which then finds no row.
+                    // A row without text in the current language keeps its stored texts for every
+                    // language the struct leaves empty, and is then updated like any other row.
                     if (saveAllForNewLanguage)
                     {
-                        next.Delete();
-                        break; // für jeden Lohnblatt und Sprache eine entsprechende Bemerkung (in der aktuelle Sprache)
+                        if (string.IsNullOrEmpty(s.Bemerkung0)) s.Bemerkung0 = next.Bemerkung0;
+                        if (string.IsNullOrEmpty(s.Bemerkung1)) s.Bemerkung1 = next.Bemerkung1;
+                        if (string.IsNullOrEmpty(s.Bemerkung2)) s.Bemerkung2 = next.Bemerkung2;
+                        if (string.IsNullOrEmpty(s.Bemerkung3)) s.Bemerkung3 = next.Bemerkung3;
                     }
 
                     // All four languages are overwritten from the struct, not only the current
