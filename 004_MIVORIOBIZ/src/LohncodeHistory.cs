@@ -52,10 +52,17 @@ namespace MIVORIO.BIZ
                 lcHistory.Von = history.Von;
                 lcHistory.fk_mitarbeiter = session.GetObjectByKey<sal_mitarbeiter>(history.FkMitarbeiter);
 
-                // A new entry is already the newest by Von only if Von is after every existing
-                // entry; the previous newest is then closed. On an update the entry itself is
-                // assumed to be the newest, so the second newest gets closed instead.
-                sal_lohncodeHist prevHist = createNew ? GetLatestEntry(history.FkMitarbeiter, session) : Get2ndLatestEntry(history.FkMitarbeiter, session);
+                // The other entry with the newest Von before this entry's Von is the one that gets
+                // closed; the entry itself is excluded.
+                var mitarbeiterKey = history.FkMitarbeiter;
+                var ownKey = lcHistory.key_lohncodeHist;
+                var von = lcHistory.Von;
+                sal_lohncodeHist prevHist = new XPQuery<sal_lohncodeHist>(session)
+                    .Where(t => t.fk_mitarbeiter.key_mitarbeiter == mitarbeiterKey
+                                && t.key_lohncodeHist != ownKey
+                                && t.Von < von)
+                    .OrderByDescending(t => t.Von).FirstOrDefault();
+                var prevBis = prevHist?.Bis;
                 if (prevHist != null)
                 {
                     // Closing ends at the last day of the month before the new start, e.g. Von
@@ -65,8 +72,8 @@ namespace MIVORIO.BIZ
                 }
 
                 // The entry is saved before copying so the mapping copy can link to it; on failure
-                // the rollback below removes the mappings and the entry, but the earlier change to
-                // Bis stays.
+                // the rollback below removes the mappings and the entry and restores Bis of the
+                // previous entry.
                 lcHistory.Save();
 
                 try
@@ -84,6 +91,11 @@ namespace MIVORIO.BIZ
                     Logger.Error($"En error occurred while copying Vers.history: {history.Id}: {ex.Message}");
                     _lohncodeMaHistMappingDao.Delete(lcHistory.key_lohncodeHist);
                     lcHistory.Delete();
+                    if (prevHist != null)
+                    {
+                        prevHist.Bis = prevBis;
+                        prevHist.Save();
+                    }
                     throw new ManagedException(Resources.Fehler_beim_speichern, ex);
                 }
             }
@@ -144,9 +156,8 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
-        /// Only the month number is compared, not the year, so for a date in March an entry
-        /// starting in February of a later year also matches; the descending sort then returns the
-        /// latest of those.
+        /// Entries whose Von lies before the end of the month of the date match; the descending
+        /// sort then returns the latest of those.
         /// </summary>
         public sal_lohncodeHist GetLatestByMonth(Session session, int mitarbeiterKey, DateTime date)
         {
@@ -154,10 +165,8 @@ namespace MIVORIO.BIZ
             {
                 Criteria = CriteriaOperator.And(
                     CriteriaOperator.Parse("fk_mitarbeiter.key_mitarbeiter == ?", mitarbeiterKey),
-                    new BinaryOperator(
-                        new FunctionOperator(FunctionOperatorType.GetMonth, new[] { new OperandProperty("Von") }),
-                        new FunctionOperator(FunctionOperatorType.GetMonth, new OperandValue(date)),
-                        BinaryOperatorType.LessOrEqual))
+                    new BinaryOperator("Von", new DateTime(date.Year, date.Month, 1).AddMonths(1),
+                        BinaryOperatorType.Less))
             };
             xpc.Sorting.Add(new SortProperty("Von", SortingDirection.Descending));
             return xpc.FirstOrDefault();
@@ -241,12 +250,12 @@ namespace MIVORIO.BIZ
         }
 
         /// <summary>
-        /// Max over an empty table fails, so at least one row must already exist. Two callers
+        /// An empty table gives the key 1. Two callers
         /// reading at the same time get the same key.
         /// </summary>
         public override int GetNextKey(object arg = null)
         {
-            return new XPQuery<sal_lohncodeHist>(XpoDefault.Session).Max(t => t.key_lohncodeHist) + 1;
+            return (new XPQuery<sal_lohncodeHist>(XpoDefault.Session).Max(t => (int?)t.key_lohncodeHist) ?? 0) + 1;
         }
 
         /// <summary>
