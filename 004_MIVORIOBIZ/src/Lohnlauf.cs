@@ -180,7 +180,7 @@ namespace MIVORIO.BIZ
 
         /// <summary>
         /// Returns the keys of runs whose settlement month begins after the month of the given run.
-        /// Both sides are truncated to the start of the month, so other runs in the same month are
+        /// Only runs from the first day of the following month onward count, so other runs in the same month are
         /// not returned. Example: for a run on the 15th, a run on the 31st of the same month is
         /// excluded, while a run in the following month is included.
         /// </summary>
@@ -194,17 +194,17 @@ namespace MIVORIO.BIZ
                 {
                     (CriteriaOperator) new OperandProperty("abrechnungsdatum")
                 };
-                var propertyFunction = new FunctionOperator(FunctionOperatorType.LocalDateTimeThisMonth, operandArray);
+                var propertyFunction = (CriteriaOperator) new OperandProperty("abrechnungsdatum");
 
                 operandArray = new CriteriaOperator[1]
                 {
                     (CriteriaOperator) new OperandValue((object) date)
                 };
-                var valueFunction = new FunctionOperator(FunctionOperatorType.LocalDateTimeThisMonth, operandArray);
+                var valueFunction = (CriteriaOperator) new OperandValue((object) new DateTime(date.Year, date.Month, 1).AddMonths(1));
                 
                 ((XPBaseCollection) xpCollection).Criteria = (CriteriaOperator) new BinaryOperator((CriteriaOperator) propertyFunction, 
                                                                                                  (CriteriaOperator) valueFunction,
-                                                                                                 BinaryOperatorType.Greater);
+                                                                                                 BinaryOperatorType.GreaterOrEqual);
                 return xpCollection.Select(x => x.Id).ToList();
             }
         }
@@ -228,7 +228,7 @@ namespace MIVORIO.BIZ
             List<sal_firmaLohnlaeufe> alleLLImJahrUndMonat;
             using (Session session = ConnectionFactory.GetSession())
             {
-                alleLLImJahrUndMonat = GetAlleLLImJahrUndMonat(bis, LohnlaufTyp.DEFAULT, session);
+                alleLLImJahrUndMonat = GetAlleLLImJahrUndMonat(bis, typ, session);
             }
 
             return alleLLImJahrUndMonat.IsNullOrEmpty()
@@ -297,15 +297,15 @@ namespace MIVORIO.BIZ
                 if (m.abrechnungsdatum >= Commons.Extensions.FirstDayOfMonth(von) && m.abrechnungsdatum <= Commons.Extensions.LastDayOfMonth(bis))
                     return m.lohnlauftyp == (int)typ;
                 return false;
-            })).OrderBy<sal_firmaLohnlaeufe, int>((Func<sal_firmaLohnlaeufe, int>)(m => m.abrechnungsdatum.Month)).ToList();
+            })).OrderBy<sal_firmaLohnlaeufe, DateTime>((Func<sal_firmaLohnlaeufe, DateTime>)(m => m.abrechnungsdatum)).ToList();
         }
 
         public sal_firmaLohnlaeufe GetLastLL(LohnlaufTyp typ = LohnlaufTyp.DEFAULT)
         {
             XPCollection<sal_firmaLohnlaeufe> x = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
             ((XPBaseCollection)x).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)x.ToList()).Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(m => m.lohnlauftyp == (int)typ)).OrderBy<sal_firmaLohnlaeufe, int>((
-                        Func<sal_firmaLohnlaeufe, int>)(m => m.abrechnungsdatum.Month)).LastOrDefault<sal_firmaLohnlaeufe>();
+            return ((IEnumerable<sal_firmaLohnlaeufe>)x.ToList()).Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(m => m.lohnlauftyp == (int)typ)).OrderBy<sal_firmaLohnlaeufe, DateTime>((
+                        Func<sal_firmaLohnlaeufe, DateTime>)(m => m.abrechnungsdatum)).LastOrDefault<sal_firmaLohnlaeufe>();
         }
 
         public sal_firmaLohnlaeufe GetLastLLImJahr(DateTime current, LohnlaufTyp typ = LohnlaufTyp.DEFAULT)
@@ -1642,7 +1642,7 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
                 }
                 else
                 {
-                    updateSql = "UPDATE sal_xxmitarbeiterstelle SET fk_lohnlaufvorgetragen = ";
+                    updateSql += "UPDATE sal_xxmitarbeiterstelle SET fk_lohnlaufvorgetragen = ";
                     updateSql += lZielLohnlauf.ToString();
                     updateSql += " WHERE (sal_xxmitarbeiterstelle.key_mastelle IN (";
                     updateSql += strSQL;
@@ -1671,7 +1671,7 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
                 }
                 else
                 {
-                    updateSql = "UPDATE sal_xxmitarbeiterstelle SET fk_lohnlaufvorgetragen = ";
+                    updateSql += "UPDATE sal_xxmitarbeiterstelle SET fk_lohnlaufvorgetragen = ";
                     updateSql += lZielLohnlauf.ToString();
                     updateSql += " WHERE (sal_xxmitarbeiterstelle.key_mastelle IN (";
                     updateSql += strSQL;
