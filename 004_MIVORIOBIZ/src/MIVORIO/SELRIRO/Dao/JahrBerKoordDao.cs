@@ -23,9 +23,8 @@ namespace MIVORIO.BIZ.Dao
 
 		public override int GetNextKey(object arg = null)
 		{
-			// Max() over an empty table has no value to return, so this only works once at least
-			// one row exists.
-			return (from kt in new XPQuery<sal_jahrberkoord>(XpoDefault.Session) select kt.key_jahrberkoor).Max() + 1;
+			// Max() over an empty table has no value to return, so the first key is then 1.
+			return ((from kt in new XPQuery<sal_jahrberkoord>(XpoDefault.Session) select (int?)kt.key_jahrberkoor).Max() ?? 0) + 1;
 		}
 
 		public void DeleteFromLCHist(int lcHistKey)
