@@ -68,8 +68,10 @@ namespace MIVORIO.BIZ.Mail
             Logger.Debug($"Trying to send mail to {mailMessage.To} with subject {mailMessage.Subject}");
             try
             {
-                SmtpClient client = GetSmtpClient(_smtpConfig);
-                client.Send(mailMessage);
+                using (SmtpClient client = GetSmtpClient(_smtpConfig))
+                {
+                    client.Send(mailMessage);
+                }
                 sendResponse.AddMessage(mailTo.ToString(), $"Email to {mailMessage.To} for subject {mailMessage.Subject} successfully sent");
             }
             catch (Exception ex)
