@@ -103,7 +103,7 @@ namespace MIVORIO.BIZ.Mail.Models
             {
                 { CultureInfoProvider.CultureInfoByLanguage(Language.German), "Liebe" },
                 { CultureInfoProvider.CultureInfoByLanguage(Language.French), "Chère" },
-                { CultureInfoProvider.CultureInfoByLanguage(Language.Italian), "Dear" },
+                { CultureInfoProvider.CultureInfoByLanguage(Language.Italian), "Cara" },
                 { CultureInfoProvider.CultureInfoByLanguage(Language.English), "Dear" }
             };
 
