@@ -106,7 +106,8 @@ namespace MIVORIO.BIZ.Migration
 
         public List<ILabeledAction> GetMigrationActions ()
         {
-            // Each call adds the handler again, so calling this twice reports progress twice.
+            // The handler added in Initialize is removed first, so progress is reported once.
+            _engine.NotifyProgress -= this.NotifyProgress;
             _engine.NotifyProgress += this.NotifyProgress;
             
             Logger.Debug("Collecting  Migration actions");
