@@ -27,7 +27,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
 
             // Employees with a single entry are skipped, because there is no following period to
             // align with.
-            foreach (var item in tags.GroupBy(o => o.fk_mitarbeiter)
+            foreach (var item in tags.Where(o => o.fk_mitarbeiter != null).GroupBy(o => o.fk_mitarbeiter)
                 .ToDictionary(g => g.Key, g => g.ToList())
                 .Where(item => item.Value != null && item.Value.Count > 1))
             {
