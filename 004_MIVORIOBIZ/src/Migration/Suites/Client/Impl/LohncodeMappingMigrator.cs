@@ -382,6 +382,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
             return new VersicherungResults
             {
                 VersId = versId,
+                VersCtrl = (int)versCtrl,
                 VersTyp = sVers.VersTyp,
                 LohncodesKey = new LohncodesKey(lohncode.VersichererCtrl, lohncode.Zeile, _currentFirma),
                 LohncodeMA = lohncode
@@ -390,7 +391,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
 
         /// <summary>
         /// Accepts a row whose control is either SUVA or UVG, but always builds the key with UVG.
-        /// The insurance's VersTyp is stored in VersCtrl here.
+        /// The insurance's VersTyp is stored in VersTyp here.
         /// </summary>
         private VersicherungResults ExtractUVG(
             Func<sal_lohncodeHist, sal_versicherungen> versExtractor,
@@ -411,7 +412,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
             return new VersicherungResults
             {
                 VersId = versId,
-                VersCtrl = sVers.VersTyp,
+                VersTyp = sVers.VersTyp,
                 LohncodesKey = new LohncodesKey((int)LohncodePerson.UVG, lohncode.Zeile, _currentFirma),
                 LohncodeMA = lohncode
             };
