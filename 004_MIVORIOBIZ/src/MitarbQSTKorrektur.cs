@@ -127,9 +127,8 @@ namespace MIVORIO.BIZ
             {
                 session = XpoDefault.Session;
             }
-            // The corrections are loaded through the default session while the deletion goes
-            // through the given session.
-            var col = Data(persKey);
+            // The corrections are loaded and deleted through the same session.
+            var col = Data(persKey, session);
             session.Delete(col);
         }
 
