@@ -267,7 +267,7 @@ public partial class Mitarbeiter : MitarbeiterDaoBase
             // so "MA-017" becomes "017" and parses as 17.
             if(posNonNumeric != -1)
             {
-                s = s.Substring(posNonNumeric + 1);
+                s = s.Length > posNonNumeric ? s.Substring(posNonNumeric + 1) : string.Empty;
             }
             #endregion
             // Numbers that do not parse after the prefix is cut are ignored and do not raise the
