@@ -232,7 +232,7 @@ namespace MIVORIO.BIZ
                 session = XpoDefault.Session;
             // Deleting first means addresses left out of the list are removed, and the renumbered
             // keys cannot collide with old rows.
-            Delete(persKey);
+            Delete(persKey, session);
             int i = 0;
             foreach (var item in l)
             {
