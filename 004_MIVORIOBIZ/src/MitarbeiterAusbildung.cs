@@ -16,7 +16,7 @@ namespace MIVORIO.BIZ
         {
             return (from t in new XPQuery<sal_mitarbeiterausbildung>(XpoDefault.Session)
                     where t.key.fk_mitarbeiter.key_mitarbeiter == makey
-                    select t.key.ausbildungsnr).Max() + 1;
+                    select (int?)t.key.ausbildungsnr).Max().GetValueOrDefault() + 1;
         }
     }
 }
