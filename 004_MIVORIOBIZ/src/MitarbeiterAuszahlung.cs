@@ -245,17 +245,20 @@ namespace MIVORIO.BIZ
 
                 var auszahlung = session.GetObjectByKey<sal_mitarbeiterauszahlung>(key);
                 // No record exists under the given key, so a new one is created and the incoming
-                // auszahlungsid is not used for it. Only the first new record in the batch asks
-                // the store for a free number. Each later new record counts on from it. For
+                // auszahlungsid is not used for it. Each new record takes the lowest number that is
+                // free for its employee, both in the store and among the records of this batch. For
                 // example, if ids 1 and 2 exist, the new records get 3, then 4.
                 if (auszahlung == null)
                 {
                     {
-                        if (nextId == 0)
-                        {
-                            nextId = this.GetNextFreeIDNr(key.fk_mitarbeiter, session);
-                        }
-                        else
+                        nextId = this.GetNextFreeIDNr(key.fk_mitarbeiter, session);
+                        while (saveObjects.Any(s => s.key.fk_mitarbeiter.key_mitarbeiter.Equals(key.fk_mitarbeiter.key_mitarbeiter)
+                                                    && s.key.auszahlungsid == nextId)
+                               || session.GetObjectByKey<sal_mitarbeiterauszahlung>(new MitarbeiterauszahlungKey
+                               {
+                                   fk_mitarbeiter = key.fk_mitarbeiter,
+                                   auszahlungsid = nextId
+                               }) != null)
                         {
                             nextId++;
                         }
