@@ -43,8 +43,15 @@ namespace MIVORIO.BIZ
             var reservelohncode = Data(stelleKey, session);
             foreach (var lc in lohncodes)
             {
-                // A code number not yet present gets a new object, but its key is never set here.
-                var poco = reservelohncode.FirstOrDefault(x => x.key.ResLohncodeNr == lc.ResLohncodeNr) ?? new sal_mitarbeiterreslohncode(session);
+                // A code number not yet present gets a new object keyed to the position and code number.
+                var poco = reservelohncode.FirstOrDefault(x => x.key.ResLohncodeNr == lc.ResLohncodeNr);
+                if (poco == null)
+                {
+                    poco = new sal_mitarbeiterreslohncode(session)
+                    {
+                        key = new MitarbeiterreslohncodeKey(session.GetObjectByKey<sal_xxmitarbeiterstelle>(stelleKey), lc.ResLohncodeNr)
+                    };
+                }
                 poco.ResLohncodeWert = lc.ResLohncodeWert;
                 poco.fromdate = lc.From;
                 poco.todate = lc.To;
