@@ -126,7 +126,7 @@ namespace MIVORIO.BIZ
             foreach (var stl in GetAlleStellen(PersKey))
             {
                 if (stl.Stelle_Austritt.HasValue)
-                    if (Convert.ToDateTime(stl.Stelle_Austritt) > dtRet)
+                    if (Convert.ToDateTime(stl.Stelle_Austritt).AddDays(1) > dtRet)
                         dtRet = Convert.ToDateTime(stl.Stelle_Austritt).AddDays(1);
             }
             return dtRet;
