@@ -47,22 +47,23 @@ namespace MIVORIO.BIZ.Model
         }
 
         /// <summary>
-        /// Stored rows compare by Id. Two rows that both lack an Id compare as equal. A null
-        /// argument is never equal.
+        /// Stored rows compare by Id. Two rows that both lack an Id compare by the same content
+        /// used for hashing. A null argument or one of another type is never equal.
         /// </summary>
         public override Boolean Equals(Object obj)
         {
             if(Id is not null)
             {
-                if(obj is not null)
+                if(obj is DynAhv)
                 {
                     return Id.Value.Equals(((DynAhv)obj).Id);
                 }
             }
 
-            if(obj is not null)
+            if(obj is DynAhv)
             {
-                return Id.Equals(((DynAhv)obj).Id);
+                DynAhv other = (DynAhv)obj;
+                return Id.Equals(other.Id) && (Id.HasValue || (Zeile == other.Zeile && String.Equals(Code, other.Code) && VersicherungHistory == other.VersicherungHistory && String.Equals(Bezeichnung0, other.Bezeichnung0) && String.Equals(Bezeichnung1, other.Bezeichnung1) && String.Equals(Bezeichnung2, other.Bezeichnung2) && String.Equals(Bezeichnung3, other.Bezeichnung3)));
             }
 
             return false;
