@@ -130,6 +130,11 @@ namespace MIVORIO.BIZ.Model
             MwstVorsteuerSoll = template.MwstVorsteuerSoll;
             MwstSatzSoll = template.MwstSatzSoll;
             MwstQuoteSoll = template.MwstQuoteSoll;
+            JobDepartmentNr = template.JobDepartmentNr;
+            JobDepartmentDE = template.JobDepartmentDE;
+            JobDepartmentIT = template.JobDepartmentIT;
+            JobDepartmentEN = template.JobDepartmentEN;
+            JobDepartmentFR = template.JobDepartmentFR;
         }
 
         public FibuDataExportModel()
