@@ -28,7 +28,7 @@ namespace MIVORIO.BIZ.Model
             this.endstufe = source.endstufe;
             this.fk_parent = source.fk_parent;
             this.bemerkungen = source.bemerkungen;
-            // todate is not copied from source, so a model built here always has a null todate.
+            this.todate = source.todate;
             this.fromdate = source.fromdate;
             this.insertdate = source.insertdate;
             this.insertuser = source.insertuser;
