@@ -34,6 +34,7 @@ namespace MIVORIO.BIZ.Model
             fk_parent = source.fk_parent;
             bemerkungen = source.bemerkungen;
             fromdate = source.fromdate;
+            todate = source.todate;
             insertdate = source.insertdate;
             insertuser = source.insertuser;
             insertmachine = source.insertmachine;
