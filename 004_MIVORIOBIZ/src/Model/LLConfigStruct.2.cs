@@ -35,14 +35,14 @@ namespace MIVORIO.BIZ.Model
 		}
 
 		/// <summary>
-		/// Compares by day, month and year only: same date gives 0, an earlier current run gives 2,
-		/// a later one gives 1.
+		/// Compares by day, month and year only: same date gives 0, an earlier current run gives 1,
+		/// a later one gives 2.
 		/// </summary>
 		private int GetArt(sal_firmaLohnlaeufe aktuellerLL, DateTime dateTime)
 		{
 			if (aktuellerLL.abrechnungsdatum.SameDayMonthAndYear(dateTime)) return 0; // Aktuell
-			else if (aktuellerLL.abrechnungsdatum < dateTime) return 2; // Vergangen
-			else return 1; // Zukünftig
+			else if (aktuellerLL.abrechnungsdatum < dateTime) return 1; // Zukünftig
+			else return 2; // Vergangen
 		}
 
 		// fibuconfigbasis

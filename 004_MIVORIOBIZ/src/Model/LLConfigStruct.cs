@@ -45,12 +45,12 @@ namespace MIVORIO.BIZ.Model {
     private int GetArt(sal_firmaLohnlaeufe aktuellerLL, DateTime dateTime)
     {
       // A run on the same day as the current run gives 0. Any other date goes on to the comparison
-      // below, which gives 2 when the current run's date is earlier and 1 otherwise.
+      // below, which gives 1 when the current run's date is earlier and 2 otherwise.
       if (aktuellerLL.abrechnungsdatum.SameDayMonthAndYear(dateTime)) {
         return 0;
       }
 
-      return aktuellerLL.abrechnungsdatum < dateTime ? 2 : 1;
+      return aktuellerLL.abrechnungsdatum < dateTime ? 1 : 2;
     }
 
     public int key_config { get; set; }
