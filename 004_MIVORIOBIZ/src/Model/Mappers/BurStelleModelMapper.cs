@@ -23,6 +23,7 @@ namespace MIVORIO.BIZ.Model.Mappers
             {
                 Id = source.BURStell_ID,
                 Von = source.Von,
+                FAKGemeldet = source.FAKGemeldet,
                 FkStelleKey = source.fk_Stelle_Key.Key_MaStelle,
                 BurKey = source.fk_bur.BUR_ID,
                 Bur = BurModelMapper.Map(source.fk_bur, burOrtschaft)
