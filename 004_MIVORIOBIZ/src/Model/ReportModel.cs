@@ -116,11 +116,10 @@ namespace MIVORIO.BIZ.Model
         /// </summary>
         public bool IsListAndLabelReport()
         {
-            // Data sources above the List & Label threshold count as List & Label. With the other
+            // Data sources at or above the List & Label threshold count as List & Label. With the other
             // two checks, the ranges are below the V2 threshold, from V2 up to but not including
-            // List & Label, and above List & Label. A value exactly equal to the List & Label
-            // threshold matches none of the three.
-            return Convert.ToInt32(ReportDataSource) > ReportDao.ListAndLabelsReports_Threshold;
+            // List & Label, and from List & Label upwards. Every value matches exactly one of the three.
+            return Convert.ToInt32(ReportDataSource) >= ReportDao.ListAndLabelsReports_Threshold;
             
         }
 
