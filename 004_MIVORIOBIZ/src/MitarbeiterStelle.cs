@@ -641,6 +641,7 @@ $"    DELETE FROM sal_stellelse WHERE fk_Stelle_Key = {stellenkey} \n " +
             s.fk_mitarbeiter = dbPers.fk_mitarbeiter.key_mitarbeiter;
             s.FK_Stelle = dbPers.FK_Stelle.Key_Stelle;
             s.fromdate = dbPers.fromdate;
+            s.todate = dbPers.todate;
             s.gesperrt = dbPers.gesperrt;
             s.gesperrtgrund = dbPers.gesperrtgrund.SecureTrim();
             s.Info1 = dbPers.Info1.SecureTrim();

@@ -223,6 +223,7 @@ namespace MIVORIO.BIZ.Model
             fk_mitarbeiter = source.fk_mitarbeiter.key_mitarbeiter;
             FK_Stelle = source.FK_Stelle.Key_Stelle;
             fromdate = source.fromdate;
+            todate = source.todate;
             gesperrt = source.gesperrt;
             gesperrtgrund = Helper.SecureTrim(source.gesperrtgrund);
 

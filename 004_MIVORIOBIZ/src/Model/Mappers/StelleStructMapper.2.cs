@@ -36,6 +36,7 @@ namespace MIVORIO.BIZ.Model.Mappers
                        fk_mitarbeiter          = source.fk_mitarbeiter.key_mitarbeiter,
                        FK_Stelle               = source.FK_Stelle.Key_Stelle,
                        fromdate                = source.fromdate,
+                       todate                  = source.todate,
                        gesperrt                = source.gesperrt,
                        gesperrtgrund           = source.gesperrtgrund.SecureTrim(),
                        Info1                   = source.Info1.SecureTrim(),
