@@ -7,11 +7,25 @@ namespace MIVORIO.BIZ.Model
     {
         #region ITreeNodeDecorator Members
 
+        private bool _decorating;
+
         public void Decorate(ITreeNodeItem nodeItem)
         {
-            // TreeNodeItem.ToString reads Label, so this only terminates because Label is set here
-            // before any further read.
-            nodeItem.Label = nodeItem.ToString();
+            // TreeNodeItem.ToString reads Label, which calls back here; the nested call returns
+            // at once so the inner read yields the still unset label.
+            if (_decorating)
+            {
+                return;
+            }
+            _decorating = true;
+            try
+            {
+                nodeItem.Label = nodeItem.ToString();
+            }
+            finally
+            {
+                _decorating = false;
+            }
         }
 
         #endregion
