@@ -359,7 +359,7 @@ namespace MIVORIO.BIZ
 
             // A changed canton abbreviation also refreshes fk_kanton; if the canton service knows
             // no such canton, fk_kanton becomes null.
-            if (!ortschaft.kt.SecureTrim().ToLowerInvariant().Equals(item.Kantonskürzel.SecureTrim().ToLowerInvariant()))
+            if (!string.Equals(ortschaft.kt.SecureTrim()?.ToLowerInvariant(), item.Kantonskürzel.SecureTrim()?.ToLowerInvariant()))
             {
                 Logger.Debug($"Kanton changed {ortschaft.kt.SecureTrim()} -> {item.Kantonskürzel}");
                 ortschaft.kt = item.Kantonskürzel;
