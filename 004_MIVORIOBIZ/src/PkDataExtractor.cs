@@ -67,7 +67,7 @@ namespace MIVORIO.BIZ
             //get all MA-Stellenabschnitte
             var stellen =
                 MitarbeiterStelle.GetAlleStellenImJahr(mitarbeiterKey, date.Year, null).OrderBy(
-                    x => x.Stelle_Eintritt.Value).ToList();
+                    x => x.Stelle_Eintritt ?? date.FirstDayOfYear()).ToList();
 
             //get all PK-Relevant lohncodes
             var pkHistoryItems = GetAllPkItems(mitarbeiterKey, date);
