@@ -133,9 +133,18 @@ namespace MIVORIO.BIZ.Qst2021.Impl
 
     public void ResetCache()
     {
-      // Calls ResetCache on each monthly entry; the model's own per-date dictionaries are not
-      // cleared here.
+      // Calls ResetCache on each monthly entry and clears the model's own per-date dictionaries.
       MonthlyData.ForEach(x => x.ResetCache());
+      _svTageKumCache.Clear();
+      _qstTageKumCache.Clear();
+      _qstLohnCache.Clear();
+      _qstLohnAperiodischCache.Clear();
+      _qstLohnPeriodischCache.Clear();
+      _sbLohnJahrCache.Clear();
+      _sbLohnCache.Clear();
+      _qstBetragKumCache.Clear();
+      _ausgleichCache.Clear();
+      _qstLohnKumCache.Clear();
     }
 
     #endregion
@@ -752,9 +761,9 @@ namespace MIVORIO.BIZ.Qst2021.Impl
       var retVal = GetQstBetragByCode(date, code);
 
       var actNode = FindNode(date);
-      // FindNode must find an entry for this month, because actNode is used here without a null
-      // check.
-      var prevNode = actNode.Previous;
+      // When FindNode finds no entry for this month, there is no previous node and only the
+      // month's own amount counts.
+      var prevNode = actNode?.Previous;
 
       // The running sum restarts at a model change, at a canton change inside a Jahresmodell, or
       // at the first entry; in those cases only the month's own amount counts and no Ausgleich is
