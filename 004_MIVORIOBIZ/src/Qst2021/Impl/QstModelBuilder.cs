@@ -90,6 +90,8 @@ namespace MIVORIO.BIZ.Qst2021.Impl
             foreach (var entry in model.Data)
                 ApplyCorrections(entry, model.Corrections);
 
+            if (_prevYearErrors != null)
+                buildErrors.AddRange(_prevYearErrors);
             errors = buildErrors;
             return model;
         }
