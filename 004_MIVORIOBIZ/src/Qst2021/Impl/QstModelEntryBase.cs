@@ -304,10 +304,9 @@ namespace MIVORIO.BIZ.Qst2021.Impl
                 // A null sum from the corrections counts as 0.
                 var oldAbzug = Corrections.Sum(x => x.OldAbzug) ?? 0;	// die code korrektur bleibt bestehen.. wir können so einfach nur die alten abzüge
                 var newAbzug = Corrections.Sum(x => x.NewAbzug) ?? 0;  // weg korrigieren
-                // Builds on the cached QstBetrag only. If GetQSTBetrag has not run yet, or the
-                // value came from an override, the base here is 0. Old deductions are removed and
-                // new ones added, while the code correction itself stays.
-                QstBetragNetto = (QstBetrag ?? 0) - oldAbzug + newAbzug;
+                // Builds on the amount from GetQSTBetrag, including any override. Old deductions
+                // are removed and new ones added, while the code correction itself stays.
+                QstBetragNetto = GetQSTBetrag() - oldAbzug + newAbzug;
             }
             return QstBetragNetto.Value;
         }
@@ -508,9 +507,8 @@ namespace MIVORIO.BIZ.Qst2021.Impl
             Logger.Debug($"Arbeitstage effektiv: {ArbeitsTageEffektiv}");
 
             // Periodic wages are scaled by QstTageCH / ArbeitsTageEffektiv, e.g. 20 / 10 doubles
-            // the sum. A zero ArbeitsTageEffektiv with QstTageCH set yields infinity, because only
-            // QstTageCH is checked here.
-            var faktor = QstTageCH != 0 ? Convert.ToDouble(QstTageCH) / Convert.ToDouble(ArbeitsTageEffektiv) : 0;
+            // the sum. A zero ArbeitsTageEffektiv gives a factor of 0.
+            var faktor = ArbeitsTageEffektiv != 0 ? Convert.ToDouble(QstTageCH) / Convert.ToDouble(ArbeitsTageEffektiv) : 0;
             var periodischeLohnart = GetSumByTypeConsideringCHTageJahr(QSTTyp.PERIODISCH);
             // The override is added to the sum rather than replacing it.
             if (Overrides.TryGetValue(100300, out var result))
