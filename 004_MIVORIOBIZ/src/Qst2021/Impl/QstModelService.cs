@@ -227,11 +227,6 @@ namespace MIVORIO.BIZ.Qst2021.Impl
                     if (!hasBetrifftData)
                     {
                         Logger.Error($"Unable to get QST data for date {correction.BetrifftDatum:MM.yyyy}");
-                        Errors.Add(new ErrorLog
-                        {
-                            Error = string.Format(Resources.QstModelService_UpdateCorrection_Korrektur_kann_nicht_berechnet_werden__keine_QST_Relevante_Daten_gefunden_für__0_MM_yyyy_, correction.BetrifftDatum),
-                            Source = "QST-Model"
-                        });
                         return;
                     }
 
@@ -452,9 +447,8 @@ namespace MIVORIO.BIZ.Qst2021.Impl
                 correction.Betrag = correction.NewAbzug.GetValueOrDefault() - oldDeduction;
                 correction.NewCode = betrifftEntry.QstCode;
                 correction.OldCode = oldCode;
-                // This dereferences betrifftEntry.Ansatz without a null check, so an entry without
-                // a rate throws here.
-                correction.OldAnsatz = correction.NewAnsatz = betrifftEntry.Ansatz.Ansatz;
+                // An entry without a rate leaves both rates empty.
+                correction.OldAnsatz = correction.NewAnsatz = betrifftEntry.Ansatz?.Ansatz;
                 correction.OldLohn = betrifftEntry.GetQSTLohn();
             }
             else
@@ -570,9 +564,8 @@ namespace MIVORIO.BIZ.Qst2021.Impl
             // entry reflects the corrected code.
             qstCodeHist.QstCode = correction.NewCode;
 
-            // Uses the latest employment in the correction's year rather than the one valid on
-            // that date.
-            var mitarbeiterstelleHistory = _mitarbeiterStelleHistoryDao.GetLatestByEmployeeInYear(_mitarbeiter.Key_mitarbeiter, correction.BetrifftDatum.Year);
+            // Uses the employment valid on the correction's date.
+            var mitarbeiterstelleHistory = _mitarbeiterStelleHistoryDao.GetByEmployeeAndDate(_mitarbeiter.Key_mitarbeiter, correction.BetrifftDatum);
             var berechnungen = GetBerechnungen(correction.BetrifftDatum, mitarbeiterstelleHistory.FK_MaStelle);
             var korrektuen = GetCorrections(correction.BetrifftDatum);
             // When CHTage is not set, 20 is used.
