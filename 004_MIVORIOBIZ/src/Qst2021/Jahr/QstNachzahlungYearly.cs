@@ -83,10 +83,10 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
             var lastEntryAperiodischKum = _lastEntry.SBAperiodischLohnKum;
             Logger.Debug($"lastEntryAperiodischKum:{lastEntryAperiodischKum}");
 
-            // Cumulative periodic wages are scaled by the leave month's QST days over its
+            // Cumulative periodic wages are scaled by the yearly base of 360 days over the leave month's
             // cumulative SV days, e.g. 360 / 180 = 2. Zero cumulative SV days make the factor
             // infinite or NaN.
-            var factor = Convert.ToDouble(_lastEntry.QstTage) / Convert.ToDouble(_lastEntry.SvTageKumuliert);
+            var factor = 360d / Convert.ToDouble(_lastEntry.SvTageKumuliert);
             Logger.Debug($"factor:{factor}");
 
             // Aperiodic amounts are added without scaling.

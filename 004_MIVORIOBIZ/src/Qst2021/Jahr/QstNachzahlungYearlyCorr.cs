@@ -440,9 +440,9 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
             var lastAPeriodischKum = _lastEntry.SBAperiodischLohnKum;
             Logger.Debug($"lastEntryAperiodischKum:{lastAPeriodischKum}");
 
-            // Days-based factor from the last month; SvTageKumuliert of 0 produces infinity or
-            // NaN.
-            var factor = Convert.ToDouble(_lastEntry.QstTage) / Convert.ToDouble(_lastEntry.SvTageKumuliert);
+            // Yearly base of 360 days over the last month's cumulative SV days; SvTageKumuliert
+            // of 0 produces infinity or NaN.
+            var factor = 360d / Convert.ToDouble(_lastEntry.SvTageKumuliert);
             Logger.Debug($"factor:{factor}");
 
             // Only periodic pay is scaled by the factor; aperiodic amounts are added in full.
