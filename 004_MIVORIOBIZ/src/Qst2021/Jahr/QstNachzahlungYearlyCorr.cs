@@ -23,6 +23,7 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
 
         private double? _qstBetrag;
         private double? _qstBetragNetto;
+        private QstCorrection _austrittCorrection;
 
         private readonly IQstModelEntry _lastEntry;
         private readonly Dictionary<string, IQstAusgleich> _ausgleichMappings = new();
@@ -242,10 +243,9 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
             Logger.Debug($"Arbeitstage effektiv: {ArbeitsTageEffektiv}");
 
             // Share of periodic pay taxed in Switzerland, QstTageCH over effective working days.
-            // Example: 15 of 20 days gives 0.75. The guard only covers zero CH days; zero
-            // effective days with nonzero CH days yields infinity.
+            // Example: 15 of 20 days gives 0.75. Zero effective days give a factor of 0.
             double GetPeriodischFactor()
-                => QstTageCH == 0 ? 0 : Convert.ToDouble(QstTageCH)/Convert.ToDouble(ArbeitsTageEffektiv);
+                => ArbeitsTageEffektiv == 0 ? 0 : Convert.ToDouble(QstTageCH)/Convert.ToDouble(ArbeitsTageEffektiv);
 
             var periodisch = GetSumByType(QSTTyp.Periodisch) * GetPeriodischFactor();
             
@@ -352,9 +352,10 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
                 Typ = QSTKorrekturTyp.MinimumAustritt,
                 Betrag = qstBetragAustritt
             };
-            // Runs inside the cached calculation, so the correction is added once per cache fill;
-            // after ResetCache a further GetQSTBetrag call appends a second correction and
-            // GetKorrektur grows with it.
+            // Runs inside the cached calculation; after ResetCache a further GetQSTBetrag call
+            // replaces the correction added by the previous fill.
+            Corrections.Remove(_austrittCorrection);
+            _austrittCorrection = qstCorrection;
             Corrections.Add(qstCorrection);
 
             var qstNettoBetrag = qstBetragNew ;
