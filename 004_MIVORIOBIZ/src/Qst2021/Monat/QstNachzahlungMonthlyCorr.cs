@@ -225,8 +225,8 @@ namespace MIVORIO.BIZ.Qst2021.Monat
             Logger.Debug($"Arbeitstage effektiv: {ArbeitsTageEffektiv}");
 
             // The periodic part is prorated by Swiss days over effective working days, e.g. 10 /
-            // 20 halves it. A zero ArbeitsTageEffektiv is not guarded.
-            var qstPeriodischProzent = QstTageCH != 0
+            // 20 halves it. It is zero when the effective working days are zero.
+            var qstPeriodischProzent = QstTageCH != 0 && ArbeitsTageEffektiv != 0
                 ? Convert.ToDouble(QstTageCH) / Convert.ToDouble(ArbeitsTageEffektiv)
                 : 0;
 
@@ -286,6 +286,8 @@ namespace MIVORIO.BIZ.Qst2021.Monat
 
         private double? _qstBetragNetto;
 
+        private IQstCorrection _leaveCorrection;
+
         public double GetQSTBetrag()
         {
             if (!_qstBetrag.HasValue)
@@ -297,6 +299,11 @@ namespace MIVORIO.BIZ.Qst2021.Monat
 
         private double CalculateQSTBetrag()
         {
+            if (_leaveCorrection != null)
+            {
+                Corrections.Remove(_leaveCorrection);
+                _leaveCorrection = null;
+            }
             // With no QST code reference, no tax is due and no correction is recorded.
             if (QstCodeHist.FK_qst == 0)
             {
@@ -319,10 +326,10 @@ namespace MIVORIO.BIZ.Qst2021.Monat
             // amount is the tax on the combined wage plus the amount already deducted.
             var oldAbzug = _lastEntry.GetQSTBetrag();
 
-            // Corrections are added only when the amount is first calculated; after ResetCache,
-            // another calculation adds the same correction again.
-            Corrections.Add(new QstCorrection()
-            { MeldeDatum = Date, BetrifftDatum = _lastEntry.Date, Canton = _lastEntry.Canton, OldAbzug = 0, NewAbzug = oldAbzug, Typ = QSTKorrekturTyp.Normal, Betrag = oldAbzug });
+            // A calculation after ResetCache replaces the correction added by the previous one.
+            _leaveCorrection = new QstCorrection()
+            { MeldeDatum = Date, BetrifftDatum = _lastEntry.Date, Canton = _lastEntry.Canton, OldAbzug = 0, NewAbzug = oldAbzug, Typ = QSTKorrekturTyp.Normal, Betrag = oldAbzug };
+            Corrections.Add(_leaveCorrection);
             
             return nachzahlung;
         }
