@@ -97,7 +97,7 @@ namespace MIVORIO.BIZ.Qst2021
 				Logger.Error($"QSTModelEntry: No QST Code History found for person {Person}, Year {letzteStelle.Stelle_Austritt.Value:yyyy}, Month:{month}");
 				errors.Add(new Commons.ErrorLog
 				           {
-					           Error  = string.Format(Properties.Resources.QstModelBuilder_CreateMonthlyData_Kein_QST_Code_History_gefunden_für_Person__0__im_Monat__1_, Person, letzteStelle.Stelle_Austritt.Value.Month), 
+					           Error  = string.Format(Properties.Resources.QstModelBuilder_CreateMonthlyData_Kein_QST_Code_History_gefunden_für_Person__0__im_Monat__1_, Person, month), 
 					           Source = $"QST-Model =>Person: {model.Person}"
 				           });
 				return null;
@@ -143,7 +143,7 @@ namespace MIVORIO.BIZ.Qst2021
 					Logger.Error($"QSTModelEntry: No QST Code History found for person {Person}, Year {_llDate:yyyy}, Month:{i}");
 					errors.Add(new Commons.ErrorLog
 					           {
-						           Error  = string.Format(Properties.Resources.QstModelBuilder_CreateMonthlyData_Kein_QST_Code_History_gefunden_für_Person__0__im_Monat__1_, Person, _llDate.Month), 
+						           Error  = string.Format(Properties.Resources.QstModelBuilder_CreateMonthlyData_Kein_QST_Code_History_gefunden_für_Person__0__im_Monat__1_, Person, i), 
 						           Source = $"QST-Model =>Person: {model.Person}"
 					           });
 					return;
