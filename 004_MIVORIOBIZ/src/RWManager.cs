@@ -237,7 +237,7 @@ namespace MIVORIO.BIZ {
 					break;
 				case RWKontierungsArten.buchungskreiseloa:
 					// LOHNKREIS Lohncodeorg
-					bstrSQL = $"select isnull(max(sal_fibuconfigloa.fk_config),0) AS Vorhanden from sal_fibuconfigorganisation where fk_config = {lConfigKey}";
+					bstrSQL = $"select isnull(max(sal_fibuconfigorganisation.fk_config),0) AS Vorhanden from sal_fibuconfigorganisation where fk_config = {lConfigKey}";
 					break;
 				case RWKontierungsArten.buchungskreisestelle:
 					// Stelle
@@ -397,10 +397,10 @@ namespace MIVORIO.BIZ {
 				bstrSQL += " FROM sal_jahrfibu INNER JOIN sal_jahr ON sal_jahrfibu.FK_Jahr = sal_jahr.Key_Jahr ";
 				bstrSQL += $" WHERE sal_jahr.fk_lohnlauf = {lLohnlaufKey}";
 				bstrSQL += Environment.NewLine;
-				// In the run branch the configuration update uses lConfigKey, which is -1 in that
-				// branch.
+				// In the run branch the configuration update matches the configurations of the
+				// run.
 				bstrSQL += $"UPDATE sal_fibuconfigbasis SET sal_fibuconfigbasis.fixiert = {lFixieren}";
-				bstrSQL += $" WHERE sal_fibuconfigbasis.key_config = {lConfigKey}";
+				bstrSQL += $" WHERE sal_fibuconfigbasis.fk_lohnlauf = {lLohnlaufKey}";
 			}
 			try {
 				return XpoDefault.Session.ExecuteNonQuery(bstrSQL);
@@ -800,6 +800,7 @@ namespace MIVORIO.BIZ {
 			vtResult = XpoDefault.Session.ExecuteQuery(bstrSQL);
 			if (vtResult?.ResultSet != null && vtResult.ResultSet[0].Rows.Any()) {
 				int[] position = new int[2];
+				position[0] = 1;
 				for (int iNr = 0; iNr < vtResult.ResultSet[0].Rows.Count(); iNr++) {
 					object value = vtResult.ResultSet[0].Rows[iNr].Values[position[0]];
 					if (value != null) {
@@ -1201,10 +1202,10 @@ namespace MIVORIO.BIZ {
 									{
 										position[1] = 0;
 										position[0] = 0;
-										value = vtJahrDaten.ResultSet[0].Rows[0].Values[position[0]];
+										value = vtSelectSUM.ResultSet[0].Rows[0].Values[position[0]];
 										if (value != null)
 										{
-											dSumVorerf = Convert.ToInt32(value);
+											dSumVorerf = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 											Logger.Debug($"Summe Betrag  sal_fibuvorerfassung mit vorerfassung {lVorErfassung}->{Convert.ToInt32(value)}");
 										}
 									}
@@ -1224,6 +1225,7 @@ namespace MIVORIO.BIZ {
 									int lFibukonto = 0;
 									int iFaktor = 1;
 									lFibuHaben = 0;
+									lFibuSoll = 0;
 
 									// Vorerfassung
 									position[0] = 1;
@@ -2207,7 +2209,7 @@ namespace MIVORIO.BIZ {
 									  "    WHERE LEN(sal_vorerfassung.fibuFreeText) > 0 "+      
                                   $"   AND sal_jahrfibu.FK_Jahr = sal_jahr.Key_Jahr " +
                                   $"   AND sal_jahr.FK_LohnLauf = {lLohnLauf} " +
-									  ")";
+									  $") WHERE sal_jahrfibu.FK_Jahr IN (SELECT sal_jahr.Key_Jahr FROM sal_jahr WHERE sal_jahr.FK_LohnLauf = {lLohnLauf})";
 
 			XpoDefault.Session.ExecuteNonQuery(updateFreeText);
 		}
@@ -2231,9 +2233,9 @@ namespace MIVORIO.BIZ {
 					// example, items of 100.00 booked as 33.34 + 33.33 + 33.34 give 0.01. The
 					// largest booking then becomes 33.33.
 					double dBetrag2 = Math.Abs(new XPQuery<sal_jahrfibu>(XpoDefault.Session).Where(p => p.FK_PersStelle.Key_MaStelle == sn && p.FK_Lohnart == loa && p.FK_KonfigFibu.key_config == configKey).Sum(t => t.Betrag)) - Math.Abs(dBetrag);
-					// Only a positive difference below 0.2 is treated as a rounding remainder.
-					// Larger or negative differences are left as they are.
-					if (dBetrag2 != 0 && dBetrag2 < 0.2){
+					// Only a difference below 0.2 in either direction is treated as a rounding
+					// remainder. Larger differences are left as they are.
+					if (dBetrag2 != 0 && Math.Abs(dBetrag2) < 0.2){
 						XPCollection linQuery = new XPCollection(XpoDefault.Session, XpoDefault.Session.GetClassInfo(typeof(sal_jahrfibu)));
 						linQuery.Criteria = CriteriaOperator.Parse(
 							$"FK_PersStelle.Key_MaStelle == {sn} AND FK_Lohnart == {loa} AND FK_KonfigFibu == {configKey}");
@@ -2321,22 +2323,24 @@ namespace MIVORIO.BIZ {
 
 						value = vTempData.ResultSet[0].Rows[i1].Values[5];
 						if (value != null){
-							dRundenBetrag = Convert.ToInt32(value);
+							dRundenBetrag = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						}
 						value = vTempData.ResultSet[0].Rows[i1].Values[6];
 						if (value != null){
-							dBetrag2 = Convert.ToInt32(value);
+							dBetrag2 = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 						}
 
 						// A correction is only applied once the difference reaches half the
 						// rounding step.
 						if (Math.Abs(dBetrag2) >= dRundungGenauigkeit/2){
-							bstrSQL = $"UPDATE sal_jahrfibu SET Betrag={dRundenBetrag}";
+							bstrSQL = $"UPDATE sal_jahrfibu SET Betrag={dRundenBetrag.ToString(CultureInfo.InvariantCulture)}";
 							bstrSQL += " WHERE Key_Jahrfibu=";
 							// The largest booking of the wage item takes the correction. The
-							// subquery is not limited to this configuration or to unfixed rows.
+							// subquery is limited to this configuration and to unfixed rows.
 							bstrSQL += "(SELECT TOP 1 Key_Jahrfibu FROM sal_jahrfibu WHERE fk_jahr=";
 							bstrSQL += lJahrKey.ToString(); 
+							bstrSQL += " AND fixiert = 0 AND FK_KonfigFibu = ";
+							bstrSQL += lConfigKey.ToString();
 							bstrSQL += " ORDER BY Betrag DESC)";
 							XpoDefault.Session.ExecuteNonQuery(bstrSQL);
 						}
@@ -2468,7 +2472,7 @@ namespace MIVORIO.BIZ {
 
 					if (Convert.ToBoolean(lSicht4Aktiv))
 					{
-						bsSicht3WertHaben = bsSicht3Wert;
+						bsSicht4WertHaben = bsSicht4Wert;
 						lkeyconfigloas4Haben = lSicht4;
 					}
 				}
