@@ -63,9 +63,9 @@ namespace MIVORIO.BIZ
                 return null;
             }
 
-            byte[] buffer = new byte[inputZip.Length];
-
-            inputZip.Read(buffer, 0, buffer.Length);
+            var entryData = new MemoryStream();
+            inputZip.CopyTo(entryData);
+            byte[] buffer = entryData.ToArray();
 
             XmlDocument fileDoc = new XmlDocument();
 
@@ -88,9 +88,9 @@ namespace MIVORIO.BIZ
                 return null;
             }
 
-            byte[] buffer = new byte[inputZip.Length];
-
-            inputZip.Read(buffer, 0, buffer.Length);
+            var entryData = new MemoryStream();
+            inputZip.CopyTo(entryData);
+            byte[] buffer = entryData.ToArray();
 
             XmlDocument fileDoc = new XmlDocument();
 
@@ -120,9 +120,9 @@ namespace MIVORIO.BIZ
                     {
                         if (theEntry.IsFile)
                         {
-                            byte[] buffer = new byte[inputZip.Length];
-
-                            inputZip.Read(buffer, 0, buffer.Length);
+                            var entryData = new MemoryStream();
+                            inputZip.CopyTo(entryData);
+                            byte[] buffer = entryData.ToArray();
 
                             XmlDocument fileDoc = new XmlDocument();
 

@@ -47,10 +47,9 @@ namespace MIVORIO.BIZ.Service
                     }
 
                     Logger.Debug("Importing Entry {0}", entry.Name);
-                    // The buffer is sized from the stream's Length, and the count returned by Read
-                    // is ignored.
-                    var buffer = new byte[zipStream.Length];
-                    zipStream.Read(buffer, 0, buffer.Length);
+                    var entryData = new MemoryStream();
+                    zipStream.CopyTo(entryData);
+                    var buffer = entryData.ToArray();
                     string content = Helper.ByteArrayToString(buffer);
                     var lohnarten = _importExportService.Import(content, out var errors);
                     if (errors.IsNotNullOrEmpty())

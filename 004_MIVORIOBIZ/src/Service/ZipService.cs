@@ -49,9 +49,9 @@ public class ZipService<T>
 
             Logger.Debug("Importing Entry {0}", entry.Name);
 
-            var buffer = new byte[zStream.Length];
-            
-            zStream.Read(buffer, 0, buffer.Length);
+            var entryData = new MemoryStream();
+            zStream.CopyTo(entryData);
+            var buffer = entryData.ToArray();
 
             var xml = Helper.ByteArrayToString(buffer);
 
