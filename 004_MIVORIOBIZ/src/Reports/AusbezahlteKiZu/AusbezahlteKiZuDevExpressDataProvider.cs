@@ -42,7 +42,7 @@ namespace MIVORIO.BIZ.Reports.AusbezahlteKiZu
                                + " FROM sal_vrPER01200 LEFT JOIN sal_mitarbeiter ON sal_vrPER01200.EmplKey  = sal_mitarbeiter.key_mitarbeiter "
                                + "LEFT JOIN sal_xxmitarbeiterstelle ON sal_vrPER01200.EmplKey  = sal_xxmitarbeiterstelle.fk_mitarbeiter "
                                + "INNER JOIN sal_vrcCLI00100 ON sal_vrPER01200.FK_Firma = key_firma "
-                               + $"WHERE (sal_vrPER01200.FK_Firma = {SessionManager.Current.Firma})"
+                               + $"WHERE (sal_vrPER01200.FK_Firma = {_firma})"
                                + " AND sal_mitarbeiter.template = 0 ";
             
             if (_mitarbeiterList.IsNotNullOrEmpty())
