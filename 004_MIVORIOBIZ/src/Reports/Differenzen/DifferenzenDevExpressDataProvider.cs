@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Commons;
 using DevExpress.Xpo;
@@ -69,10 +70,10 @@ namespace MIVORIO.BIZ.Reports.Differenzen
             statement += $" AND (SalCodeKey >= {_vonLoa} AND SalCodeKey <= {_bisLoa})";
 
             // The amount range applies only when both bounds are given; values are formatted by
-            // the current culture when inlined.
+            // the invariant culture when inlined.
             if (_vonBetrag.HasValue && _bisBetrag.HasValue)
             {
-                statement += $" AND (JobAmount_Diff >= {_vonBetrag.Value} AND JobAmount_Diff <= {_bisBetrag.Value})";
+                statement += $" AND (JobAmount_Diff >= {_vonBetrag.Value.ToString(CultureInfo.InvariantCulture)} AND JobAmount_Diff <= {_bisBetrag.Value.ToString(CultureInfo.InvariantCulture)})";
             }
 
             // Rows whose difference is zero are always dropped, even when the amount range
