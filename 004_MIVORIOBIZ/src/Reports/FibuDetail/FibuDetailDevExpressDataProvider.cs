@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Commons;
 using Commons.Service;
@@ -84,7 +85,7 @@ namespace MIVORIO.BIZ.Reports.FibuDetail
             }
             if (_vonBetrag.HasValue && _bisBetrag.HasValue)
             {
-                queryStr = queryStr + $" AND (sal_vrACC00200.Amount >= {_vonBetrag.Value} AND sal_vrACC00200.Amount <= {_bisBetrag.Value})";
+                queryStr = queryStr + $" AND (sal_vrACC00200.Amount >= {_vonBetrag.Value.ToString(CultureInfo.InvariantCulture)} AND sal_vrACC00200.Amount <= {_bisBetrag.Value.ToString(CultureInfo.InvariantCulture)})";
             }
             if (!string.IsNullOrWhiteSpace(_vonFibu))
             {
