@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using Commons;
@@ -67,7 +68,7 @@ namespace MIVORIO.BIZ.Reports.FibuSaldo
             // Amount bounds apply only as a pair; a single bound is ignored.
             if (_vonBetrag.HasValue && _bisBetrag.HasValue)
             {
-                queryStr = queryStr + $" AND (sal_vrACC01500.Amount >= {_vonBetrag.Value} AND sal_vrACC01500.Amount <= {_bisBetrag.Value})";
+                queryStr = queryStr + $" AND (sal_vrACC01500.Amount >= {_vonBetrag.Value.ToString(CultureInfo.InvariantCulture)} AND sal_vrACC01500.Amount <= {_bisBetrag.Value.ToString(CultureInfo.InvariantCulture)})";
             }
             if (_lohnLauf.HasValue)
             {
