@@ -174,8 +174,9 @@ namespace MIVORIO.BIZ.Reports
                 });
 
             var dataProviders = new DataProviderCollection();
-            // This uses the same Recapitulation source as LohnkontoRekapAsync. The two methods
-            // differ only in their progress texts.
+            // This binds the employee list as in LohnkontoPersonAsync and the same Recapitulation
+            // source as LohnkontoRekapAsync.
+            dataProviders.Add(new ObjectDataProvider(filteredCompany.Employees));
             dataProviders.Add(new ObjectDataProvider(filteredCompany.Recapitulation));
             return Task.FromResult<(DataProviderCollection, Dictionary<string, object>)>((dataProviders, modelBuilder.FormattedParameters));
         }
