@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using static MIVORIO.BIZ.BizHelper;
 using Commons;
@@ -119,7 +120,7 @@ namespace MIVORIO.BIZ.Reports.LohnBlattPers
             // effect.
             if (_vonBetrag.HasValue && _bisBetrag.HasValue)
             {
-	            strSql += $" AND (SalaryStatementAmount >= {_vonBetrag.Value} AND SalaryStatementAmount <= {_bisBetrag.Value})";
+	            strSql += $" AND (SalaryStatementAmount >= {_vonBetrag.Value.ToString(CultureInfo.InvariantCulture)} AND SalaryStatementAmount <= {_bisBetrag.Value.ToString(CultureInfo.InvariantCulture)})";
             }
             if (_abteilungKey.HasValue)
             {
