@@ -185,7 +185,7 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
 
         /// <summary>
         /// Employees are ordered by their position in _selection; ids not in the selection get
-        /// IndexOf -1 and sort first. A null _selection throws here.
+        /// IndexOf -1 and sort first. A null _selection keeps the existing order.
         /// </summary>
         private Company CreateData()
         {
@@ -196,7 +196,7 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
                 Adress = _firma.strasse.SecureTrim(),
                 Zip = _firma.fk_plzortnr?.plz.SecureTrim(),
                 Town = _firma.fk_plzortnr?.ort.SecureTrim(),
-                Employees = employees.OrderBy(i => _selection.IndexOf(i.Id)).ToList()
+                Employees = employees.OrderBy(i => _selection?.IndexOf(i.Id) ?? -1).ToList()
             };
 
             // The recapitulation needs the finished company, so it is built after the company
@@ -291,8 +291,8 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
                 result.Add(employee);
             }
             Logger.Debug("Aggregating Salary Data done");
-            // Same ordering as in CreateData; a null _selection throws.
-            return result.OrderBy(i => _selection.IndexOf(i.Id)).ToList();
+            // Same ordering as in CreateData; a null _selection keeps the existing order.
+            return result.OrderBy(i => _selection?.IndexOf(i.Id) ?? -1).ToList();
 
         }
 
