@@ -16,18 +16,16 @@ internal class BVGAbrechnungDevExpressDataProvider
     private int _vonMonat;
     private int _bisMonat;
     private int _jahr;
+    private int _firma;
     private System.Collections.Generic.List<int> _mitarbeiterList;
 
-    /// <summary>
-    /// The firma argument is not stored; the main query filters on SessionManager.Current.Firma
-    /// instead.
-    /// </summary>
     public BVGAbrechnungDevExpressDataProvider AddParameters(int vonMonat, int bisMonat, int jahr, int firma,
         System.Collections.Generic.List<int> mitarbeiterList)
     {
         _vonMonat = vonMonat;
         _bisMonat = bisMonat;
         _jahr = jahr;
+        _firma = firma;
         _mitarbeiterList = mitarbeiterList;
         return this;
     }
@@ -68,7 +66,7 @@ internal class BVGAbrechnungDevExpressDataProvider
                         " LEFT JOIN sal_xxmitarbeiterstelle " +
                         "ON sal_vrcPAR00300.JobKey = sal_xxmitarbeiterstelle.key_mastelle " +
                         " INNER JOIN sal_vrcCLI00100 ON sal_vrcPAR00300.FK_Firma = key_firma " +
-                        $" WHERE (sal_vrcPAR00300.FK_Firma = {SessionManager.Current.Firma})" +
+                        $" WHERE (sal_vrcPAR00300.FK_Firma = {_firma})" +
                         $" AND sal_vrcPAR00300.EmplKey IN ({string.Join(",", idsTointersept)})" +
                         $" AND (YEAR(sal_vrcPAR00300.SalaryStatementInvoiceDate) = {_jahr})" +
                         $" AND (MONTH(sal_vrcPAR00300.SalaryStatementInvoiceDate) >= {_vonMonat}" +

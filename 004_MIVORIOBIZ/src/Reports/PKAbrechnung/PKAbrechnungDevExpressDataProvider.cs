@@ -70,7 +70,7 @@ namespace MIVORIO.BIZ.Reports.PKAbrechnung
                                    + " FROM sal_vrcPAR00300 LEFT JOIN sal_mitarbeiter ON sal_vrcPAR00300.EmplKey = sal_mitarbeiter.key_mitarbeiter "
                                    + "LEFT JOIN sal_xxmitarbeiterstelle ON sal_vrcPAR00300.JobKey = sal_xxmitarbeiterstelle.key_mastelle "
                                    +
-                                   $" INNER JOIN sal_vrcCLI00100 ON sal_vrcPAR00300.FK_Firma = key_firma WHERE (sal_vrcPAR00300.FK_Firma = {SessionManager.Current.Firma})"
+                                   $" INNER JOIN sal_vrcCLI00100 ON sal_vrcPAR00300.FK_Firma = key_firma WHERE (sal_vrcPAR00300.FK_Firma = {_firma})"
                                    + $" AND sal_vrcPAR00300.EmplKey IN ({String.Join(",", tia)})" +
                                    $" AND (YEAR(sal_vrcPAR00300.SalaryStatementInvoiceDate) = {_jahr})" +
                                    $" AND (MONTH(sal_vrcPAR00300.SalaryStatementInvoiceDate) >= {_vonMonat} AND MONTH(sal_vrcPAR00300.SalaryStatementInvoiceDate) <= {_bisMonat})";
