@@ -540,8 +540,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
         }
 
         /// <summary>
-        /// Gender is derived from Maennlich through Convert.ToBoolean. It uses the plain enum
-        /// description, not the one in _language.
+        /// Gender is derived from Maennlich through Convert.ToBoolean and described in _language.
         /// </summary>
         private Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model.Kinder BuildKind(MIVORIO.BIZ.Model.MitKinderModel kind)
         {
@@ -551,9 +550,9 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
                 Vorname = kind.vorname.SecureTrim(),
                 Name = kind.name.SecureTrim(),
                 SozialVersNr = kind.SozVersNr.SecureTrim(),
-                Geschlecht = Utils.GetDescription(Convert.ToBoolean(kind.Maennlich)
+                Geschlecht = Utils.DescriptionInLanguage(Convert.ToBoolean(kind.Maennlich)
                     ? (Enum)Commons.Geschlecht.Maennlich
-                    : Commons.Geschlecht.Weiblich),
+                    : Commons.Geschlecht.Weiblich, _language),
                 Geburtsdatum = kind.gebdatum,
                 Ausbildungzulagen = Utils.GetLocalizedBoolean(kind.az),
                 AusbildungzulagenBis = kind.az_bis,

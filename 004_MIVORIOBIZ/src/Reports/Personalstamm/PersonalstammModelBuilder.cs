@@ -553,7 +553,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
                 Vorname = kind.vorname.SecureTrim(),
                 Name = kind.name.SecureTrim(),
                 SozialVersNr = kind.SozVersNr.SecureTrim(),
-                Geschlecht = Convert.ToBoolean(kind.Maennlich) ? Geschlecht.Male.GetDescription() : Geschlecht.Female.GetDescription(),
+                Geschlecht = Convert.ToBoolean(kind.Maennlich) ? Geschlecht.Male.DescriptionInLanguage(_language) : Geschlecht.Female.DescriptionInLanguage(_language),
                 Geburtsdatum = kind.gebdatum,
                 Ausbildungzulagen = kind.az.GetLocalizedBoolean(),
                 AusbildungzulagenBis = kind.az_bis,
