@@ -38,15 +38,17 @@ namespace MIVORIO.BIZ.Reports.StundenFerienKontrolle
                                +  $" WHERE (sal_vrJOB00200.FK_Firma = {_firma})"
                                + " AND sal_mitarbeiter.template = 0 ";
             
-            // The birth month range is added only together with an employee list; with no list
-            // given, all birthdays of the company are returned regardless of month.
+            // The birth month range is added whenever both months are given, with or without an
+            // employee list.
             if (_mitarbeiterList.IsNotNullOrEmpty())
             {
                 var mitarbeiter = String.Join(",", _mitarbeiterList);
                 statement = statement + " AND sal_vrJOB00200.EmplKey IN (" + mitarbeiter + ")";
+            }
 
-                // Null months are inlined as empty text, so both must have a value whenever an
-                // employee list is given.
+            // Months are inlined, so the range is only added when both have a value.
+            if (_vonMonat.HasValue && _bisMonat.HasValue)
+            {
                 statement += $" AND (MONTH(EmplBirthdate) >= {_vonMonat} AND MONTH(EmplBirthdate) <= {_bisMonat})";
             }
 
