@@ -34,8 +34,8 @@ namespace MIVORIO.BIZ.Reports.VerarbeitungsProtokoll
                                + $"WHERE (sal_vrPAR00100.FK_Firma = {_firma}) "
                                + $"AND (parrunerrorkey IN " +
                                "(SELECT sal_lohnlauferrors.key_errors " +
-                                "FROM (SELECT MAX(Zeit) AS Aktuell, ISNULL(FK_Pers, - 1) AS FK_PersNeu FROM sal_lohnlauferrors WHERE (FK_Lohnlauf = sal_lohnlauferrors.fk_lohnlauf) GROUP BY FK_Pers) AktuelleErrors " +
-                                "LEFT JOIN sal_lohnlauferrors ON AktuelleErrors.Aktuell = sal_lohnlauferrors.zeit WHERE AktuelleErrors.fk_persneu = ISNULL(sal_lohnlauferrors.fk_pers,-1))) ";
+                                "FROM (SELECT MAX(Zeit) AS Aktuell, ISNULL(FK_Pers, - 1) AS FK_PersNeu, ISNULL(FK_Lohnlauf, - 1) AS FK_LohnlaufNeu FROM sal_lohnlauferrors GROUP BY FK_Lohnlauf, FK_Pers) AktuelleErrors " +
+                                "LEFT JOIN sal_lohnlauferrors ON AktuelleErrors.Aktuell = sal_lohnlauferrors.zeit WHERE AktuelleErrors.fk_persneu = ISNULL(sal_lohnlauferrors.fk_pers,-1) AND AktuelleErrors.fk_lohnlaufneu = ISNULL(sal_lohnlauferrors.fk_lohnlauf,-1))) ";
             // Without a pay run the errors of all runs are listed.
             if (_lohnLauf.HasValue)
             {
