@@ -25,9 +25,8 @@ namespace MIVORIO.BIZ.Service
         private readonly MitarbeiterStelle _mitarbeiterStelleDao = Bootstrapper.GetInstance<MitarbeiterStelle>();
 
         /// <summary>
-        /// Lives as long as the service and is never cleared, so each call to Calculate appends to
-        /// the same list and returns it; a second run on one instance also returns the forecasts of
-        /// the first.
+        /// Lives as long as the service and is cleared at the start of each call to Calculate, which
+        /// returns a copy of it, so a run only returns its own forecasts.
         /// </summary>
         private readonly List<BvgData> _bvgForecasts = new List<BvgData>();
 
@@ -41,6 +40,7 @@ namespace MIVORIO.BIZ.Service
         {
             Logger.Debug("BvgCalculationService: getting january calculations");
             errors = new Dictionary<IEmployee, List<IErrorLog>>();
+            _bvgForecasts.Clear();
             var bvgBerechnungen = _jahrDao.GetBvgBerechnungen(date.Year, true);
 
             // Keys of a dictionary are already unique; the list is only used to load the employees
@@ -90,7 +90,7 @@ namespace MIVORIO.BIZ.Service
                 }
             }
 
-            return _bvgForecasts;
+            return new List<BvgData>(_bvgForecasts);
         }
 
         /// <summary>
