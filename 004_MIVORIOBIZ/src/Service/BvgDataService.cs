@@ -161,8 +161,7 @@ namespace MIVORIO.BIZ.Service
 
                 Logger.Error($"Error storing {toSave}: {ex.Message}");
 
-                // Delete walks toSave.DataItems, so it throws if DataItems is null and the failure
-                // came from the header save.
+                // Delete walks toSave.DataItems and skips the items when DataItems is null.
                 this.Delete(toSave);
 
                 throw new ManagedException(ex);
@@ -199,8 +198,8 @@ namespace MIVORIO.BIZ.Service
             Logger.Debug($"Deleting {toDelete}");
             using (var session = new DevExpress.Xpo.Session())
             {
-                Logger.Debug($"Deleting DataItems {toDelete.DataItems.Count}");
-                foreach (var dataItem in toDelete.DataItems)
+                Logger.Debug($"Deleting DataItems {toDelete.DataItems?.Count ?? 0}");
+                foreach (var dataItem in toDelete.DataItems ?? Enumerable.Empty<IBvgDataItem>())
                 {
                     Logger.Debug($"Deleting {dataItem}");
                     _bvgDataItemDao.Delete(session, (BvgDataItem)dataItem);
