@@ -53,8 +53,7 @@ namespace MIVORIO.BIZ.Service
             return logfile;
         }
         /// <summary>
-        /// Only the file-name part of targetFile is kept; its directory is dropped, so the zip is
-        /// written relative to the current working directory.
+        /// The zip is written into the directory of targetFile, with its extension replaced by .zip.
         /// </summary>
         public bool TryZipLogs(string targetFile, out List<IErrorLog> errors)
         {
@@ -89,7 +88,7 @@ namespace MIVORIO.BIZ.Service
                     return false;
                 }
 
-                var zipFileName = sourcefile + ".zip";
+                var zipFileName = Path.Combine(Path.GetDirectoryName(targetFile) ?? string.Empty, sourcefile + ".zip");
                 ZipUtils.WriteZipArchiv(zipFileName, filesToZip);
                 errors = log;
                 return true;
