@@ -62,9 +62,10 @@ public class LogService
 
         try
         {
-            // Only the bare name survives: for a target of C:\out\logs.txt this is logs, so the
-            // archive name passed on is logs.zip.
-            var targetFileWithoutExtension = Path.GetFileNameWithoutExtension(targetFile);
+            // The directory and the bare name are kept: for a target of C:\out\logs.txt this is
+            // C:\out\logs, so the archive name passed on is C:\out\logs.zip.
+            var targetFileWithoutExtension = Path.Combine(Path.GetDirectoryName(targetFile) ?? string.Empty,
+                                                          Path.GetFileNameWithoutExtension(targetFile) ?? string.Empty);
             var directory = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + LogFolder;
             if (!Directory.Exists(directory))
             {
