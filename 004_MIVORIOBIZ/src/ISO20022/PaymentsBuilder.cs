@@ -714,7 +714,7 @@ namespace MIVORIO.BIZ.ISO20022
         }
 
         /// <summary>
-        /// Converts a CHF amount into the account currency by dividing by Kurs * Einheit. For
+        /// Converts a CHF amount into the account currency by dividing by Kurs per Einheit. For
         /// example, 1000 with Kurs 0.95 and Einheit 1 gives about 1052.63. A null currency or a CHF
         /// currency returns the amount unchanged.
         /// </summary>
@@ -733,8 +733,8 @@ namespace MIVORIO.BIZ.ISO20022
 
             Logger.Debug($"Current currency on auszahlungskonto is in {currency.kuerzel.SecureTrim()} , needs to be converted Kurs:{currency.Kurs}, Einheit:{currency.Einheit}, Betrag:{betrag}");
             double tmp = betrag;
-            var div = currency.Kurs * currency.Einheit;
-            // If Kurs or Einheit is null, the product is null, so the result is null. Callers then
+            var div = currency.Kurs / currency.Einheit;
+            // If Kurs or Einheit is null, the quotient is null, so the result is null. Callers then
             // fall back to 0 through ?? 0.
             if (div == null) {
                 return null;

@@ -437,10 +437,10 @@ namespace MIVORIO.BIZ.Service
                                  bankort = paymentConfig.fk_clearingnr?.ort.SecureTrim(),
                                  bankstrasse = paymentConfig.fk_clearingnr?.Postadresse.SecureTrim(),
                                  betrag = RoundingService.Round(GetBetrag(amount, currency)),
-                                 CHFBetrag = RoundingService.Round(isoCurrencyCode.Equals(CHF_ISO_CODE) ? amount : GetBetrag(amount, currency) ?? 0),
+                                 CHFBetrag = RoundingService.Round(amount),
                                  auszahlungsart = paymentConfig.auszahlungsart,
                                  fixbetrag = RoundingService.Round(isoCurrencyCode.Equals(CHF_ISO_CODE) ? paymentConfig.fixbetrag : GetBetrag(paymentConfig.fixbetrag ?? 0, currency)),
-                                 CHFFixBetrag = RoundingService.Round(isoCurrencyCode.Equals(CHF_ISO_CODE) ? paymentConfig.fixbetrag : GetBetrag(paymentConfig.fixbetrag ?? 0, currency)),
+                                 CHFFixBetrag = RoundingService.Round(paymentConfig.fixbetrag),
                                  vondatum = paymentConfig.vondatum,
                                  bisdatum = paymentConfig.bisdatum,
                                  firma_auszahlungstyp = companyAccount != null ? companyAccount?.auszahlungstyp : (int?)KontoArt.CASH,
@@ -528,7 +528,7 @@ namespace MIVORIO.BIZ.Service
         }
 
         /// <summary>
-        /// Converts an amount into the account currency by dividing by Kurs times Einheit. With no
+        /// Converts an amount into the account currency by dividing by Kurs per Einheit. With no
         /// currency or with CHF the amount is returned unchanged; if either factor is null the
         /// result is null.
         /// </summary>
@@ -551,7 +551,7 @@ namespace MIVORIO.BIZ.Service
 
             // Example: 1000 with Kurs 0.95 and Einheit 1 gives 1000 / 0.95, about 1052.63; the
             // caller rounds the result.
-            var divisor = currency.Kurs * currency.Einheit;
+            var divisor = currency.Kurs / currency.Einheit;
             if (divisor is null)
                 return null;
 
