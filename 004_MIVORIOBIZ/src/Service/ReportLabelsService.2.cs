@@ -22,7 +22,7 @@ namespace MIVORIO.BIZ.Service
         public ReportLabelsService(IConnectionProvider connectionProvider, ReportLabelDao dao) : base(connectionProvider, dao)
         {
             _dao = dao;
-            _session = ((IConnectionProviderDevExpress)connectionProvider).GetCurrentSession(Commons.API.Service.Database.NHibernate);
+            _session = ((IConnectionProviderDevExpress)connectionProvider).GetCurrentSession(Commons.API.Service.Database.Payroll);
         }
 
         public override ReportLabel New()
