@@ -74,7 +74,7 @@ namespace MIVORIO.BIZ.Service
                 {
                     // Reuses the status for this channel if one exists, otherwise creates one, so
                     // each channel keeps at most one status.
-                    var currentPublishingStatus = (PublishingStatus)_publishingStatusDao.Get(publishingData.Publishing.Id).FirstOrDefault(x => x.PublishingType == (int)linkServiceType) ?? new PublishingStatus();
+                    var currentPublishingStatus = (PublishingStatus)_publishingStatusDao.Get(publishingData.Id).FirstOrDefault(x => x.PublishingType == (int)linkServiceType) ?? new PublishingStatus();
                     currentPublishingStatus.PublishingType = (int)linkServiceType;
                     currentPublishingStatus.Published = published;
                     currentPublishingStatus.Errors = errors;
