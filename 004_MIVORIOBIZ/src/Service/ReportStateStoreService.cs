@@ -82,7 +82,7 @@ internal class ReportStateStoreService : IReportStateStoreService
 
             // An existing status with the same channel type is reused, so repeated calls for one
             // channel update a row instead of adding another.
-            var existedPublishingStatus = (PublishingStatus?)_publishingStatusDao.Get(publishingData.Publishing.Id).FirstOrDefault(x => x.PublishingType == (int)linkServiceType);
+            var existedPublishingStatus = (PublishingStatus?)_publishingStatusDao.Get(publishingData.Id).FirstOrDefault(x => x.PublishingType == (int)linkServiceType);
             
             var publishingStatus = existedPublishingStatus ?? new PublishingStatus();
 
