@@ -82,5 +82,24 @@ namespace CommonsUI.Tests
                 SplashScreenManager.CloseForm(false);
             }
         }
+
+        [Fact]
+        public void SplashTracker_RecordsAFailingPostProcessStep_AndClosesItsSplashScreen()
+        {
+            using (var form = new XtraForm())
+            {
+                form.Show();
+                Exception reported = null;
+                var tracker = new SplashScreenActionTracker(form)
+                    .AddAction("read", () => new List<Commons.IErrorLog>())
+                    .PostProcessAction("refresh", () => throw new InvalidOperationException("refresh failed"))
+                    .ExceptionAction(e => reported = e)
+                    .Process();
+
+                Assert.True(tracker.HasError());
+                Assert.Equal("refresh failed", reported?.Message);
+                Assert.Empty(Application.OpenForms.OfType<ProgressSplashScreen>());
+            }
+        }
     }
 }

@@ -76,5 +76,15 @@ namespace CommonsUI.Tests
                 Assert.Equal("Bitte ausfüllen", Find.Named<CommonsUI.UserControls.FileBrowserControlNoLabel>(dialog, "fileBrowserControlNoLabel1").ErrorText);
             }
         }
+
+        [Fact]
+        public void CsvDialog_AcceptsTheTabSeparatorWithAnEmptyCustomText()
+        {
+            using (var dialog = new CsvExportOptionsDialog { CsvOptions = new CsvOptions { CsvFile = "/tmp/lohn.csv", EncodingCodePage = Encoding.UTF8.CodePage, Separator = "" } })
+            {
+                Find.Named<RadioGroup>(dialog, "radioGroupTrennzeichen").SelectedIndex = 1;
+                Assert.Equal("\t", Confirm(dialog, () => dialog.CsvOptions.Separator));
+            }
+        }
     }
 }

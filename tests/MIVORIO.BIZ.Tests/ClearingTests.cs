@@ -55,5 +55,17 @@ namespace MIVORIO.BIZ.Tests
             Assert.True(Clearing.Data(2).isdeleted);
             Assert.Equal("tester", Clearing.Data(1).insertuser);
         }
+
+        [Fact]
+        public void ABankImportedWithoutBcArtCanBeImportedAgain()
+        {
+            var import = new List<IBankenstammModel> { new BankenstammModel { Bcnummer = "230", Swift = "UBSWCHZH80A", Bank_Institut = "Neu" } };
+            new Clearing().UpdateOrInsert(import, null);
+
+            new Clearing().UpdateOrInsert(import, null);
+
+            XpoDefault.Session = ConnectionFactory.GetSession();
+            Assert.Null(Clearing.Data(1).bcart);
+        }
     }
 }

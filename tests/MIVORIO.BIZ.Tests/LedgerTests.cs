@@ -150,6 +150,38 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
+        public void FixingTheRunByItsKeyMarksItsAssignmentFixed()
+        {
+            _run.Assign();
+            var config = FibuConfigBasis.GetConfigfromLL(_run.RunKey);
+
+            Bootstrapper.GetInstance<RWManager>().FixiereKontierungslauf(null, lLohnlaufKey: _run.RunKey);
+
+            Assert.Equal(1, Bootstrapper.GetInstance<FibuConfigBasis>().Data(config, new Session()).fixiert);
+        }
+
+        [Fact]
+        public void AssigningTheRunAgainKeepsTheFreeTextOfBookingsOutsideTheRun()
+        {
+            _run.Assign();
+            var config = FibuConfigBasis.GetConfigfromLL(_run.RunKey);
+            var manager = Bootstrapper.GetInstance<RWManager>();
+            var other = new sal_jahrfibu(XpoDefault.Session) { Key_Jahrfibu = new JahrFibu().GetUniqueKey(), fibuFreeText = "Spesen März" };
+            other.Save();
+            try
+            {
+                manager.DeleteKontierungslauf(null, config);
+                manager.StartLaufUI(config, CalculatedRun.BillingDate, "Lohn Januar", null);
+
+                Assert.Equal("Spesen März", new Session().GetObjectByKey<sal_jahrfibu>(other.Key_Jahrfibu).fibuFreeText);
+            }
+            finally
+            {
+                other.Delete();
+            }
+        }
+
+        [Fact]
         public void PostedRunIsOneBalancedTransactionOfItsAssignedRows()
         {
             _run.Assign();
@@ -166,6 +198,21 @@ namespace MIVORIO.BIZ.Tests
             Assert.Equal(lines.Where(l => l.isDebit).Sum(l => l.amount), lines.Where(l => !l.isDebit).Sum(l => l.amount));
             Assert.Equal(rows.SelectMany(r => new[] { (r.Debit, r.Credit, r.Amount, true, names[r.WageType]), (r.Credit, r.Debit, r.Amount, false, names[r.WageType]) }).OrderBy(l => l),
                 lines.OrderBy(l => l));
+        }
+
+        [Fact]
+        public void RunIsPostedIntoTheFiscalYearThatHoldsItsSettlementDate()
+        {
+            var client = _ledger.Clients.Single();
+            client.fiscalYears[0].dateFrom = new DateTime(2023, 7, 1);
+            client.fiscalYears[0].dateUntil = new DateTime(2024, 6, 30);
+            client.fiscalYears.Insert(0, new FiscalYear { id = 25, name = "2024/25", dateFrom = new DateTime(2024, 7, 1), dateUntil = new DateTime(2025, 6, 30) });
+            _run.Assign();
+
+            var docNum = Bootstrapper.GetInstance<RWManager>().VerbucheInTopal(_run.RunKey, Range, "L", null);
+
+            Assert.Equal(100, docNum);
+            Assert.Single(_book.Transactions);
         }
 
         /// <summary>The rows of the run's assignment, in the order of position and wage type.</summary>

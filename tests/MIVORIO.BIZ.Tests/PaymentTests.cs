@@ -97,5 +97,18 @@ namespace MIVORIO.BIZ.Tests
             var files = Bootstrapper.GetInstance<Iso20022Factory>().GenerateFiles(payouts.Select(x => x.key_zahlung).ToList(), PayDay);
             Assert.Null(Assert.Single(files).Value);
         }
+
+        [Fact]
+        public void PayoutFromAYenAccountIsConvertedPerHundredYenAndKeepsItsFrancAmount()
+        {
+            var session = XpoDefault.Session;
+            var yen = new sal_waehrungen(session) { key_waehrung = 2, isocode = "JPY", kuerzel = "JPY", Kurs = 0.58, Einheit = 100 };
+            new sal_firmakonto(session) { key = new FirmakontoKey(2, Firma.StandardFirmaData(session)), auszahlungstyp = (int)KontoArt.Bank, kontonr = FirmIban, fk_clearing = session.GetObjectByKey<sal_bankenstamm>(1), fk_waehrung = yen }.Save();
+            Account(_run.AnnaKey, KontoArt.Bank, AnnaIban, (int)ZahlungsTyp.CTA, 2);
+
+            var anna = Bootstrapper.GetInstance<PaymentsService>().GeneratePayments(_run.RunKey, PayDay, PayDay, null).Single(x => x.fk_mitarbeiter == _run.AnnaKey);
+
+            Assert.Equal(("JPY", 6428.50, 1108362.0), (anna.firma_kurzwaehrung, anna.CHFBetrag, Math.Round(anna.betrag ?? 0)));
+        }
     }
 }

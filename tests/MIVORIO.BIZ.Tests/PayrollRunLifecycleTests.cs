@@ -85,6 +85,31 @@ namespace MIVORIO.BIZ.Tests
         }
     }
 
+    public class TaxCodeCarryForwardTests : IClassFixture<CalculatedRun>
+    {
+        readonly CalculatedRun _run;
+
+        public TaxCodeCarryForwardTests(CalculatedRun run) => _run = run;
+
+        [Fact]
+        public void NextRunGetsACopyOfTheWithholdingTaxCodeAndJanuaryKeepsItsOwn()
+        {
+            var codes = Bootstrapper.GetInstance<MitarbQstCodeHistDao>();
+            codes.Save(new MitQstCodeHistoryModel { Fklohnlauf = _run.RunKey, FkMitarbeiter = _run.AnnaKey, QstCode = "A0N", FkQstort = 8000, FK_qst = 1 });
+            var runs = Bootstrapper.GetInstance<Lohnlauf>();
+            var february = Runs.CreateNext(runs);
+
+            runs.VortragenLohnlauf();
+
+            var session = new Session();
+            var january = codes.ByLL(_run.AnnaKey, _run.RunKey, session);
+            var carried = codes.ByLL(_run.AnnaKey, february, session);
+            Assert.Equal("A0N", january?.QstCode);
+            Assert.Equal("A0N", carried?.QstCode);
+            Assert.NotEqual(january.Id, carried.Id);
+        }
+    }
+
     public class ResetTests : IClassFixture<CalculatedRun>
     {
         readonly CalculatedRun _run;
@@ -113,6 +138,29 @@ namespace MIVORIO.BIZ.Tests
             Assert.Empty(Runs.Rows(_run.RunKey));
             Assert.Empty(Runs.Rows(february));
             Assert.Equal(_run.RunKey, Lohnlauf.AktuellerKey);
+        }
+    }
+
+    public class ResetHistoryTests : IClassFixture<CalculatedRun>
+    {
+        readonly CalculatedRun _run;
+
+        public ResetHistoryTests(CalculatedRun run) => _run = run;
+
+        [Fact]
+        public void ResettingFromJanuaryDropsTheAhvStateRecordedForFebruary()
+        {
+            var runs = Bootstrapper.GetInstance<Lohnlauf>();
+            var february = Runs.February();
+            Assert.NotNull(Bootstrapper.GetInstance<AhvHistoryDao>().GetBySalaryCycle(february));
+
+            using (var unitOfWork = new UnitOfWork())
+            {
+                runs.LohnlaufZurücksetzen(unitOfWork, Lohnlauf.Data(_run.RunKey), mitVorerfassungen: false);
+                unitOfWork.CommitChanges();
+            }
+
+            Assert.Null(Bootstrapper.GetInstance<AhvHistoryDao>().GetBySalaryCycle(february));
         }
     }
 

@@ -161,4 +161,27 @@ namespace MIVORIO.BIZ.Tests
                 Bootstrapper.GetInstance<LohncodeMAHistMappingDao>().WhenHasCodeChanged(_run.BeatKey, CalculatedRun.BillingDate, LohncodePerson.KTG_AG));
         }
     }
+
+    /// <summary>
+    /// The employee's wage-code histories as <see cref="LohncodeHistory.Save"/> keeps them: a new history closes the one
+    /// that starts before it at the end of the month before its start.
+    /// </summary>
+    public class WageCodeHistoryTests : IClassFixture<CalculatedRun>
+    {
+        readonly CalculatedRun _run;
+
+        public WageCodeHistoryTests(CalculatedRun run) => _run = run;
+
+        [Fact]
+        public void BackDatedHistoryClosesTheEntryBeforeItAndLeavesTheLaterOneOpen()
+        {
+            var histories = Bootstrapper.GetInstance<LohncodeHistory>();
+            histories.Save(new LcHistory { FkMitarbeiter = _run.BeatKey, Von = new DateTime(2024, 3, 1) });
+            histories.Save(new LcHistory { FkMitarbeiter = _run.BeatKey, Von = new DateTime(2024, 2, 1) });
+
+            using (var session = new Session())
+                Assert.Equal(new DateTime?[] { new DateTime(2024, 1, 31), null, null },
+                    new XPQuery<sal_lohncodeHist>(session).Where(h => h.fk_mitarbeiter.key_mitarbeiter == _run.BeatKey).OrderBy(h => h.Von).ToList().Select(h => h.Bis));
+        }
+    }
 }

@@ -53,5 +53,13 @@ namespace MIVORIO.BIZ.Tests
             Assert.Equal((50.0, "1100", "Überstunden 125%"), (items[0].ansatz, items[0].kuerzel, items[0].Bezeichnung));
             Assert.Null(items[1].ansatz);
         }
+
+        [Fact]
+        public void TheRunsPreEntryListReadsEachColumnIntoItsField()
+        {
+            var items = Bootstrapper.GetInstance<Vorerfassung>().DataBList(1).OrderBy(x => x.key_vorerfassung);
+
+            Assert.Equal(new[] { (1, 1100, (double?)6, 61), (2, 1200, (double?)1, 61) }, items.Select(x => (x.key_vorerfassung, x.fk_lohnart, x.einheit, x.key_mitarbeiter)).ToArray());
+        }
     }
 }

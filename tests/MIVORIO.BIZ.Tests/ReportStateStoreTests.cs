@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Commons;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using MIVORIO.BIZ.Connection;
@@ -26,7 +27,7 @@ namespace MIVORIO.BIZ.Tests
             XpoDefault.DataLayer = XpoDefault.GetDataLayer(_database.ConnectionString, AutoCreateOption.DatabaseAndSchema);
             XpoDefault.Session = new Session();
             // The host's connection creates no tables: they are made here as the data layer above maps them.
-            _ = new XPCollection<sal_publishing>().Count + new XPCollection<sal_publishing_data>().Count;
+            _ = new XPCollection<sal_publishing>().Count + new XPCollection<sal_publishing_data>().Count + new XPCollection<sal_publishing_status>().Count;
             ConnectionFactory.Build(new Model.Xml.Client
             {
                 Catalog = _database.Name,
@@ -58,6 +59,21 @@ namespace MIVORIO.BIZ.Tests
             var session = new Session();
             Assert.Equal(3, new XPCollection<sal_publishing>(session).Single().FkLohnlauf);
             Assert.Single(new XPCollection<sal_publishing_data>(session));
+        }
+
+        [Fact]
+        public void StatusOfASecondEmployeeOnTheSameChannelKeepsTheFirstEmployeesStatus()
+        {
+            var store = Bootstrapper.GetInstance<IReportStateStoreService>();
+            var run = new SalarySheetReportPeriod(3);
+            store.Save(new ReportState { EmployeeId = 7, ReportPeriod = run, ReportData = new byte[] { 1 } });
+            store.Save(new ReportState { EmployeeId = 8, ReportPeriod = run, ReportData = new byte[] { 2 } });
+
+            store.SavePublishingStatus(new ReportState { ReportPeriod = run }, LinkServiceType.SMTPService, 7, true, null);
+            store.SavePublishingStatus(new ReportState { ReportPeriod = run }, LinkServiceType.SMTPService, 8, false, "Adresse fehlt");
+
+            Assert.Equal(new[] { (7, true), (8, false) },
+                new XPCollection<sal_publishing_status>(new Session()).Select(x => (x.FkPublishingData.FkMitarbeiter, x.Published)).OrderBy(x => x.Item1));
         }
     }
 }

@@ -230,6 +230,19 @@ namespace MIVORIO.BIZ.Tests
             Assert.Equal(new[] { ("Beispiel", 15064.15), ("Muster", 6428.50) }, differences.Select(d => ((string)Field(d, "EmplName"), Math.Round((double)Field(d, "JobAmount_Diff"), 2))));
         }
 
+        [Fact]
+        public void EachLanguageOfAReportIsSavedAsARowOfItsOwn()
+        {
+            Bootstrapper.GetInstance<Dao.ReportDao>().Save(new List<ReportModel>
+            {
+                new ReportModel { Id = "Lohnjournal", FileName = "Lohnjournal_de-ch.xml", FkSprache = (int)Language.DE, Reportname0 = "Lohnjournal", Enabled = true },
+                new ReportModel { Id = "Lohnjournal", FileName = "Lohnjournal_fr-ch.xml", FkSprache = (int)Language.FR, Reportname0 = "Journal des salaires", Enabled = true }
+            });
+
+            var rows = new XPQuery<sal_report>(new Session()).Where(r => r.name == "Lohnjournal").ToList();
+            Assert.Equal(new[] { "Lohnjournal_de-ch.xml", "Lohnjournal_fr-ch.xml" }, rows.Select(r => r.file_name).OrderBy(n => n).ToArray());
+        }
+
         /// <summary>The report data that the DevExpress report of this type gets, with the given parameters.</summary>
         static System.Collections.ArrayList Report(ReportDataType type, params (string Name, object Value)[] parameters)
         {
