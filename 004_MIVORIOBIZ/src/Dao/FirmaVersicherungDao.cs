@@ -196,7 +196,6 @@ namespace MIVORIO.BIZ.Dao
                     if (dynahvs.IsNullOrEmpty()) return;
 
                     var newChar = toSave.PG.ToCharArray()[0];
-                    var oldChar = oldPG.ToCharArray()[0];
                     // Replaces only the leading character of the code; e.g. old PG "A", new "B"
                     // turns "A1A" into "B1A".
                     dynahvs.ForEach(x => x.Code = newChar + x.Code.Substring(1));
