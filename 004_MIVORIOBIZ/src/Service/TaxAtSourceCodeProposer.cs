@@ -197,8 +197,8 @@ namespace MIVORIO.BIZ.Service
                 Logger.Debug($"->Grenzgänger/Tagesaufenthalter IT:{IsGrenzgängerUndTagesaufenthalterIT}");
 
                 var konkubinatsArt = model.Person.KonkubinatsArt == null ? null : (KonkubinatsArt?) model.Person.KonkubinatsArt;
-                // A null KonkubinatsArt is treated the same as Kein.
-                IsKonkubinatOrUnbekannt = KonkubinatsArt.Kein == konkubinatsArt || model.Person.KonkubinatsArt == null;
+                // A null KonkubinatsArt is treated as unknown.
+                IsKonkubinatOrUnbekannt = KonkubinatsArt.Kein != konkubinatsArt || model.Person.KonkubinatsArt == null;
                 Logger.Debug($"->Konkubinat oder unbekannt:{IsKonkubinatOrUnbekannt}");
 
                 IsSorgeRechtOderVolljKind = ConcubinageCustody.Has_alone_parental_authority == model.Person.KonkubinatsCustody
