@@ -79,9 +79,22 @@ public class VorerfassungUpdater
          // _loer is shared across iterations, so its keys must be set for this item before the
          // parser reads it.
          _loer.SetPersStellenKey(vorerfassung.fk_mastelle.fk_mitarbeiter.key_mitarbeiter, vorerfassung.fk_mastelle.Key_MaStelle);
-         // The parser's error output is discarded, and a text result is read with the invariant
+         // Parser errors are recorded as error entries, and a text result is read with the invariant
          // culture.
-         vorerfassung.ansatz = Convert.ToDouble(_parser.TryGetValue(lohnart.ansatz, _loer, out _), CultureInfo.InvariantCulture);
+         var ansatzWert = _parser.TryGetValue(lohnart.ansatz, _loer, out var parserError);
+         if (parserError != null)
+         {
+            errors.Add(new ErrorLog($"Ansatz der Lohnart {vorerfassung.fk_lohnart} konnte nicht berechnet werden: {parserError.Message}"));
+            continue;
+         }
+         try
+         {
+            vorerfassung.ansatz = Convert.ToDouble(ansatzWert, CultureInfo.InvariantCulture);
+         }
+         catch (Exception ex) when (ex is FormatException or InvalidCastException or OverflowException)
+         {
+            errors.Add(new ErrorLog($"Ansatz der Lohnart {vorerfassung.fk_lohnart} ist keine Zahl: {ex.Message}"));
+         }
       }
 
       session.Save(vorerfassungen);
