@@ -109,12 +109,12 @@ namespace MIVORIO.BIZ.SwissDecXml
 
         private bool HasRenteStatusChanged(IReadOnlyCollection<SalaryExtended> salaries)
         {
-            // Compares distinct payroll runs with the number of AHV-free salaries. With 3 runs and
-            // 1 AHV-free salary the result is true; with 0 AHV-free salaries it is false; with 3
-            // runs and 3 AHV-free salaries it is false, because each salary is counted rather than
-            // each run.
+            // Compares distinct payroll runs with the number of distinct runs holding AHV-free
+            // salaries. With 3 runs and 1 run holding AHV-free salaries the result is true; with 0
+            // AHV-free salaries it is false; with 3 runs that all hold AHV-free salaries it is
+            // false, because each run is counted once however many AHV-free salaries it holds.
             var countDistinctLohnlaeufe = salaries.Select(x => x.Lohnlauf.Id).Distinct().Count();
-            var countAhvFrei = salaries.Count(_isAhvFreiType);
+            var countAhvFrei = salaries.Where(_isAhvFreiType).Select(x => x.Lohnlauf.Id).Distinct().Count();
             return countAhvFrei != 0 && countDistinctLohnlaeufe != countAhvFrei;
         }
     }
