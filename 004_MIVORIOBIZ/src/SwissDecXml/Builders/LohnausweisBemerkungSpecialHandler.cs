@@ -136,7 +136,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 		{
 			var latestHistory = qstData.CodeHistory.Where(x => _dataProvider.InputParams.Date.InLohnlaufMeldeMonat(x.fk_lohnlauf.abrechnungsdatum)).OrderByDescending(x=> x.fk_lohnlauf.abrechnungsdatum).ThenByDescending(x=> x.fk_lohnlauf.sortkey).FirstOrDefault();
 
-			latestHistory ??= qstData.CodeHistory.OrderByDescending(x => x.fk_lohnlauf.abrechnungsdatum).ThenByDescending(x => x.fk_lohnlauf.sortkey).LastOrDefault();
+			latestHistory ??= qstData.CodeHistory.OrderByDescending(x => x.fk_lohnlauf.abrechnungsdatum).ThenByDescending(x => x.fk_lohnlauf.sortkey).FirstOrDefault();
 
 			return latestHistory;
 		}

@@ -695,10 +695,10 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 
             if (latest == null)
             {
-                // Fallback is the last element of the descending order, that is the record with
-                // the earliest run date and lowest sort key; null when there is no code history at
+                // Fallback is the first element of the descending order, that is the record with
+                // the latest run date and highest sort key; null when there is no code history at
                 // all.
-                latest = _qstData.CodeHistory.OrderByDescending(x => x.fk_lohnlauf.abrechnungsdatum).ThenByDescending(x => x.fk_lohnlauf.sortkey).LastOrDefault();
+                latest = _qstData.CodeHistory.OrderByDescending(x => x.fk_lohnlauf.abrechnungsdatum).ThenByDescending(x => x.fk_lohnlauf.sortkey).FirstOrDefault();
             }
 
             return latest;
