@@ -291,7 +291,8 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
         private string Remark()
         {
             // This order is the order of lines in the remark: field service, expatriate approval,
-            // free remarks, LA_15 lines, Geneva text. Empty parts still leave their newline.
+            // free remarks, LA_15 lines, Geneva text. Empty parts still leave their newline unless
+            // all parts are empty, which gives an empty remark.
             var ls = new List<string>
             {
                 AussendienstText(),
@@ -300,7 +301,8 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 GetLohnarten15(_language),
                 AddSpecialoHandlingForGeneva(_language)
             };
-            return String.Join(Environment.NewLine, ls);
+            var remark = String.Join(Environment.NewLine, ls);
+            return string.IsNullOrWhiteSpace(remark) ? string.Empty : remark;
         }
 
         private string AddSpecialoHandlingForGeneva(Language language)
