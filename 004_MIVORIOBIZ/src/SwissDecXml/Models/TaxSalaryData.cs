@@ -321,8 +321,8 @@ namespace MIVORIO.BIZ.SwissDecXml.Models
             Logger.Debug("Start building AccountingPeriod");
             
             // Sorted by entry date. With several Stellen, the period runs from the earliest entry
-            // to the exit of the Stelle that entered last, which is not necessarily the latest
-            // exit, and the previous-year rule is not applied.
+            // to the latest exit, or stays open if any Stelle has no exit, and the previous-year
+            // rule is not applied.
             var ordered = stellen.OrderBy(x => x.Stelle_Eintritt).ToList();
 
             // Nur eine Stelle
@@ -355,7 +355,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Models
             // Gewähltes Jahr
             return new AccountingPeriod(
                 Utils.GetAccountingTimeFrom(ordered.First().Stelle_Eintritt, _dataProvider.InputParams.Date.Start.Year),
-                Utils.GetAccountingTimeTo(ordered.Last().Stelle_Austritt, _dataProvider.InputParams.Date.Start.Year));
+                Utils.GetAccountingTimeTo(ordered.Any(x => !x.Stelle_Austritt.HasValue) ? null : ordered.Max(x => x.Stelle_Austritt), _dataProvider.InputParams.Date.Start.Year));
         }
 
         /// <summary>
