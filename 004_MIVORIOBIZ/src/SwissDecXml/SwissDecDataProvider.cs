@@ -730,7 +730,7 @@ namespace MIVORIO.BIZ.SwissDecXml
 
         /// <summary>
         /// Finds positions whose BUR location lies in a canton that has at least one insurer. It
-        /// keeps positions entered in or before the start year that have no exit or exit in the end
+        /// keeps positions entered in or before the start year that have no exit or exit in or after the end
         /// year. Because the insurer key is not selected, DISTINCT merges the duplicate rows of
         /// cantons with several insurers. Example: for a 2024 report, a position entered in 2020
         /// with no exit is kept, one that exited in 2023 is not.
@@ -755,7 +755,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                                                     "on sal_ortschaften.fk_kanton = sal_versicherungen.fk_kanton " +
                                                     $"where YEAR(sal_xxmitarbeiterstelle.Stelle_Eintritt) <= {date.Start.Year} " +
                                                     "and ( sal_xxmitarbeiterstelle.Stelle_Austritt is null " +
-                                                    $"or YEAR(sal_xxmitarbeiterstelle.Stelle_Austritt) = {date.End.Year} )");
+                                                    $"or YEAR(sal_xxmitarbeiterstelle.Stelle_Austritt) >= {date.End.Year} )");
             var columnNames = ColumnNames(data.ResultSet[0]);
             return data.ResultSet[1].Rows
                        .Select(row => new
@@ -1707,6 +1707,7 @@ namespace MIVORIO.BIZ.SwissDecXml
             {
                 mutations.AddRange(AddMutationsToSalary(item));
             }
+            source.AddRange(mutations);
         }
 
         /// <summary>
