@@ -194,6 +194,9 @@ namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders {
         /// </summary>
         private double GetAnsatz(string instRefId) {
             var kanton = GetKantonFromInstIdRef(instRefId);
+            if (kanton == null) {
+                return 0;
+            }
             return _dataProvider.GetAnsatzCommission(kanton.Id);
         }
 
