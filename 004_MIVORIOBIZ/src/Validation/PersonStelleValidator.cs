@@ -132,7 +132,7 @@ namespace MIVORIO.BIZ.Validation
 
             if (stelle.FK_Lohnstatus > 0 && (stelle.FK_Lohnstatus == 3 || stelle.FK_Lohnstatus == 0))
             {
-                if (stelle.WorkingType == Commons.WorkingType.Regular)
+                if (stelle.WorkingType != Commons.WorkingType.Regular)
                 {
                     errors.Add(new ValidationError(ErrorType.WARNING)
                     {
@@ -200,7 +200,7 @@ namespace MIVORIO.BIZ.Validation
 
             // Cash payouts need no company account. Every other payout type, including an untyped
             // one, must have one.
-            if (auszahlungen.Any(x => !x.fk_firmakontonr.HasValue && x.auszahlungstyp != (int)AuszahlungsTyp.Bar))
+            if (auszahlungen != null && auszahlungen.Any(x => !x.fk_firmakontonr.HasValue && x.auszahlungstyp != (int)AuszahlungsTyp.Bar))
             {
                 errors.Add(new ValidationError(ErrorType.ERROR)
                 {
@@ -210,7 +210,7 @@ namespace MIVORIO.BIZ.Validation
             }
 
             // The same cash exemption applies to the payment file type.
-            if (auszahlungen.Any(x => !x.dta_art.HasValue && x.auszahlungstyp != (int)AuszahlungsTyp.Bar))
+            if (auszahlungen != null && auszahlungen.Any(x => !x.dta_art.HasValue && x.auszahlungstyp != (int)AuszahlungsTyp.Bar))
             {
                 errors.Add(new ValidationError(ErrorType.ERROR)
                 {
@@ -248,7 +248,7 @@ namespace MIVORIO.BIZ.Validation
                 });
             }
 
-            if (!person.FK_FAK.HasValue && mitKinder.Any())
+            if (!person.FK_FAK.HasValue && !mitKinder.IsNullOrEmpty())
             {
                 errors.Add(new ValidationError(ErrorType.WARNING)
                 {
