@@ -27,9 +27,10 @@ namespace MIVORIO.BIZ.Validation.Services
 
             var validations = await Task.WhenAll(tasks);
             Logger.Debug("Aggregating validation");
-            // Enumerable.Aggregate with no seed throws InvalidOperationException when DataList
-            // returns no records. With a single record, that record's result is returned
+            // When DataList returns no records, validation succeeds without aggregating.
+            // With a single record, that record's result is returned
             // unchanged.
+            if (validations.Length == 0) return Maybe<bool, List<IValidationError>>.CreateSuccess(true);
             var aggregation = validations.Aggregate(
                 (current, next) =>
                 {
