@@ -57,9 +57,11 @@ namespace MIVORIO.BIZ.Validation.Services
 
             var validations = await Task.WhenAll(tasks);
             Logger.Debug("Aggregating validation");
-            // With no active employees, Aggregate without a seed throws InvalidOperationException.
+            // With no active employees, the validation succeeds.
             // Otherwise all errors from every failing employee are collected into one failure.
-            var aggregation = validations.Aggregate(
+            var aggregation = validations.Length == 0
+                ? Maybe<bool, List<IValidationError>>.CreateSuccess(true)
+                : validations.Aggregate(
                 (current, next) =>
                 {
                     if (current.IsSuccess && next.IsSuccess) return Maybe<bool, List<IValidationError>>.CreateSuccess(true);
