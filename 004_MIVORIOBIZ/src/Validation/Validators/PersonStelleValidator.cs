@@ -433,9 +433,9 @@ namespace MIVORIO.BIZ.Validation.Validators
             // The number of children liable for withholding tax also drives the concubinage and
             // custody checks below, not only the comparison with the code.
             var nrQstChildren = Convert.ToInt32(Qst.GetAnzahlQSTPflichtigeKinder(key_mitarbeiter));
-            // Qstcode is upper-cased before the call, so a null Qstcode throws here rather than
-            // being treated as missing.
-            if (TryGetNrChildrenFromQstCode(person.Qstcode.ToUpperInvariant(), out nrChildren))
+            // Qstcode is upper-cased before the call. A null Qstcode is passed on as null and
+            // treated as missing.
+            if (TryGetNrChildrenFromQstCode(person.Qstcode?.ToUpperInvariant(), out nrChildren))
             {
                 // The warning only fires when a count could be parsed and it differs from the
                 // number of children liable for withholding tax. Example: code with second
