@@ -204,26 +204,21 @@ namespace MIVORIO.BIZ
         /// </summary>
         public List<sal_versicherungenHist> GetAllHistoriesFromActual(Session session, int versKey, DateTime von)
         {
-            // Walks the periods from newest to oldest and adds each one. As soon as a period
-            // starting after von is seen, exactly one more period is added and the loop stops.
-            // Example with periods starting in 2024, 2023, 2022 and 2021 and von in mid-2022: 2024
-            // sets the flag, then 2023 is added and the loop stops. If von is after every period,
-            // all periods are returned.
+            // Walks the periods from newest to oldest and adds each one. As soon as the period
+            // in force on von (the first one starting on or before von) is added, the loop stops.
+            // Example with periods starting in 2024, 2023, 2022 and 2021 and von in mid-2022: 2024,
+            // 2023 and 2022 are added and the loop stops. If von is after every period, only the
+            // newest period is returned.
             XPCollection<sal_versicherungenHist> col = new XPCollection<sal_versicherungenHist>(session);
             col.Criteria = CriteriaOperator.Parse($"fk_versicherung.key_versicherung == {versKey} ");
             col.Sorting.Add(new SortProperty("Von", DevExpress.Xpo.DB.SortingDirection.Descending));
             List<sal_versicherungenHist> versicherungenHists = new List<sal_versicherungenHist>();
-            bool inRange = false;
             foreach (sal_versicherungenHist hist in col)
             {
                 versicherungenHists.Add(hist);
-                if (inRange)
+                if (von >= hist.Von)
                 {
                     break;
-                }
-                if (von < hist.Von)
-                {
-                    inRange = true;
                 }
             }
             return versicherungenHists;
