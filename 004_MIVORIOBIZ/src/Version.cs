@@ -65,7 +65,7 @@ namespace MIVORIO.BIZ
                     // invariant culture, so 2.1 becomes the SQL literal 2.1 and never 2,1.
                     if (value != null)
                     {
-                        session.ExecuteQuery("update [sal_version] SET [ReportVersion] =" + value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                        session?.ExecuteQuery("update [sal_version] SET [ReportVersion] =" + value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -88,7 +88,7 @@ namespace MIVORIO.BIZ
                 {
                     if (value != null)
                     {
-                        session.ExecuteQuery("update [sal_version] SET [LohnartVersion] =" + value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                        session?.ExecuteQuery("update [sal_version] SET [LohnartVersion] =" + value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -127,7 +127,7 @@ namespace MIVORIO.BIZ
                 {
                     var item = session?.ExecuteScalar("select [AppVersion] from [sal_version]");
 
-                    return item != null ? System.Version.Parse(Convert.ToString(item)) : null;
+                    return !string.IsNullOrEmpty(Convert.ToString(item)) ? System.Version.Parse(Convert.ToString(item)) : null;
                 }
             }
             set
@@ -149,7 +149,7 @@ namespace MIVORIO.BIZ
                 {
                     var item = session?.ExecuteScalar("select [LayoutVersion] from [sal_version]");
 
-                    return item != null ? System.Version.Parse(Convert.ToString(item)) : null;
+                    return !string.IsNullOrEmpty(Convert.ToString(item)) ? System.Version.Parse(Convert.ToString(item)) : null;
                 }
             }
             set
