@@ -61,7 +61,9 @@ namespace MIVORIO.BIZ
 
             if (id == -1)
             {
-                id = (int)new XPQuery<sal_verwandtschaftsgrad>(session).Max(t => t.key_verwandtschaftsgrad) + 1;
+                id = new XPQuery<sal_verwandtschaftsgrad>(session).Any()
+                    ? (int)new XPQuery<sal_verwandtschaftsgrad>(session).Max(t => t.key_verwandtschaftsgrad) + 1
+                    : 1;
             }
 
             return id;
