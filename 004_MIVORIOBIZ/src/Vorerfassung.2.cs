@@ -139,7 +139,7 @@ public class Vorerfassung : Basis
 
         using var lSession = new Session();
         XPCollection<sal_vorerfassung> lCollection = new XPCollection<sal_vorerfassung>(lSession);
-        lCollection.Criteria = CriteriaOperator.Parse("FK_LohnLauf.Id == " + lLohnLaufKey + " ");
+        lCollection.Criteria = CriteriaOperator.Parse("FK_LohnLauf.key_Lohnlauf == " + lLohnLaufKey + " ");
 
         return lCollection.Count > 0;
     }

@@ -177,7 +177,7 @@ namespace MIVORIO.BIZ
             using (var session = new Session())
             {
                 XPCollection<sal_vorerfassung> obj = new XPCollection<sal_vorerfassung>(session);
-                obj.Criteria = CriteriaOperator.Parse(string.Format("FK_LohnLauf.Id == {0} ", lLohnLaufKey));
+                obj.Criteria = CriteriaOperator.Parse(string.Format("FK_LohnLauf.key_Lohnlauf == {0} ", lLohnLaufKey));
                 return obj.Count > 0;
             }
         }
