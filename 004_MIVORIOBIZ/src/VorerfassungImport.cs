@@ -565,9 +565,6 @@ namespace MIVORIO.BIZ
                               select t;
 
                 var person = Mitarbeiter.FindByPersNr(i.PersNr);
-                sal_xxmitarbeiterstelle mitarbeiterstelle = null;
-                if (person != null)
-                    mitarbeiterstelle = MitarbeiterStelle.GetHauptstelle(person.key_mitarbeiter);
 
                 sal_lohnarten loa = Lohnart.Data(i.fk_loa);
                 foreach (var stelle in stellen)
@@ -604,7 +601,7 @@ namespace MIVORIO.BIZ
                     vorerfassung.Zusatzzeilenull = i.zusatzzeilenull;
                     // Runs after the imported values are set, so a formula fills only a rate or
                     // unit count that the file left at 0 or empty.
-                    UpdateAnsatzEinheitFromFormula(vorerfassung, loa, person?.key_mitarbeiter, mitarbeiterstelle?.Key_MaStelle);
+                    UpdateAnsatzEinheitFromFormula(vorerfassung, loa, person?.key_mitarbeiter, stelle?.Key_MaStelle);
 
                     vorerfassungen.Add(vorerfassung);
                     nSaved++;
