@@ -109,7 +109,7 @@ namespace MIVORIO.BIZ
 							iLL = _lohnlaufDao.GetOrWriteLL(lldate, ref blnErfasst);
 						}
 						catch (Exception)
-						{ }
+						{ continue; }
 						// jahr
 						Mitarbeiter.PersStruct per = Mitarbeiter.Data(it.PersNr);
 						if (per.Key_mitarbeiter == -1) throw new Exception(string.Format(Resources.WLJahr_ErfasseLohnlauefeUndJahresDaten_PersNr_nicht_gefunden___0_, it.PersNr));
@@ -135,6 +135,7 @@ namespace MIVORIO.BIZ
 								Convert.ToDouble(jahr.GetNFeld(monn))
 								);
 						}
+						jahr.FindRecord(pers, 80000);
 					}
 				}
 				catch (Exception)
