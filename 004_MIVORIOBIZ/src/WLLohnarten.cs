@@ -7,6 +7,7 @@
  * rows, or only missing ones), optionally count, and then import.
  */
 using System;
+using System.Collections.Generic;
 using Commons;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpo;
@@ -88,6 +89,7 @@ namespace MIVORIO.BIZ
             IOleLohnart loloa = (IOleLohnart) WinLohn.log.GetObject(mWinLohnLogin.ItOleLohnart);
             int iCount = 0;
             bool isNew = false;
+            var fehler = new List<Exception>();
            
             foreach (WinLohnLoa it in collect)
             {
@@ -160,10 +162,13 @@ namespace MIVORIO.BIZ
 
                     _lohnartDao.Save(loa, isNew);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    fehler.Add(ex);
                 }
             }
+            if (fehler.Count > 0)
+                throw new AggregateException(fehler);
         }
     }
 }
