@@ -200,7 +200,7 @@ namespace MIVORIO.BIZ
         /// an entry whose place equals ort exactly, then one whose place shares ort's first
         /// character. An empty or null clearing returns -1 at once. Numbers are compared as
         /// integers, so "0700" matches a stored "700". A non-numeric clearing or bcnummer throws
-        /// FormatException, which reaches the catch in UpdatePerson.
+        /// FormatException, which UpdatePerson treats as a clearing that was not found.
         /// </summary>
         public static int BankClearing(string clearing, string ort)
         {
@@ -436,8 +436,8 @@ namespace MIVORIO.BIZ
                     Logger.Debug("Getting adress data for person " + pers);
                     // Adressenerfassung
                     var adr = new MitarbeiterAdressen();
-                    // Existing addresses for this key are loaded, and the new main address is
-                    // appended to that list before the whole list is saved.
+                    // Existing addresses for this key are loaded, and the main address is updated
+                    // in, or appended to, that list before the whole list is saved.
                     var adrstruct = adr.Data(key);
                     var plz = iolepers.GetTFeld(9);
                     var ort = iolepers.GetTFeld(11);
@@ -457,7 +457,25 @@ namespace MIVORIO.BIZ
                     persadr.qstadresse = 0; // 0 = wohnsitzgemeinde, 1 = arbeitgebergemeinde
                     persadr.strasse = iolepers.GetTFeld(5);
                     Logger.Debug($"Saving adress data:{persadr.adressnr}, {persadr.strasse}");
-                    adrstruct.Add(persadr);
+                    int hauptIdx = -1;
+                    for (int a = 0; a < adrstruct.Count; a++)
+                    {
+                        if (adrstruct[a].fk_adresstyp == (int)Commons.AdressTyp.Haupt && adrstruct[a].lohnblattadresse == 1)
+                        {
+                            hauptIdx = a;
+                            break;
+                        }
+                    }
+                    if (hauptIdx >= 0)
+                    {
+                        var existing = adrstruct[hauptIdx];
+                        existing.fk_plzort = persadr.fk_plzort;
+                        existing.qstadresse = persadr.qstadresse;
+                        existing.strasse = persadr.strasse;
+                        adrstruct[hauptIdx] = existing;
+                    }
+                    else
+                        adrstruct.Add(persadr);
                     adr.Save(adrstruct, key);
 
                     Logger.Debug("Getting Stelle data for person " + pers);
@@ -801,7 +819,14 @@ namespace MIVORIO.BIZ
                             var ns = iolepers.GetTFeld(52);
                             // The clearing lookup uses the number from text field 48 and the bank
                             // place from text field 52.
-                            auszahl.fk_clearingnr = BankClearing(nr, ns);
+                            try
+                            {
+                                auszahl.fk_clearingnr = BankClearing(nr, ns);
+                            }
+                            catch (FormatException)
+                            {
+                                auszahl.fk_clearingnr = -1;
+                            }
                             auszahl.kontonr = iolepers.GetTFeld(60);
                             string ibanString = string.Empty;
                             // 01.07.2021 / Änderung WinLohn Iban 22 stellig pro Person-statt Bankenstamm
