@@ -25,8 +25,8 @@ public class Waehrung : Basis
     /// </summary>
     public void Import(string url)
     {
-        // These values are declared outside the loop. A currency that lacks an element therefore
-        // keeps the value from the previous currency.
+        // These values are declared outside the loop and reset for each currency, so a currency
+        // that lacks an element gets an empty or zero value.
         string kuerzel = string.Empty;
         string bez1 = string.Empty;
         string bez2 = string.Empty;
@@ -43,6 +43,8 @@ public class Waehrung : Basis
             document.Load(url);
             foreach (XmlNode node in document.GetElementsByTagName("devise"))
             {
+                kuerzel = bez1 = bez2 = bez3 = bez4 = string.Empty;
+                kurs = einheit = 0;
                 if (node.Attributes != null)
                 {
                     // The code is read from the first attribute of the element, whatever that
