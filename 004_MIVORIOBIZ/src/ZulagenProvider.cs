@@ -104,11 +104,19 @@ namespace MIVORIO.BIZ
 
         public int NrAuZuTotal()
         {
+            if (!_isCalculated)
+            {
+                Calculate();
+            }
             return _auzuDetails.Count;
         }
 
         public int NrKiZuTotal()
         {
+            if (!_isCalculated)
+            {
+                Calculate();
+            }
             return _kizuDetails.Count;
         }
 
@@ -158,7 +166,7 @@ namespace MIVORIO.BIZ
             // otherwise reach the tariff lookup.
             if (string.IsNullOrEmpty(_mitarbeiter.Fak?.Versicherung.Canton))
             {
-                throw new ManagedException(string.Format(Properties.Resources.ZulagenProvider_Calculate_Kein_Kanton_gesetzt_in_der_Versicherung__0_, fakCassa));
+                throw new ManagedException(string.Format(Properties.Resources.ZulagenProvider_Calculate_Kein_Kanton_gesetzt_in_der_Versicherung__0_, fakCassa.Bezeichnung));
             }
 
             var auzuKinder = AuzuKinder();
