@@ -69,10 +69,9 @@ namespace MIVORIO.BIZ.ioc
         public static void Dispose()
         {
             // After this the next GetInstance call builds a fresh container and registers
-            // everything again; calling Dispose twice without an intervening GetInstance throws
-            // because _container is null.
+            // everything again; calling Dispose when no container exists does nothing.
             _isConfigured = false;
-            _container.Dispose();
+            _container?.Dispose();
             _container = null;
         }
     }
