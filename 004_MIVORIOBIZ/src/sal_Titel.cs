@@ -12,7 +12,7 @@ namespace MIVORIO.BIZ
 		
 		private int fKey_Titel;
 		/// <summary>
-		/// Soft-delete flag; the setter reports the change as "deleted" while the property is
+		/// Soft-delete flag; the setter reports the change under the property name
 		/// Deleted.
 		/// </summary>
 		private bool _deleted;
@@ -34,7 +34,7 @@ namespace MIVORIO.BIZ
 		public bool Deleted
 		{
 			get { return _deleted; }
-			set { SetPropertyValue("deleted", ref _deleted, value); }
+			set { SetPropertyValue("Deleted", ref _deleted, value); }
 		}
 		/// <summary>
 		/// Title name in four languages, indexed 0 to 3.
