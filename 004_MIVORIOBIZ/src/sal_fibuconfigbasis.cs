@@ -37,8 +37,8 @@ namespace MIVORIO.BIZ
         private int fTopalBelegKey;
 
         /// <summary>
-        /// The key is declared without arguments, so XPO generates it on save; code must not rely
-        /// on key_config before the object is committed.
+        /// The key is declared without arguments, so XPO does not generate it; callers assign it
+        /// before saving (FibuConfigBasis.GetUniqueKey).
         /// </summary>
         [DevExpress.Xpo.Key()]
         public int key_config
@@ -294,9 +294,8 @@ namespace MIVORIO.BIZ
 
         public override string ToString()
         {
-            // Dereferences fk_lohnlauf without a check, so ToString throws NullReferenceException
-            // while no pay run is assigned.
-            return string.Format("sal_fibuconfigbasis[key_config:'{0}', fk_lohnlauf:'{1}']", key_config, fk_lohnlauf.Id);
+            // Shows an empty pay run id while no pay run is assigned.
+            return string.Format("sal_fibuconfigbasis[key_config:'{0}', fk_lohnlauf:'{1}']", key_config, fk_lohnlauf != null ? (object)fk_lohnlauf.Id : null);
 
         }
     }
