@@ -141,7 +141,7 @@ namespace MIVORIO.BIZ
 		/// Falls back to XPO's DefaultSession. Objects from different sessions must not be mixed in
 		/// one key or reference.
 		/// </summary>
-		public sal_fibuconfigloa() : base(DefaultSession)
+		public sal_fibuconfigloa() : base(Session.DefaultSession)
 		{
 		}
 
