@@ -41,9 +41,9 @@ namespace MIVORIO.BIZ
 
         public override string ToString()
         {
-            // FK_LohnLauf is read without a null check, so ToString throws a
-            // NullReferenceException on an entry not yet assigned to a wage run.
-            return string.Format("sal_jahr[Lohnart:{0}, LL:{1}, Ansatz:{2}, Einheit:{3}, Betrag:{4}]", FK_Lohnart, FK_LohnLauf.Id, Ansatz, Einheit, Betrag);
+            // FK_LohnLauf may be null on an entry not yet assigned to a wage run; LL is then left
+            // empty.
+            return string.Format("sal_jahr[Lohnart:{0}, LL:{1}, Ansatz:{2}, Einheit:{3}, Betrag:{4}]", FK_Lohnart, FK_LohnLauf?.Id, Ansatz, Einheit, Betrag);
         }
 
         /// <summary>
