@@ -52,8 +52,8 @@ namespace MIVORIO.BIZ
 		public int fk_jahr
 		{
 			get { return fKey_Jahr; }
-			// The property is fk_jahr, but the change is reported as "Key_Jahr".
-			set { SetPropertyValue("Key_Jahr", ref fKey_Jahr, value); }
+			// The change is reported under the property name "fk_jahr".
+			set { SetPropertyValue("fk_jahr", ref fKey_Jahr, value); }
 		}
 		public string Lohncode
 		{
