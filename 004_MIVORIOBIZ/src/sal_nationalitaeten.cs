@@ -87,13 +87,13 @@ namespace MIVORIO.BIZ
 			set { SetPropertyValue("insertmachine", ref finsertmachine, value); }
 		}
 		/// <summary>
-		/// The property is named isocode, but the setter reports the change as "ISOCode"; change
+		/// The property is named isocode, and the setter reports the change as "isocode"; change
 		/// notifications carry that name.
 		/// </summary>
 		public string isocode
 		{
 			get { return fisoCode.SecureTrim(); }
-			set { SetPropertyValue("ISOCode", ref fisoCode, value); }
+			set { SetPropertyValue("isocode", ref fisoCode, value); }
 		}
 		/// <summary>
 		/// Soft-delete flag; the row stays in the table when set.
