@@ -26,7 +26,8 @@ namespace MIVORIO.BIZ
         private System.Nullable<System.Int32> ffk_kanton;
 
         /// <summary>
-        /// Generated key, so it is only meaningful after the object has been saved.
+        /// The key is not generated: callers assign it before saving (PLZOrt.GetUniqueKey, the
+        /// highest key plus one).
         /// </summary>
         [DevExpress.Xpo.Key()]
         public int key_plzortnr
