@@ -73,11 +73,16 @@ namespace MIVORIO.BIZ
         }
 
 
+        sal_versicherungen ffk_versicherung;
         /// <summary>
         /// The association name must match the one on sal_versicherungen for XPO to link both ends.
         /// </summary>
         [Association("sal_versicherungen-sal_versicherungenHist")]
-        public sal_versicherungen fk_versicherung { get; set; }
+        public sal_versicherungen fk_versicherung
+        {
+            get { return ffk_versicherung; }
+            set { SetPropertyValue<sal_versicherungen>(nameof(fk_versicherung), ref ffk_versicherung, value); }
+        }
 
         [Association("sal_versicherungenHist-sal_firmaversicherungen")]
         public XPCollection<sal_firmaversicherungen> sal_firmaversicherungen
