@@ -87,9 +87,9 @@ namespace MIVORIO.BIZ
         public string isocode
         {
             get { return fisoCode.SecureTrim(); }
-            // The change is reported as "ISOCode" while the property is named isocode, so
-            // listeners that filter by property name see a different string.
-            set { SetPropertyValue<string>("ISOCode", ref fisoCode, value); }
+            // The change is reported under the property's own name, so listeners that filter
+            // by property name see the same string.
+            set { SetPropertyValue<string>(nameof(isocode), ref fisoCode, value); }
         }
 
         public sal_waehrungen(Session session) : base(session)
