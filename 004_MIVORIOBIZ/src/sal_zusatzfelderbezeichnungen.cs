@@ -219,14 +219,14 @@ namespace MIVORIO.BIZ
 		}
 		
 		/// <summary>
-		/// text_bez1 is returned as stored, without trimming, unlike its three siblings; callers
-		/// comparing labels across languages must allow for padding here.
+		/// text_bez1 is trimmed on read like its three siblings; callers
+		/// can compare labels across languages without allowing for padding.
 		/// </summary>
 		public string text_bez1
 		{
 			get
 			{
-				return ftext_bez1;
+				return ftext_bez1.SecureTrim();
 			}
 			set
 			{
