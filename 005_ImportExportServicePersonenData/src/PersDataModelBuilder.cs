@@ -97,9 +97,8 @@ namespace ImportExportService.PersonenData
     {
       Logger.Debug($"Start building person model for person {data.PersNr} {data.Name}, {data.Vorname}");
       sal_mitarbeiter tmp;
-      // The lookup uses PersNr exactly as it comes from the browser row, while the dictionary keys
-      // were trimmed in Build.
-      if (!_alleMitarbeiter.TryGetValue(data.PersNr, out tmp))
+      // The lookup trims PersNr from the browser row, matching the dictionary keys trimmed in Build.
+      if (!_alleMitarbeiter.TryGetValue(data.PersNr.SecureTrim(), out tmp))
       {
         Logger.Warn($"Keine person gefunden mit PersNr {data.PersNr} {data.Name},{data.Vorname}");
         return null;
