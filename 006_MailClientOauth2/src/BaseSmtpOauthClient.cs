@@ -203,7 +203,10 @@ namespace MailClientOauth2
                 return Helpers.Error(maybeAuthData.Error);
             }
 
-            await SaveTokensAsync(maybeAuthData.Value, cancellationToken);
+            var savedEmail = string.IsNullOrEmpty(maybeAuthData.Value.UserEmailAddress)
+                ? userEmail
+                : maybeAuthData.Value.UserEmailAddress;
+            await SaveTokensAsync(maybeAuthData.Value, savedEmail, cancellationToken);
 
             return Helpers.Ok((userEmail, maybeAuthData.Value.AccessToken));
         }
@@ -212,21 +215,26 @@ namespace MailClientOauth2
         /// Empty tokens are skipped so a response without a new refresh token does not overwrite
         /// the stored one.
         /// </summary>
-        private async Task SaveTokensAsync(AuthData authResult, CancellationToken cancellationToken)
+        private Task SaveTokensAsync(AuthData authResult, CancellationToken cancellationToken)
+        {
+            return SaveTokensAsync(authResult, authResult.UserEmailAddress, cancellationToken);
+        }
+
+        private async Task SaveTokensAsync(AuthData authResult, string userEmail, CancellationToken cancellationToken)
         {
             if (!string.IsNullOrEmpty(authResult.AccessToken))
             {
                 var accessTokenKey = _oidcClient.FormatTokenKey(TokenType.access_token);
 
                 await _tokenStore.SaveTokenDataAsync(accessTokenKey, authResult.AccessToken,
-                    authResult.UserEmailAddress, cancellationToken);
+                    userEmail, cancellationToken);
             }
 
             if (!string.IsNullOrEmpty(authResult.RefreshToken))
             {
                 var refreshTokenKey = _oidcClient.FormatTokenKey(TokenType.refresh_token);
                 await _tokenStore.SaveTokenDataAsync(refreshTokenKey, authResult.RefreshToken,
-                    authResult.UserEmailAddress, cancellationToken);
+                    userEmail, cancellationToken);
             }
         }
     }
