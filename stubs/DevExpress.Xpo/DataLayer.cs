@@ -212,7 +212,7 @@ namespace DevExpress.Xpo
             return sql + (isKey ? " NOT NULL" : " NULL");
         }
 
-        public void Dispose() { }
+        public void Dispose() => _connection.Dispose();
     }
 
     public class ThreadSafeDataLayer : SimpleDataLayer

@@ -32,6 +32,14 @@ namespace DevExpress.Xpo
             DataLayer = layer;
         }
 
+        /// <summary>A session that disposes the given objects, such as its own data layer, when it is disposed.</summary>
+        public Session(IDataLayer layer, params IDisposable[] disposeOnDisconnect) : this(layer)
+        {
+            _disposeOnDisconnect = disposeOnDisconnect;
+        }
+
+        readonly IDisposable[] _disposeOnDisconnect = new IDisposable[0];
+
         public static Session DefaultSession => XpoDefault.Session;
 
         public IDataLayer DataLayer { get; }
@@ -451,6 +459,7 @@ namespace DevExpress.Xpo
         public virtual void Dispose()
         {
             Disconnect();
+            foreach (var disposable in _disposeOnDisconnect) disposable.Dispose();
         }
 
         // ---- raw SQL, passed to the server as written ----
@@ -633,6 +642,8 @@ namespace DevExpress.Xpo
         public UnitOfWork() { }
 
         public UnitOfWork(IDataLayer layer) : base(layer) { }
+
+        public UnitOfWork(IDataLayer layer, params IDisposable[] disposeOnDisconnect) : base(layer, disposeOnDisconnect) { }
 
         internal override void RegisterNew(PersistentBase obj) => Track(obj);
 

@@ -100,14 +100,13 @@ namespace MigrationService.Impl
                     {
                         Logger.Debug($"Start processing migration suite {migrationTask} ");
                         // The handler is attached before Execute so task progress is forwarded to
-                        // pipeline listeners. It is not detached when an exception is thrown.
+                        // pipeline listeners. It is detached again whether or not an exception is thrown.
                         migrationTask.NotifyProgress += NotifyProgress;
                         migrationTask.Execute(uow);
                         Logger.Debug($"Updating DB-Version {migrationTask.Version}");
                         UpDateVersion(uow, migrationTask.Version);
                         UpDateAppDBVersion(uow, migrationTask);
                         uow.CommitTransaction();
-                        migrationTask.NotifyProgress -= NotifyProgress;
                         Logger.Debug($"migration suite {migrationTask} {migrationTask.Version} processed");
                     }
                     catch (Exception e)
@@ -127,6 +126,10 @@ namespace MigrationService.Impl
                         }
 
                         return false;
+                    }
+                    finally
+                    {
+                        migrationTask.NotifyProgress -= NotifyProgress;
                     }
                 }
             }
@@ -169,7 +172,7 @@ namespace MigrationService.Impl
                     catch (Exception exception)
                     {
                         Logger.Error("Error rolling back: " + exception.Message + exception.InnerException?.Message + " ");
-                        error += e.Message + Environment.NewLine + exception.InnerException?.Message;
+                        error += Environment.NewLine + exception.Message + exception.InnerException?.Message;
                     }
 
                     return false;
@@ -195,7 +198,8 @@ namespace MigrationService.Impl
         protected UnitOfWork NewUow()
         {
             Logger.Debug("Creating new UoW to  " + Client + "@" + Server.Name);
-            var uow = new UnitOfWork(XpoDefault.GetDataLayer(new MSSqlConnectionProvider(new SqlConnection(ConnectionString), AutoCreateOption.SchemaAlreadyExists).Connection, AutoCreateOption.SchemaAlreadyExists));
+            var dataLayer = XpoDefault.GetDataLayer(new MSSqlConnectionProvider(new SqlConnection(ConnectionString), AutoCreateOption.SchemaAlreadyExists).Connection, AutoCreateOption.SchemaAlreadyExists);
+            var uow = new UnitOfWork(dataLayer, (IDisposable)dataLayer);
             Logger.Debug($"UoW {uow} created to  {Client}@{Server.Name}");
             return uow;
         }
