@@ -58,29 +58,31 @@ namespace MigrationService.Impl
             // As in SqlMigrationTask, a script that is not in the resources arrives as null.
             if (_sql == null)
                 throw new System.InvalidOperationException("SQL script missing: " + _text);
-            var cmd = uow.DataLayer.Connection.CreateCommand();
-            cmd.CommandText = _sql;
-            // Each parameter is added to the command before its type and value are set; the same
-            // object is then filled in, so the order has no effect.
-            foreach (var arg in _arguments)
+            using (var cmd = uow.DataLayer.Connection.CreateCommand())
             {
-                var dataParameter = cmd.CreateParameter();
-                dataParameter.ParameterName = arg.Name;
-                cmd.Parameters.Add(dataParameter);
+                cmd.CommandText = _sql;
+                // Each parameter is added to the command before its type and value are set; the same
+                // object is then filled in, so the order has no effect.
+                foreach (var arg in _arguments)
+                {
+                    var dataParameter = cmd.CreateParameter();
+                    dataParameter.ParameterName = arg.Name;
+                    cmd.Parameters.Add(dataParameter);
 
-                dataParameter.ParameterName = arg.Name;
-                dataParameter.DbType = arg.DbType;
-                if (dataParameter.DbType == DbType.Binary)
-                {
-                    PrepareBinaryDataParameterValue(ref dataParameter, arg.Value);
+                    dataParameter.ParameterName = arg.Name;
+                    dataParameter.DbType = arg.DbType;
+                    if (dataParameter.DbType == DbType.Binary)
+                    {
+                        PrepareBinaryDataParameterValue(ref dataParameter, arg.Value);
+                    }
+                    else
+                    {
+                        PrepareDataParameterValue(ref dataParameter, arg.Value);
+                    }
                 }
-                else
-                {
-                    PrepareDataParameterValue(ref dataParameter, arg.Value);
-                }
+
+                cmd.ExecuteNonQuery();
             }
-
-            cmd.ExecuteNonQuery();
             Logger.Debug(_text + " executed");
         }
 
