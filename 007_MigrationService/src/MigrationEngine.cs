@@ -56,7 +56,6 @@ namespace MigrationService
         private bool UpgradeClients()
         {
             Logger.Debug("Starting Clients-DB migration");
-            MasterDBPipeline.NotifyProgress += NotifyProgress;
             foreach (var channel in ClientPipelines)
             {
                 Logger.Debug($"Executing Client-DB migration for Client: {channel}");
@@ -127,9 +126,10 @@ namespace MigrationService
             string error1 = string.Empty;
             ClientPipelines.ForEach(x =>
             {
-                if (!x.UpdateSchema(out error1))
+                if (!x.UpdateSchema(out var clientError))
                 {
                     successful = false;
+                    error1 = clientError;
                 }
             });
             if (!successful)
