@@ -142,9 +142,10 @@ namespace MunicipalityService
                 // A sheet with only a header row fails here rather than leaving the cache empty.
                 if (result == null || result.Rows.Count == 0) throw new Exception(Resources.MunicipalityService_Get_Keine_Daten_gefunden_im_Excel_sheet);
                 Logger.Debug($"Excel rows count: {result.Rows.Count}");
+                var loaded = new List<IMunicipality>();
                 foreach (DataRow row in result.Rows)
                 {
-                    _municipalities?.Add(new Municipality
+                    loaded.Add(new Municipality
                     {
                         Gemeindename = (string)row[Gemeindename_Index],
                         BFSNr = Convert.ToInt32(row[BFSNr_Index]),
@@ -154,6 +155,7 @@ namespace MunicipalityService
                         Kantonskürzel = (string)row[Kantonskürzel_Index]
                     });
                 }
+                _municipalities?.AddRange(loaded);
             }
         }
     }
