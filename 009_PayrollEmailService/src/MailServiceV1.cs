@@ -26,7 +26,7 @@ namespace Payroll.EmailService
             Logger.Debug($"Trying to send mail to {mailMessage.To} with subject {mailMessage.Subject}");
             try
             {
-                GetSmtpClient(_smtpConfig).Send(mailMessage);
+                using (var smtp = GetSmtpClient(_smtpConfig)) smtp.Send(mailMessage);
 
                 return new SendMailResult().AddMessage(mailTo.ToString(), $"Email to {mailMessage.To} for subject {mailMessage.Subject} successfully sent");
             }
