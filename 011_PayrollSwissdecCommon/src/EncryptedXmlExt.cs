@@ -119,7 +119,7 @@ namespace Payroll.Swissdec.Common
                         if (IsOverXmlDsigRecursionLimit())
                             throw new XmlException();
                         else
-                            return DecryptEncryptedKey(internalEncryptedKey);
+                            return DecryptEncryptedKeyFromKnownCertificates(internalEncryptedKey, knownCertificate2Collection);
                     }
                     finally
                     {
@@ -129,7 +129,7 @@ namespace Payroll.Swissdec.Common
                 KeyInfoEncryptedKey keyInfoEncryptedKey = enumerator.Current as KeyInfoEncryptedKey;
                 if (keyInfoEncryptedKey != null)
                 {
-                    byte[] key = DecryptEncryptedKey(keyInfoEncryptedKey.EncryptedKey);
+                    byte[] key = DecryptEncryptedKeyFromKnownCertificates(keyInfoEncryptedKey.EncryptedKey, knownCertificate2Collection);
                     if (key != null)
                     {
                         // Uses the outer key's algorithm URI to build the symmetric algorithm that
