@@ -45,33 +45,38 @@ namespace Payroll.Swissdec.Common
             // LocalMachine usually means elevated rights.
             var store = new X509Store(storeName, storeLocation);
             store.Open(OpenFlags.ReadWrite);
+            try
+            {
+                // Without a password the file is still read with the given flags, so a
+                // password-less PFX keeps the requested key storage.
+                X509Certificate2 cert = new X509Certificate2(certificateFilename, password, flags);
 
-            // Without a password the flags argument is ignored and the file is read as plain
-            // certificate data.
-            X509Certificate2 cert = String.IsNullOrEmpty(password)
-                ? new X509Certificate2(certificateFilename)
-                : new X509Certificate2(certificateFilename, password, flags);
-
-            // The store is not closed if Add throws, because there is no try/finally here.
-            store.Add(cert);
-            store.Close();
-            return cert;
+                // The store is closed in the finally block even if Add throws.
+                store.Add(cert);
+                return cert;
+            }
+            finally
+            {
+                store.Close();
+            }
         }
 
         public static X509Certificate2 InstallCertificate(StoreName storeName, StoreLocation storeLocation, byte[] certificateFile, string password, X509KeyStorageFlags flags)
         {
             var store = new X509Store(storeName, storeLocation);
             store.Open(OpenFlags.ReadWrite);
+            try
+            {
+                // Same rule as the file overload: the flags apply with or without a password.
+                X509Certificate2 cert = new X509Certificate2(certificateFile, password, flags);
 
-            // Same rule as the file overload: an empty password means no flags and no private key
-            // import.
-            X509Certificate2 cert = String.IsNullOrEmpty(password)
-                ? new X509Certificate2(certificateFile)
-                : new X509Certificate2(certificateFile, password, flags);
-
-            store.Add(cert);
-            store.Close();
-            return cert;
+                store.Add(cert);
+                return cert;
+            }
+            finally
+            {
+                store.Close();
+            }
         }
 
         public static X509Certificate2 InstallCertificate(StoreName storeName, StoreLocation storeLocation, byte[] certificateFile, string password)
@@ -211,8 +216,8 @@ namespace Payroll.Swissdec.Common
             namespaceManager.AddNamespace(praefix, ns);
             string xpath = "//" + praefix + ":" + nodeName;
             // The XPath fallback binds the prefix to ns, so any prefix in the document matches; if
-            // nothing is found, dereferencing the result throws NullReferenceException.
-            return xmlDoc.DocumentElement.SelectSingleNode(xpath, namespaceManager).OuterXml;
+            // nothing is found, null is returned.
+            return xmlDoc.DocumentElement.SelectSingleNode(xpath, namespaceManager)?.OuterXml;
         }
 
         protected T GetTypeXml<T>(string xml)
@@ -239,8 +244,8 @@ namespace Payroll.Swissdec.Common
         }
 
         /// <summary>
-        /// Appends only the current millisecond (0-999), so two calls in different seconds can
-        /// produce the same name; the extension is always .xml.
+        /// Appends the current date and time down to the millisecond; the extension is always
+        /// .xml.
         /// </summary>
         public static string GetUniqueFileName(string filename)
         {
@@ -252,7 +257,7 @@ namespace Payroll.Swissdec.Common
             {
                 directoryName = directoryName + "/";
             }
-            return directoryName + Path.GetFileNameWithoutExtension(filename) + now.Millisecond.ToString() + ".xml";
+            return directoryName + Path.GetFileNameWithoutExtension(filename) + now.ToString("yyyyMMddHHmmssfff") + ".xml";
         }
 
         /// <summary>
@@ -290,10 +295,11 @@ namespace Payroll.Swissdec.Common
             // persisted with PersistKeySet.
             using (X509Certificate2 copy = cert.CopyWithPrivateKey(rsa))
             {
-                // The export carries no password, but the import is given one.
-                var cert2 = new X509Certificate2(copy.Export(X509ContentType.Pfx), password, X509KeyStorageFlags.PersistKeySet);
-                // The store is never opened before Add is called.
+                // The export and the import use the same password.
+                var cert2 = new X509Certificate2(copy.Export(X509ContentType.Pfx, password), password, X509KeyStorageFlags.PersistKeySet);
+                // The store is opened before Add is called.
                 X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+                store.Open(OpenFlags.ReadWrite);
                 try
                 {
                     store.Add(cert2);
