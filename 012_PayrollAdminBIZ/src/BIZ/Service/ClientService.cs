@@ -262,16 +262,16 @@ WHERE  sal_mitarbeiter.fk_firma = 1
 
         public Dictionary<IClient, double> GetDatabaseVersions(List<IClient> clients)
         {
-            List<string> existingDatabases = new List<string>();
-            // Catalog names from all servers are merged into one list. A catalog found on any
-            // server counts as existing, whatever server the client points to.
+            Dictionary<int, List<string>> existingDatabases = new Dictionary<int, List<string>>();
+            // Catalog names are listed per server. A client is queried only when its catalog
+            // exists on the server it points to.
             foreach (IDbServer dbserver in _serverService.GetAll().Where(x => x.Id != null))
-                existingDatabases.AddRange(_connectionService.GetDatabases(dbserver));
+                existingDatabases[dbserver.Id.Value] = _connectionService.GetDatabases(dbserver);
 
-            Logger.Debug("Existing databases:" + string.Join(",", existingDatabases));
+            Logger.Debug("Existing databases:" + string.Join(",", existingDatabases.Values.SelectMany(x => x)));
             Dictionary<IClient, double> clientToDbVersion = new Dictionary<IClient, double>(clients.Count);
             // Add throws if the same client object appears twice in the input list.
-            foreach (IClient client in clients.Where(client => existingDatabases.Contains(client.Catalog)))
+            foreach (IClient client in clients.Where(client => existingDatabases.TryGetValue(client.DbServer, out var catalogs) && catalogs.Contains(client.Catalog)))
                 clientToDbVersion.Add(client, GetDatabaseVersion(client));
 
             return clientToDbVersion;
@@ -308,9 +308,10 @@ WHERE  sal_mitarbeiter.fk_firma = 1
                 finally
                 {
                     // Runs even when the restore fails, so the database is not left in single-user
-                    // mode. It reuses the open connection, so it fails too if the connection never
+                    // mode. It reuses the open connection, so it is skipped if the connection never
                     // opened.
-                    new SqlCommand("ALTER DATABASE [" + EscapeIdentifier(client.Catalog) + "] SET MULTI_USER", conn).ExecuteNonQuery();
+                    if (conn.State == System.Data.ConnectionState.Open)
+                        new SqlCommand("ALTER DATABASE [" + EscapeIdentifier(client.Catalog) + "] SET MULTI_USER", conn).ExecuteNonQuery();
                 }
             }
         }
@@ -467,9 +468,9 @@ WHERE  sal_mitarbeiter.fk_firma = 1
             clients.AddRange(eligibleClients.Select(ToModel));
 
             var result = GetEmplActiveCount(clients);
-            // Clients that failed report -1, and that value goes into this sum as well. For
-            // example, counts 10, 5 and -1 give 14.
-            return result.Values.Sum();
+            // Clients that failed report -1, and that value is left out of this sum. For
+            // example, counts 10, 5 and -1 give 15.
+            return result.Values.Where(v => v >= 0).Sum();
         }
 
         private int GetEmplActiveCount(IClient client)
