@@ -108,7 +108,8 @@ namespace PayrollAdminBIZ.BIZ.Service {
             var query = age == 15 ? GetFakBeitragQuery15(history, kinderNr, zulagenArt) :
                 GetFakBeitragQuery(history, kinderNr, zulagenArt, age);
             using (var uow = ConnectionProvider.GetCurrentSession()) {
-                return Convert.ToDouble(uow.Session.ExecuteScalar(query));
+                var result = uow.Session.ExecuteScalar(query);
+                return result == null || result is DBNull ? (Double?)null : Convert.ToDouble(result);
             }
         }
 
