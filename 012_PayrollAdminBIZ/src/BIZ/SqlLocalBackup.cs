@@ -28,7 +28,7 @@ namespace PayrollAdminBIZ.BIZ
                 conn.Open();
                 // A global temp table name not yet in use, so parallel backups on the same server
                 // do not collide.
-                var tableName = FindUniqueTemporaryTableName(conn);
+                var tableName = FindUniqueTemporaryTableName(conn) + "_" + Guid.NewGuid().ToString("N");
                 Logger.Debug("TMP Table name: " + tableName);
                 var sqlCmd1 = conn.CreateCommand();
                 // The backup goes to the instance's default data folder, a path the server process
@@ -68,9 +68,11 @@ namespace PayrollAdminBIZ.BIZ
                 // Upper bound plus one equals the array length, e.g. 1024 bytes gives 1023 + 1.
                 var size = bytes.GetUpperBound(0) + 1;
                 Logger.Debug($@"Opening FileStream: {localDir}\{fileName}");
-                var fs = new FileStream(localDir + @"\" + fileName, FileMode.Create, FileAccess.Write);
-                fs.Write(bytes, 0, size);
-                fs.Close();
+                using (var fs = new FileStream(localDir + @"\" + fileName, FileMode.Create, FileAccess.Write))
+                {
+                    fs.Write(bytes, 0, size);
+                    fs.Close();
+                }
                 Logger.Debug($@"File written to: {localDir}\{fileName}, size {size}");
                 Logger.Debug("Dropping table " + tableName);
                 sqlCmd1.CommandText = "DROP TABLE ##" + tableName;
