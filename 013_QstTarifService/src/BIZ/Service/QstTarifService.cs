@@ -245,7 +245,9 @@ namespace QstTarifService.BIZ.Service
 
             try
             {
-                var res = new XPQuery<AdmQstTarif>(ConnectionProvider.GetSession(Database.ADM))
+                using (Session session = ConnectionProvider.GetSession(Database.ADM))
+                {
+                var res = new XPQuery<AdmQstTarif>(session)
                     .Where(admQstTarif => admQstTarif.Kanton == kanton)
                     .Where(admQstTarif => admQstTarif.Qstcode == code)
                     .Where(admQstTarif => admQstTarif.Einkommenab <= einkommen)
@@ -263,6 +265,7 @@ namespace QstTarifService.BIZ.Service
                 tarif = new QstTarif();
                 MdoToModel(res, tarif);
                 return true;
+                }
             }
             catch (Exception e)
             {
@@ -274,7 +277,10 @@ namespace QstTarifService.BIZ.Service
 
         public List<string> GetTarifCodesByKanton(int year, string kanton)
         {
-            return GetDao().GetTarifCodesByKanton(ConnectionProvider.GetSession(Database.ADM), year, kanton);
+            using (Session session = ConnectionProvider.GetSession(Database.ADM))
+            {
+                return GetDao().GetTarifCodesByKanton(session, year, kanton);
+            }
         }
 
         /// <summary>
@@ -283,7 +289,9 @@ namespace QstTarifService.BIZ.Service
         /// </summary>
         public List<IQstTarif> GetTarifeByKanton(int year, string kanton)
         {
-            return GetDao().GetTarifeByKanton(ConnectionProvider.GetSession(Database.ADM), year, kanton)
+            using (Session session = ConnectionProvider.GetSession(Database.ADM))
+            {
+            return GetDao().GetTarifeByKanton(session, year, kanton)
                 .ConvertAll(x => new QstTarif
                 {
                     Kanton = x.Kanton.SecureTrim(), Status = x.Status.SecureTrim(), 
@@ -292,6 +300,7 @@ namespace QstTarifService.BIZ.Service
                     Anzkinder = x.Anzkinder, Steuerfr = x.Steuerfr, Steuerpr = x.Steuerpr, Id = x.Id, Year = x.Year
                     
                 }).ToList<IQstTarif>();
+            }
         }
 
         #endregion
@@ -368,13 +377,19 @@ namespace QstTarifService.BIZ.Service
         public IQstTarif Get(int key)
         {
             Logger.Debug(string.Format("Get {0} by Id:{1}", typeof(IQstTarif), key));
-            return GetModel(ConnectionProvider.GetSession(Database.ADM), key);
+            using (Session session = ConnectionProvider.GetSession(Database.ADM))
+            {
+                return GetModel(session, key);
+            }
         }
 
         public List<IQstTarif> GetAll()
         {
             Logger.Debug(string.Format("Get all  {0}", typeof(IQstTarif)));
-            return GetModels(ConnectionProvider.GetSession(Database.ADM));
+            using (Session session = ConnectionProvider.GetSession(Database.ADM))
+            {
+                return GetModels(session);
+            }
         }
 
       
