@@ -77,9 +77,9 @@ namespace TopalLohnDataExporter
                  }).WaitForm(typeof(WaitFormWithProgBar))
                  .PostProcess(args =>
                  {
-                     // AddLog only collects lines in _log. They appear in the memo here, after the
-                     // read has finished.
-                     memoEditLog.Text += string.Join(Environment.NewLine, _log);
+                     // AddLog collects lines in _log and shows them in the memo. The memo is
+                     // refreshed here once more, after the read has finished.
+                     memoEditLog.Text = string.Join(Environment.NewLine, _log);
                      memoEditLog.Update();
                      // The grid export becomes possible only after a read has bound data.
                      simpleButtonTableExport.Enabled = true;
@@ -107,8 +107,8 @@ namespace TopalLohnDataExporter
 
         private void barButtonItemExportJson_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            // If the dialog is cancelled, filename stays empty. The Validate step then skips the
-            // export and no export errors are collected.
+            // If the dialog is cancelled, filename stays empty and the handler returns before any
+            // export or message.
             string filename = string.Empty;
             using (XtraSaveFileDialog saveFileDialog = new XtraSaveFileDialog())
             {
@@ -123,6 +123,7 @@ namespace TopalLohnDataExporter
                     filename = saveFileDialog.FileName;
             }
 
+            if (string.IsNullOrEmpty(filename)) return;
             AddLog("Daten werden als JSON exportiert in " + filename);
             var exportService = ImpExpServiceProvider.GetPersonenDataExportService(Format.Json);
             var errors = new List<IErrorLog>();
@@ -165,6 +166,7 @@ namespace TopalLohnDataExporter
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)
                     filename = saveFileDialog.FileName;
             }
+            if (string.IsNullOrEmpty(filename)) return;
             AddLog("Daten werden als XML exportiert in " + filename);
             var exportService = ImpExpServiceProvider.GetPersonenDataExportService(Format.Xml);
             var errors = new List<IErrorLog>();
@@ -305,6 +307,7 @@ namespace TopalLohnDataExporter
         private void AddLog(string log)
         {
             _log.Add(log);
+            memoEditLog.Text = string.Join(Environment.NewLine, _log);
         }
 
         private void simpleButtonTableExport_Click(object sender, EventArgs e)
