@@ -55,11 +55,52 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
+        public void AWageTypeFormulaThatFailsIsReportedAndLeavesTheRateOpen()
+        {
+            using (var uow = new UnitOfWork())
+            {
+                new sal_lohnarten(uow) { key = new LohnartenKey(1200, uow.GetObjectByKey<sal_firma>(Firma.STD_FIRMA_KEY)), Loa_Nr = "1200", bezeichnung0 = "Prämie", loastatus = 1, ansatz = "UNBEKANNT()" };
+                uow.CommitChanges();
+            }
+
+            var errors = Bootstrapper.GetInstance<VorerfassungUpdater>().UpdateAnsatzVorerfassungen();
+
+            Assert.StartsWith("Ansatz der Lohnart 1200 konnte nicht berechnet werden: ", Assert.Single(errors).Error);
+            Assert.Null(new XPCollection<sal_vorerfassung>(new Session()).Single(x => x.key_vorerfassung == 2).ansatz);
+        }
+
+        [Fact]
         public void TheRunsPreEntryListReadsEachColumnIntoItsField()
         {
             var items = Bootstrapper.GetInstance<Vorerfassung>().DataBList(1).OrderBy(x => x.key_vorerfassung);
 
             Assert.Equal(new[] { (1, 1100, (double?)6, 61), (2, 1200, (double?)1, 61) }, items.Select(x => (x.key_vorerfassung, x.fk_lohnart, x.einheit, x.key_mitarbeiter)).ToArray());
+        }
+
+        [Fact]
+        public void AHeaderRowForTheSecondPositionTakesTheRateFromThatPositionsFormula()
+        {
+            using (var uow = new UnitOfWork())
+            {
+                var main = uow.GetObjectByKey<sal_xxmitarbeiterstelle>(61);
+                main.StelleSortierung = 1;
+                var second = new sal_xxmitarbeiterstelle(uow) { Key_MaStelle = 62, fk_mitarbeiter = main.fk_mitarbeiter, Stelle_Eintritt = new DateTime(2020, 1, 1), StelleSortierung = 2 };
+                new sal_mitarbeitersalaer(uow) { key = new SalaerKey(second, 5005), Wert = 60 };
+                uow.CommitChanges();
+            }
+            // The key procedure, its counter standing at the highest pre-entry key.
+            _database.RunScript("spu_GetUniqueNumber.sql");
+            XpoDefault.Session.ExecuteNonQuery("INSERT INTO sal_xxcounters (key_counter, counter) VALUES ('sal_vorerfassung', 2)");
+            var import = Bootstrapper.GetInstance<VorerfassungImport>();
+            var rows = import.ReadData(new[] { "PersNr;Lohnart;Einheit;StelleSortierung", "61;1100;3;2" }, true, null, out var hatFehler);
+            Assert.False(hatFehler);
+            rows.ForEach(x => x.Check = true);
+
+            Assert.Equal(1, import.Save(rows, true));
+
+            // 125 % of the second position's hourly rate of 60, not of the main position's 40.
+            var item = new XPCollection<sal_vorerfassung>(new Session()).Single(x => x.key_vorerfassung > 2);
+            Assert.Equal((62, 75.0), (item.fk_mastelle.Key_MaStelle, item.ansatz));
         }
     }
 }

@@ -52,5 +52,19 @@ namespace MIVORIO.BIZ.Tests
             Assert.Empty(errors);
             Assert.Equal("A0", proposer.GetTaxAtSourceCode(SingleParent(null), date, out _));
         }
+
+        [Fact]
+        public void SingleParentInConcubinageWithoutSoleCustodyGetsTheZeroChildCode()
+        {
+            var proposer = Bootstrapper.GetInstance<TaxAtSourceCodeProposer>();
+            var date = new DateTime(2026, 1, 31);
+            var inConcubinage = SingleParent(null);
+            inConcubinage.Person.KonkubinatsArt = (int)KonkubinatsArt.Yes;
+            var notInConcubinage = SingleParent(null);
+            notInConcubinage.Person.KonkubinatsArt = (int)KonkubinatsArt.Kein;
+
+            Assert.Equal("A0", proposer.GetTaxAtSourceCode(inConcubinage, date, out _));
+            Assert.Equal("H1", proposer.GetTaxAtSourceCode(notInConcubinage, date, out _));
+        }
     }
 }

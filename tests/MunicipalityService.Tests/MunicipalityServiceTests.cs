@@ -61,4 +61,16 @@ public class MunicipalityServiceTests
         var e = Assert.ThrowsAny<System.Exception>(() => MunicipalityServiceProvider.MunicipalityServiceFile(file).Get());
         Assert.Equal("Keine Daten gefunden im Excel sheet", e.Message);
     }
+
+    [Fact]
+    public void Sheet_that_fails_partway_leaves_no_rows_cached()
+    {
+        var service = MunicipalityServiceProvider.MunicipalityServiceFile(Workbook(
+            new[] { "PLZ", "Zusatzziffer", "Ortschaftsname", "Gemeindename", "Kantonskürzel", "BFS-Nr", "Gemeinde" },
+            new[] { "8001", "0", "Zürich", "Zürich", "ZH", "261", "Zürich" },
+            new[] { "3011", "0", "Bern", "Bern", "BE", "", "Bern" }));
+
+        Assert.ThrowsAny<System.Exception>(() => service.Get());
+        Assert.ThrowsAny<System.Exception>(() => service.Get());
+    }
 }
