@@ -130,16 +130,7 @@ namespace CommonsUI
                 if (_postProcessAction != null)
                 {
                     Logger.Debug("Processing postprocessor " + _postProcessAction.Info);
-                    try
-                    {
-                        PerformActionAndUpdate(_postProcessAction, counter);
-                    }
-                    catch (Exception e)
-                    {
-                        Logger.Error($"An error occurred while processing postprocessor {_postProcessAction.Info}{Environment.NewLine}{e}");
-                        _exceptions.Add(e);
-                        _exceptionAction?.Invoke(e);
-                    }
+                    PerformPostProcessAction(counter);
 
                 }
             }
@@ -193,16 +184,7 @@ namespace CommonsUI
                 if (_postProcessAction != null)
                 {
                     Logger.Debug("Processing postprocessor " + _postProcessAction.Info);
-                    try
-                    {
-                        PerformActionAndUpdate(_postProcessAction, counter);
-                    }
-                    catch (Exception e)
-                    {
-                        Logger.Error($"An error occurred while processing postprocessor {_postProcessAction.Info}{Environment.NewLine}{e}");
-                        _exceptions.Add(e);
-                        _exceptionAction?.Invoke(e);
-                    }
+                    PerformPostProcessAction(counter);
                 }
             }
             Logger.Debug(string.Format("Finished Processing {0} actions", GetCount()));
@@ -219,6 +201,24 @@ namespace CommonsUI
             // Neither the exception list nor the error list is ever cleared, so calling Process
             // again adds to the earlier results.
             return _executeInOneTransaction ? ProcessInOneTransaction() : SimpleProcess();
+        }
+
+        /// <summary>
+        /// An exception of the post-process step is recorded like that of an action, so the splash
+        /// is still closed and the collected errors still reported.
+        /// </summary>
+        private void PerformPostProcessAction(int counter)
+        {
+            try
+            {
+                PerformActionAndUpdate(_postProcessAction, counter);
+            }
+            catch (Exception e)
+            {
+                Logger.Error($"An error occurred while processing postprocessor {_postProcessAction.Info}{Environment.NewLine}{e}");
+                _exceptions.Add(e);
+                _exceptionAction?.Invoke(e);
+            }
         }
 
         private void PerformActionAndUpdate(ILabeledAction action, int pos)

@@ -131,7 +131,7 @@ namespace MIVORIO.BIZ.Dao
                             Logger.Debug($"Nebenerwerb not found in month: {month}, the current one is {AktuellerMonat}");
                             // The last-known lookup runs at most once per call; once set, the
                             // carried value is reused for all later months.
-                            AktuellerMonat ??= GetLastKnownBefore(mitarbeiterId, new DateTime(year, month, 1));
+                            AktuellerMonat ??= GetLastKnown(mitarbeiterId, new DateTime(year, month, 1));
 
                             Logger.Debug($"last known is {AktuellerMonat}");
                             monthlyNebenbesch = AktuellerMonat;
@@ -149,9 +149,9 @@ namespace MIVORIO.BIZ.Dao
 
         /// <summary>
         /// Returns the employee's record with the latest settlement date across all pay runs and
-        /// years, or null if none exists.
+        /// years, or only before the given date when one is given; null if none exists.
         /// </summary>
-        public QstNebenbeschäftigung GetLastKnown(int mitarbeiterId)
+        public QstNebenbeschäftigung GetLastKnown(int mitarbeiterId, DateTime? before = null)
         {
             Logger.Debug($"Current Nebenerwerb is null, get the last known one");
 
@@ -169,32 +169,12 @@ namespace MIVORIO.BIZ.Dao
                     Pensum = item.Pensum,
                     QstLohn = item.Qstlohn
                 })
+                .Where(x => before == null || x.FKLohnlauf.abrechnungsdatum < before)
                 .OrderByDescending(x => x.FKLohnlauf.abrechnungsdatum)
                 .FirstOrDefault();
 
             Logger.Debug($"Current Nebenerwerb found: {current}");
             return current;
-        }
-
-        private QstNebenbeschäftigung GetLastKnownBefore(int mitarbeiterId, DateTime before)
-        {
-            using var uow = new UnitOfWork();
-            return new XPCollection<sal_qstnebenbesch>(uow)
-            {
-                Criteria = CriteriaOperator.Parse($"FKMitarbeiterId = {mitarbeiterId}")
-            }.ToList()
-                .ConvertAll(item => new QstNebenbeschäftigung()
-                {
-                    Typ = (NebenbeschType)item.Typ,
-                    MitarbeiterId = item.FKMitarbeiterId,
-                    FKLohnlauf = _lohnlaufDao.ByPk(uow, item.FKLohnlauf),
-                    Id = item.Id,
-                    Pensum = item.Pensum,
-                    QstLohn = item.Qstlohn
-                })
-                .Where(x => x.FKLohnlauf.abrechnungsdatum < before)
-                .OrderByDescending(x => x.FKLohnlauf.abrechnungsdatum)
-                .FirstOrDefault();
         }
 
         public QstNebenbeschäftigung Get(int mitarbeiterId, int lohnlaufId)
