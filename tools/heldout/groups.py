@@ -4,7 +4,7 @@ import json, glob, os, re, collections
 import subprocess
 root = subprocess.run(['git','rev-parse','--show-toplevel'],capture_output=True,text=True).stdout.strip()
 decl = collections.defaultdict(set)  # type name -> files (all parts)
-for f in glob.glob(root + '/0*/src/**/*.cs', recursive=True):
+for f in glob.glob(root + '/*/src/**/*.cs', recursive=True):
     for m in re.finditer(r'\b(?:class|interface|enum|struct|delegate\s+\S+)\s+([A-Za-z_]\w*)', open(f, encoding='utf-8', errors='replace').read()):
         decl[m[1]].add(os.path.relpath(f, root))
 def reason(proj_dir, msg, heldall):
@@ -17,12 +17,12 @@ def reason(proj_dir, msg, heldall):
     code = msg.split(':')[0]
     if ': needs ' in msg: return msg.split(': ', 1)[1]
     if code in ('CS0101', 'CS0102', 'CS0111', 'CS0260', 'CS0263', 'CS0121', 'CS0229'):
-        return 'stands twice: a piece or second copy of a class (issue 6)'
+        return 'stands twice: a piece or second copy of a class'
     if name:
         full = (ns + '.' + name) if ns else name
         base = re.sub(r'<.*', '', name)
         if full.startswith('DevExpress') or ns.startswith('DevExpress') or name == 'DevExpress':
-            return 'needs the DevExpress stand-ins in stubs/ (XPO: issue 3, WinForms: issue 4)'
+            return 'needs the DevExpress stand-ins in stubs/'
         if full.startswith('combit') or name == 'combit':
             return 'needs the List & Label stand-in (combit) in stubs/'
         if any(os.path.relpath(f, root) in heldall for f in decl.get(base, ())) and not ns:
@@ -33,7 +33,7 @@ def reason(proj_dir, msg, heldall):
     return 'other compile errors (' + code + ')'
 held_all = set()
 data = {}
-for f in sorted(glob.glob(root + '/0*/.holdout.json')):
+for f in sorted(glob.glob(root + '/*/.holdout.json')):
     d = json.load(open(f)); pdir = os.path.dirname(f); data[pdir] = d
     held_all |= {os.path.relpath(os.path.join(pdir, k), root) for k in d}
 readme = []
