@@ -23,7 +23,7 @@ namespace CommonsUI
 			try
 			{
 				base.OnKeyDown(e);
-				if ((View.GridControl.EmbeddedNavigator.Buttons.Remove as NavigatorButton).Visible &&
+				if (View.GridControl.EmbeddedNavigator.Buttons.Remove.Visible &&
 				    (e.KeyData == Keys.Delete) && (View.State == GridState.Normal))
 				{
 					View.DeleteRow(View.FocusedRowHandle);

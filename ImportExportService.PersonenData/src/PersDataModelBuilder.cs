@@ -213,16 +213,16 @@ namespace ImportExportService.PersonenData
           AusbildungszulagenBis = x.az_bis,
           AusbildungszulagenVon = x.az_von,
           Geburtsdatum = x.gebdatum,
-          HasAusbildungszulagen = Convert.ToBoolean((object)x.az),
-          HasKinderzulagen = Convert.ToBoolean((object)x.kz),
-          IsQstRelevant = Convert.ToBoolean((object)x.qst),
+          HasAusbildungszulagen = Convert.ToBoolean(x.az),
+          HasKinderzulagen = Convert.ToBoolean(x.kz),
+          IsQstRelevant = Convert.ToBoolean(x.qst),
           KinderzulagenBis = x.kz_bis,
           Name = x.name.SecureTrim(),
           Vorname = x.vorname.SecureTrim(),
           AhvNr = x.SozVersNr.SecureTrim(),
           QstRelevantBis = x.qst_bis,
           SortKey = x.kindnr,
-          Maennlich = Convert.ToBoolean((object)x.Maennlich),
+          Maennlich = Convert.ToBoolean(x.Maennlich),
         };
       });
     }
@@ -240,12 +240,12 @@ namespace ImportExportService.PersonenData
       }
       return new Stelle
       {
-        Aktiv = Convert.ToBoolean((object)tmp.Stelle_Aktiv),
+        Aktiv = Convert.ToBoolean(tmp.Stelle_Aktiv),
         AnzahlLektionen = tmp.AnzahlLektionen,
         Austritt = tmp.Stelle_Austritt,
         Eintritt = tmp.Stelle_Eintritt,
         Lohnstatus = tmp.FK_Lohnstatus,
-        Gesperrt = Convert.ToBoolean((object)tmp.gesperrt),
+        Gesperrt = Convert.ToBoolean(tmp.gesperrt),
         Pensum = tmp.Stelle_Pensum,
         Wochenstunden = tmp.Wochenstunden,
         SalärData = CreateSalärData(data, tmp),
