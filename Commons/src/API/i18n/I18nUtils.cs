@@ -185,20 +185,20 @@ namespace Commons.API.i18n
         /// Unlike the other getters, an unlisted language throws ArgumentOutOfRangeException here
         /// instead of falling back to the German slot.
         /// </summary>
-        public static string GetKuerzel(I18nKürzel ll, Language language)
+        public static string GetKuerzel(I18nKürzel item, Language language)
         {
             // The null-conditional calls still yield null for a null item with DE, FR, IT or EN,
             // while an unlisted language throws even when the item is null.
             switch (language)
             {
                 case Language.DE:
-                    return ll?.Kürzel0.SecureTrim();
+                    return item?.Kürzel0.SecureTrim();
                 case Language.FR:
-                    return ll?.Kürzel1.SecureTrim();
+                    return item?.Kürzel1.SecureTrim();
                 case Language.IT:
-                    return ll?.Kürzel2.SecureTrim();
+                    return item?.Kürzel2.SecureTrim();
                 case Language.EN:
-                    return ll?.Kürzel3.SecureTrim();
+                    return item?.Kürzel3.SecureTrim();
                 default:
                     throw new ArgumentOutOfRangeException();
             }
