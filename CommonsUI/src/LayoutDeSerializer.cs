@@ -17,7 +17,7 @@ namespace CommonsUI
 		private const string FILE_NAME = @"\Layout";
 
 		private readonly string _path =
-			Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Obbenix Solutions AG\Payroll";
+			Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + APP_FOLDER;
 		private XmlXtraSerializer _serializer;
 
 		public void SaveLayout(Control.ControlCollection controls) 
