@@ -62,7 +62,7 @@ namespace MIVORIO.BIZ.Dao
                     }
 
                     mitarbeiter.FK_FAK = session.GetObjectByKey<sal_familienak>(fakId);
-                    ((XPBaseObject) mitarbeiter).Save();
+                    mitarbeiter.Save();
                     i++;
                 }
             }
@@ -104,7 +104,7 @@ namespace MIVORIO.BIZ.Dao
                     // The bank account is set through the raw key from the selected company
                     // account, not through a loaded object.
                     auszahlung.fk_firmakontonr = selected.kontoid;
-                    ((XPBaseObject) auszahlung).Save();
+                    auszahlung.Save();
                     i++;
                 }
             }

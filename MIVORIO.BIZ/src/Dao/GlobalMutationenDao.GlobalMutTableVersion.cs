@@ -175,107 +175,107 @@ WHERE g.mitarbeiterkey in (SELECT DISTINCT MitarbeiterKey FROM Lohnsummen WHERE 
                 new
                 {
                     row,
-                    KeyMitarbeiter = (int)((object[])row.Values)[columnNames["KeyMitarbeiter"]],
+                    KeyMitarbeiter = (int)row.Values[columnNames["KeyMitarbeiter"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    PersNr = (string)((object[])a.row.Values)[columnNames["PersNr"]],
+                    PersNr = (string)a.row.Values[columnNames["PersNr"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    Name = (string)((object[])a.a.row.Values)[columnNames["Name"]],
+                    Name = (string)a.a.row.Values[columnNames["Name"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    Vorname = (string)((object[])a.a.a.row.Values)[columnNames["Vorname"]],
+                    Vorname = (string)a.a.a.row.Values[columnNames["Vorname"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    Gebdatum = (DateTime?)((object[])a.a.a.a.row.Values)[columnNames["Gebdatum"]],
+                    Gebdatum = (DateTime?)a.a.a.a.row.Values[columnNames["Gebdatum"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    Kuerzel = (string)((object[])a.a.a.a.a.row.Values)[columnNames["MKuerzel"]],
+                    Kuerzel = (string)a.a.a.a.a.row.Values[columnNames["MKuerzel"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    Geschlecht = (string)((object[])a.a.a.a.a.a.row.Values)[columnNames["MGeschlecht"]],
+                    Geschlecht = (string)a.a.a.a.a.a.row.Values[columnNames["MGeschlecht"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    LohncodeDE = (string)((object[])a.a.a.a.a.a.a.row.Values)[columnNames["LKuerzel"]],
+                    LohncodeDE = (string)a.a.a.a.a.a.a.row.Values[columnNames["LKuerzel"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    VersicherungIT = (string)((object[])a.a.a.a.a.a.a.a.row.Values)[columnNames["VersicherungIT"]],
+                    VersicherungIT = (string)a.a.a.a.a.a.a.a.row.Values[columnNames["VersicherungIT"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    LohncodeVersDE = (string)((object[])a.a.a.a.a.a.a.a.a.row.Values)[columnNames["LohncodeVersDE"]],
+                    LohncodeVersDE = (string)a.a.a.a.a.a.a.a.a.row.Values[columnNames["LohncodeVersDE"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    LohncodeVersFR = (string)((object[])a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["LohncodeVersFR"]],
+                    LohncodeVersFR = (string)a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["LohncodeVersFR"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    LohncodeVersEN = (string)((object[])a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["LohncodeVersEN"]],
+                    LohncodeVersEN = (string)a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["LohncodeVersEN"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    LohncodeVersIT = (string)((object[])a.a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["LohncodeVersIT"]],
+                    LohncodeVersIT = (string)a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["LohncodeVersIT"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    LohncodeHistoryKey = (int?)((object[])a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["LohncodeHistoryKey"]],
+                    LohncodeHistoryKey = (int?)a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["LohncodeHistoryKey"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    LohncodeVon = (DateTime?)((object[])a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["LohncodeVon"]],
+                    LohncodeVon = (DateTime?)a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["LohncodeVon"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    LohncodeBis = (DateTime?)((object[])a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["LohncodeBis"]],
+                    LohncodeBis = (DateTime?)a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["LohncodeBis"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    BetriebsteilDE = (string)((object[])a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["BetriebsteilDE"]],
+                    BetriebsteilDE = (string)a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["BetriebsteilDE"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    BetriebsteilFR = (string)((object[])a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["BetriebsteilFR"]],
+                    BetriebsteilFR = (string)a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["BetriebsteilFR"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    BetriebsteilEN = (string)((object[])a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["BetriebsteilEN"]],
+                    BetriebsteilEN = (string)a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["BetriebsteilEN"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    BetriebsteilIT = (string)((object[])a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["BetriebsteilIT"]],
+                    BetriebsteilIT = (string)a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["BetriebsteilIT"]],
                 })
                 .Select(a => new
                 {
                     a,
-                    VersCode = (string)((object[])a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values)[columnNames["VersCode"]],
+                    VersCode = (string)a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["VersCode"]],
                 })
                 .Select(a => new MutationGlobalBiz
                 {

@@ -45,7 +45,7 @@ namespace MIVORIO.BIZ.Dao
                 
                     // The payouts-per-year value is written even when it is null.
                     mitarbeiterObject.FK_LOHNAUSZAHLUNGEN = lohnauszahlungenProJahr;
-                    ((XPBaseObject)mitarbeiterObject).Save();
+                    mitarbeiterObject.Save();
 
                     foreach (ReserveLohncode reserveLohncode in lohncodes)
                     {
