@@ -16,7 +16,7 @@ namespace MIVORIO.BIZ.Dao {
             // wage-code history join takes runs with aktiv = 1 and lohnlauftyp = 0, and the entry
             // and exit filters take the active run of the employee's firm. A wage-code history row
             // counts when Von is on or before that date and Bis is empty or on or after it.
-            var query = "SELECT " +
+            return "SELECT " +
                "   key_mitarbeiter AS KeyMitarbeiter, " +
                "   sal_mitarbeiter.persnr AS PersNr, " +
                "   sal_mitarbeiter.NAME as Name, " +
@@ -230,9 +230,6 @@ namespace MIVORIO.BIZ.Dao {
                "   AND (" +
                "    sal_xxmitarbeiterstelle.stelle_aktiv = 1" +
                "  )";
-
-            // The string is only returned, and it runs on whatever connection the caller uses.
-            return query;
         }
 
         /// <summary>

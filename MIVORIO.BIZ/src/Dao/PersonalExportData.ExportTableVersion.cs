@@ -735,9 +735,7 @@ namespace MIVORIO.BIZ.Dao
         {
             // The dictionary indexer throws KeyNotFoundException for an unknown name. The index
             // returned must be a valid position in the DataRow.
-            var arrayValueIndex = columnNames[queryArrayKey];
-
-            return arrayValueIndex;
+            return columnNames[queryArrayKey];
         }
     }
 }

@@ -199,8 +199,7 @@ WHERE ReWe.ReWeKey = :reWeKey";
         // becomes Item6. The eighth element, SalCodeKey, moves to Rest.Item1, and the chain nests
         // to Rest.Rest…Rest for the later fields. Consumers of this string must read those
         // positional names, and adding or reordering a field shifts every later path.
-        var test = JsonConvert.SerializeObject(result);
-        return test;
+        return JsonConvert.SerializeObject(result);
     }
 
 }
