@@ -8,7 +8,8 @@ using MIVORIO.BIZ.Model;
 namespace MIVORIO.BIZ.Dao
 {
     // The members of another version of this DAO (wage tariffs on the employee, one database per
-    // organisational unit, a report-data DAO) that were moved out of the built pieces .3 and .12.
+    // organisational unit, a report-data DAO) that were moved out of the built pieces
+    // GlobalMutationenDao.ExecuteAndUpdate.cs and GlobalMutationenDao.SaveMutationen.cs.
     public partial class GlobalMutationenDao
     {
         /// <summary>

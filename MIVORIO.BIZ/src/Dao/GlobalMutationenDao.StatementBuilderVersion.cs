@@ -142,7 +142,7 @@ namespace MIVORIO.BIZ.Dao
                 {
                     // Column order for this mode: 0-10 employee and department, 11-13 wage-code
                     // history, 14-15 place, 16-19 wage code, 20-23 insurance (DE, FR, IT, EN),
-                    // 24-27 insurance wage code. Line 108 then adds 28-31 plant section and 32
+                    // 24-27 insurance wage code. The next call then adds 28-31 plant section and 32
                     // insurance code.
                     stmt.Expand($"ma.{m_MAengesamt.col.keyMitarbeiter}, ma.{m_MAengesamt.col.persNr}, ma.{m_MAengesamt.col.name}, ma.{m_MAengesamt.col.vorname}, ma.{m_MAengesamt.col.gebdatum}, ma.{m_MAengesamt.col.kuerzel}, ma.{m_MAengesamt.col.geschlecht}, ma.{m_MAengesamt.col.abteilungDE}, ma.{m_MAengesamt.col.abteilungFR}, ma.{m_MAengesamt.col.abteilungEN}, ma.{m_MAengesamt.col.abteilungIT}, lch.lohncodeHistKey, lch.lohncodeHistVon, lch.lohncodeHistBis, ma.{m_MAengesamt.col.ort}, ma.{m_MAengesamt.col.plz}, ma.{m_MAengesamt.col.lohncodeDE}, ma.{m_MAengesamt.col.lohncodeFR}, ma.{m_MAengesamt.col.lohncodeEN}, ma.{m_MAengesamt.col.lohncodeIT}, ma.{m_MAengesamt.col.versicherungDE}, ma.{m_MAengesamt.col.versicherungFR}, ma.{m_MAengesamt.col.versicherungIT}, ma.{m_MAengesamt.col.versicherungEN}, ma.{m_MAengesamt.col.lohncodeVersDE}, ma.{m_MAengesamt.col.lohncodeVersFR}, ma.{m_MAengesamt.col.lohncodeVersEN}, ma.{m_MAengesamt.col.lohncodeVersIT}");
                     stmt.ExpandSelectedColumns($", bt.{m_Betriebsteil.col.BETRIEBSTEILDE} betriebsteilDE, bt.{m_Betriebsteil.col.BETRIEBSTEILFR} betriebsteilFR, bt.{m_Betriebsteil.col.BETRIEBSTEILEN} betriebsteilEN, bt.{m_Betriebsteil.col.BETRIEBSTEILIT} betriebsteilIT, vers.{m_Versicherung.col.VERSICHERUNGCODE} versCode");
