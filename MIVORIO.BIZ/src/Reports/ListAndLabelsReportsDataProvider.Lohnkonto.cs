@@ -227,15 +227,14 @@ namespace MIVORIO.BIZ.Reports
         private void SortLohnarten(Company company)
         {
             // Recapitulation is only replaced when it holds items, so a null or empty list stays
-            // as it is. The cast to SalaryCode throws InvalidCastException if any element is
-            // another type.
+            // as it is.
             if (company.Recapitulation.IsNotNullOrEmpty())
             {
                 // Sorts by the numeric value of Code, so "90" comes before "100"; a plain string
                 // sort would put "100" first. double.Parse uses the current culture and throws
                 // FormatException on a code that is not a number, which aborts the whole report.
                 company.Recapitulation = company.Recapitulation.OrderBy(x =>
-                    double.Parse(((Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model.SalaryCode)x).Code)).ToList();
+                    double.Parse(x.Code)).ToList();
             }
 
             if (company.Employees.IsNotNullOrEmpty())
@@ -245,7 +244,7 @@ namespace MIVORIO.BIZ.Reports
                 foreach (var empl in company.Employees.Where(empl => empl.SalaryCodes.IsNotNullOrEmpty()))
                 {
                     empl.SalaryCodes = empl.SalaryCodes.OrderBy(x =>
-                        double.Parse(((Payroll.DataAccess.Reports.DataProviders.Lohnkonto.Model.SalaryCode)x).Code)).ToList();
+                        double.Parse(x.Code)).ToList();
                 }
             }
         }
@@ -328,8 +327,7 @@ namespace MIVORIO.BIZ.Reports
             fine.Add(new ObjectDataProvider(model.Employees));
 
 
-            // The cast makes the tuple match the declared dictionary element type.
-            return Task.FromResult((fine, (Dictionary<string,object>)builder.FormattedParameters));
+            return Task.FromResult((fine, builder.FormattedParameters));
         }
     }
 }

@@ -101,7 +101,7 @@ namespace MIVORIO.BIZ.Reports
             // payslip query alone.
             var lohnblattauszahlung = ioc.Bootstrapper
                 .GetInstance<AuszahlungslisteDapperDataProvider>()
-                .AddParameters(p.Lohnlauf, p.MitarbeiterList, default(int?), (string)null, 1, default(int?), p.Language, p.PeriodFrom, p.PeriodTo);
+                .AddParameters(p.Lohnlauf, p.MitarbeiterList, default(int?), null, 1, default(int?), p.Language, p.PeriodFrom, p.PeriodTo);
             var (aQuery, aParam) = await lohnblattauszahlung.GetDataAsync();
 
             // Payslip rows are combined with the payment rows from the same payroll run, employees
