@@ -304,19 +304,18 @@ namespace MIVORIO.BIZ.Reports
             var builder = ioc.Bootstrapper.GetInstance<LohnkontoDapperModelBuilder>();
             builder.Init();
             builder.ForwardEventHandlers(this.NotifyMaxCountHandler, this.NotifyProgressHandler, this.NotifyErrorHandler);
-            var mm = builder
+            // The filter below applies the month range, the wage types and the selection to the
+            // data built for the full year.
+            var m = builder
                 .Language(ci.Language).Year(p.Jahr).MitarbeiterSelection(p.MitarbeiterSelection)
                 .Lohnstatus(p.LohnstatusNr)
                 .Arbeitsort(p.PlzOrtKey).Abteilung(p.AbteilungKey)
                 .MitRekap(p.MitRekap).ShowZero(false)
-                .ShowHilfslohnarten(false);
-            // The filter below applies the month range, the wage types and the selection to the
-            // data built for the full year.
-            var m = mm.Build();
+                .ShowHilfslohnarten(false)
+                .Build();
 
             this.NotifyProgressHandler?.Invoke(this, new ProgressEventArgs() { Text = Resources.ListAndLabelsReportsDataProvider_KontrolListeLohnausweisAsync_Kontrolliste_Lohnausweis_Report_Filtering });
-            var f = new LohnkontoModelFilter(m.Data);
-            var model = f.ByEmployees(p.MitarbeiterSelection)
+            var model = new LohnkontoModelFilter(m.Data).ByEmployees(p.MitarbeiterSelection)
                 .ByMonth(p.VonMonat, p.BisMonat)
                 .ByLohnarten(p.LohnartenSelection)
                 .ByJahr(p.Jahr)

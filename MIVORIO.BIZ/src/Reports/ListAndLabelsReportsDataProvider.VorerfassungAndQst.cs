@@ -58,11 +58,9 @@ namespace MIVORIO.BIZ.Reports
 
             var (data, param) = await dataProvider.GetDataAsync();
 
-            var qstBestätigungModelConverter = new QstBestätigungModelConverter();
-
             // The raw rows are reshaped into the confirmation model in the requested language.
             // List & Label receives the converted model, not the raw rows.
-            var model = qstBestätigungModelConverter.Get(data.ToList(), p.Language);
+            var model = new QstBestätigungModelConverter().Get(data.ToList(), p.Language);
 
             var dataProviderCollection = new DataProviderCollection();
             dataProviderCollection.Add(new ObjectDataProvider(model));
