@@ -322,11 +322,11 @@ namespace MIVORIO.BIZ.Reports
                 .MitRekap(p.MitRekap)
                 .Filter();
             this.NotifyProgressHandler?.Invoke(this, new ProgressEventArgs() { Text = Resources.ListAndLabelsReportsDataProvider_KontrolListeLohnausweisAsync_Kontrolliste_Lohnausweis_Report_Loading });
-            DataProviderCollection fine = new DataProviderCollection();
-            fine.Add(new ObjectDataProvider(model.Employees));
+            DataProviderCollection dataProviders = new DataProviderCollection();
+            dataProviders.Add(new ObjectDataProvider(model.Employees));
 
 
-            return Task.FromResult((fine, builder.FormattedParameters));
+            return Task.FromResult((dataProviders, builder.FormattedParameters));
         }
     }
 }
