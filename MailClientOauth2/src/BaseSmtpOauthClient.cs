@@ -156,16 +156,14 @@ namespace MailClientOauth2
             CancellationToken cancellationToken)
         {
             var tokenKey = _oidcClient.FormatTokenKey(TokenType.access_token);
-            var getTokenDataResult = await _tokenStore.GetTokenDataAsync(tokenKey, cancellationToken);
-            (bool getTokenFromCacheSuccess, string token, string userEmail) = getTokenDataResult;
+            (bool getTokenFromCacheSuccess, string token, string userEmail) = await _tokenStore.GetTokenDataAsync(tokenKey, cancellationToken);
 
             if (getTokenFromCacheSuccess)
             {
                 return Helpers.Ok((userEmail, token));
             }
 
-            var loginResult = await LoginAsync(cancellationToken);
-            return loginResult;
+            return await LoginAsync(cancellationToken);
         }
 
         private async Task<Result<(string userEmail, string accessToken), string>> LoginAsync(
@@ -189,8 +187,7 @@ namespace MailClientOauth2
             CancellationToken cancellationToken)
         {
             var tokenKey = _oidcClient.FormatTokenKey(TokenType.refresh_token);
-            var getTokenDataResult = await _tokenStore.GetTokenDataAsync(tokenKey, cancellationToken);
-            (bool getTokenFromCacheSuccess, string token, string userEmail) = getTokenDataResult;
+            (bool getTokenFromCacheSuccess, string token, string userEmail) = await _tokenStore.GetTokenDataAsync(tokenKey, cancellationToken);
 
             if (!getTokenFromCacheSuccess)
             {

@@ -67,8 +67,7 @@ namespace MigrationService.Impl
             Logger.Debug($"Start processing channel migration  {this} ");
 
             Logger.Debug("Opening Connection to  " + Client + "@" + Server.Name);
-            var r = ProcessMigration(out var result);
-            if (!r)
+            if (!ProcessMigration(out var result))
             {
                 error = result;
                 return false;

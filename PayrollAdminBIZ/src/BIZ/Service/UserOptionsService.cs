@@ -70,8 +70,7 @@ namespace PayrollAdminBIZ.BIZ.Service
 
                // The result of the user lookup is passed straight to ToModel, so a user without
                // options gives whatever ToModel returns for that case.
-               AdmUserOpt permissionMdo = GetDao().GetByUser(ConnectionProvider.GetSession(), user);
-               return ToModel(permissionMdo);
+               return ToModel(GetDao().GetByUser(ConnectionProvider.GetSession(), user));
           }
 
           /// <summary>
