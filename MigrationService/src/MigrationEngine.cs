@@ -123,18 +123,18 @@ namespace MigrationService
             }
 
             bool successful = true;
-            string error1 = string.Empty;
+            string lastClientError = string.Empty;
             ClientPipelines.ForEach(x =>
             {
                 if (!x.UpdateSchema(out var clientError))
                 {
                     successful = false;
-                    error1 = clientError;
+                    lastClientError = clientError;
                 }
             });
             if (!successful)
             {
-                error = error1;
+                error = lastClientError;
             }
 
             return successful;
