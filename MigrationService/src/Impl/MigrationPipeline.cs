@@ -198,7 +198,7 @@ namespace MigrationService.Impl
         {
             Logger.Debug("Creating new UoW to  " + Client + "@" + Server.Name);
             var dataLayer = XpoDefault.GetDataLayer(new MSSqlConnectionProvider(new SqlConnection(ConnectionString), AutoCreateOption.SchemaAlreadyExists).Connection, AutoCreateOption.SchemaAlreadyExists);
-            var uow = new UnitOfWork(dataLayer, (IDisposable)dataLayer);
+            var uow = new UnitOfWork(dataLayer, dataLayer);
             Logger.Debug($"UoW {uow} created to  {Client}@{Server.Name}");
             return uow;
         }

@@ -109,7 +109,7 @@ namespace PayrollAdminBIZ.BIZ.Service {
                 GetFakBeitragQuery(history, kinderNr, zulagenArt, age);
             using (var uow = ConnectionProvider.GetCurrentSession()) {
                 var result = uow.Session.ExecuteScalar(query);
-                return result == null || result is DBNull ? (Double?)null : Convert.ToDouble(result);
+                return result == null || result is DBNull ? null : Convert.ToDouble(result);
             }
         }
 
