@@ -172,7 +172,7 @@ namespace DevExpress.Data.Filtering
         internal override object Evaluate(object target)
         {
             var value = Operand.Evaluate(target);
-            return value == null ? null : (object)!Convert.ToBoolean(value);
+            return value == null ? null : !Convert.ToBoolean(value);
         }
     }
 
@@ -194,7 +194,7 @@ namespace DevExpress.Data.Filtering
             {
                 case UnaryOperatorType.IsNull: return Criteria.Unwrap(value) == null;
                 case UnaryOperatorType.Minus: return value == null ? null : Criteria.Arithmetic(BinaryOperatorType.Minus, 0, value);
-                default: return value == null ? null : (object)!Convert.ToBoolean(value);
+                default: return value == null ? null : !Convert.ToBoolean(value);
             }
         }
     }

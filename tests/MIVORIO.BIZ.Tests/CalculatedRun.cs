@@ -126,8 +126,8 @@ namespace MIVORIO.BIZ.Tests
             {
                 var (debit, credit) = accounts[row.key.fk_loa];
                 row.kontierung = 1;
-                row.fk_fibusoll = debit == null ? (int?)null : FibuKonto.FibuKontoKey(debit, RunKey);
-                row.fk_fibuhaben = credit == null ? (int?)null : FibuKonto.FibuKontoKey(credit, RunKey);
+                row.fk_fibusoll = debit == null ? null : FibuKonto.FibuKontoKey(debit, RunKey);
+                row.fk_fibuhaben = credit == null ? null : FibuKonto.FibuKontoKey(credit, RunKey);
                 row.Save();
             }
             return Bootstrapper.GetInstance<RWManager>().StartLaufUI(config, BillingDate, "Lohn Januar", null);

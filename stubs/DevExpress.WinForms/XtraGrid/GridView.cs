@@ -322,7 +322,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 {
                     var valueType = c.UnboundType == Data.UnboundColumnType.Bound ? PathType(first, c.FieldName) : null;
                     bool isBool = valueType == typeof(bool) || valueType == typeof(bool?);
-                    DataGridViewColumn column = isBool ? new DataGridViewCheckBoxColumn() : (DataGridViewColumn)new DataGridViewTextBoxColumn();
+                    DataGridViewColumn column = isBool ? new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
                     column.HeaderText = c.GetCaption();
                     column.Name = c.Name ?? c.FieldName;
                     column.Width = Math.Max(c.MinWidth, c.Width);

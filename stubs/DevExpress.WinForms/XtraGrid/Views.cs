@@ -168,7 +168,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public event FocusedRowChangedEventHandler FocusedRowChanged;
         public event SelectionChangedEventHandler SelectionChanged;
 
-        internal IList Rows => GridControl?.DataList ?? (IList)Array.Empty<object>();
+        internal IList Rows => GridControl?.DataList ?? Array.Empty<object>();
 
         public int RowCount => Rows.Count;
 
