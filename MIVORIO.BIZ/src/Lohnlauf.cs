@@ -188,22 +188,14 @@ namespace MIVORIO.BIZ
         {
             using (Session session = new Session())
             {
-                DateTime date = session.GetObjectByKey<sal_firmaLohnlaeufe>((object)lohnlaufId).abrechnungsdatum;
+                DateTime date = session.GetObjectByKey<sal_firmaLohnlaeufe>(lohnlaufId).abrechnungsdatum;
                 XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(session);
-                CriteriaOperator[] operandArray = new CriteriaOperator[1]
-                {
-                    (CriteriaOperator) new OperandProperty("abrechnungsdatum")
-                };
                 var propertyFunction = (CriteriaOperator) new OperandProperty("abrechnungsdatum");
 
-                operandArray = new CriteriaOperator[1]
-                {
-                    (CriteriaOperator) new OperandValue((object) date)
-                };
-                var valueFunction = (CriteriaOperator) new OperandValue((object) new DateTime(date.Year, date.Month, 1).AddMonths(1));
+                var valueFunction = (CriteriaOperator) new OperandValue(new DateTime(date.Year, date.Month, 1).AddMonths(1));
                 
-                ((XPBaseCollection) xpCollection).Criteria = (CriteriaOperator) new BinaryOperator((CriteriaOperator) propertyFunction, 
-                                                                                                 (CriteriaOperator) valueFunction,
+                xpCollection.Criteria = new BinaryOperator(propertyFunction, 
+                                                                                                 valueFunction,
                                                                                                  BinaryOperatorType.GreaterOrEqual);
                 return xpCollection.Select(x => x.Id).ToList();
             }
@@ -216,10 +208,10 @@ namespace MIVORIO.BIZ
                 session = XpoDefault.Session;
             }
 
-            XPCollection<sal_firmaLohnlaeufe> monatsLohnläufe = new XPCollection<sal_firmaLohnlaeufe>((Session)session);
-            ((XPBaseCollection)monatsLohnläufe).Criteria = CriteriaOperator.And(
-                new BinaryOperator("lohnlauftyp", (int)typ), CriteriaOperator.Parse(string.Format("GetYear(abrechnungsdatum) == {0}", (object)year)));
-            ((XPBaseCollection)monatsLohnläufe).Reload();
+            XPCollection<sal_firmaLohnlaeufe> monatsLohnläufe = new XPCollection<sal_firmaLohnlaeufe>(session);
+            monatsLohnläufe.Criteria = CriteriaOperator.And(
+                new BinaryOperator("lohnlauftyp", (int)typ), CriteriaOperator.Parse(string.Format("GetYear(abrechnungsdatum) == {0}", year)));
+            monatsLohnläufe.Reload();
             return monatsLohnläufe.OrderBy(m => m.abrechnungsdatum).ToList();
         }
         
@@ -243,25 +235,25 @@ namespace MIVORIO.BIZ
                 session = XpoDefault.Session;
             }
 
-            XPCollection<sal_firmaLohnlaeufe> monatsLohnläufe = new XPCollection<sal_firmaLohnlaeufe>((Session)session);
-            ((XPBaseCollection)monatsLohnläufe).Criteria = CriteriaOperator.And(
+            XPCollection<sal_firmaLohnlaeufe> monatsLohnläufe = new XPCollection<sal_firmaLohnlaeufe>(session);
+            monatsLohnläufe.Criteria = CriteriaOperator.And(
                 new BinaryOperator("lohnlauftyp", (int)typ), 
                 CriteriaOperator.Parse(
-                    string.Format("GetYear(abrechnungsdatum) == {0} && GetMonth(abrechnungsdatum) == {1}", (object)date.Year, (object)date.Month)));
-            ((XPBaseCollection)monatsLohnläufe).Reload();
+                    string.Format("GetYear(abrechnungsdatum) == {0} && GetMonth(abrechnungsdatum) == {1}", date.Year, date.Month)));
+            monatsLohnläufe.Reload();
             return monatsLohnläufe.OrderBy(m => m.abrechnungsdatum).ToList();
         }
 
         public List<sal_firmaLohnlaeufe> GetLLInMonat(DateTime date)
         {
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-            ((XPBaseCollection)xpCollection).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)xpCollection.ToList()).Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(x =>
+            xpCollection.Reload();
+            return xpCollection.ToList().Where<sal_firmaLohnlaeufe>(x =>
             {
                 if (x.abrechnungsdatum.Year == date.Year)
                     return x.abrechnungsdatum.Month == date.Month;
                 return false;
-            })).ToList();
+            }).ToList();
         }
 
         /// <summary>
@@ -269,14 +261,14 @@ namespace MIVORIO.BIZ
         /// </summary>
         private bool LLExistsinSameYear(LohnLaufStruct ll)
         {
-            return this.Data(LohnlaufTyp.DEFAULT).ToList().Any<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(x =>
+            return this.Data(LohnlaufTyp.DEFAULT).ToList().Any<sal_firmaLohnlaeufe>(x =>
             {
                 int key_jahr = x.fk_jahr.key_jahr;
                 int? fkJahr = ll.fk_jahr;
                 if (key_jahr == fkJahr.GetValueOrDefault())
                     return fkJahr.HasValue;
                 return false;
-            }));
+            });
         }
 
         /// <summary>
@@ -290,34 +282,34 @@ namespace MIVORIO.BIZ
                 session = XpoDefault.Session;
             }
 
-            XPCollection<sal_firmaLohnlaeufe> x = new XPCollection<sal_firmaLohnlaeufe>((Session)session);
-            ((XPBaseCollection)x).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)x.ToList()).Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(m =>
+            XPCollection<sal_firmaLohnlaeufe> x = new XPCollection<sal_firmaLohnlaeufe>(session);
+            x.Reload();
+            return x.ToList().Where<sal_firmaLohnlaeufe>(m =>
             {
                 if (m.abrechnungsdatum >= Commons.Extensions.FirstDayOfMonth(von) && m.abrechnungsdatum <= Commons.Extensions.LastDayOfMonth(bis))
                     return m.lohnlauftyp == (int)typ;
                 return false;
-            })).OrderBy<sal_firmaLohnlaeufe, DateTime>((Func<sal_firmaLohnlaeufe, DateTime>)(m => m.abrechnungsdatum)).ToList();
+            }).OrderBy<sal_firmaLohnlaeufe, DateTime>(m => m.abrechnungsdatum).ToList();
         }
 
         public sal_firmaLohnlaeufe GetLastLL(LohnlaufTyp typ = LohnlaufTyp.DEFAULT)
         {
             XPCollection<sal_firmaLohnlaeufe> x = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-            ((XPBaseCollection)x).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)x.ToList()).Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(m => m.lohnlauftyp == (int)typ)).OrderBy<sal_firmaLohnlaeufe, DateTime>((
-                        Func<sal_firmaLohnlaeufe, DateTime>)(m => m.abrechnungsdatum)).LastOrDefault<sal_firmaLohnlaeufe>();
+            x.Reload();
+            return x.ToList().Where<sal_firmaLohnlaeufe>(m => m.lohnlauftyp == (int)typ).OrderBy<sal_firmaLohnlaeufe, DateTime>(
+                        m => m.abrechnungsdatum).LastOrDefault<sal_firmaLohnlaeufe>();
         }
 
         public sal_firmaLohnlaeufe GetLastLLImJahr(DateTime current, LohnlaufTyp typ = LohnlaufTyp.DEFAULT)
         {
             XPCollection<sal_firmaLohnlaeufe> x = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-            ((XPBaseCollection)x).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)x.ToList()).Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(m =>
+            x.Reload();
+            return x.ToList().Where<sal_firmaLohnlaeufe>(m =>
     {
         if (m.abrechnungsdatum.Year == current.Year)
             return m.lohnlauftyp == (int)typ;
         return false;
-    })).OrderBy<sal_firmaLohnlaeufe, int>((Func<sal_firmaLohnlaeufe, int>)(m => m.abrechnungsdatum.Month)).LastOrDefault<sal_firmaLohnlaeufe>();
+    }).OrderBy<sal_firmaLohnlaeufe, int>(m => m.abrechnungsdatum.Month).LastOrDefault<sal_firmaLohnlaeufe>();
         }
 
         /// <summary>
@@ -329,12 +321,12 @@ namespace MIVORIO.BIZ
         {
             using (Session session = new Session())
             {
-                return ((IEnumerable<sal_firmaLohnlaeufe>)new XPCollection<sal_firmaLohnlaeufe>(session).ToList()).Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(m =>
+                return new XPCollection<sal_firmaLohnlaeufe>(session).ToList().Where<sal_firmaLohnlaeufe>(m =>
     {
         if (m.abrechnungsdatum <= date)
             return m.lohnlauftyp == (int)typ;
         return false;
-    })).GroupBy(p => new DateTime(p.abrechnungsdatum.Year, p.abrechnungsdatum.Month, 1)).ToDictionary(y => y.Key, y => y.OrderByDescending(x => x.abrechnungsdatum).First()).OrderByDescending<KeyValuePair<DateTime, sal_firmaLohnlaeufe>, DateTime>((Func<KeyValuePair<DateTime, sal_firmaLohnlaeufe>, DateTime>)(x => x.Key)).Take<KeyValuePair<DateTime, sal_firmaLohnlaeufe>>(2).Select<KeyValuePair<DateTime, sal_firmaLohnlaeufe>, LohnLaufStruct>((Func<KeyValuePair<DateTime, sal_firmaLohnlaeufe>, LohnLaufStruct>)(x => new LohnLaufStruct(x.Value))).ToList<LohnLaufStruct>();
+    }).GroupBy(p => new DateTime(p.abrechnungsdatum.Year, p.abrechnungsdatum.Month, 1)).ToDictionary(y => y.Key, y => y.OrderByDescending(x => x.abrechnungsdatum).First()).OrderByDescending<KeyValuePair<DateTime, sal_firmaLohnlaeufe>, DateTime>(x => x.Key).Take<KeyValuePair<DateTime, sal_firmaLohnlaeufe>>(2).Select<KeyValuePair<DateTime, sal_firmaLohnlaeufe>, LohnLaufStruct>(x => new LohnLaufStruct(x.Value)).ToList<LohnLaufStruct>();
             }
         }
 
@@ -350,12 +342,12 @@ namespace MIVORIO.BIZ
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(session);
             CriteriaOperator[] operands = new CriteriaOperator[3]
             {
-        (CriteriaOperator) new BinaryOperator("abrechnungsdatum", (object) year, BinaryOperatorType.GreaterOrEqual),
-        (CriteriaOperator) new BinaryOperator("abrechnungsdatum", (object) month, BinaryOperatorType.LessOrEqual),
-        (CriteriaOperator) new BinaryOperator("lohnlauftyp", (object) 0, BinaryOperatorType.Equal)
+        new BinaryOperator("abrechnungsdatum", year, BinaryOperatorType.GreaterOrEqual),
+        new BinaryOperator("abrechnungsdatum", month, BinaryOperatorType.LessOrEqual),
+        new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal)
             };
-            ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(operands);
-            return ((IEnumerable<sal_firmaLohnlaeufe>)xpCollection.ToList()).OrderBy<sal_firmaLohnlaeufe, DateTime>((Func<sal_firmaLohnlaeufe, DateTime>)(x => x.abrechnungsdatum)).ToList<sal_firmaLohnlaeufe>();
+            xpCollection.Criteria = CriteriaOperator.And(operands);
+            return xpCollection.ToList().OrderBy<sal_firmaLohnlaeufe, DateTime>(x => x.abrechnungsdatum).ToList<sal_firmaLohnlaeufe>();
         }
         /// <summary>
         /// Default runs from 1 January of fromYear to the end of the current settlement month.
@@ -365,34 +357,33 @@ namespace MIVORIO.BIZ
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(session);
             CriteriaOperator[] operands = new CriteriaOperator[3]
             {
-        (CriteriaOperator) new BinaryOperator("abrechnungsdatum", (object) new DateTime(fromYear, 1, 1), BinaryOperatorType.GreaterOrEqual),
-        (CriteriaOperator) new BinaryOperator("abrechnungsdatum", (object) Commons.Extensions.LastDayOfMonth(Abrechnungsdatum), BinaryOperatorType.LessOrEqual),
-        (CriteriaOperator) new BinaryOperator("lohnlauftyp", (object) 0, BinaryOperatorType.Equal)
+        new BinaryOperator("abrechnungsdatum", new DateTime(fromYear, 1, 1), BinaryOperatorType.GreaterOrEqual),
+        new BinaryOperator("abrechnungsdatum", Commons.Extensions.LastDayOfMonth(Abrechnungsdatum), BinaryOperatorType.LessOrEqual),
+        new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal)
             };
-            ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(operands);
-            return ((IEnumerable<sal_firmaLohnlaeufe>)xpCollection.ToList()).OrderBy<sal_firmaLohnlaeufe, DateTime>((Func<sal_firmaLohnlaeufe, DateTime>)(x => x.abrechnungsdatum)).ToList<sal_firmaLohnlaeufe>();
+            xpCollection.Criteria = CriteriaOperator.And(operands);
+            return xpCollection.ToList().OrderBy<sal_firmaLohnlaeufe, DateTime>(x => x.abrechnungsdatum).ToList<sal_firmaLohnlaeufe>();
         }
 
         public List<sal_firmaLohnlaeufe> GetLohnläufeBisCurrent(int? fromYear = null, LohnlaufTyp typ = LohnlaufTyp.DEFAULT)
         {
             XPCollection<sal_firmaLohnlaeufe> monatsLohnläufe = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-            ((XPBaseCollection)monatsLohnläufe).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)monatsLohnläufe.ToList())
+            monatsLohnläufe.Reload();
+            return monatsLohnläufe.ToList()
                                                                      .ToList()
-                                                                     .Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(m =>
+                                                                     .Where<sal_firmaLohnlaeufe>(m =>
             {
                 if (m.abrechnungsdatum <= Abrechnungsdatum)
                     return m.lohnlauftyp == (int)typ;
                 return false;
-            })).OrderBy<sal_firmaLohnlaeufe, DateTime>((Func<sal_firmaLohnlaeufe, DateTime>)(m => m.abrechnungsdatum)).ToList<sal_firmaLohnlaeufe>();
+            }).OrderBy<sal_firmaLohnlaeufe, DateTime>(m => m.abrechnungsdatum).ToList<sal_firmaLohnlaeufe>();
         }
 
         public List<sal_firmaLohnlaeufe> GetAllLohnläufeBisCurrent(int? fromYear = null)
         {
             XPCollection<sal_firmaLohnlaeufe> x = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-            ((XPBaseCollection)x).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)x.ToList()).ToList().Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)
-                (m => m.abrechnungsdatum <= Abrechnungsdatum)).OrderBy<sal_firmaLohnlaeufe, DateTime>((Func<sal_firmaLohnlaeufe, DateTime>)(m => m.abrechnungsdatum)).ToList<sal_firmaLohnlaeufe>();
+            x.Reload();
+            return x.ToList().ToList().Where<sal_firmaLohnlaeufe>(m => m.abrechnungsdatum <= Abrechnungsdatum).OrderBy<sal_firmaLohnlaeufe, DateTime>(m => m.abrechnungsdatum).ToList<sal_firmaLohnlaeufe>();
         }
 
         /// <summary>
@@ -401,20 +392,20 @@ namespace MIVORIO.BIZ
         public List<sal_firmaLohnlaeufe> GetLohnläufeBisCurrentExklusiv(LohnlaufTyp typ = LohnlaufTyp.DEFAULT)
         {
             XPCollection<sal_firmaLohnlaeufe> monatsLohnläufe = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-            ((XPBaseCollection)monatsLohnläufe).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)monatsLohnläufe.ToList()).ToList().Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(m =>
+            monatsLohnläufe.Reload();
+            return monatsLohnläufe.ToList().ToList().Where<sal_firmaLohnlaeufe>(m =>
             {
                 if (m.abrechnungsdatum < Abrechnungsdatum)
                     return m.lohnlauftyp == (int)typ;
                 return false;
-            })).OrderBy<sal_firmaLohnlaeufe, DateTime>((Func<sal_firmaLohnlaeufe, DateTime>)(m => m.abrechnungsdatum)).ToList<sal_firmaLohnlaeufe>();
+            }).OrderBy<sal_firmaLohnlaeufe, DateTime>(m => m.abrechnungsdatum).ToList<sal_firmaLohnlaeufe>();
         }
 
         public List<sal_firmaLohnlaeufe> GetAllLohnläufeBisCurrentExklusiv()
         {
             XPCollection<sal_firmaLohnlaeufe> x = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-            ((XPBaseCollection)x).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)x.ToList()).ToList().Where<sal_firmaLohnlaeufe>((Func<sal_firmaLohnlaeufe, bool>)(m => m.abrechnungsdatum < Abrechnungsdatum)).OrderBy<sal_firmaLohnlaeufe, DateTime>((Func<sal_firmaLohnlaeufe, DateTime>)(m => m.abrechnungsdatum)).ToList<sal_firmaLohnlaeufe>();
+            x.Reload();
+            return x.ToList().ToList().Where<sal_firmaLohnlaeufe>(m => m.abrechnungsdatum < Abrechnungsdatum).OrderBy<sal_firmaLohnlaeufe, DateTime>(m => m.abrechnungsdatum).ToList<sal_firmaLohnlaeufe>();
         }
 
         /// <summary>
@@ -425,12 +416,12 @@ namespace MIVORIO.BIZ
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
             CriteriaOperator[] operands = new CriteriaOperator[2]
             {
-        (CriteriaOperator) new BinaryOperator("lohnlauftyp", (object) 1, BinaryOperatorType.Equal),
-        CriteriaOperator.Parse(string.Format("GetYear(abrechnungsdatum) == {0}", (object) abrechnungsdatum.Year), new object[0])
+        new BinaryOperator("lohnlauftyp", 1, BinaryOperatorType.Equal),
+        CriteriaOperator.Parse(string.Format("GetYear(abrechnungsdatum) == {0}", abrechnungsdatum.Year), new object[0])
             };
-            ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(operands);
-            ((XPBaseCollection)xpCollection).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)xpCollection).Any<sal_firmaLohnlaeufe>();
+            xpCollection.Criteria = CriteriaOperator.And(operands);
+            xpCollection.Reload();
+            return xpCollection.Any<sal_firmaLohnlaeufe>();
         }
 
         /// <summary>
@@ -439,9 +430,9 @@ namespace MIVORIO.BIZ
         public XPCollection<sal_firmaLohnlaeufe> AllData()
         {
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-            ((XPBaseCollection)xpCollection).Sorting.Add(new SortProperty("sortkey", SortingDirection.Ascending));
-            ((XPBaseCollection)xpCollection).DeleteObjectOnRemove = true;
-            ((XPBaseCollection)xpCollection).Reload();
+            xpCollection.Sorting.Add(new SortProperty("sortkey", SortingDirection.Ascending));
+            xpCollection.DeleteObjectOnRemove = true;
+            xpCollection.Reload();
             return xpCollection;
         }
 
@@ -449,10 +440,10 @@ namespace MIVORIO.BIZ
         {
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(session);
             
-            ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(new BinaryOperator("lohnlauftyp", (int)typ, BinaryOperatorType.Equal));
-            ((XPBaseCollection)xpCollection).Sorting.Add(new SortProperty("sortkey", SortingDirection.Ascending));
-            ((XPBaseCollection)xpCollection).DeleteObjectOnRemove = true;
-            ((XPBaseCollection)xpCollection).Reload();
+            xpCollection.Criteria = CriteriaOperator.And(new BinaryOperator("lohnlauftyp", (int)typ, BinaryOperatorType.Equal));
+            xpCollection.Sorting.Add(new SortProperty("sortkey", SortingDirection.Ascending));
+            xpCollection.DeleteObjectOnRemove = true;
+            xpCollection.Reload();
             return xpCollection;
         }
 
@@ -464,10 +455,10 @@ namespace MIVORIO.BIZ
         public XPCollection<sal_firmaLohnlaeufe> Data(DateTime bis, LohnlaufTyp typ = LohnlaufTyp.DEFAULT)
         {
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-            ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(new BinaryOperator("lohnlauftyp", (int)typ, BinaryOperatorType.Equal), new BinaryOperator("abrechnungsdatum", (object)bis, BinaryOperatorType.LessOrEqual));
-            ((XPBaseCollection)xpCollection).Sorting.Add(new SortProperty("sortkey", SortingDirection.Ascending));
-            ((XPBaseCollection)xpCollection).DeleteObjectOnRemove = true;
-            ((XPBaseCollection)xpCollection).Reload();
+            xpCollection.Criteria = CriteriaOperator.And(new BinaryOperator("lohnlauftyp", (int)typ, BinaryOperatorType.Equal), new BinaryOperator("abrechnungsdatum", bis, BinaryOperatorType.LessOrEqual));
+            xpCollection.Sorting.Add(new SortProperty("sortkey", SortingDirection.Ascending));
+            xpCollection.DeleteObjectOnRemove = true;
+            xpCollection.Reload();
             return xpCollection;
         }
 
@@ -493,15 +484,15 @@ namespace MIVORIO.BIZ
             }
 
             DeaktiviereAllAktivLL(session);
-            sal_firmaLohnlaeufe objectByKey = session.GetObjectByKey<sal_firmaLohnlaeufe>((object)key);
+            sal_firmaLohnlaeufe objectByKey = session.GetObjectByKey<sal_firmaLohnlaeufe>(key);
             if (objectByKey != null)
             {
                 objectByKey.aktiv = 1;
-                if (objectByKey.unterschriftsdatum == DateTime.MinValue || (DateTime)objectByKey.unterschriftsdatum == SqlDateTime.MinValue.Value)
+                if (objectByKey.unterschriftsdatum == DateTime.MinValue || objectByKey.unterschriftsdatum == SqlDateTime.MinValue.Value)
                     objectByKey.unterschriftsdatum = objectByKey.abrechnungsdatum;
-                if (objectByKey.valutadatum == DateTime.MinValue || (DateTime)objectByKey.valutadatum == SqlDateTime.MinValue.Value)
+                if (objectByKey.valutadatum == DateTime.MinValue || objectByKey.valutadatum == SqlDateTime.MinValue.Value)
                     objectByKey.valutadatum = objectByKey.abrechnungsdatum;
-                if (objectByKey.fibudatum == DateTime.MinValue || (DateTime)objectByKey.fibudatum == SqlDateTime.MinValue.Value)
+                if (objectByKey.fibudatum == DateTime.MinValue || objectByKey.fibudatum == SqlDateTime.MinValue.Value)
                     objectByKey.fibudatum = objectByKey.abrechnungsdatum;
                 objectByKey.Save();
             }
@@ -534,7 +525,7 @@ namespace MIVORIO.BIZ
             {
                 string kuerzel = ll.GetKuerzel();
                 string kuerzelText = !string.IsNullOrEmpty(kuerzel) ? "(" + kuerzel + ")" : string.Empty;
-                return string.Format("{0:MM} - {1} {2} [{3}]", (object)ll.abrechnungsdatum, (object)ll.GetBezeichnung(), (object)kuerzelText, (object)ll.fk_jahr.jahr);
+                return string.Format("{0:MM} - {1} {2} [{3}]", ll.abrechnungsdatum, ll.GetBezeichnung(), kuerzelText, ll.fk_jahr.jahr);
             }
             return string.Empty;
         }
@@ -555,9 +546,9 @@ namespace MIVORIO.BIZ
             }
 
             if (session == null)
-                return (sal_firmaLohnlaeufe)null;
+                return null;
             int lohnlaufKey = (key.HasValue ? key.GetValueOrDefault() : Lohnlauf.AktuellerKey);
-            return session.GetObjectByKey<sal_firmaLohnlaeufe>((object)lohnlaufKey);
+            return session.GetObjectByKey<sal_firmaLohnlaeufe>(lohnlaufKey);
         }
 
         /// <summary>
@@ -809,39 +800,39 @@ WHERE (YEAR(sal_xxmitarbeiterstelle.Stelle_Eintritt) < {year}
       (SELECT DISTINCT sal_jahr.FK_PersStelle FROM sal_jahr WHERE sal_jahr.fk_lohnlauf = {AktuellerKey}) 
 ORDER BY sal_mitarbeiter.PersNr ";
 
-            SelectedData selectedData = (SelectedData)null;
+            SelectedData selectedData = null;
             selectedData = XpoDefault.Session.ExecuteQuery(query);
 
-            if (((object)selectedData != null ? selectedData.ResultSet : (SelectStatementResult[])null) != null && ((IEnumerable<SelectStatementResultRow>)selectedData.ResultSet[0].Rows).Any<SelectStatementResultRow>())
+            if ((selectedData != null ? selectedData.ResultSet : null) != null && selectedData.ResultSet[0].Rows.Any<SelectStatementResultRow>())
             {
-                for (int index = 0; index < ((IEnumerable<SelectStatementResultRow>)selectedData.ResultSet[0].Rows).Count<SelectStatementResultRow>(); ++index)
+                for (int index = 0; index < selectedData.ResultSet[0].Rows.Count<SelectStatementResultRow>(); ++index)
                 {
-                    object pnr = ((object[])selectedData.ResultSet[0].Rows[index].Values)[0];
+                    object pnr = selectedData.ResultSet[0].Rows[index].Values[0];
                     if (pnr != null)
                     {
                         PersInfoStruct persInfoStruct = new PersInfoStruct()
                         {
                             pnr = Convert.ToString(pnr)
                         };
-                        object namen = ((object[])selectedData.ResultSet[0].Rows[index].Values)[1];
+                        object namen = selectedData.ResultSet[0].Rows[index].Values[1];
                         if (namen != null)
                             persInfoStruct.namen = Convert.ToString(namen);
-                        object vorname = ((object[])selectedData.ResultSet[0].Rows[index].Values)[2];
+                        object vorname = selectedData.ResultSet[0].Rows[index].Values[2];
                         if (vorname != null)
                             persInfoStruct.vorname = Convert.ToString(vorname);
-                        object eintritt = ((object[])selectedData.ResultSet[0].Rows[index].Values)[3];
+                        object eintritt = selectedData.ResultSet[0].Rows[index].Values[3];
                         if (eintritt != null)
                             persInfoStruct.Stelle_Eintritt = Convert.ToDateTime(eintritt);
-                        object austritt = ((object[])selectedData.ResultSet[0].Rows[index].Values)[4];
+                        object austritt = selectedData.ResultSet[0].Rows[index].Values[4];
                         if (austritt != null)
                             persInfoStruct.Stelle_Austritt = new DateTime?(Convert.ToDateTime(austritt));
-                        object aktiv = ((object[])selectedData.ResultSet[0].Rows[index].Values)[5];
+                        object aktiv = selectedData.ResultSet[0].Rows[index].Values[5];
                         if (aktiv != null)
                             persInfoStruct.Stelle_Aktiv = Convert.ToBoolean(aktiv);
-                        object austrittAufheben = ((object[])selectedData.ResultSet[0].Rows[index].Values)[6];
+                        object austrittAufheben = selectedData.ResultSet[0].Rows[index].Values[6];
                         if (austrittAufheben != null)
                             persInfoStruct.austrittaufheben = Convert.ToBoolean(austrittAufheben);
-                        object stelle = ((object[])selectedData.ResultSet[0].Rows[index].Values)[7];
+                        object stelle = selectedData.ResultSet[0].Rows[index].Values[7];
                         if (stelle != null)
                             persInfoStruct.stelle = Convert.ToString(stelle);
                         list.Add(persInfoStruct);
@@ -860,7 +851,7 @@ ORDER BY sal_mitarbeiter.PersNr ";
 
             XPCollection<sal_firmaLohnlaeufe> monatsLohnläufe = new XPCollection<sal_firmaLohnlaeufe>(session);
             
-            ((XPBaseCollection) monatsLohnläufe).Criteria = CriteriaOperator.And(new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal), CriteriaOperator.Parse("aktiv == true"));
+            monatsLohnläufe.Criteria = CriteriaOperator.And(new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal), CriteriaOperator.Parse("aktiv == true"));
             
             foreach (sal_firmaLohnlaeufe llToDeactivate in monatsLohnläufe)
             {
@@ -922,23 +913,23 @@ ORDER BY sal_mitarbeiter.PersNr ";
             get
             {
                 if (XpoDefault.Session == null)
-                    return (sal_firmaLohnlaeufe)null;
+                    return null;
 
                 if(AktuellerLLOverride != null)
                     return AktuellerLLOverride;
 
                 XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-                ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(CriteriaOperator.Parse("aktiv == true", new object[0]), new BinaryOperator("lohnlauftyp", (object)0, BinaryOperatorType.Equal));
-                ((XPBaseCollection)xpCollection).Reload();
-                return ((IEnumerable<sal_firmaLohnlaeufe>)xpCollection).FirstOrDefault<sal_firmaLohnlaeufe>();
+                xpCollection.Criteria = CriteriaOperator.And(CriteriaOperator.Parse("aktiv == true", new object[0]), new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal));
+                xpCollection.Reload();
+                return xpCollection.FirstOrDefault<sal_firmaLohnlaeufe>();
             }
         }
         
         public static sal_firmaLohnlaeufe GetAktuellerLL(Session session)
         {
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(session);
-            ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(CriteriaOperator.Parse("aktiv == true", new object[0]), new BinaryOperator("lohnlauftyp", (object)0, BinaryOperatorType.Equal));
-            return ((IEnumerable<sal_firmaLohnlaeufe>)xpCollection).FirstOrDefault<sal_firmaLohnlaeufe>();
+            xpCollection.Criteria = CriteriaOperator.And(CriteriaOperator.Parse("aktiv == true", new object[0]), new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal));
+            return xpCollection.FirstOrDefault<sal_firmaLohnlaeufe>();
         }
 
         /// <summary>
@@ -951,8 +942,8 @@ ORDER BY sal_mitarbeiter.PersNr ";
 
     public static LohnLaufStruct Data(int key)
         {
-            sal_firmaLohnlaeufe objectByKey = XpoDefault.Session.GetObjectByKey<sal_firmaLohnlaeufe>((object)key);
-            return objectByKey == null ? (LohnLaufStruct)null : new LohnLaufStruct()
+            sal_firmaLohnlaeufe objectByKey = XpoDefault.Session.GetObjectByKey<sal_firmaLohnlaeufe>(key);
+            return objectByKey == null ? null : new LohnLaufStruct()
             {
                 abrechnungsdatum = objectByKey.abrechnungsdatum,
                 aktiv = objectByKey.aktiv,
@@ -991,8 +982,8 @@ ORDER BY sal_mitarbeiter.PersNr ";
         /// </summary>
         public static bool HatJahresDaten(int key)
         {
-            sal_firmaLohnlaeufe objectByKey = XpoDefault.Session.GetObjectByKey<sal_firmaLohnlaeufe>((object)key);
-            return objectByKey != null && DevExpress.Xpo.XpoDefault.Session.FindObject<sal_jahr>((CriteriaOperator)new BinaryOperator("FK_LohnLauf", (object)objectByKey)) != null;
+            sal_firmaLohnlaeufe objectByKey = XpoDefault.Session.GetObjectByKey<sal_firmaLohnlaeufe>(key);
+            return objectByKey != null && DevExpress.Xpo.XpoDefault.Session.FindObject<sal_jahr>(new BinaryOperator("FK_LohnLauf", objectByKey)) != null;
         }
 
         /// <summary>
@@ -1003,18 +994,18 @@ ORDER BY sal_mitarbeiter.PersNr ";
         {
             sal_firmaLohnlaeufe llClass = Lohnlauf.DataClass(new int?(currentLLId), null);
             if (llClass == null)
-                return (sal_firmaLohnlaeufe)null;
+                return null;
             DateTime abrechnungsdatum = llClass.abrechnungsdatum;
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
             CriteriaOperator[] operands = new CriteriaOperator[2]
             {
-        (CriteriaOperator) new BinaryOperator("lohnlauftyp", (object) 0, BinaryOperatorType.Equal),
-        (CriteriaOperator) new BinaryOperator("abrechnungsdatum", (object) abrechnungsdatum, BinaryOperatorType.Greater)
+        new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal),
+        new BinaryOperator("abrechnungsdatum", abrechnungsdatum, BinaryOperatorType.Greater)
             };
-            ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(operands);
-            ((XPBaseCollection)xpCollection).Sorting.Add(new SortProperty("abrechnungsdatum", SortingDirection.Ascending));
-            ((XPBaseCollection)xpCollection).Reload();
-            return ((IEnumerable<sal_firmaLohnlaeufe>)xpCollection).FirstOrDefault<sal_firmaLohnlaeufe>();
+            xpCollection.Criteria = CriteriaOperator.And(operands);
+            xpCollection.Sorting.Add(new SortProperty("abrechnungsdatum", SortingDirection.Ascending));
+            xpCollection.Reload();
+            return xpCollection.FirstOrDefault<sal_firmaLohnlaeufe>();
         }
 
         /// <summary>
@@ -1041,14 +1032,14 @@ ORDER BY sal_mitarbeiter.PersNr ";
                 lQuellLohnlauf = Lohnlauf.AktuellerKey;
             if (lZielLohnlauf == -1)
                 lZielLohnlauf = this.NextLL(lQuellLohnlauf);
-            SelectedData selectedData = (SelectedData)null;
+            SelectedData selectedData = null;
             string sqlText = @"SELECT DISTINCT key_mastelle FROM sal_xxmitarbeiterstelle WHERE(sal_xxmitarbeiterstelle.Stelle_Aktiv = 1)";
             SelectedData data = XpoDefault.Session.ExecuteQuery(sqlText);
             int stellenCount = 0;
             // The number of active positions bounds the loop below. If the query returns no rows,
             // the count stays 0 and no pre-entries are copied.
-            if ((data?.ResultSet) != null && ((IEnumerable<SelectStatementResultRow>)data.ResultSet[0].Rows).Any<SelectStatementResultRow>()) {
-                stellenCount = ((IEnumerable<SelectStatementResultRow>)data.ResultSet[0].Rows).Count<SelectStatementResultRow>();
+            if ((data?.ResultSet) != null && data.ResultSet[0].Rows.Any<SelectStatementResultRow>()) {
+                stellenCount = data.ResultSet[0].Rows.Count<SelectStatementResultRow>();
             }
             
             VortragenRWManager(lQuellLohnlauf, lZielLohnlauf);
@@ -1080,7 +1071,7 @@ INSERT INTO sal_organisationscodes (fk_lohnlauf,key_orgcode,fk_firma,kuerzel,bez
             selectedData = XpoDefault.Session.ExecuteQuery(sqlText);
             int maxVorerfassung = 0;
             if (((selectedData != null ? selectedData.ResultSet : null) != null) &&
-                ((IEnumerable<SelectStatementResultRow>) selectedData.ResultSet[0].Rows).Any())
+                selectedData.ResultSet[0].Rows.Any())
             {
                 var val1 = selectedData.ResultSet[0].Rows[0].Values[0];
                 if (val1 != null)
@@ -1097,7 +1088,7 @@ INSERT INTO sal_organisationscodes (fk_lohnlauf,key_orgcode,fk_firma,kuerzel,bez
             selectedData = XpoDefault.Session.ExecuteQuery(sqlText);
             var maxFibuVorerfassung = 0;
             if (((selectedData != null ? selectedData.ResultSet : null) != null) &&
-                ((IEnumerable<SelectStatementResultRow>) selectedData.ResultSet[0].Rows).Any())
+                selectedData.ResultSet[0].Rows.Any())
             {
                 var val1 = selectedData.ResultSet[0].Rows[0].Values[0];
                 if (val1 != null)
@@ -1284,7 +1275,7 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
 
             SelectedData data1 = null;
             data1 = XpoDefault.Session.ExecuteQuery(strSQL);
-            if (((data1 != null ? data1.ResultSet : null) != null) && (((IEnumerable<SelectStatementResultRow>)data1.ResultSet[0].Rows).Count<SelectStatementResultRow>() > 0))
+            if (((data1 != null ? data1.ResultSet : null) != null) && (data1.ResultSet[0].Rows.Count<SelectStatementResultRow>() > 0))
             {
                 
                 int rowCount = data1.ResultSet[0].Rows.Count();
@@ -1309,7 +1300,7 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
 
             data1 = null;
             data1 = XpoDefault.Session.ExecuteQuery(strSQL);
-            if (((data1 != null ? data1.ResultSet : null) != null) && (((IEnumerable<SelectStatementResultRow>) data1.ResultSet[0].Rows).Any()))
+            if (((data1 != null ? data1.ResultSet : null) != null) && (data1.ResultSet[0].Rows.Any()))
             {
 
                 int rowCount = data1.ResultSet[0].Rows.Count();
@@ -1385,16 +1376,16 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
             
             string strSQL = "SELECT sal_lohnblattbemerkungen.fk_lohnlauf FROM sal_lohnblattbemerkungen WHERE sal_lohnblattbemerkungen.fk_lohnlauf = ";
             strSQL += lZielLohnlauf.ToString();
-            SelectedData data = (SelectedData)null;
+            SelectedData data = null;
             data = XpoDefault.Session.ExecuteQuery(strSQL);
-            if (((data != null ? data.ResultSet : null) != null) && ((IEnumerable<SelectStatementResultRow>)data.ResultSet[0].Rows).Count<SelectStatementResultRow>() > 0)
+            if (((data != null ? data.ResultSet : null) != null) && data.ResultSet[0].Rows.Count<SelectStatementResultRow>() > 0)
                 return 0;
             strSQL = "SELECT key_bemerkung FROM sal_lohnblattbemerkungen WHERE fk_lohnlauf = ";
             strSQL += lQuellLohnlauf.ToString();
             strSQL += " ORDER BY key_bemerkung ";
-            data = (SelectedData)null;
+            data = null;
             data = XpoDefault.Session.ExecuteQuery(strSQL);
-            if (((data != null ? data.ResultSet : null) != null) && ((IEnumerable<SelectStatementResultRow>)data.ResultSet[0].Rows).Count<SelectStatementResultRow>() > 0)
+            if (((data != null ? data.ResultSet : null) != null) && data.ResultSet[0].Rows.Count<SelectStatementResultRow>() > 0)
             {
                 var val1 = data.ResultSet[0].Rows[0].Values[0];
                 if (val1 != null)
@@ -1454,12 +1445,12 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
             strSQL += lZielLohnlauf.ToString();
             strSQL += ")";
             var data = XpoDefault.Session.ExecuteQuery(strSQL);
-            if (((data != null ? data.ResultSet : null) != null) && ((IEnumerable<SelectStatementResultRow>)data.ResultSet[0].Rows).Count<SelectStatementResultRow>() > 0)
+            if (((data != null ? data.ResultSet : null) != null) && data.ResultSet[0].Rows.Count<SelectStatementResultRow>() > 0)
             {
                 // When several configs exist for the target, the last row read wins.
-                for (int index = 0; index < ((IEnumerable<SelectStatementResultRow>)data.ResultSet[0].Rows).Count<SelectStatementResultRow>(); ++index)
+                for (int index = 0; index < data.ResultSet[0].Rows.Count<SelectStatementResultRow>(); ++index)
                 {
-                    object val = ((object[])data.ResultSet[0].Rows[index].Values)[0];
+                    object val = data.ResultSet[0].Rows[index].Values[0];
                     if (val != null)
                         key = (int)val;
                 }
@@ -1582,7 +1573,7 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
                 lQuellLohnlauf = Lohnlauf.AktuellerKey;
             if (lZielLohnlauf == -1)
                 lZielLohnlauf = this.NextLL(lQuellLohnlauf);
-            SelectedData data = (SelectedData)null;
+            SelectedData data = null;
             string updateSql = string.Empty;
             string strSQL = "SELECT sal_vorerfassung.fk_mastelle FROM sal_vorerfassung ";
             strSQL += "LEFT OUTER JOIN sal_xxmitarbeiterstelle ON sal_vorerfassung.fk_mastelle = sal_xxmitarbeiterstelle.key_mastelle ";
@@ -1593,7 +1584,7 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
             strSQL += lZielLohnlauf.ToString();
             strSQL += ")))";
             data = XpoDefault.Session.ExecuteQuery(strSQL);
-            if (((data != null ? data.ResultSet : null) != null) && ((IEnumerable<SelectStatementResultRow>)data.ResultSet[0].Rows).Count<SelectStatementResultRow>() != 0)
+            if (((data != null ? data.ResultSet : null) != null) && data.ResultSet[0].Rows.Count<SelectStatementResultRow>() != 0)
             {
                 if (lOption == 1)
                 {
@@ -1630,7 +1621,7 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
             strSQL += lZielLohnlauf.ToString();
             strSQL += ")))";
             data = XpoDefault.Session.ExecuteQuery(strSQL);
-            if (((data != null ? data.ResultSet : null) != null) && ((IEnumerable<SelectStatementResultRow>)data.ResultSet[0].Rows).Count<SelectStatementResultRow>() != 0)
+            if (((data != null ? data.ResultSet : null) != null) && data.ResultSet[0].Rows.Count<SelectStatementResultRow>() != 0)
             {
                 if (lOption == 1)
                 {
@@ -1659,7 +1650,7 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
             strSQL += lZielLohnlauf.ToString();
             strSQL += ")))";
             data = XpoDefault.Session.ExecuteQuery(strSQL);
-            if (((data != null ? data.ResultSet : null) != null) && ((IEnumerable<SelectStatementResultRow>)data.ResultSet[0].Rows).Count<SelectStatementResultRow>() > 0)
+            if (((data != null ? data.ResultSet : null) != null) && data.ResultSet[0].Rows.Count<SelectStatementResultRow>() > 0)
             {
                 if (lOption == 1)
                 {
@@ -1700,13 +1691,13 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
         public int LoescheBerechnungLohnlauf2(int llkey)
         {
             XPCollection<sal_jahr> jahrInLL = new XPCollection<sal_jahr>(XpoDefault.Session);
-            ((XPBaseCollection)jahrInLL).Criteria = CriteriaOperator.Parse(string.Format(" FK_LohnLauf = {0}", (object)llkey));
+            jahrInLL.Criteria = CriteriaOperator.Parse(string.Format(" FK_LohnLauf = {0}", llkey));
             XPCollection<sal_jahrfibu> jahrfibu = new XPCollection<sal_jahrfibu>(XpoDefault.Session);
-            ((XPBaseCollection)jahrfibu).Criteria = CriteriaOperator.And((CriteriaOperator)new InOperator("FK_Jahr", (IEnumerable)jahrInLL), CriteriaOperator.Parse("Fixiert = 0"));
+            jahrfibu.Criteria = CriteriaOperator.And(new InOperator("FK_Jahr", (IEnumerable)jahrInLL), CriteriaOperator.Parse("Fixiert = 0"));
             XPCollection<sal_jahrauszahlung> jahrAuszahlung = new XPCollection<sal_jahrauszahlung>(XpoDefault.Session);
-            ((XPBaseCollection)jahrAuszahlung).Criteria = CriteriaOperator.Parse(string.Format(" fk_lohnlauf = {0}", (object)llkey));
+            jahrAuszahlung.Criteria = CriteriaOperator.Parse(string.Format(" fk_lohnlauf = {0}", llkey));
             XPCollection<sal_jahrberkoord> jahrberkoord = new XPCollection<sal_jahrberkoord>(XpoDefault.Session);
-            ((XPBaseCollection)jahrberkoord).Criteria = (CriteriaOperator)new InOperator("fk_jahr", jahrInLL.Select(x => x.Key_Jahr).ToList());
+            jahrberkoord.Criteria = new InOperator("fk_jahr", jahrInLL.Select(x => x.Key_Jahr).ToList());
             BizHelper.ExecuteInOneTransaction(() =>
             {
                 XpoDefault.Session.Delete((ICollection)jahrfibu);
@@ -1728,22 +1719,22 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
             // coordinates and year rows. Payments of the run are always deleted. Fibu rows and
             // coordinates go first, because their subqueries locate the rows through sal_jahr.
             string fibuDatenLöschenQuery = string.Format("DELETE FROM sal_jahrfibu where fk_jahr IN ( SELECT key_jahr FROM sal_jahr WHERE fk_lohnlauf = {0} ",
-                                                         (object)llkey);
+                                                         llkey);
             if (nurNichtFixierte)
                 fibuDatenLöschenQuery += " AND Fixiert = '0' )";
             else
                 fibuDatenLöschenQuery += ")";
 
-            string auszahlungenLöschenQuery = string.Format("DELETE FROM sal_jahrauszahlung WHERE fk_lohnlauf= {0}", (object)llkey);
+            string auszahlungenLöschenQuery = string.Format("DELETE FROM sal_jahrauszahlung WHERE fk_lohnlauf= {0}", llkey);
             string berKoordLöschenQuery = "DELETE FROM sal_jahrberkoord WHERE EXISTS ( SELECT Key_Jahr FROM sal_jahr  " +
-                                          string.Format(" WHERE sal_jahrberkoord.fk_jahr = Key_Jahr AND FK_LohnLauf = {0} ", (object)llkey);
+                                          string.Format(" WHERE sal_jahrberkoord.fk_jahr = Key_Jahr AND FK_LohnLauf = {0} ", llkey);
             if (nurNichtFixierte)
                 berKoordLöschenQuery += " AND Fixiert = '0' )";
             else
                 berKoordLöschenQuery += ")";
 
             string berechnungenLöschenQuery = string.Format("DELETE FROM sal_jahr WHERE fk_lohnlauf = {0} ",
-                                                             (object)llkey);
+                                                             llkey);
             if (nurNichtFixierte)
                 berechnungenLöschenQuery += " AND Fixiert = '0'";
 
@@ -1836,7 +1827,7 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
 
             _publishingDao.Delete(list, session);
 
-            Logger.Debug(string.Format(" Lohnlauf {0} wird aktiviert", (object)abLL));
+            Logger.Debug(string.Format(" Lohnlauf {0} wird aktiviert", abLL));
             this.AktiviereLL(abLL.Id, session);
         }
         
@@ -1848,10 +1839,10 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(uow);
             CriteriaOperator[] operands = new CriteriaOperator[1]
             {
-                (CriteriaOperator) new BinaryOperator("abrechnungsdatum", (object) lohnlauf.abrechnungsdatum, BinaryOperatorType.GreaterOrEqual)
+                new BinaryOperator("abrechnungsdatum", lohnlauf.abrechnungsdatum, BinaryOperatorType.GreaterOrEqual)
             };
-            ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(operands);
-            return ((IEnumerable<sal_firmaLohnlaeufe>)xpCollection).ToList<sal_firmaLohnlaeufe>();
+            xpCollection.Criteria = CriteriaOperator.And(operands);
+            return xpCollection.ToList<sal_firmaLohnlaeufe>();
         }
 
         /// <summary>
@@ -1862,10 +1853,10 @@ WHERE (key_counter = 'sal_fibuvorerfassung')
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(uow);
             CriteriaOperator[] operands = new CriteriaOperator[1]
             {
-        (CriteriaOperator) new BinaryOperator("abrechnungsdatum", (object) lohnlauf.abrechnungsdatum, BinaryOperatorType.Greater)
+        new BinaryOperator("abrechnungsdatum", lohnlauf.abrechnungsdatum, BinaryOperatorType.Greater)
             };
-            ((XPBaseCollection)xpCollection).Criteria = CriteriaOperator.And(operands);
-            return ((IEnumerable<sal_firmaLohnlaeufe>)xpCollection).ToList<sal_firmaLohnlaeufe>();
+            xpCollection.Criteria = CriteriaOperator.And(operands);
+            return xpCollection.ToList<sal_firmaLohnlaeufe>();
         }
 
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
