@@ -344,7 +344,7 @@ namespace MIVORIO.BIZ
             {
         new BinaryOperator("abrechnungsdatum", year, BinaryOperatorType.GreaterOrEqual),
         new BinaryOperator("abrechnungsdatum", month, BinaryOperatorType.LessOrEqual),
-        new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal)
+        new BinaryOperator("lohnlauftyp", (int)LohnlaufTyp.DEFAULT, BinaryOperatorType.Equal)
             };
             xpCollection.Criteria = CriteriaOperator.And(operands);
             return xpCollection.ToList().OrderBy<sal_firmaLohnlaeufe, DateTime>(x => x.abrechnungsdatum).ToList<sal_firmaLohnlaeufe>();
@@ -359,7 +359,7 @@ namespace MIVORIO.BIZ
             {
         new BinaryOperator("abrechnungsdatum", new DateTime(fromYear, 1, 1), BinaryOperatorType.GreaterOrEqual),
         new BinaryOperator("abrechnungsdatum", Commons.Extensions.LastDayOfMonth(Abrechnungsdatum), BinaryOperatorType.LessOrEqual),
-        new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal)
+        new BinaryOperator("lohnlauftyp", (int)LohnlaufTyp.DEFAULT, BinaryOperatorType.Equal)
             };
             xpCollection.Criteria = CriteriaOperator.And(operands);
             return xpCollection.ToList().OrderBy<sal_firmaLohnlaeufe, DateTime>(x => x.abrechnungsdatum).ToList<sal_firmaLohnlaeufe>();
@@ -416,7 +416,7 @@ namespace MIVORIO.BIZ
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
             CriteriaOperator[] operands = new CriteriaOperator[2]
             {
-        new BinaryOperator("lohnlauftyp", 1, BinaryOperatorType.Equal),
+        new BinaryOperator("lohnlauftyp", (int)LohnlaufTyp.JAHRESABSCHLUSS, BinaryOperatorType.Equal),
         CriteriaOperator.Parse(string.Format("GetYear(abrechnungsdatum) == {0}", abrechnungsdatum.Year), new object[0])
             };
             xpCollection.Criteria = CriteriaOperator.And(operands);
@@ -851,7 +851,7 @@ ORDER BY sal_mitarbeiter.PersNr ";
 
             XPCollection<sal_firmaLohnlaeufe> monatsLohnläufe = new XPCollection<sal_firmaLohnlaeufe>(session);
             
-            monatsLohnläufe.Criteria = CriteriaOperator.And(new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal), CriteriaOperator.Parse("aktiv == true"));
+            monatsLohnläufe.Criteria = CriteriaOperator.And(new BinaryOperator("lohnlauftyp", (int)LohnlaufTyp.DEFAULT, BinaryOperatorType.Equal), CriteriaOperator.Parse("aktiv == true"));
             
             foreach (sal_firmaLohnlaeufe llToDeactivate in monatsLohnläufe)
             {
@@ -919,7 +919,7 @@ ORDER BY sal_mitarbeiter.PersNr ";
                     return AktuellerLLOverride;
 
                 XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
-                xpCollection.Criteria = CriteriaOperator.And(CriteriaOperator.Parse("aktiv == true", new object[0]), new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal));
+                xpCollection.Criteria = CriteriaOperator.And(CriteriaOperator.Parse("aktiv == true", new object[0]), new BinaryOperator("lohnlauftyp", (int)LohnlaufTyp.DEFAULT, BinaryOperatorType.Equal));
                 xpCollection.Reload();
                 return xpCollection.FirstOrDefault<sal_firmaLohnlaeufe>();
             }
@@ -928,7 +928,7 @@ ORDER BY sal_mitarbeiter.PersNr ";
         public static sal_firmaLohnlaeufe GetAktuellerLL(Session session)
         {
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(session);
-            xpCollection.Criteria = CriteriaOperator.And(CriteriaOperator.Parse("aktiv == true", new object[0]), new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal));
+            xpCollection.Criteria = CriteriaOperator.And(CriteriaOperator.Parse("aktiv == true", new object[0]), new BinaryOperator("lohnlauftyp", (int)LohnlaufTyp.DEFAULT, BinaryOperatorType.Equal));
             return xpCollection.FirstOrDefault<sal_firmaLohnlaeufe>();
         }
 
@@ -999,7 +999,7 @@ ORDER BY sal_mitarbeiter.PersNr ";
             XPCollection<sal_firmaLohnlaeufe> xpCollection = new XPCollection<sal_firmaLohnlaeufe>(XpoDefault.Session);
             CriteriaOperator[] operands = new CriteriaOperator[2]
             {
-        new BinaryOperator("lohnlauftyp", 0, BinaryOperatorType.Equal),
+        new BinaryOperator("lohnlauftyp", (int)LohnlaufTyp.DEFAULT, BinaryOperatorType.Equal),
         new BinaryOperator("abrechnungsdatum", abrechnungsdatum, BinaryOperatorType.Greater)
             };
             xpCollection.Criteria = CriteriaOperator.And(operands);
