@@ -66,7 +66,7 @@ namespace MIVORIO.BIZ
                 // data rows in ResultSet[1]. UNION ALL keeps duplicates across the debit and
                 // credit columns, so Distinct here makes an account that is open on both sides
                 // appear once. For example, account 12 as debit and as credit gives one entry, 12.
-                return xpoData.ResultSet[1].Rows.Select(row => (int)((object[])row.Values)[columnNames["KontoId"]]).ToList().Distinct().ToList();
+                return xpoData.ResultSet[1].Rows.Select(row => (int)row.Values[columnNames["KontoId"]]).ToList().Distinct().ToList();
             }
         }
         
@@ -577,18 +577,18 @@ namespace MIVORIO.BIZ
                 {
                     res.Add(new LLConfigStruct
                             {
-                                key_config = (int)((object[])row.Values)[columnNames["key_config"]],
-                                LohnlaufId = (int)((object[])row.Values)[columnNames["key_Lohnlauf"]],
-                                FCBez = (string)((object[])row.Values)[columnNames["fcbez"]],
-                                LLKuerzel = (string)((object[])row.Values)[columnNames[$"llkuerzel{CultureInfoProvider.GetCurrent().Index}"]],
-                                LLBez = (string)((object[])row.Values)[columnNames[$"llbez{CultureInfoProvider.GetCurrent().Index}"]],
-                                abrechnungsdatum = (DateTime?)((object[])row.Values)[columnNames["abrechnungsdatum"]] ?? DateTime.MinValue,
-                                fibudatum = (DateTime?)((object[])row.Values)[columnNames["fibudatum"]] ?? DateTime.MinValue,
-                                fixiert = (int?)((object[])row.Values)[columnNames["fixiert"]] ?? default,
-                                exportiert = (int?)((object[])row.Values)[columnNames["exportiert"]] ?? default,
-                                aktiv = (int?)((object[])row.Values)[columnNames["aktiv"]] ?? default,
-                                sortkey = (int?)((object[])row.Values)[columnNames["sortkey"]] ?? default,
-                                Art = (int?)((object[])row.Values)[columnNames["art"]] ?? default
+                                key_config = (int)row.Values[columnNames["key_config"]],
+                                LohnlaufId = (int)row.Values[columnNames["key_Lohnlauf"]],
+                                FCBez = (string)row.Values[columnNames["fcbez"]],
+                                LLKuerzel = (string)row.Values[columnNames[$"llkuerzel{CultureInfoProvider.GetCurrent().Index}"]],
+                                LLBez = (string)row.Values[columnNames[$"llbez{CultureInfoProvider.GetCurrent().Index}"]],
+                                abrechnungsdatum = (DateTime?)row.Values[columnNames["abrechnungsdatum"]] ?? DateTime.MinValue,
+                                fibudatum = (DateTime?)row.Values[columnNames["fibudatum"]] ?? DateTime.MinValue,
+                                fixiert = (int?)row.Values[columnNames["fixiert"]] ?? default,
+                                exportiert = (int?)row.Values[columnNames["exportiert"]] ?? default,
+                                aktiv = (int?)row.Values[columnNames["aktiv"]] ?? default,
+                                sortkey = (int?)row.Values[columnNames["sortkey"]] ?? default,
+                                Art = (int?)row.Values[columnNames["art"]] ?? default
                             });
                 }
 

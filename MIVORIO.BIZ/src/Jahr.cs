@@ -151,8 +151,8 @@ namespace MIVORIO.BIZ
             {
                 // The casts assume the driver returns both columns as Int32; any other numeric
                 // type makes the unboxing cast throw an InvalidCastException.
-                var emplId = (int) ((object[]) row.Values)[columnNames["EmplId"]];
-                var count = (int) ((object[]) row.Values)[columnNames["count1"]];
+                var emplId = (int) row.Values[columnNames["EmplId"]];
+                var count = (int) row.Values[columnNames["count1"]];
                 // Rows with a non-positive employee id or a zero count are skipped. A repeated
                 // employee id would overwrite the earlier entry rather than throw.
                 if (emplId > 0 && count > 0)
@@ -192,8 +192,8 @@ namespace MIVORIO.BIZ
 
             foreach (SelectStatementResultRow row in selectedData.ResultSet[1].Rows)
             {
-                var emplId = (int) ((object[]) row.Values)[columnNames["EmplId"]];
-                var count = (int) ((object[]) row.Values)[columnNames["count1"]];
+                var emplId = (int) row.Values[columnNames["EmplId"]];
+                var count = (int) row.Values[columnNames["count1"]];
                 if (emplId > 0 && count > 0)
                 {
                     returnValue[emplId] = count;
@@ -278,12 +278,12 @@ namespace MIVORIO.BIZ
                     .Select(row => new
                     {
                         row,
-                        date = (DateTime) ((object[]) row.Values)[columnNames["datum"]]
+                        date = (DateTime) row.Values[columnNames["datum"]]
                     })
                     .Select(a => new
                     {
                         a,
-                        sum = Convert.ToDouble(((object[]) a.row.Values)[columnNames["Betrag"]])
+                        sum = Convert.ToDouble(a.row.Values[columnNames["Betrag"]])
                     })
                     .Select(a => new CumulatedValue {Date = a.a.date, Value = a.sum})
                     .ToList()
@@ -410,9 +410,9 @@ namespace MIVORIO.BIZ
             }
 
             return selectedData.ResultSet[1].Rows
-                .Where(row => row.Values.IsNotNullOrEmpty() && ((object[])row.Values)[columnNames["summe"]] != null)
-                .ToDictionary(row => (int)((object[])row.Values)[columnNames["FK_Pers"]], 
-	                row => Convert.ToDecimal(((object[])row.Values)[columnNames["summe"]]));
+                .Where(row => row.Values.IsNotNullOrEmpty() && row.Values[columnNames["summe"]] != null)
+                .ToDictionary(row => (int)row.Values[columnNames["FK_Pers"]], 
+	                row => Convert.ToDecimal(row.Values[columnNames["summe"]]));
         }
 
         public bool HasLohnartBeenAlreadyCalculated(Session session, int mitarbeiterKey, DateTime date, int lohnart)
@@ -1088,8 +1088,8 @@ namespace MIVORIO.BIZ
                 }
 
 	            // Null keys are skipped, and duplicates are removed again after the SQL distinct.
-	            var version = selectedData.ResultSet[1].Rows.Where(row => row.Values.IsNotNullOrEmpty() && ((object[])row.Values)[columnNames["MitarbeiterKey"]] != null)
-		            .Select(row => (int)((object[])row.Values)[columnNames["MitarbeiterKey"]])
+	            var version = selectedData.ResultSet[1].Rows.Where(row => row.Values.IsNotNullOrEmpty() && row.Values[columnNames["MitarbeiterKey"]] != null)
+		            .Select(row => (int)row.Values[columnNames["MitarbeiterKey"]])
 		            .Distinct().ToList();
 	            return version;
             }

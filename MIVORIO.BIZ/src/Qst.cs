@@ -44,7 +44,7 @@ namespace MIVORIO.BIZ
                 // of March 2024, qst_bis in March 2024 counts and February 2024 does not.
                 for (var i = 0; i < res.ResultSet[0].Rows.Count(); i++)
                 {
-                    var pos0 = ((object[])res.ResultSet[0].Rows[i].Values)[0];
+                    var pos0 = res.ResultSet[0].Rows[i].Values[0];
                     int year;
                     int month;
                     if (pos0 != null && pos0.GetType() == typeof(DateTime))
