@@ -112,7 +112,7 @@ namespace MIVORIO.BIZ
 
             if (uniqueId == -1)
             {
-                uniqueId = (int)new XPQuery<sal_einstufungen>(session).Max(t => t.key_einstufung) + 1;
+                uniqueId = new XPQuery<sal_einstufungen>(session).Max(t => t.key_einstufung) + 1;
             }
 
             return uniqueId;

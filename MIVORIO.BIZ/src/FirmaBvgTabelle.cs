@@ -50,7 +50,7 @@ namespace MIVORIO.BIZ
       {
         // The fallback key is the highest zeile of the composite key plus one, counted across all
         // rows.
-        uniqueID = (int)new XPQuery<sal_firmabvgtabellen>(session).Max(t => t.key.zeile) + 1;
+        uniqueID = new XPQuery<sal_firmabvgtabellen>(session).Max(t => t.key.zeile) + 1;
       }
 
       return uniqueID;

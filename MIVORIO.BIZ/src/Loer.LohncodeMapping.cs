@@ -150,7 +150,7 @@ namespace MIVORIO.BIZ
             {
                 return (double.MaxValue);
             }
-            return ((double)RoundingService.Round(days * MaxLohn / 360d, 2, 0.05).GetValueOrDefault());
+            return RoundingService.Round(days * MaxLohn / 360d, 2, 0.05).GetValueOrDefault();
         }
 
         private double MaxLohnAlv(int days, bool bAuchRentner = false)

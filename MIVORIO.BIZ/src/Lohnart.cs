@@ -946,7 +946,7 @@ namespace MIVORIO.BIZ
 			{
 				throw new Exception("ERROR by GetUniqueKey() sal_lohnarten");
 			}
-			key = (int)result + 1;
+			key = result + 1;
 			return key;
 		}
 

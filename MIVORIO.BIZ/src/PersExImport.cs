@@ -122,7 +122,7 @@ namespace MIVORIO.BIZ
 
                 // The address fields are filled only when a payslip address exists. PLZOrt is
                 // built as postcode, comma, place, for example "3000, Bern".
-                Model.MitarbeiterAdressenStruct adr = new MitarbeiterAdressen().LohnblattAdresse((int)p.key_mitarbeiter);
+                Model.MitarbeiterAdressenStruct adr = new MitarbeiterAdressen().LohnblattAdresse(p.key_mitarbeiter);
 
                 if (adr != null)
                 {
@@ -184,7 +184,7 @@ namespace MIVORIO.BIZ
                 }
 
                 // Entry and exit dates stay null when the employee has no current job entry.
-                Model.StelleStruct st = _mitarbeiterstelleDao.GetAktuelleStelleModel((int)p.key_mitarbeiter);
+                Model.StelleStruct st = _mitarbeiterstelleDao.GetAktuelleStelleModel(p.key_mitarbeiter);
                 if (st != null)
                 {
                     per.Eintritt = st.Stelle_Eintritt;

@@ -103,7 +103,7 @@ namespace MIVORIO.BIZ
       if (result == -1)
       {
         var countQ = new XPQuery<sal_Stellen>(session).Max(t => t.Key_Stelle);
-        result = (int)countQ + 1;
+        result = countQ + 1;
       }
       return result;
     }

@@ -116,7 +116,7 @@ namespace MIVORIO.BIZ
             // All copied rows share one new first key part: the current maximum of that key part
             // over every sal_firmaversicherungen row plus one, e.g. a maximum of 41 gives 42. Each
             // row keeps its codenummer as the second key part.
-            int nexKey = (int)new XPQuery<sal_firmaversicherungen>(session).Max(x => x.key.fk_versicherung) + 1;
+            int nexKey = new XPQuery<sal_firmaversicherungen>(session).Max(x => x.key.fk_versicherung) + 1;
 
             Logger.Debug($"Copying sal_firmaversicherungen from history {lastHistory.Id} to history {newHistory.Id}");
 

@@ -62,7 +62,7 @@ namespace MIVORIO.BIZ
             if (id == -1)
             {
                 id = new XPQuery<sal_verwandtschaftsgrad>(session).Any()
-                    ? (int)new XPQuery<sal_verwandtschaftsgrad>(session).Max(t => t.key_verwandtschaftsgrad) + 1
+                    ? new XPQuery<sal_verwandtschaftsgrad>(session).Max(t => t.key_verwandtschaftsgrad) + 1
                     : 1;
             }
 

@@ -164,7 +164,7 @@ namespace MIVORIO.BIZ
             if (rt == -1)
                 rt = (from t in new XPQuery<sal_vorerfassung>(session) select t.key_vorerfassung).Max() + 1;
 
-            return (int)rt;
+            return rt;
         }
 
 
