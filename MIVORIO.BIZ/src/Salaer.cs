@@ -212,7 +212,7 @@ namespace MIVORIO.BIZ
       var salaer = new XPCollection<sal_mitarbeitersalaer>(XpoDefault.Session)
       {
         Criteria = CriteriaOperator.And(CriteriaOperator.Parse($"key.fk_mastelle.Key_MaStelle == {stelle}"),
-        (CriteriaOperator)new InOperator("key.Sortkey", ls))
+        new InOperator("key.Sortkey", ls))
       };
       return salaer.ToDictionary(x => x.key.Sortkey, x => x?.Wert ?? 0.0);
     }

@@ -142,12 +142,12 @@ namespace MIVORIO.BIZ
 			set
 			{
 				sal_ortschaften sOrtschaften = ffk_plzort;
-				if ((object)sOrtschaften == (object)value)
+				if (sOrtschaften == value)
 					return;
 				ffk_plzort = value;
 				// OnChanged marks the object dirty and passes the old and new value to change
 				// listeners.
-				OnChanged("fk_plzort", (object)sOrtschaften, (object)value);
+				OnChanged("fk_plzort", sOrtschaften, value);
 			}
 		}
 		
