@@ -53,8 +53,7 @@ namespace MIVORIO.BIZ
                 return GetFakParamFromCentralService(codenummer);
             }
 
-		    var fakParamFromFakVerband = GetFakParameterFromFakVerband(codenummer);
-		    return fakParamFromFakVerband;
+		    return GetFakParameterFromFakVerband(codenummer);
 		}
 
         private double? GetFakParameterFromFakVerband(int codenummer)
@@ -77,8 +76,7 @@ namespace MIVORIO.BIZ
 
             var item = _firmaVersicherungDao.GetPGItem(versHist.Id, codenummer);
 			// A missing parameter item also falls back to 0.
-			var retVal = (double?)item?.wert ?? 0;
-            return retVal;
+			return (double?)item?.wert ?? 0;
         }
 
         private double? GetFakParamFromCentralService(int codenummer)

@@ -227,9 +227,7 @@ namespace MIVORIO.BIZ
             var k = new FibuKontoKey(key, lohnlauf);
             // GetObjectByKey returns null when no account has this key, and the object stays
             // attached to the default session.
-            var d = XpoDefault.Session.GetObjectByKey<sal_fibukonto>(k);
-
-            return d;
+            return XpoDefault.Session.GetObjectByKey<sal_fibukonto>(k);
         }
 
         /// <summary>

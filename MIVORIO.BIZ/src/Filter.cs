@@ -44,8 +44,7 @@ namespace MIVORIO.BIZ
             cl.Sorting.Add(new SortProperty("filternr", DevExpress.Xpo.DB.SortingDirection.Ascending));
             cl.DeleteObjectOnRemove = true;
             // Materializes the rows, so later LINQ filters run in memory.
-            List<sal_Filters> list = cl.Cast<sal_Filters>().ToList();
-            return list;
+            return cl.Cast<sal_Filters>().ToList();
         }
 
         public String GetFilterData(Int32 filterKey)
@@ -71,8 +70,7 @@ namespace MIVORIO.BIZ
 
         public sal_Filters Data(int key)
         {
-            sal_Filters f = XpoDefault.Session.GetObjectByKey<sal_Filters>(key);
-            return f;
+            return XpoDefault.Session.GetObjectByKey<sal_Filters>(key);
         }
 
         public void Delete(Int32 key)

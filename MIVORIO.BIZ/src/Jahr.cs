@@ -483,9 +483,7 @@ namespace MIVORIO.BIZ
 
             // Groups the rows by settlement date, so the result is the number of distinct
             // settlement dates. The Distinct after GroupBy does not change that count.
-            var count = jahrCollection.GroupBy(x => x.FK_LohnLauf.abrechnungsdatum).Distinct().Count();
-
-            return count;
+            return jahrCollection.GroupBy(x => x.FK_LohnLauf.abrechnungsdatum).Distinct().Count();
         }
 
         public bool HatBerechnungen(int mitarbeiterKey)

@@ -205,16 +205,14 @@ namespace MIVORIO.BIZ
             }
             var xpq = new XPQuery<sal_mitarbeiter>(session);
             // SingleOrDefault returns null when no employee has this key.
-            var ps = xpq.SingleOrDefault(p => p.key_mitarbeiter == mitId);
-            return ps;
+            return xpq.SingleOrDefault(p => p.key_mitarbeiter == mitId);
         }
 
         public List<PersStruct> GetModelByPks(List<int> mitIds)
         {
             using (var session = new Session())
             {
-                var list = ByPKs(session, mitIds).ConvertAll<PersStruct>(m => new PersStruct(m));
-                return list;
+                return ByPKs(session, mitIds).ConvertAll<PersStruct>(m => new PersStruct(m));
             }
         }
 
@@ -293,8 +291,7 @@ namespace MIVORIO.BIZ
 
                 // Each row is mapped by column name, so the SQL aliases must match what
                 // PersonProxy.CreateProxy reads.
-                var proxies = resultSet.ResultSet[1].Rows.Select(row => PersonProxy.CreateProxy(row.Values, columns)).ToList();
-                return proxies;
+                return resultSet.ResultSet[1].Rows.Select(row => PersonProxy.CreateProxy(row.Values, columns)).ToList();
             }
         }
 

@@ -29,8 +29,7 @@ namespace MIVORIO.BIZ
                 session = XpoDefault.Session;
             }
 
-            var objectByKey = session.GetObjectByKey<sal_mitarbeitereinaustritt>(key);
-            return objectByKey;
+            return session.GetObjectByKey<sal_mitarbeitereinaustritt>(key);
         }
 
         public object Insert(int key, DateTime? ein, DateTime? aus, Session session)
