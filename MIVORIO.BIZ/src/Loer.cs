@@ -387,12 +387,12 @@ namespace MIVORIO.BIZ
 
             // Insurance types 5011 and 5001 take their values from dedicated providers and never
             // reach the history lookup below; a null from GetFakParameter becomes 0.
-            if (versicherung.VersTyp == 5011)
+            if (versicherung.VersTyp == (int)LohncodePerson.FAK)
             {
                 return (GetFakProvider().GetFakParameter(lWert)) ?? 0;
             }
 
-            if (versicherung.VersTyp == 5001)
+            if (versicherung.VersTyp == (int)LohncodePerson.AHV)
             {
                 return GetCurrentDynAhvDataValue(lWert);
             }

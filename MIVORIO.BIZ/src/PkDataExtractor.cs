@@ -259,7 +259,7 @@ namespace MIVORIO.BIZ
                 String.Format(
                     "WHERE fk_mitarbeiter = {0} ", mitarbeiterKey) +
                 String.Format(
-                    "AND VersTyp = {0}", 5004) +
+                    "AND VersTyp = {0}", (int)LohncodePerson.PK) +
                 String.Format(
                     " AND YEAR(Von) <= {0} ", date.Year) +
                 String.Format(
