@@ -1069,34 +1069,34 @@ INSERT INTO sal_organisationscodes (fk_lohnlauf,key_orgcode,fk_firma,kuerzel,bez
             // no pre-entries.
             sqlText = $@"SELECT key_vorerfassung FROM sal_vorerfassung WHERE fk_lohnlauf = {lQuellLohnlauf} ORDER BY key_vorerfassung ";
             selectedData = XpoDefault.Session.ExecuteQuery(sqlText);
-            int maxVorerfassung = 0;
+            int minVorerfassung = 0;
             if (((selectedData != null ? selectedData.ResultSet : null) != null) &&
                 selectedData.ResultSet[0].Rows.Any())
             {
                 var val1 = selectedData.ResultSet[0].Rows[0].Values[0];
                 if (val1 != null)
-                    maxVorerfassung = (int)val1;
+                    minVorerfassung = (int)val1;
             }
             else
             {
-                maxVorerfassung = 0;
+                minVorerfassung = 0;
             }
 
             // The fibu rows use the same rule: the smallest fibu key of the source run becomes the
             // base of the fibu offset.
             sqlText = $@"SELECT key_fibuvorerfassung FROM sal_fibuvorerfassung LEFT JOIN sal_vorerfassung ON sal_fibuvorerfassung.fk_vorerfassung = sal_vorerfassung.key_vorerfassung WHERE sal_vorerfassung.fk_lohnlauf = {lQuellLohnlauf} ORDER BY key_fibuvorerfassung ";
             selectedData = XpoDefault.Session.ExecuteQuery(sqlText);
-            var maxFibuVorerfassung = 0;
+            var minFibuVorerfassung = 0;
             if (((selectedData != null ? selectedData.ResultSet : null) != null) &&
                 selectedData.ResultSet[0].Rows.Any())
             {
                 var val1 = selectedData.ResultSet[0].Rows[0].Values[0];
                 if (val1 != null)
-                    maxFibuVorerfassung = Convert.ToInt32(val1);
+                    minFibuVorerfassung = Convert.ToInt32(val1);
             }
             else
             {
-                maxFibuVorerfassung = 0;
+                minFibuVorerfassung = 0;
             }
 
             object[] objArray = new object[2];
@@ -1120,7 +1120,7 @@ INSERT INTO sal_organisationscodes (fk_lohnlauf,key_orgcode,fk_firma,kuerzel,bez
  BEGIN 
 INSERT INTO sal_vorerfassung (key_vorerfassung,fk_lohnlauf,fk_mastelle,fk_lohnart,einheit,ansatz,gueltig_von,gueltig_bis,einheitnull,ansatznull,bezeichnung,kuerzel,fk_firma,einheit_korr,ansatz_korr,verarbeitet,bearbeitetamEff,vortragen_bis,verteiltyp,Zusatzzeile,Zusatzzeilenull) 
 SELECT 
-{vorOffset - maxVorerfassung} + sal_vorerfassung.key_vorerfassung AS VorerfassungKey, 
+{vorOffset - minVorerfassung} + sal_vorerfassung.key_vorerfassung AS VorerfassungKey, 
 {lZielLohnlauf} AS LohnlaufKey, 
 sal_vorerfassung.fk_mastelle,sal_vorerfassung.fk_lohnart,sal_vorerfassung.einheit,sal_vorerfassung.ansatz,sal_vorerfassung.gueltig_von,sal_vorerfassung.gueltig_bis,sal_vorerfassung.einheitnull,sal_vorerfassung.ansatznull,sal_vorerfassung.bezeichnung,sal_vorerfassung.kuerzel,sal_vorerfassung.fk_firma,sal_vorerfassung.einheit_korr,sal_vorerfassung.ansatz_korr,sal_vorerfassung.verarbeitet,sal_vorerfassung.bearbeitetamEff,sal_vorerfassung.vortragen_bis,sal_vorerfassung.verteiltyp,Zusatzzeile,Zusatzzeilenull 
 FROM sal_vorerfassung 
@@ -1130,9 +1130,9 @@ UPDATE sal_vorerfassung SET ansatz = 0 WHERE (sal_vorerfassung.ansatznull = 1 AN
 UPDATE sal_vorerfassung SET Zusatzzeile = '' WHERE (sal_vorerfassung.Zusatzzeilenull = 1 AND sal_vorerfassung.fk_lohnlauf = {lZielLohnlauf} AND sal_vorerfassung.fk_mastelle = {maStelleKey}) 
 INSERT INTO sal_fibuvorerfassung(key_fibuvorerfassung,fk_vorerfassung,verteiltyp,stamm,sal_fibuvorerfassung.einheit,sal_fibuvorerfassung.ansatz,sal_fibuvorerfassung.betrag,fk_fibusoll,fk_fibuhaben,fk_kst,fk_sicht3,fk_sicht4) 
 SELECT 
-{vorVortragenOffset - maxFibuVorerfassung} + key_fibuvorerfassung 
+{vorVortragenOffset - minFibuVorerfassung} + key_fibuvorerfassung 
 AS FibuVorerfassungKey, 
-{vorOffset - maxVorerfassung} + key_vorerfassung 
+{vorOffset - minVorerfassung} + key_vorerfassung 
 AS VorerfassungKey, 
 sal_fibuvorerfassung.verteiltyp ,stamm,sal_fibuvorerfassung.einheit,sal_fibuvorerfassung.ansatz,sal_fibuvorerfassung.betrag,fk_fibusoll,fk_fibuhaben,fk_kst,fk_sicht3,fk_sicht4 
 FROM sal_fibuvorerfassung 
