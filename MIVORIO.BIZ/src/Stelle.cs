@@ -102,8 +102,7 @@ namespace MIVORIO.BIZ
       result = DBHelper.GetUNIQUEKey("sal_Stellen");
       if (result == -1)
       {
-        var countQ = new XPQuery<sal_Stellen>(session).Max(t => t.Key_Stelle);
-        result = countQ + 1;
+        result = new XPQuery<sal_Stellen>(session).Max(t => t.Key_Stelle) + 1;
       }
       return result;
     }
