@@ -687,7 +687,7 @@ namespace MIVORIO.BIZ
 
             var list = new List<string>();
 
-            // 2019-12-02: #2298 soll wieder beides ausgewertet werden. Bei einem Rückzug 2018 auf LOA 91500 und in
+            // 2019-12-02: Es soll wieder beides ausgewertet werden. Bei einem Rückzug 2018 auf LOA 91500 und in
             // 2019 auf 91501 konnte der Rückbezug nämlich nicht endgültig ausgewertet werden
             // 2019-12-12: Wir wollen uns aber auch den VersCode raussuchen, Muster: A1
             int versCode = 0;
@@ -836,7 +836,7 @@ namespace MIVORIO.BIZ
                 maxLohn = amount;
             }
 
-            // 2019-07-17: #2253: Nicht vergessen: Vorherige UVGZ abzuziehen
+            // 2019-07-17: Nicht vergessen: Vorherige UVGZ abzuziehen
             var uvgzDiff = Betrag(betrifftLoa, true, true);
 
             // The capped year-to-date wage minus everything already deducted, including this run's
@@ -913,7 +913,7 @@ namespace MIVORIO.BIZ
             double betrag2 = Betrag(91550, false, false);
             amount += betrag + betrag2;
 
-            // 2019-07-17: #2253: Nicht vergessen: Vorherige UVGZ abzuziehen
+            // 2019-07-17: Nicht vergessen: Vorherige UVGZ abzuziehen
             var uvgzDiff = Betrag(93910, true, true);
 
             // Only the part between the lower and the upper limit is insured. Example: a lower
