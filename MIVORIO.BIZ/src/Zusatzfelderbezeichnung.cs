@@ -11,19 +11,19 @@ namespace MIVORIO.BIZ
         {
             // Uses the shared default session. Person fields are keys 4000–5000, the other set is
             // 6000–7000, both inclusive, and both are limited to the current company.
-            var b1 = new XPCollection<sal_zusatzfelderbezeichnungen>(XpoDefault.Session)
+            var bezeichnungen = new XPCollection<sal_zusatzfelderbezeichnungen>(XpoDefault.Session)
             {
                 Criteria = CriteriaOperator.Parse(pers
                     ? $"key.key_zusatzfeld >= 4000 && key.key_zusatzfeld <= 5000 && key.fk_firma.key_firma={SessionManager.Current.Firma}"
                     : $"key.key_zusatzfeld >= 6000 && key.key_zusatzfeld <= 7000 && key.fk_firma.key_firma={SessionManager.Current.Firma}"
                 ),
             };
-            b1.Sorting.Add(new SortProperty("key.key_zusatzfeld", DevExpress.Xpo.DB.SortingDirection.Ascending));
+            bezeichnungen.Sorting.Add(new SortProperty("key.key_zusatzfeld", DevExpress.Xpo.DB.SortingDirection.Ascending));
 
             // Forces a fresh read so labels changed since the last load are picked up. The result
             // is ordered by key.
-            b1.Reload();
-            return b1.ToList();
+            bezeichnungen.Reload();
+            return bezeichnungen.ToList();
         }
     }
 }
