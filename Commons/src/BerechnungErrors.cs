@@ -143,7 +143,7 @@ namespace Commons
 		UNBEKANTER_FEHLER = Unknown,
 		[LocalizedDescription("BerechnungErrors_QstError", typeof(Properties.Resources))]
 		QST_BERECHNUNG = QstError,
-		// Not given a number by the code either; they follow 1035 in the order Loer.4-6 first name them.
+		// Not given a number by the code either; they follow 1035 in the order Loer.BerechnePersStelle, Loer.Rentner and Loer.Lohngrenzen first name them.
 		PERSONAL_DEAKTIVIERT = 1036,
 		LOA_LEIST_DRITT_NICHT_GEFUNDEN = 1037,
 		LOA_LEIST_DRITT_ABZUG = 1038,
