@@ -95,7 +95,7 @@ namespace MIVORIO.BIZ
             if (fa == null)
                 return 0;
 
-            return (double)(_mBThisIsAMansWorld ? fa.beitragag_m : fa.beitragag_f).GetValueOrDefault() * (0.01 * dMaxProz);
+            return (_mBThisIsAMansWorld ? fa.beitragag_m : fa.beitragag_f).GetValueOrDefault() * (0.01 * dMaxProz);
         }
 
 
@@ -201,7 +201,7 @@ namespace MIVORIO.BIZ
                 // A child without gebdatum is not counted.
                 if (objMAKinder.gebdatum == null)
                     continue;
-                System.DateTime gebDt = (System.DateTime)objMAKinder.gebdatum;
+                System.DateTime gebDt = objMAKinder.gebdatum;
                 if (gebDt >= dtBis && gebDt <= dtVon)
                     dwAnzKinder++;
             }

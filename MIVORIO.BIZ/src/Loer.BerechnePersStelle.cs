@@ -873,7 +873,7 @@ namespace MIVORIO.BIZ
 							// gives 4700. That value becomes _dNettoEffBetrag, which the net loop
 							// compares with the target.
 							loa.dLoblaEinheit = loa.deinheit = loa.dbetrag = RoundingService.Round(_dBruttoVarianteBetrag, loa.rundung, loa.aufabrundungsdelta) ?? 0;
-							_dNettoEffBetrag = (double)loa.dLoblaEinheit;
+							_dNettoEffBetrag = loa.dLoblaEinheit;
 							loa.dLoblaAnsatz = loa.dansatz = 1;
 
 							_dNettoLohnSave = _dBruttoVarianteBetrag;
@@ -1016,12 +1016,11 @@ namespace MIVORIO.BIZ
     public int LetztBerechMonat()
     {
       var lohnlaufTyp = LoerCache.LohnlaufTyp;
-      foreach (sal_jahr sal_jahr in Queryable.OrderByDescending<sal_jahr, int>(Queryable.Where<sal_jahr>((IQueryable<sal_jahr>) new XPQuery<sal_jahr>(XpoDefault.Session), (Expression<Func<sal_jahr, bool>>) (t => t.FK_PersStelle.Key_MaStelle == this.StellenKey && t.Fixiert == 49 && t.FK_Lohnart == this.GetBruttoLohn() && t.FK_LohnLauf.lohnlauftyp == (int) lohnlaufTyp)), (Expression<Func<sal_jahr, int>>) (t => t.Key_Jahr)))
+      foreach (sal_jahr sal_jahr in Queryable.OrderByDescending<sal_jahr, int>(Queryable.Where<sal_jahr>(new XPQuery<sal_jahr>(XpoDefault.Session), t => t.FK_PersStelle.Key_MaStelle == this.StellenKey && t.Fixiert == 49 && t.FK_Lohnart == this.GetBruttoLohn() && t.FK_LohnLauf.lohnlauftyp == (int) lohnlaufTyp), t => t.Key_Jahr))
       {
         if (sal_jahr.Betrag != 0.0)
         {
-          DateTime datum = sal_jahr.datum;
-          return datum.Month;
+          return sal_jahr.datum.Month;
         }
       }
       return 1;

@@ -205,11 +205,10 @@ namespace MIVORIO.BIZ
         /// </summary>
         private double GetSumAmount(int lohnart, IRange<int> monthRange)
         {
-            var gavRes = JahresGesLohn(lohnart, monthRange.Start, monthRange.End,
+            return JahresGesLohn(lohnart, monthRange.Start, monthRange.End,
                                        true, _isNachzahlungInFolgeJahr ? 1 : 0,
                                        true, false, -1, false,
                                        _mBAustrittaufheben, -1, false);
-            return gavRes;
         }
 
         /// <summary>

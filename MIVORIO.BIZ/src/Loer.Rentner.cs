@@ -257,7 +257,7 @@ public partial class Loer
             zbe.deinheit=zbe.dbetrag = ahvZahlungFolgejahrEmpl;
         }
 
-        var nett = MemLoa((int)VersLColsCalcContext.LcColNetto);
+        var nett = MemLoa(VersLColsCalcContext.LcColNetto);
         if (nett != null)
         {
             nett.deinheit = nett.dbetrag = netto;
@@ -283,9 +283,7 @@ public partial class Loer
 
         var gender = Mitarbeiter.GetGeschlecht(empl);
 
-        var renteAb = empl.GebDatum!.Value.CalculatePensionDate(gender, maenner, frauen);
-
-        return renteAb;
+        return empl.GebDatum!.Value.CalculatePensionDate(gender, maenner, frauen);
     }
 
     /// <summary>
@@ -416,7 +414,7 @@ public partial class Loer
             bene.deinheit = bene.dbetrag = ben;
         }
 
-        var nett = MemLoa((int)VersLColsCalcContext.LcColNetto);
+        var nett = MemLoa(VersLColsCalcContext.LcColNetto);
         if (nett != null)
         {
             nett.deinheit = nett.dbetrag = netto;
@@ -513,7 +511,7 @@ public partial class Loer
             cBen.deinheit = cBen.dbetrag = ben;
         }
 
-        cBen = MemLoa((int)VersLColsCalcContext.LcColNetto);
+        cBen = MemLoa(VersLColsCalcContext.LcColNetto);
         if (cBen != null)
         {
             cBen.deinheit = cBen.dbetrag = netto;

@@ -26,12 +26,10 @@ namespace MIVORIO.BIZ
         /// built before this method returns.
         /// </summary>
         public PersBrowserStruct[] GetBrowserItems() {
-            IQueryable<Payroll.DataAccess.Reports.GetMitarbeiterResultRow> vpa = (new GetMitarbeiterCall()).Execute(null);
-
             // Most text columns pass through SecureTrim, so padded database values reach the list
             // without surrounding blanks. Dates, keys, codes and salary fields are copied
             // unchanged.
-            PersBrowserStruct[] vpb = vpa.AsEnumerable().Select(r => {
+            return new GetMitarbeiterCall().Execute(null).AsEnumerable().Select(r => {
                 PersBrowserStruct vv = new PersBrowserStruct() {
                     key_mitarbeiter = r.mitKey,
                     IsTemplate =  Convert.ToBoolean(r.isTemplate),
@@ -68,8 +66,8 @@ namespace MIVORIO.BIZ
                 vv.AufenthaltsbewilligungEN = ausweis.HasValue && Enum.IsDefined(typeof(Certificate), r.ausweis) ? ((Certificate)r.ausweis).DescriptionInLanguage(Language.EN) : null;
                 // The permit validity dates are copied even when the permit code is missing or
                 // undefined. A row can therefore show dates without a permit description.
-                vv.AufenthaltsbewilligungFrom = (DateTime?)r.AusweisVon;
-                vv.AufenthaltsbewilligungTo = (DateTime?)r.AusweisBis;
+                vv.AufenthaltsbewilligungFrom = r.AusweisVon;
+                vv.AufenthaltsbewilligungTo = r.AusweisBis;
 
                 vv.FunktionDE = r.funktionDE.SecureTrim();
                 vv.FunktionFR = r.funktionFR.SecureTrim();
@@ -130,7 +128,6 @@ namespace MIVORIO.BIZ
 
                 return vv;
             }).ToArray();
-            return vpb;
         }
     }
 }

@@ -297,7 +297,7 @@ public partial class Mitarbeiter : MitarbeiterDaoBase
         // key and throws instead.
         if (keyObj == null) { throw new Exception("ERROR by GetUniqueKey() sal_mitarbeiter"); }
 
-        key = (int) keyObj + 1;
+        key = keyObj + 1;
 
         return key;
     }
