@@ -474,7 +474,7 @@ namespace MIVORIO.BIZ
             DateTime tempSavedABDatum = Lohnlauf.Abrechnungsdatum;
 			// A person counts as subject to QST when Fk_qst is greater than 0; this decides
 			// whether a QST model is built during the loop.
-			bool bPersIstClGuete = Convert.ToInt32(LoerCache.MitarbeiterStruct(PersKey).Fk_qst) > 0;
+			bool bPersIstQst = Convert.ToInt32(LoerCache.MitarbeiterStruct(PersKey).Fk_qst) > 0;
 
             try
 			{
@@ -557,7 +557,7 @@ namespace MIVORIO.BIZ
 					// The QST model is built once per person, on the first wage type after the
 					// gross type, so it sees the gross already computed; any service errors abort
 					// the calculation.
-					if (beforeBruttoLohn && bPersIstClGuete && _qstDataCache.TryGetValue(PersKey, out var cacheEntry) == false)
+					if (beforeBruttoLohn && bPersIstQst && _qstDataCache.TryGetValue(PersKey, out var cacheEntry) == false)
 					{
 						Logger.Debug("QST Model will be created");
 						var qstModel = _qstModelService.Get(LoerCache.MitarbeiterStruct(PersKey), _memLoa);
