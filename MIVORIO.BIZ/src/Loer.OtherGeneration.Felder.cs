@@ -39,7 +39,7 @@ namespace MIVORIO.BIZ
         this._mDtGeburtsDatum = mitarbeiterStelle.fk_mitarbeiter.GebDatum.Value;
       else
         this._mDtGeburtsDatum = DateTime.MinValue;
-      this._bStelleAktiv = mitarbeiterStelle.Stelle_Aktiv.HasValue && Convert.ToBoolean((object) mitarbeiterStelle.Stelle_Aktiv);
+      this._bStelleAktiv = mitarbeiterStelle.Stelle_Aktiv.HasValue && Convert.ToBoolean(mitarbeiterStelle.Stelle_Aktiv);
       if (mitarbeiterStelle.FK_EinAustritt.eintritt.HasValue)
         this._mDtTechEintritt = mitarbeiterStelle.FK_EinAustritt.eintritt.Value;
       else
@@ -50,7 +50,7 @@ namespace MIVORIO.BIZ
         this._mDtTechAustritt = DateTime.MinValue;
       this._mBAustrittaufheben = false;
       if (mitarbeiterStelle.austrittaufheben.HasValue)
-        this._mBAustrittaufheben = Convert.ToBoolean((object) mitarbeiterStelle.austrittaufheben);
+        this._mBAustrittaufheben = Convert.ToBoolean(mitarbeiterStelle.austrittaufheben);
       // Must run after the exit date and the "austrittaufheben" flag are set, since the
       // back-payment check reads the fields assigned above it.
       this._isNachzahlungInFolgeJahr = this.IsNachzahlungNachAustrittInFolgeJahr();
@@ -58,11 +58,11 @@ namespace MIVORIO.BIZ
         this._mDtConstTechEintritt = mitarbeiterStelle.fk_mitarbeiter.TechEintritt.Value;
       else
         this._mDtConstTechEintritt = DateTime.MinValue;
-      this._mBBerechnungGesperrt = mitarbeiterStelle.gesperrt.HasValue && Convert.ToBoolean((object) mitarbeiterStelle.gesperrt);
+      this._mBBerechnungGesperrt = mitarbeiterStelle.gesperrt.HasValue && Convert.ToBoolean(mitarbeiterStelle.gesperrt);
       this._bPersNetto = false;
       this._dNettoZielbetrag = 0.0;
       if (mitarbeiterStelle.nettoberechnung.HasValue)
-        this._bPersNetto = Convert.ToBoolean((object) mitarbeiterStelle.nettoberechnung);
+        this._bPersNetto = Convert.ToBoolean(mitarbeiterStelle.nettoberechnung);
       this._mSkNettoLoa = 0;
       this._dNettoZielbetrag = 0.0;
       // Net key and target amount are only taken when net calculation is on; otherwise they stay
@@ -70,9 +70,9 @@ namespace MIVORIO.BIZ
       if (this._bPersNetto)
       {
         if (mitarbeiterStelle.nettoschluessel.HasValue)
-          this._mSkNettoLoa = Convert.ToInt32((object) mitarbeiterStelle.nettoschluessel);
+          this._mSkNettoLoa = Convert.ToInt32(mitarbeiterStelle.nettoschluessel);
         if (mitarbeiterStelle.nettobetrag.HasValue)
-          this._dNettoZielbetrag = Convert.ToDouble((object) mitarbeiterStelle.nettobetrag, (IFormatProvider) CultureInfo.InvariantCulture);
+          this._dNettoZielbetrag = Convert.ToDouble(mitarbeiterStelle.nettobetrag, CultureInfo.InvariantCulture);
       }
       // The order of checks sets which error is reported when several apply: missing entry or run
       // date, entry after the run, missing birth date, exit, hidden, then locked. All fields above
@@ -105,12 +105,12 @@ namespace MIVORIO.BIZ
     /// </summary>
     public bool HatPersonBerechnung(int lPersKey, int lStellenKey, int lFixiert, int lohnlauf = -1)
     {
-      string str1 = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", (object) 0);
+      string str1 = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0);
       string str2;
       if (lPersKey == -1)
-        str2 = str1 + string.Format("AND sal_jahr.FK_PersStelle = {0} ", (object) lStellenKey);
+        str2 = str1 + string.Format("AND sal_jahr.FK_PersStelle = {0} ", lStellenKey);
       else
-        str2 = str1 + string.Format("AND sal_jahr.FK_Pers = {0} ", (object) lPersKey);
+        str2 = str1 + string.Format("AND sal_jahr.FK_Pers = {0} ", lPersKey);
       switch (lFixiert)
       {
         case 2:
@@ -121,7 +121,7 @@ namespace MIVORIO.BIZ
           break;
       }
       if (lohnlauf != -1)
-        str2 += string.Format(" AND sal_jahr.FK_LohnLauf = {0}", (object) lohnlauf);
+        str2 += string.Format(" AND sal_jahr.FK_LohnLauf = {0}", lohnlauf);
       using (Session session = new Session())
         return Convert.ToInt32(session.ExecuteScalar(str2)) > 0;
     }
@@ -139,10 +139,10 @@ namespace MIVORIO.BIZ
       {
         // The date is written in the sortable "s" format, for example 2024-03-31T00:00:00, so the
         // string comparison in SQL does not depend on the culture.
-        string str1 = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", (object) 0) + string.Format(" AND FK_Pers = {0} ", (object) lPersKey) + " AND datum > '" + Lohnlauf.GetAbrechnungsDatum().ToString("s", (IFormatProvider) CultureInfo.InvariantCulture) + "' ";
+        string str1 = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0) + string.Format(" AND FK_Pers = {0} ", lPersKey) + " AND datum > '" + Lohnlauf.GetAbrechnungsDatum().ToString("s", CultureInfo.InvariantCulture) + "' ";
         if (Convert.ToInt32(session.ExecuteScalar(str1)) > 0)
           return new Commons.BerechnungErrors?(Commons.BerechnungErrors.PersNachfolgend);
-        string str2 = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", (object) 0) + string.Format(" AND FK_Pers = {0} ", (object) lPersKey) + string.Format(" AND FK_LohnLauf = {0} AND Fixiert = 1", (object) Lohnlauf.AktuellerKey);
+        string str2 = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0) + string.Format(" AND FK_Pers = {0} ", lPersKey) + string.Format(" AND FK_LohnLauf = {0} AND Fixiert = 1", Lohnlauf.AktuellerKey);
         return Convert.ToInt32(session.ExecuteScalar(str2)) <= 0 ? new Commons.BerechnungErrors?() : new Commons.BerechnungErrors?(Commons.BerechnungErrors.BerechnungAbgeschlossen);
       }
     }
@@ -159,16 +159,16 @@ namespace MIVORIO.BIZ
       {
         if (s < 4000)
           s += 4000;
-        key = string.Format("GetResNFeld{0}{1}", (object) s, (object) this.PersKey);
+        key = string.Format("GetResNFeld{0}{1}", s, this.PersKey);
         object cache = LoerCache.GetCache(key);
         // On a miss the value is read, stored for 180 and converted from what SetCache returns.
-        return cache == null ? Convert.ToDouble(LoerCache.SetCache(key, ResfelderPers.GetWert(this.PersKey, s, Commons.ReserveFeldTyp.Numerisch), 180), (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToDouble(cache, (IFormatProvider) CultureInfo.InvariantCulture);
+        return cache == null ? Convert.ToDouble(LoerCache.SetCache(key, ResfelderPers.GetWert(this.PersKey, s, Commons.ReserveFeldTyp.Numerisch), 180), CultureInfo.InvariantCulture) : Convert.ToDouble(cache, CultureInfo.InvariantCulture);
       }
       if (s < 6000)
         s += 6000;
-      key = string.Format("GetResNFeld{0}{1}", (object) s, (object) this.StellenKey);
+      key = string.Format("GetResNFeld{0}{1}", s, this.StellenKey);
       object cache1 = LoerCache.GetCache(key);
-      return cache1 == null ? Convert.ToDouble(LoerCache.SetCache(key, Resfelder.GetWert(this.StellenKey, s, Commons.ReserveFeldTyp.Numerisch), 180), (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToDouble(cache1, (IFormatProvider) CultureInfo.InvariantCulture);
+      return cache1 == null ? Convert.ToDouble(LoerCache.SetCache(key, Resfelder.GetWert(this.StellenKey, s, Commons.ReserveFeldTyp.Numerisch), 180), CultureInfo.InvariantCulture) : Convert.ToDouble(cache1, CultureInfo.InvariantCulture);
     }
 
     public double GetResHFeld(int s, bool bPers = true)
@@ -179,22 +179,22 @@ namespace MIVORIO.BIZ
       {
         if (s < 4000)
           s += 4000;
-        key = string.Format("GetResHFeld{0}{1}", (object) s, (object) this.PersKey);
+        key = string.Format("GetResHFeld{0}{1}", s, this.PersKey);
         if (!LoerCache.TryGetValue<double>(key, out num))
         {
-          num = Convert.ToDouble(ResfelderPers.GetWert(this.PersKey, s, Commons.ReserveFeldTyp.Vorkomma), (IFormatProvider) CultureInfo.InvariantCulture);
-          LoerCache.SetCache(key, (object) num, 180);
+          num = Convert.ToDouble(ResfelderPers.GetWert(this.PersKey, s, Commons.ReserveFeldTyp.Vorkomma), CultureInfo.InvariantCulture);
+          LoerCache.SetCache(key, num, 180);
         }
       }
       else
       {
         if (s < 6000)
           s += 6000;
-        key = string.Format("GetResHFeld{0}{1}", (object) s, (object) this.StellenKey);
+        key = string.Format("GetResHFeld{0}{1}", s, this.StellenKey);
         if (!LoerCache.TryGetValue<double>(key, out num))
         {
-          num = Convert.ToDouble(Resfelder.GetWert(this.StellenKey, s, Commons.ReserveFeldTyp.Vorkomma), (IFormatProvider) CultureInfo.InvariantCulture);
-          LoerCache.SetCache(key, (object) num, 180);
+          num = Convert.ToDouble(Resfelder.GetWert(this.StellenKey, s, Commons.ReserveFeldTyp.Vorkomma), CultureInfo.InvariantCulture);
+          LoerCache.SetCache(key, num, 180);
         }
       }
       return num;
@@ -383,7 +383,7 @@ namespace MIVORIO.BIZ
             var lohnlauf = Lohnlauf.DataClass();
             // Returns the cost centre code of the first main cost-centre row for this position in
             // the current run, or empty if there is none.
-            foreach (sal_kstverteilung kstverteilung in Queryable.Where<sal_kstverteilung>((IQueryable<sal_kstverteilung>) new XPQuery<sal_kstverteilung>(XpoDefault.Session), (Expression<Func<sal_kstverteilung, bool>>) (t => t.key.fk_stelle == stelle && t.stammkst == 1 && t.key.fk_lohnlauf == lohnlauf)))
+            foreach (sal_kstverteilung kstverteilung in Queryable.Where<sal_kstverteilung>(new XPQuery<sal_kstverteilung>(XpoDefault.Session), t => t.key.fk_stelle == stelle && t.stammkst == 1 && t.key.fk_lohnlauf == lohnlauf))
               return Kostenstelle.Kuerzel(new int?(kstverteilung.key.fk_kst), lohnlauf.key_Lohnlauf);
           }
         }
@@ -534,7 +534,7 @@ namespace MIVORIO.BIZ
       else if (sNummer == 8001)
       {
         XPCollection xpCollection = new XPCollection(XpoDefault.Session, XpoDefault.Session.GetClassInfo(typeof (sal_kstverteilung)));
-        ((XPBaseCollection) xpCollection).Criteria = CriteriaOperator.Parse(string.Format("stammkst == 1 && key.fk_lohnlauf.key_Lohnlauf == {0} && key.fk_stelle.Key_MaStelle == {1}", (object) Lohnlauf.AktuellerKey, (object) this.StellenKey));
+        xpCollection.Criteria = CriteriaOperator.Parse(string.Format("stammkst == 1 && key.fk_lohnlauf.key_Lohnlauf == {0} && key.fk_stelle.Key_MaStelle == {1}", Lohnlauf.AktuellerKey, this.StellenKey));
         // Returns the percentage of the first main cost-centre row for the current run, or 0 when
         // there is none.
         foreach (object obj in xpCollection)
@@ -572,7 +572,7 @@ namespace MIVORIO.BIZ
       else if (abrechnungsdatum2.Month == 4 || abrechnungsdatum2.Month == 6 || (abrechnungsdatum2.Month == 9 || abrechnungsdatum2.Month == 11))
         num2 = 30;
       DateTime dateTime2 = new DateTime(abrechnungsdatum2.Year - von, abrechnungsdatum2.Month, num2);
-      foreach (sal_mitarbeiterkinder mitarbeiterkinder in Queryable.Where<sal_mitarbeiterkinder>((IQueryable<sal_mitarbeiterkinder>) new XPQuery<sal_mitarbeiterkinder>(XpoDefault.Session), (Expression<Func<sal_mitarbeiterkinder, bool>>) (t => t.key.fk_mitarbeiter == LoerCache.MitarbeiterData(this.PersKey))))
+      foreach (sal_mitarbeiterkinder mitarbeiterkinder in Queryable.Where<sal_mitarbeiterkinder>(new XPQuery<sal_mitarbeiterkinder>(XpoDefault.Session), t => t.key.fk_mitarbeiter == LoerCache.MitarbeiterData(this.PersKey)))
       {
         abrechnungsdatum1 = mitarbeiterkinder.gebdatum;
         DateTime dateTime3 = abrechnungsdatum1;
