@@ -105,25 +105,25 @@ namespace MIVORIO.BIZ
     /// </summary>
     public bool HatPersonBerechnung(int lPersKey, int lStellenKey, int lFixiert, int lohnlauf = -1)
     {
-      string str1 = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0);
-      string str2;
+      string sqlBasis = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0);
+      string sql;
       if (lPersKey == -1)
-        str2 = str1 + string.Format("AND sal_jahr.FK_PersStelle = {0} ", lStellenKey);
+        sql = sqlBasis + string.Format("AND sal_jahr.FK_PersStelle = {0} ", lStellenKey);
       else
-        str2 = str1 + string.Format("AND sal_jahr.FK_Pers = {0} ", lPersKey);
+        sql = sqlBasis + string.Format("AND sal_jahr.FK_Pers = {0} ", lPersKey);
       switch (lFixiert)
       {
         case 2:
-          str2 += " AND Fixiert = 0";
+          sql += " AND Fixiert = 0";
           break;
         case 3:
-          str2 += " AND Fixiert = 1";
+          sql += " AND Fixiert = 1";
           break;
       }
       if (lohnlauf != -1)
-        str2 += string.Format(" AND sal_jahr.FK_LohnLauf = {0}", lohnlauf);
+        sql += string.Format(" AND sal_jahr.FK_LohnLauf = {0}", lohnlauf);
       using (Session session = new Session())
-        return Convert.ToInt32(session.ExecuteScalar(str2)) > 0;
+        return Convert.ToInt32(session.ExecuteScalar(sql)) > 0;
     }
 
     /// <summary>
@@ -139,11 +139,11 @@ namespace MIVORIO.BIZ
       {
         // The date is written in the sortable "s" format, for example 2024-03-31T00:00:00, so the
         // string comparison in SQL does not depend on the culture.
-        string str1 = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0) + string.Format(" AND FK_Pers = {0} ", lPersKey) + " AND datum > '" + Lohnlauf.GetAbrechnungsDatum().ToString("s", CultureInfo.InvariantCulture) + "' ";
-        if (Convert.ToInt32(session.ExecuteScalar(str1)) > 0)
+        string sqlNachfolgend = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0) + string.Format(" AND FK_Pers = {0} ", lPersKey) + " AND datum > '" + Lohnlauf.GetAbrechnungsDatum().ToString("s", CultureInfo.InvariantCulture) + "' ";
+        if (Convert.ToInt32(session.ExecuteScalar(sqlNachfolgend)) > 0)
           return new Commons.BerechnungErrors?(Commons.BerechnungErrors.PersNachfolgend);
-        string str2 = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0) + string.Format(" AND FK_Pers = {0} ", lPersKey) + string.Format(" AND FK_LohnLauf = {0} AND Fixiert = 1", Lohnlauf.AktuellerKey);
-        return Convert.ToInt32(session.ExecuteScalar(str2)) <= 0 ? new Commons.BerechnungErrors?() : new Commons.BerechnungErrors?(Commons.BerechnungErrors.BerechnungAbgeschlossen);
+        string sqlFixiert = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0) + string.Format(" AND FK_Pers = {0} ", lPersKey) + string.Format(" AND FK_LohnLauf = {0} AND Fixiert = 1", Lohnlauf.AktuellerKey);
+        return Convert.ToInt32(session.ExecuteScalar(sqlFixiert)) <= 0 ? new Commons.BerechnungErrors?() : new Commons.BerechnungErrors?(Commons.BerechnungErrors.BerechnungAbgeschlossen);
       }
     }
 
@@ -557,29 +557,29 @@ namespace MIVORIO.BIZ
     /// </summary>
     public double AnzKinderVon(int von, int bis)
     {
-      double num1 = 0.0;
-      int num2 = 31;
-      DateTime abrechnungsdatum1 = Lohnlauf.Abrechnungsdatum;
-      DateTime abrechnungsdatum2 = Lohnlauf.Abrechnungsdatum;
-      DateTime dateTime1 = new DateTime(abrechnungsdatum2.Year - bis, abrechnungsdatum2.Month, 1);
+      double anzKinder = 0.0;
+      int tage = 31;
+      DateTime datum = Lohnlauf.Abrechnungsdatum;
+      DateTime abrDt = Lohnlauf.Abrechnungsdatum;
+      DateTime dtBis = new DateTime(abrDt.Year - bis, abrDt.Month, 1);
       // For February, the day count is taken from the year "von" years back, so leap years are
       // handled for the upper bound.
       if (Lohnlauf.Abrechnungsdatum.Month == 2)
       {
-        abrechnungsdatum1 = new DateTime(Lohnlauf.Abrechnungsdatum.Year - von, Lohnlauf.Abrechnungsdatum.Month, 1);
-        num2 = DateTime.DaysInMonth(abrechnungsdatum1.Year, 2);
+        datum = new DateTime(Lohnlauf.Abrechnungsdatum.Year - von, Lohnlauf.Abrechnungsdatum.Month, 1);
+        tage = DateTime.DaysInMonth(datum.Year, 2);
       }
-      else if (abrechnungsdatum2.Month == 4 || abrechnungsdatum2.Month == 6 || (abrechnungsdatum2.Month == 9 || abrechnungsdatum2.Month == 11))
-        num2 = 30;
-      DateTime dateTime2 = new DateTime(abrechnungsdatum2.Year - von, abrechnungsdatum2.Month, num2);
+      else if (abrDt.Month == 4 || abrDt.Month == 6 || (abrDt.Month == 9 || abrDt.Month == 11))
+        tage = 30;
+      DateTime dtVon = new DateTime(abrDt.Year - von, abrDt.Month, tage);
       foreach (sal_mitarbeiterkinder mitarbeiterkinder in Queryable.Where<sal_mitarbeiterkinder>(new XPQuery<sal_mitarbeiterkinder>(XpoDefault.Session), t => t.key.fk_mitarbeiter == LoerCache.MitarbeiterData(this.PersKey)))
       {
-        abrechnungsdatum1 = mitarbeiterkinder.gebdatum;
-        DateTime dateTime3 = abrechnungsdatum1;
-        if (dateTime3 >= dateTime1 && dateTime3 <= dateTime2)
-          ++num1;
+        datum = mitarbeiterkinder.gebdatum;
+        DateTime gebDt = datum;
+        if (gebDt >= dtBis && gebDt <= dtVon)
+          ++anzKinder;
       }
-      return num1;
+      return anzKinder;
     }
 
   }
