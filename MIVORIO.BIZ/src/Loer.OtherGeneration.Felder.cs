@@ -105,7 +105,7 @@ namespace MIVORIO.BIZ
     /// </summary>
     public bool HatPersonBerechnung(int lPersKey, int lStellenKey, int lFixiert, int lohnlauf = -1)
     {
-      string sqlBasis = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0);
+      string sqlBasis = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", (int) Lohnlauf.LohnlaufTyp.DEFAULT);
       string sql;
       if (lPersKey == -1)
         sql = sqlBasis + string.Format("AND sal_jahr.FK_PersStelle = {0} ", lStellenKey);
@@ -139,10 +139,10 @@ namespace MIVORIO.BIZ
       {
         // The date is written in the sortable "s" format, for example 2024-03-31T00:00:00, so the
         // string comparison in SQL does not depend on the culture.
-        string sqlNachfolgend = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0) + string.Format(" AND FK_Pers = {0} ", lPersKey) + " AND datum > '" + Lohnlauf.GetAbrechnungsDatum().ToString("s", CultureInfo.InvariantCulture) + "' ";
+        string sqlNachfolgend = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", (int) Lohnlauf.LohnlaufTyp.DEFAULT) + string.Format(" AND FK_Pers = {0} ", lPersKey) + " AND datum > '" + Lohnlauf.GetAbrechnungsDatum().ToString("s", CultureInfo.InvariantCulture) + "' ";
         if (Convert.ToInt32(session.ExecuteScalar(sqlNachfolgend)) > 0)
           return new Commons.BerechnungErrors?(Commons.BerechnungErrors.PersNachfolgend);
-        string sqlFixiert = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", 0) + string.Format(" AND FK_Pers = {0} ", lPersKey) + string.Format(" AND FK_LohnLauf = {0} AND Fixiert = 1", Lohnlauf.AktuellerKey);
+        string sqlFixiert = "select COUNT(*) as count1 from sal_jahr inner join sal_firmaLohnlaeufe   " + " on sal_firmaLohnlaeufe.key_Lohnlauf = FK_LohnLauf " + string.Format("WHERE sal_firmaLohnlaeufe.lohnlauftyp = {0} ", (int) Lohnlauf.LohnlaufTyp.DEFAULT) + string.Format(" AND FK_Pers = {0} ", lPersKey) + string.Format(" AND FK_LohnLauf = {0} AND Fixiert = 1", Lohnlauf.AktuellerKey);
         return Convert.ToInt32(session.ExecuteScalar(sqlFixiert)) <= 0 ? new Commons.BerechnungErrors?() : new Commons.BerechnungErrors?(Commons.BerechnungErrors.BerechnungAbgeschlossen);
       }
     }
