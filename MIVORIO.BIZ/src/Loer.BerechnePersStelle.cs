@@ -303,8 +303,7 @@ namespace MIVORIO.BIZ
 		/// </summary>
 		private bool Jahresloehner()
 		{
-			int tempOut = LoerCache.StelleStruct(StellenKey).FK_Lohnstatus.GetValueOrDefault();
-			return tempOut == 3;
+			return LoerCache.StelleStruct(StellenKey).FK_Lohnstatus.GetValueOrDefault() == (int) Lohnstatus.JAHR;
 		}
 
 		/// <summary>

@@ -433,7 +433,7 @@ namespace MIVORIO.BIZ
 
             tmpStelleStruct = LoerCache.StelleStruct(StellenKey);
             // Wage status 3 marks an annual salary earner.
-            if (tmpStelleStruct.FK_Lohnstatus.GetValueOrDefault() == 3)
+            if (tmpStelleStruct.FK_Lohnstatus.GetValueOrDefault() == (int) Lohnstatus.JAHR)
             {
                 return (true);
             }

@@ -531,7 +531,7 @@ public partial class Loer
     private bool IstStdOderTagLöhner()
     {
         var stelle = LoerCache.StelleStruct(StellenKey);
-        return stelle.FK_Lohnstatus == 1 || stelle.FK_Lohnstatus == 2;
+        return stelle.FK_Lohnstatus == (int) Lohnstatus.STD || stelle.FK_Lohnstatus == (int) Lohnstatus.TAG;
     }
 
     /// <summary>
