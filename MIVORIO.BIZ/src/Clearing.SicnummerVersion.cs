@@ -86,8 +86,7 @@ namespace MIVORIO.BIZ
             var generated = DBHelper.GetUNIQUEKey("sal_bankenstamm");
             if (generated != -1) return generated;
 
-            var lastId = new XPQuery<sal_bankenstamm>(session).Max(t => t.key_bank);
-            return lastId + 1;
+            return new XPQuery<sal_bankenstamm>(session).Max(t => t.key_bank) + 1;
         }
 
         public void UpdateOrInsert(List<IBankenstammModel> toBeImported, Action<int, int> progressStep)

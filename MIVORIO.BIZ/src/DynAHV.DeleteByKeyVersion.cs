@@ -14,8 +14,7 @@ namespace MIVORIO.BIZ
         {
             // The next key is the current maximum plus one, read outside any transaction, so two
             // callers can receive the same key.
-            var lastId = new XPQuery<sal_dynahv>(XpoDefault.Session).Max(t => t.Key_dynahv);
-            return lastId + 1;
+            return new XPQuery<sal_dynahv>(XpoDefault.Session).Max(t => t.Key_dynahv) + 1;
         }
 
         public static XPCollection<sal_dynahv> Data(sal_versicherungenHist hist)

@@ -67,9 +67,8 @@ namespace MIVORIO.BIZ
             }
             else
             {
-                int temp = new XPQuery<sal_jahrfibu>(session)
-                    .Where(m => m.FK_KonfigFibu.key_config == fbasis.key_config).Distinct().Count();
-                return temp > 0;
+                return new XPQuery<sal_jahrfibu>(session)
+                    .Where(m => m.FK_KonfigFibu.key_config == fbasis.key_config).Distinct().Count() > 0;
             }
         }
 

@@ -76,13 +76,11 @@ namespace MIVORIO.BIZ
         }
         public bool HasAufbereiteteAuszahlungen(int currentLL)
         {
-            int ret = new XPQuery<sal_jahrauszahlung>(XpoDefault.Session).Count(a => a.fk_lohnlauf == currentLL);
-            return ret > 0;
+            return new XPQuery<sal_jahrauszahlung>(XpoDefault.Session).Count(a => a.fk_lohnlauf == currentLL) > 0;
         }
         public bool HasAufbereiteteAuszahlungen(int currentLL, int employeeId)
         {
-            int ret = new XPQuery<sal_jahrauszahlung>(XpoDefault.Session).Count(a => a.fk_lohnlauf == currentLL && a.fk_mitarbeiter == employeeId);
-            return ret > 0;
+            return new XPQuery<sal_jahrauszahlung>(XpoDefault.Session).Count(a => a.fk_lohnlauf == currentLL && a.fk_mitarbeiter == employeeId) > 0;
         }
         public void DeleteAll(int currentLL)
         {

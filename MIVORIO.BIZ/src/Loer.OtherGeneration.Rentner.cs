@@ -146,8 +146,7 @@ namespace MIVORIO.BIZ
       var sm = LoerCache.MitarbeiterData(emplId);
       var geschlecht = Mitarbeiter.GetGeschlecht(sm);
       // GebDatum is cast without a check, so an employee with no birth date throws here.
-      var pensDt = ((DateTime)sm.GebDatum).CalculatePensionDate(geschlecht, revMAPens, revFAPens);
-      return pensDt;
+      return ((DateTime)sm.GebDatum).CalculatePensionDate(geschlecht, revMAPens, revFAPens);
     }
 
     /// <summary>

@@ -92,9 +92,7 @@ public class Vorerfassung : Basis
     public static string? Bezeichnung(int key, bool extended = true, Session? session = null)
     {
         session ??= XpoDefault.Session;
-        var result = session.GetObjectByKey<sal_vorerfassung>(key);
-
-        return result?.Bezeichnung.SecureTrim();
+        return session.GetObjectByKey<sal_vorerfassung>(key)?.Bezeichnung.SecureTrim();
     }
 
 
@@ -103,9 +101,7 @@ public class Vorerfassung : Basis
     /// </summary>
     public static int GetLoaKey(int key)
     {
-        var result = XpoDefault.Session.GetObjectByKey<sal_vorerfassung>(key);
-
-        return result?.fk_lohnart ?? 0;
+        return XpoDefault.Session.GetObjectByKey<sal_vorerfassung>(key)?.fk_lohnart ?? 0;
     }
 
     /// <summary>
@@ -181,8 +177,7 @@ public class Vorerfassung : Basis
         }
 
         var lString = $"DELETE FROM sal_fibuvorerfassung WHERE (fk_vorerfassung = {vorerfakey}) \n DELETE FROM sal_vorerfassung WHERE (key_vorerfassung = {vorerfakey})";
-        var result = XpoDefault.Session.ExecuteNonQuery(lString);
-        return result != 0;
+        return XpoDefault.Session.ExecuteNonQuery(lString) != 0;
     }
 
     /// <summary>
