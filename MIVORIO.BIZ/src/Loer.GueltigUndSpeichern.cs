@@ -317,10 +317,10 @@ namespace MIVORIO.BIZ {
 					lohnLaufKey = lohnlaufKey;
 				}
 
-				var rentalsXpView = new XPCollection<sal_jahr>(jahresSession) {
+				var berechnungen = new XPCollection<sal_jahr>(jahresSession) {
 					Criteria = CriteriaOperator.Parse("FK_PersStelle == " + stellenKey + " && FK_LohnLauf == " + lohnLaufKey)
 				};
-				foreach (var jahr in rentalsXpView) {
+				foreach (var jahr in berechnungen) {
 					var lohnlaufStruktur = _lohnartDao.DataStru(jahr.FK_Lohnart);
 					lohnlaufStruktur.Key_Lohnart = jahr.FK_Lohnart;
 					// A non-blank pre-entry description replaces the wage type's own description.
@@ -349,13 +349,13 @@ namespace MIVORIO.BIZ {
 		/// <param name="persKey"> PersKey überschreibt Stellen-Key</param>
 		/// <returns> True : Fixierte Datensätze versrchiedenster art gefunden</returns>
 		public bool IstFixiert(int stellenKey = -1, int persKey = -1) {
-			var rentalsXpView = new XPCollection<sal_jahr>(XpoDefault.Session);
+			var fixierte = new XPCollection<sal_jahr>(XpoDefault.Session);
 
 			// A person key other than -1 filters by person and ignores the position key; both
 			// filters are limited to the current run and to locked rows (Fixiert == 1).
-			rentalsXpView.Criteria = persKey == -1 ? CriteriaOperator.Parse(string.Format("FK_PersStelle == {0} && FK_LohnLauf == {1} && Fixiert == 1", stellenKey, Lohnlauf.AktuellerKey)) : CriteriaOperator.Parse(string.Format("FK_Pers == {0} && FK_LohnLauf == {1} && Fixiert == 1", persKey, Lohnlauf.AktuellerKey));
+			fixierte.Criteria = persKey == -1 ? CriteriaOperator.Parse(string.Format("FK_PersStelle == {0} && FK_LohnLauf == {1} && Fixiert == 1", stellenKey, Lohnlauf.AktuellerKey)) : CriteriaOperator.Parse(string.Format("FK_Pers == {0} && FK_LohnLauf == {1} && Fixiert == 1", persKey, Lohnlauf.AktuellerKey));
 
-			return rentalsXpView.Count != 0;
+			return fixierte.Count != 0;
 		}
 
 		/// <summary>
@@ -366,11 +366,11 @@ namespace MIVORIO.BIZ {
 		public bool HatNichtFixierteDaten(int StellenKey) {
 			// Counts unlocked rows (Fixiert == 0) of the position in the current run; any such row
 			// yields true.
-			var rentalsXpView = new XPCollection<sal_jahr>(XpoDefault.Session) {
+			var nichtFixierte = new XPCollection<sal_jahr>(XpoDefault.Session) {
 				Criteria = CriteriaOperator.Parse("FK_PersStelle == " + StellenKey + " && FK_LohnLauf == " + Lohnlauf.AktuellerKey
 					                                 + " && Fixiert == 0")
 			};
-			return rentalsXpView.Count != 0;
+			return nichtFixierte.Count != 0;
 		}
 
 		/// <summary>
