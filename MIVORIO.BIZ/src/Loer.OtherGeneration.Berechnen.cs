@@ -398,7 +398,7 @@ namespace MIVORIO.BIZ
                     }
                 }
 
-                // 2020.07.02 #8164: Bruttolohn<=0 ? Ist es ein reguläres BruttoLohn?
+                // Bruttolohn<=0 ? Ist es ein reguläres BruttoLohn?
                 if (!IsSpecialLL(lohnLauf) && _memLoa.TryGetValue(_bruttoLohn, out LoaStruct blrecord) && (blrecord.dbetrag <= 0f))
                 {
                     // Falls es ein Lohnlauf ist, schreiben wir einen Error in sal_lohnlauferrors
