@@ -65,7 +65,7 @@ namespace MIVORIO.BIZ.Dao
 
             return resultSet.ResultSet[1].Rows
                 .Where(row => row.Values.IsNotNullOrEmpty())
-                .Select(row => (int)((object[])row.Values)[columnNames["key_mitarbeiter"]]).ToList();
+                .Select(row => (int)row.Values[columnNames["key_mitarbeiter"]]).ToList();
         }
         
         /// <summary>

@@ -174,14 +174,14 @@ namespace MIVORIO.BIZ.Dao
             // ResultSet[0] holds the column metadata and ResultSet[1] holds the data rows. If
             // every row is empty, or there are no rows at all (All is true on an empty set), an
             // empty list is returned.
-            if (selection.ResultSet[1].Rows.All(x => ((object[])x.Values).IsNullOrEmpty()))
+            if (selection.ResultSet[1].Rows.All(x => x.Values.IsNullOrEmpty()))
             {
                 return new List<sal_xxmitarbeiterstelle>();
             }
 
             var ids = selection.ResultSet[1].Rows
-                .Where(row => ((object[])row.Values).IsNotNullOrEmpty())
-                .Select(row => (int)((object[])row.Values)[columnNames["Key_MaStelle"]])
+                .Where(row => row.Values.IsNotNullOrEmpty())
+                .Select(row => (int)row.Values[columnNames["Key_MaStelle"]])
                 .ToList();
             // The final true argument tells XPO to reload the objects from the database rather
             // than reuse cached state, so the snapshot copies current values.

@@ -48,7 +48,7 @@ public class VersicherungItemManager
 
         var versItems = new List<IVersicherungItem>(lohncodes.Count);
         versItems.AddRange(lohncodes.Select(item =>
-            (VersicherungItemBase)new AHVVersItem(versId, item.key.lohncodenr, item.Bezeichnung0, item.Bezeichnung1, item.Bezeichnung2, item.Bezeichnung3)
+            new AHVVersItem(versId, item.key.lohncodenr, item.Bezeichnung0, item.Bezeichnung1, item.Bezeichnung2, item.Bezeichnung3)
                 .LohnCodeKey(item.key)));
 
         return versItems;
@@ -66,7 +66,7 @@ public class VersicherungItemManager
         var versItems = new List<IVersicherungItem>(lohncodes.Count);
 
         versItems.AddRange(lohncodes.Select(item =>
-            (VersicherungItemBase)new KKVersItem(versId, item.key.lohncodenr, item.Bezeichnung0, item.Bezeichnung1, item.Bezeichnung2, item.Bezeichnung3)
+            new KKVersItem(versId, item.key.lohncodenr, item.Bezeichnung0, item.Bezeichnung1, item.Bezeichnung2, item.Bezeichnung3)
                 .LohnCodeKey(item.key)));
 
         return versItems;
@@ -102,7 +102,7 @@ public class VersicherungItemManager
         {
             // dynPK is lazy and is re-evaluated for each wage code.
             versItems.AddRange(dynPK.Select(item =>
-                (VersicherungItemBase)new PKVersItem(hist.fk_versicherung.key_versicherung,
+                new PKVersItem(hist.fk_versicherung.key_versicherung,
                         item.Code, lohncode.key.lohncodenr, lohncode.Bezeichnung0, lohncode.Bezeichnung1, lohncode.Bezeichnung2, lohncode.Bezeichnung3)
                     .LohnCodeKey(lohncode.key).FkDynPk(item.Key_dynpk)
             ));
@@ -139,7 +139,7 @@ public class VersicherungItemManager
         foreach (var lohncode in lohncodes)
         {
             versItems.AddRange(dynAHV.Select(item =>
-                (VersicherungItemBase)new BVGVersItem(hist.fk_versicherung.key_versicherung,
+                new BVGVersItem(hist.fk_versicherung.key_versicherung,
                         item.Code, lohncode.key.lohncodenr, lohncode.Bezeichnung0, lohncode.Bezeichnung1, lohncode.Bezeichnung2, lohncode.Bezeichnung3)
                     .LohnCodeKey(lohncode.key).FkDynAhv(item.Key_dynahv)
             ));
@@ -172,7 +172,7 @@ public class VersicherungItemManager
         foreach (var lohncode in lohncodes)
         {
             versItems.AddRange(dynSUVA.Select(item =>
-                (VersicherungItemBase)new NBUVersItem(hist.fk_versicherung.key_versicherung,
+                new NBUVersItem(hist.fk_versicherung.key_versicherung,
                         lohncode.key.lohncodenr, item.Code, lohncode.Bezeichnung0, lohncode.Bezeichnung1, lohncode.Bezeichnung2, lohncode.Bezeichnung3)
                     .LohnCodeKey(lohncode.key).FkDynSuva(item.Key_dynsuva)
             ));
@@ -196,7 +196,7 @@ public class VersicherungItemManager
 
         var versItems = new List<IVersicherungItem>(dynAHV.Count);
         versItems.AddRange(dynAHV.Select(dynAHV =>
-            (VersicherungItemBase)new KTGVersItem(hist.fk_versicherung.key_versicherung,
+            new KTGVersItem(hist.fk_versicherung.key_versicherung,
                     dynAHV.Zeile, dynAHV.Code, dynAHV.Bezeichnung0, dynAHV.Bezeichnung1, dynAHV.Bezeichnung2, dynAHV.Bezeichnung3)
                 .FkDynAhv(dynAHV.Key_dynahv)
         ));
@@ -213,7 +213,7 @@ public class VersicherungItemManager
         var dynAHV = DynAHV.Data(hist);
         var versItems = new List<IVersicherungItem>(dynAHV.Count);
         versItems.AddRange(dynAHV.Select(dynAHV =>
-            (VersicherungItemBase)new UVGZVersItem(hist.fk_versicherung.key_versicherung,
+            new UVGZVersItem(hist.fk_versicherung.key_versicherung,
                     dynAHV.Zeile, dynAHV.Code, dynAHV.Bezeichnung0, dynAHV.Bezeichnung1, dynAHV.Bezeichnung2, dynAHV.Bezeichnung3)
                 .FkDynAhv(dynAHV.Key_dynahv)
         ));

@@ -118,7 +118,7 @@ namespace MIVORIO.BIZ.Model
         /// </summary>
         public override string ToString()
         {
-            return I18nUtils.GetBezeichnung(this as I18nBezeichnung);
+            return I18nUtils.GetBezeichnung(this);
         }
     }
 }

@@ -1433,12 +1433,11 @@ namespace MIVORIO.BIZ.Parser
                     // in RoundingService.
                     return PayrollFormulas.BasisFormulaDouble("RUNDEN",
                                                               () => d2.HasValue
-                                                                        ? Convert.ToDouble(RoundingService.Round((double?)d1,
+                                                                        ? Convert.ToDouble(RoundingService.Round(d1,
                                                                                                                   3,
-                                                                                                                  (double?)
-                                                                                                                      d2.Value))
-                                                                        : Convert.ToDouble(RoundingService.Round((double?)d1, 2,
-                                                                                                                  (double?) 0)));
+                                                                                                                  d2.Value))
+                                                                        : Convert.ToDouble(RoundingService.Round(d1, 2,
+                                                                                                                  0)));
                 };
 
         /// <summary>
@@ -1451,9 +1450,9 @@ namespace MIVORIO.BIZ.Parser
                     // AUFRUNDEN and ABRUNDEN differ only in the mode passed to RoundingService, 0
                     // and 1, with the caller's step d2.
                     return PayrollFormulas.BasisFormulaDouble("AUFRUNDEN",
-                                                              () => Convert.ToDouble(RoundingService.Round((double?)d1,
+                                                              () => Convert.ToDouble(RoundingService.Round(d1,
                                                                                                            0,
-                                                                                                           (double?) d2)));
+                                                                                                           d2)));
                 };
 
         /// <summary>
@@ -1464,9 +1463,9 @@ namespace MIVORIO.BIZ.Parser
                 delegate (double d1, double d2)
                 {
                     return PayrollFormulas.BasisFormulaDouble("ABRUNDEN",
-                                                              () => Convert.ToDouble(RoundingService.Round((double?)d1,
+                                                              () => Convert.ToDouble(RoundingService.Round(d1,
                                                                                                            1,
-                                                                                                           (double?) d2)));
+                                                                                                           d2)));
                 };
 
 
@@ -1481,14 +1480,12 @@ namespace MIVORIO.BIZ.Parser
                     // be rounded on a 0.05 grid.
                     return PayrollFormulas.BasisFormulaDouble("KFMRUNDEN",
                                                               () => d2.HasValue
-                                                                        ? Convert.ToDouble(RoundingService.Round((double?)d1,
+                                                                        ? Convert.ToDouble(RoundingService.Round(d1,
                                                                                                                  2,
-                                                                                                                 (double?)
-                                                                                                                     d2.Value))
-                                                                        : Convert.ToDouble(RoundingService.Round((double?)d1,
+                                                                                                                 d2.Value))
+                                                                        : Convert.ToDouble(RoundingService.Round(d1,
                                                                                                                  2,
-                                                                                                                 (double?)
-                                                                                                                     0.05)));
+                                                                                                                 0.05)));
                 };
 
         /// <summary>

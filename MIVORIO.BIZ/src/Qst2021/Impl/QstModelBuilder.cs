@@ -772,8 +772,8 @@ namespace MIVORIO.BIZ.Qst2021.Impl
         {
             Logger.Debug($"Start getting sal_mitarbQstCodeHist for person {Person} and year {jahr}");
 
-            var history = MitarbQstCodeHistDao.Data(Person.Key_mitarbeiter, jahr, (Session)null).ToList();
-            var hist    = MitarbQstCodeHistDao.Data(Person.Key_mitarbeiter, (Session)null).LastOrDefault();
+            var history = MitarbQstCodeHistDao.Data(Person.Key_mitarbeiter, jahr, null).ToList();
+            var hist    = MitarbQstCodeHistDao.Data(Person.Key_mitarbeiter, null).LastOrDefault();
 
             var map = new Dictionary<int, sal_mitarbQstCodeHist>(12);
             // With no record in the year, all twelve months get the last record overall. That can
