@@ -137,8 +137,7 @@ public class AhvHistoryDao : BaseModelDao<sal_ahv_h, AhvHistory, int>
     {
         var collection = new XPCollection<sal_ahv_h>(session);
         collection.Criteria = CriteriaOperator.Parse($"FkLohnlauf == {llKey}");
-        var all  = collection.FirstOrDefault();
-        return all;
+        return collection.FirstOrDefault();
     }
 
     private void CopyFromInsurance(sal_ahv_h mdo, VersicherungModel model)

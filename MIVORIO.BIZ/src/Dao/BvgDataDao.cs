@@ -41,8 +41,7 @@ namespace MIVORIO.BIZ.Dao
             collection.Criteria =
                 CriteriaOperator.And(CriteriaOperator.Parse("[Date] = ?", date),
                     CriteriaOperator.Parse("[FkMitarbeiterId] = ?", employeeId));
-            var all = collection.ToList();
-            return all;
+            return collection.ToList();
         }
         
         public List<sal_bvgdata> GetByDate(Session session, DateTime date)
@@ -50,8 +49,7 @@ namespace MIVORIO.BIZ.Dao
             var collection = new XPCollection<sal_bvgdata>(session);
             collection.Criteria =
                 CriteriaOperator.Parse("[Date] = ?", date);
-            var all = collection.ToList();
-            return all;
+            return collection.ToList();
         }
 
         /// <summary>

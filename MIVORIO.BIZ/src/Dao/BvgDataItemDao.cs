@@ -36,16 +36,14 @@ namespace MIVORIO.BIZ.Dao
             // Filters on the parent object's Id through the reference path; an empty list matches
             // nothing.
             collection.Criteria = new InOperator("FkBvgdataId.Id", bvgDataIds);
-            var all = collection.ToList();
-            return all;
+            return collection.ToList();
         }
 
        public List<sal_bvgdataitem>ByBvgDataId(Session session, int bvgDataId)
        {
            var collection = new XPCollection<sal_bvgdataitem>(session);
            collection.Criteria = CriteriaOperator.Parse($"FkBvgdataId.Id == {bvgDataId}");
-           var all = collection.ToList();
-           return all;
+           return collection.ToList();
        }
 
         /// <summary>

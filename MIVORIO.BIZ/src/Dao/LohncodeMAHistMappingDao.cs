@@ -110,8 +110,7 @@ namespace MIVORIO.BIZ.Dao
 
         public XPCollection<sal_LohncodeMAHistMapping> Data(Session session, int histKey)
         {
-            var collection = new XPCollection<sal_LohncodeMAHistMapping>(session) { Criteria = CriteriaOperator.Parse($"fk_lchist == {histKey}") };
-            return collection;
+            return new XPCollection<sal_LohncodeMAHistMapping>(session) { Criteria = CriteriaOperator.Parse($"fk_lchist == {histKey}") };
         }
 
         public List<sal_LohncodeMAHistMapping> GetEntriesWherePGUsed(VersicherungModel model, string pg)

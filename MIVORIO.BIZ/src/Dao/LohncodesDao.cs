@@ -98,9 +98,7 @@ namespace MIVORIO.BIZ.Dao
 					break;
 
 				case LohncodePerson.TextVerkauft:
-					var ese = _fakDao.Data();
-
-					tmp.AddRange(ese.Cast<sal_familienak>().Select(it => new LohncodeModel(it)));
+					tmp.AddRange(_fakDao.Data().Cast<sal_familienak>().Select(it => new LohncodeModel(it)));
 					break;
 
 				case LohncodePerson.SortierungParam5:

@@ -157,8 +157,7 @@ public class MitarbeiterAddressesHistoryDao : BaseDao<Mdo.sal_mitarbeiteradresse
                                                        $" && Adressnr=={key.adressnr}" +
                                                        $" && FkLohnlauf == {llKey}");
 
-        var result = xpcollection.FirstOrDefault();
-        return result;
+        return xpcollection.FirstOrDefault();
     }
 
     /// <summary>

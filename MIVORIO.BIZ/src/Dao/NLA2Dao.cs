@@ -38,8 +38,7 @@ namespace MIVORIO.BIZ.Dao
             // A position with no row of its own gets the company defaults. The returned model then
             // carries the FIRMA_STD key, not stelleKey.
             var mdo = ByPk(stelleKey) ?? GetFirmaDefaults();
-            var model = ToModel(mdo);
-            return model;
+            return ToModel(mdo);
         }
 
         protected override sal_NLA2 GetMDO(LohnausweisModel model)

@@ -65,9 +65,7 @@ namespace MIVORIO.BIZ.Dao
 
 				// Mapping happens inside the using block because it walks the publishing data and
 				// publishing references of each row.
-				var publishingReports = dbList.ConvertAll(x => (IPublishingStatus)ToModel(x));
-
-				return publishingReports;
+				return dbList.ConvertAll(x => (IPublishingStatus)ToModel(x));
 			}
 		}
 
@@ -88,9 +86,7 @@ namespace MIVORIO.BIZ.Dao
 								new InOperator(nameof(sal_publishing_status.FkPublishingData) + "." + nameof(sal_publishing_status.FkPublishingData.Id), publishData.Select(x => x.Id)),
 								CriteriaOperator.Parse($"{nameof(sal_publishing_status.PublishingType)} = {(int)serviceType.Value}"))).ToList();
 
-				var publishingReports = dbList.ConvertAll(x => (IPublishingStatus)ToModel(x));
-
-				return publishingReports;
+				return dbList.ConvertAll(x => (IPublishingStatus)ToModel(x));
 			}
 		}
 

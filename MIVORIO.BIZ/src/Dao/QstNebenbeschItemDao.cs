@@ -24,9 +24,7 @@ namespace MIVORIO.BIZ.Dao
             {
                 Criteria = new InOperator(nameof(sal_qstnebenbeschitem.FKQstnebenbeschId), qstNebenbeschäftigungIds)
             };
-            var result = col.ToList();
-
-            return result;
+            return col.ToList();
         }
         /// <summary>
         /// Loads all line items belonging to one secondary-job record, mapped to model objects;

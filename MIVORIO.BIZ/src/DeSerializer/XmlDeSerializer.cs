@@ -34,9 +34,7 @@ namespace MIVORIO.BIZ.DeSerializer
             using (var stringReader = new StringReader(toBeDeSerialized))
             {
                 var serializer = new XmlSerializer(typeof(T));
-                var toReturn = (T)serializer.Deserialize(stringReader);
-
-                return toReturn;
+                return (T)serializer.Deserialize(stringReader);
             }
         }
     }

@@ -73,8 +73,7 @@ namespace MIVORIO.BIZ.Parser
             // The Loer is resolved from the container only once and reused on later calls.
             if (_loer == null)
             {
-                var loer = Bootstrapper.GetInstance<Loer>();
-                _loer = loer;
+                _loer = Bootstrapper.GetInstance<Loer>();
             }
             // Syntax-only mode is set on the Loer before it is handed to the payroll formulas, so
             // they receive it already switched.

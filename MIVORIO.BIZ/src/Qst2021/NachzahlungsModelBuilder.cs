@@ -31,8 +31,7 @@ namespace MIVORIO.BIZ.Qst2021
 
 		public override IQstModel Build(out List<Commons.IErrorLog> errors)
 		{
-			var local = new List<Commons.IErrorLog>();
-			errors = local;
+			errors = new List<Commons.IErrorLog>();
 			// The model belongs to the year before the payroll date, the year in which the
 			// employee left.
 			var prevYear = _llDate.Year - 1;
@@ -121,8 +120,7 @@ namespace MIVORIO.BIZ.Qst2021
 				               : DataType.Transient;
 
 			var date  = new System.DateTime(adDate.Year, month, 1);
-			var entry = DbModelEntryFactory.Create(datatype, GetModelType(adDate.Year, qstHistory), date, svTage, qstCH, arbeitsTageEff, qstHistory, monatsberechnungen, korrekturen);
-			return entry;
+			return DbModelEntryFactory.Create(datatype, GetModelType(adDate.Year, qstHistory), date, svTage, qstCH, arbeitsTageEff, qstHistory, monatsberechnungen, korrekturen);
 		}
 
 

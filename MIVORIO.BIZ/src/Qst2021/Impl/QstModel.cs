@@ -859,9 +859,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
       // 180 SV days give a factor of 2, so 30000 becomes 60000 before the other accumulated amount
       // is added unscaled.
       var jahr = (Convert.ToDouble(360) / Convert.ToDouble(svTage));
-      var retVal = ((aperLohn * jahr) + perLohn);
-
-      return retVal;
+      return ((aperLohn * jahr) + perLohn);
     }
 
     /// <summary>

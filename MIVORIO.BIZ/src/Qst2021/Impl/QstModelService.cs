@@ -362,8 +362,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
         private (double TasSalary, IQstAnsatz NewAnsatz, double Deduction) OldTasValues(IQstModelEntry betrifftEntry)
         {
             Logger.Debug($"Getting data for the month to be corrected {betrifftEntry.Date:MM.yyyy}");
-            var typ = TypJahresAuswertung.QST_SB;
-            var qstSBIds = _lohnartDao.GetLohnartenByTypJahresAuswertung(typ);
+            var qstSBIds = _lohnartDao.GetLohnartenByTypJahresAuswertung(TypJahresAuswertung.QST_SB);
             var oldTasRefSalary = betrifftEntry.Berechnungen.Where(x => qstSBIds.Contains(x.FK_Lohnart)).Sum(x => x.Betrag);
             if (betrifftEntry.ModelType == ModelType.Jahresmodell)
             {

@@ -410,9 +410,7 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
             // divides by zero.
             var factor = ( aktuellerBeschGrad / Beschäftigungsgrad);
 
-            var retValue = sum * factor;
-
-            return retValue;
+            return sum * factor;
         }
 
         public double GetQSTLohnAperiodisch()

@@ -196,8 +196,7 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
                 var previousQstBetrag = Model.GetQstBetragSumByCode(previousNode.Value.Date, code);
                 // The cumulative tax minus what was already charged up to the previous month gives
                 // this month's share. Example: 3,000 cumulative - 2,700 earlier = 300.
-                var value = qstSatzbestimmtSum - previousQstBetrag;
-                return value;
+                return qstSatzbestimmtSum - previousQstBetrag;
             }
 
             return qstSatzbestimmtSum;

@@ -32,8 +32,7 @@ namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers
             var success = true;
             foreach (var fkChecker in _registry)
             {
-                var tuple = fkChecker.CheckFk(fk.Value);
-                var (item1, item2) = tuple;
+                var (item1, item2) = fkChecker.CheckFk(fk.Value);
                 // All checkers always run, even after one fails, so the full list of affected
                 // employees is collected.
                 success &= item1;
