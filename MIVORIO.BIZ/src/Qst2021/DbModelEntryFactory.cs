@@ -30,7 +30,7 @@ namespace MIVORIO.BIZ.Qst2021
 					        {
 						        DataType         = datatype,
 						        Date             = date,
-						        QstTage          = 360,
+						        QstTage          = QstModelBuilder.QST_TAGE_DEFAULT_YEARLY,
 						        QstTageCH        = qstTageCH,
 						        SvTage           = svTage,
 						        QstCode          = history.QstCode.SecureTrim(),
@@ -47,7 +47,7 @@ namespace MIVORIO.BIZ.Qst2021
 					        {
 						        DataType         = datatype,
 						        Date             = date,
-						        QstTage          = 30,
+						        QstTage          = QstModelBuilder.QST_TAGE_DEFAULT_MONTHLY,
 						        QstTageCH        = qstTageCH,
 						        SvTage           = svTage,
 						        QstCode          = history.QstCode.SecureTrim(),

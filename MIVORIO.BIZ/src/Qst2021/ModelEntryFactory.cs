@@ -4,6 +4,7 @@ using Commons;
 using NLog;
 using MIVORIO.BIZ.Model;
 using MIVORIO.BIZ.Qst2021.API;
+using MIVORIO.BIZ.Qst2021.Impl;
 using MIVORIO.BIZ.Qst2021.Jahr;
 using MIVORIO.BIZ.Qst2021.Monat;
 
@@ -30,7 +31,7 @@ namespace MIVORIO.BIZ.Qst2021
 				case ModelType.Monatsmodell:
 					modelEntry = new MIVORIO.BIZ.Qst2021.Monat.QstMonthlyEntry(model)
 					{
-						QstTage            = 30
+						QstTage            = QstModelBuilder.QST_TAGE_DEFAULT_MONTHLY
 						, Date               = date
 						, AndereBeschäftigung = source.AndereBeschäftigung
 						, Canton             = source.Canton
@@ -54,7 +55,7 @@ namespace MIVORIO.BIZ.Qst2021
 				case ModelType.Jahresmodell:
 					modelEntry = new MIVORIO.BIZ.Qst2021.Jahr.QstYearEntry(model)
 					{
-						QstTage            = 360
+						QstTage            = QstModelBuilder.QST_TAGE_DEFAULT_YEARLY
 						, Date               = date
 						, AndereBeschäftigung = source.AndereBeschäftigung
 						, Canton             = source.Canton

@@ -858,7 +858,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
       // Scales the accumulated amount to a 360-day year by the accumulated SV days, for example
       // 180 SV days give a factor of 2, so 30000 becomes 60000 before the other accumulated amount
       // is added unscaled.
-      var jahr = (Convert.ToDouble(360) / Convert.ToDouble(svTage));
+      var jahr = (Convert.ToDouble(QstModelBuilder.QST_TAGE_DEFAULT_YEARLY) / Convert.ToDouble(svTage));
       return ((aperLohn * jahr) + perLohn);
     }
 

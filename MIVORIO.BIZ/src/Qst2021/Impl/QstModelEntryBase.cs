@@ -40,7 +40,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
         /// <summary>
         /// Defaults to 20 days. A null assignment to QstTageCH leaves the current value unchanged.
         /// </summary>
-        private int _qstTageCH = 20;
+        private int _qstTageCH = QstModelBuilder.QST_TAGE_CH_DEFAULT;
         private readonly int _bruttoLohnLohnartId = SwissdecDef.GetLohnart(LohnartenDef.BRUTTOLOHN, SwissdecDef.LohnartTyp.BRUTTO);
         private List<sal_jahr> _berechnungen = new List<sal_jahr>();
         private double _beschäftigungsgrad = 100.0;
@@ -117,7 +117,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
             {
                 if (!_arbeitsTageEffektiv.HasValue)
                 {
-                    if (QstTageCH != 20)
+                    if (QstTageCH != QstModelBuilder.QST_TAGE_CH_DEFAULT)
                     {
                         if (QstTage == 0)
                         {
@@ -126,7 +126,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
                         // When QstTageCH is not the default 20, the days are rescaled as 20 /
                         // QstTage * SvTage, e.g. QstTage 10 and SvTage 15 give 30. QstTage of 0
                         // returns 0 without caching, so the next read tries again.
-                        _arbeitsTageEffektiv = (Convert.ToDouble(20) / Convert.ToDouble(QstTage)) * Convert.ToDouble(SvTage);
+                        _arbeitsTageEffektiv = (Convert.ToDouble(QstModelBuilder.QST_TAGE_CH_DEFAULT) / Convert.ToDouble(QstTage)) * Convert.ToDouble(SvTage);
                     }
                     else // if arbeitsTage is the default we do not apply the svTage factor
                     {

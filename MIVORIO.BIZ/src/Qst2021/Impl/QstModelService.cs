@@ -568,7 +568,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
             var berechnungen = GetBerechnungen(correction.BetrifftDatum, mitarbeiterstelleHistory.FK_MaStelle);
             var korrektuen = GetCorrections(correction.BetrifftDatum);
             // When CHTage is not set, 20 is used.
-            var hours = qstCodeHist.CHTage ?? 20;
+            var hours = qstCodeHist.CHTage ?? QstModelBuilder.QST_TAGE_CH_DEFAULT;
             var qstdays = Utils.GetSVTage(mitarbeiterstelleHistory.Stelle_Eintritt, mitarbeiterstelleHistory.Stelle_Austritt, correction.BetrifftDatum.Month, correction.BetrifftDatum.Year);
             var arbeitstageEffektiv = GetArbeitsTageEffektiv(berechnungen);
 

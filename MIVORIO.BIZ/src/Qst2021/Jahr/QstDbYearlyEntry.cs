@@ -6,6 +6,7 @@ using Commons;
 using JetBrains.Annotations;
 using NLog;
 using MIVORIO.BIZ.Qst2021.API;
+using MIVORIO.BIZ.Qst2021.Impl;
 using MIVORIO.BIZ.Qst2021.Monat;
 
 namespace MIVORIO.BIZ.Qst2021.Jahr
@@ -75,8 +76,8 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
                 {
                     // Calculated once. When the Swiss day count is not 20, days are extrapolated
                     // to a year, e.g. 20 / 30 * 15 * 12 = 120; QstTage of zero gives infinity.
-                    _arbeitsTageEffektiv = QstTageCH.GetValueOrDefault() != 20
-                        ? Convert.ToDouble(20) / Convert.ToDouble(QstTage) * Convert.ToDouble(SvTage) * 12
+                    _arbeitsTageEffektiv = QstTageCH.GetValueOrDefault() != QstModelBuilder.QST_TAGE_CH_DEFAULT
+                        ? Convert.ToDouble(QstModelBuilder.QST_TAGE_CH_DEFAULT) / Convert.ToDouble(QstTage) * Convert.ToDouble(SvTage) * 12
                         : Convert.ToDouble(QstTageCH);
 
                 }

@@ -22,7 +22,7 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
             : base(model)
         {
             // This value is overwritten below by the leave-month QstTage.
-            QstTage = 360;
+            QstTage = QstModelBuilder.QST_TAGE_DEFAULT_YEARLY;
             ModelType = ModelType.Jahresmodell;
             QstCodeHist = hist;
             _model = model;

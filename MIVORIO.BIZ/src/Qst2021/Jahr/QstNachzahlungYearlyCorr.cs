@@ -164,7 +164,7 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
         /// </summary>
         public string Canton { get; private set; }
 
-        private int _qstTageCH = 20;
+        private int _qstTageCH = QstModelBuilder.QST_TAGE_CH_DEFAULT;
         /// <summary>
         /// Anzahl Quellensteuertage CH im Kalendermonat
         /// </summary>
@@ -172,7 +172,7 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
         {
             // For residents in Switzerland the value is always 20 whatever was set; the stored
             // value only applies when the history marks a residence abroad.
-            get => _wohnsitzAusland ?  _qstTageCH : 20;
+            get => _wohnsitzAusland ?  _qstTageCH : QstModelBuilder.QST_TAGE_CH_DEFAULT;
             set
             {
                 // A null assignment keeps the previous value instead of clearing it.

@@ -21,7 +21,7 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
 
         public QstYearEntry(IQstModel model) : base(model)
         {
-            QstTage = 360;
+            QstTage = QstModelBuilder.QST_TAGE_DEFAULT_YEARLY;
             ModelType = ModelType.Jahresmodell;
         }
 
@@ -48,7 +48,7 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
             var qstAperiodischLohnKum = Model.GetQstAperiodischLohnKum(Date);
             var qstPeriodischLohnKum = Model.GetQstPeriodischLohnKum(Date);
 
-            var qstFaktor = Convert.ToDouble(360) / Convert.ToDouble(svTage);
+            var qstFaktor = Convert.ToDouble(QstModelBuilder.QST_TAGE_DEFAULT_YEARLY) / Convert.ToDouble(svTage);
 
             return qstPeriodischLohnKum * qstFaktor + qstAperiodischLohnKum;
         }
@@ -64,9 +64,9 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
                     // Values null, negative or exactly 20 are taken as they are, with null
                     // becoming 0. Otherwise the result is 20 / QstTage * SvTage * 12. Example: 20
                     // / 360 * 30 * 12 = 20.
-                    _arbeitsTageEffektiv = QstTageCH is null or < 0 or 20
+                    _arbeitsTageEffektiv = QstTageCH is null or < 0 or QstModelBuilder.QST_TAGE_CH_DEFAULT
                         ? Convert.ToDouble(QstTageCH)
-                        : Convert.ToDouble(20) / Convert.ToDouble(QstTage) *
+                        : Convert.ToDouble(QstModelBuilder.QST_TAGE_CH_DEFAULT) / Convert.ToDouble(QstTage) *
                           Convert.ToDouble(SvTage) * 12;
                 }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MIVORIO.BIZ.Qst2021.API;
+using MIVORIO.BIZ.Qst2021.Impl;
 using Commons;
 using QstTarifService.API.Model;
 using MIVORIO.BIZ.Dao;
@@ -11,7 +12,7 @@ namespace MIVORIO.BIZ.Qst2021.Monat{
     class QstDbMonthlyEntry : IQstModelEntry
     {
         protected double? _arbeitsTageEffektiv;
-        private int _qstTageCH = 20;
+        private int _qstTageCH = QstModelBuilder.QST_TAGE_CH_DEFAULT;
         private bool _wohnsitzAusland;
         private double _beschäftigungsgrad; // not intialized == not computed at this point
         private readonly MitarbeiterStelleHistoryDao _mitarbeiterStelleHistoryDao = Bootstrapper.GetInstance<MitarbeiterStelleHistoryDao>();
@@ -186,7 +187,7 @@ namespace MIVORIO.BIZ.Qst2021.Monat{
             // 0 is passed through as is. Any other stored value is used only for a residence
             // abroad; everyone else gets 20, so Init must set _wohnsitzAusland before this is
             // read.
-            get { return _qstTageCH == 0 ? 0 : (_wohnsitzAusland ? _qstTageCH: 20); }
+            get { return _qstTageCH == 0 ? 0 : (_wohnsitzAusland ? _qstTageCH: QstModelBuilder.QST_TAGE_CH_DEFAULT); }
             // A null value keeps the previous count, which starts at 20.
             set { if(value.HasValue) _qstTageCH = value.Value; }
         }
@@ -222,7 +223,7 @@ namespace MIVORIO.BIZ.Qst2021.Monat{
                     // read. With QstTageCH other than 20, the result is 20 / QstTage * SvTage,
                     // e.g. 20 / 30 * 15 = 10; QstTage of 0 gives infinity or NaN, never an
                     // exception.
-                    _arbeitsTageEffektiv = QstTageCH != 20 ? (Convert.ToDouble(20) / Convert.ToDouble(QstTage) * Convert.ToDouble(SvTage)) : Convert.ToDouble(QstTageCH);
+                    _arbeitsTageEffektiv = QstTageCH != QstModelBuilder.QST_TAGE_CH_DEFAULT ? (Convert.ToDouble(QstModelBuilder.QST_TAGE_CH_DEFAULT) / Convert.ToDouble(QstTage) * Convert.ToDouble(SvTage)) : Convert.ToDouble(QstTageCH);
                 }
                 return _arbeitsTageEffektiv.Value;
             }

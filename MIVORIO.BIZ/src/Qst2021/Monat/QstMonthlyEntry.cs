@@ -12,7 +12,7 @@ namespace MIVORIO.BIZ.Qst2021.Monat
         public QstMonthlyEntry(IQstModel model): base(model)
         {
             // The monthly model counts every month as 30 tax days.
-            QstTage = 30;
+            QstTage = QstModelBuilder.QST_TAGE_DEFAULT_MONTHLY;
             ModelType = ModelType.Monatsmodell;
         }
 

@@ -3,6 +3,7 @@ using Commons;
 using JetBrains.Annotations;
 using NLog;
 using MIVORIO.BIZ.Qst2021.API;
+using MIVORIO.BIZ.Qst2021.Impl;
 
 namespace MIVORIO.BIZ.Qst2021.Monat
 {
@@ -22,7 +23,7 @@ namespace MIVORIO.BIZ.Qst2021.Monat
         {
             // Fixed at 30 QST days per monthly period; GetQstSBLohn scales the periodic wage by
             // QstTage / SvTage, e.g. 30 / 15 doubles it.
-            QstTage = 30;
+            QstTage = QstModelBuilder.QST_TAGE_DEFAULT_MONTHLY;
             ModelType = ModelType.Monatsmodell;
             QstCodeHist = hist;
             _lastEntry = model.FindNode(leaveDate)?.Value;

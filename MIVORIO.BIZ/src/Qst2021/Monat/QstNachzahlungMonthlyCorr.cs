@@ -156,14 +156,14 @@ namespace MIVORIO.BIZ.Qst2021.Monat
         public string Canton { get; set; }
 
         private readonly bool _wohnsitzAusland;
-        private int _qstTageCH = 20;
+        private int _qstTageCH = QstModelBuilder.QST_TAGE_CH_DEFAULT;
         /// <summary>
         /// Only a person resident abroad keeps the stored day count; all others always get 20. A
         /// null assignment leaves the stored value unchanged.
         /// </summary>
         public int? QstTageCH
         {
-            get { return _wohnsitzAusland ? _qstTageCH : 20; }
+            get { return _wohnsitzAusland ? _qstTageCH : QstModelBuilder.QST_TAGE_CH_DEFAULT; }
             set
             {
                 if (value != null)
