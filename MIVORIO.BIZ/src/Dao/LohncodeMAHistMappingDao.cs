@@ -118,8 +118,8 @@ namespace MIVORIO.BIZ.Dao
             var sessionMappings = XpoDefault.Session;
             // Types 5005 and 5017 form one group and 5014 and 5016 another. Searching by either
             // type covers the whole group, and other types return an empty list.
-            var isLvGroup = model.VersTyp.GetValueOrDefault() == 5005 || model.VersTyp.GetValueOrDefault() == 5017;
-            var isPgGroup = model.VersTyp.GetValueOrDefault() == 5014 || model.VersTyp.GetValueOrDefault() == 5016;
+            var isLvGroup = model.VersTyp.GetValueOrDefault() == (int)LohncodePerson.KTG1 || model.VersTyp.GetValueOrDefault() == (int)LohncodePerson.KTG2;
+            var isPgGroup = model.VersTyp.GetValueOrDefault() == (int)LohncodePerson.UVGZ1 || model.VersTyp.GetValueOrDefault() == (int)LohncodePerson.UVGZ2;
             List<sal_LohncodeMAHistMapping> allEntries;
 
             if (isLvGroup)
@@ -128,7 +128,7 @@ namespace MIVORIO.BIZ.Dao
                 {
                     Criteria = CriteriaOperator.And(
                         CriteriaOperator.Parse($"fk_versich.key_versicherung = {model.Id}"),
-                        new InOperator("VersCtrl", new List<int>() { 5005, 5017 }))
+                        new InOperator("VersCtrl", new List<int>() { (int)LohncodePerson.KTG1, (int)LohncodePerson.KTG2 }))
                 };
                 allEntries = mapping.ToList();
             }
@@ -138,7 +138,7 @@ namespace MIVORIO.BIZ.Dao
                 {
                     Criteria = CriteriaOperator.And(
                         CriteriaOperator.Parse($"fk_versich.key_versicherung = {model.Id}"),
-                        new InOperator("VersCtrl", new List<int>() { 5014, 5016 }))
+                        new InOperator("VersCtrl", new List<int>() { (int)LohncodePerson.UVGZ1, (int)LohncodePerson.UVGZ2 }))
                 };
                 allEntries = mapping.ToList();
             }
@@ -177,7 +177,7 @@ namespace MIVORIO.BIZ.Dao
             var sessionMappings = XpoDefault.Session;
             var mapping = new XPCollection<sal_LohncodeMAHistMapping>(sessionMappings)
             {
-                Criteria = CriteriaOperator.And(CriteriaOperator.Parse($"fk_versich.key_versicherung = {versId}"), new InOperator("VersCtrl", new List<int>() { 5002, 5018 }))
+                Criteria = CriteriaOperator.And(CriteriaOperator.Parse($"fk_versich.key_versicherung = {versId}"), new InOperator("VersCtrl", new List<int>() { (int)LohncodePerson.NBU, (int)LohncodePerson.SUVA }))
             };
             var allEntries = mapping.ToList();
             return allEntries.Where(s => s.VersCode != null && s.VersCode.Left(1) == versCode).ToList();

@@ -49,7 +49,7 @@ namespace MIVORIO.BIZ.Qst2021.Impl
                 return null;
             }
 
-            var qstTarif = berechnungen.FirstOrDefault(x => x.FK_Lohnart == 100730);
+            var qstTarif = berechnungen.FirstOrDefault(x => x.FK_Lohnart == (int)QstLohnarten.QST_Ansatz_Prozent);
             var qstTarifFr = berechnungen.FirstOrDefault(x => x.FK_Lohnart == 100740);
 
             // The franc line 100740 wins over the percent line 100730 when both are present; the
