@@ -461,7 +461,7 @@ public class LohnartModel :
         return new LoaStruct
         {
             Key_Lohnart = Key_Lohnart,
-            FK_Firma = 1,
+            FK_Firma = Firma.STD_FIRMA_KEY,
             Standard = Standard,
             Jahresabschluss = Jahresabschluss,
             ConsiderCHTageJahr = ConsiderCHTageJahr,

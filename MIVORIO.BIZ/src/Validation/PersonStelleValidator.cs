@@ -130,7 +130,7 @@ namespace MIVORIO.BIZ.Validation
                 });
             }
 
-            if (stelle.FK_Lohnstatus > 0 && (stelle.FK_Lohnstatus == 3 || stelle.FK_Lohnstatus == 0))
+            if (stelle.FK_Lohnstatus > 0 && (stelle.FK_Lohnstatus == (int)Lohnstatus.JAHR || stelle.FK_Lohnstatus == (int)Lohnstatus.MONAT))
             {
                 if (stelle.WorkingType != Commons.WorkingType.Regular)
                 {
@@ -450,7 +450,7 @@ namespace MIVORIO.BIZ.Validation
             {
                 // Custody is only required when the person is a single parent, KonkubinatsArt is 0
                 // and there is at least one child subject to withholding tax.
-                if (person.KonkubinatsArt == 0 && nrChildren > 0)
+                if (person.KonkubinatsArt == (int)KonkubinatsArt.Yes && nrChildren > 0)
                 {
                     if (person.KonkubinatsCustody == null)
                     {
@@ -474,7 +474,7 @@ namespace MIVORIO.BIZ.Validation
                 });
             }
 
-            if (person.KonkubinatsArt == 0)
+            if (person.KonkubinatsArt == (int)KonkubinatsArt.Yes)
             {
                 if (person.fk_partneranrede == null)
                 {

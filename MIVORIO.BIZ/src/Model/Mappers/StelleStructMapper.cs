@@ -86,7 +86,7 @@ namespace MIVORIO.BIZ.Model.Mappers
                 Name = source.fk_mitarbeiter.Name,
                 Vorname = source.fk_mitarbeiter.Vorname,
                 PersNr = source.fk_mitarbeiter.PersNr,
-                WorkingType = source.WorkingType == 0 ? WorkingType.Normal : WorkingType.Aushilfe,
+                WorkingType = source.WorkingType == (int)WorkingType.Normal ? WorkingType.Normal : WorkingType.Aushilfe,
                 FibuFreeText = source.FibuFreeText,
                 AhvFreeAmountRenounced = source.AhvFreeAmountRenounced
             };

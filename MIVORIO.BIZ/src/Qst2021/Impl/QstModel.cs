@@ -65,11 +65,11 @@ namespace MIVORIO.BIZ.Qst2021.Impl
       // QSTTyp 3 marks aperiodic Lohnarten and QSTTyp 2 periodic ones; entries without a QSTTyp
       // are in neither set.
       AperiodischeLohnarten = lohnarten
-        .Where(x => x.QSTTyp.HasValue && (x.QSTTyp.Value == 3))
+        .Where(x => x.QSTTyp.HasValue && (x.QSTTyp.Value == (int)QSTTyp.Aperiodisch))
         .ToDictionary(x => x.key.Key_Lohnart);
 
       PeriodischeLohnarten = lohnarten
-        .Where(x => x.QSTTyp.HasValue && (x.QSTTyp.Value == 2))
+        .Where(x => x.QSTTyp.HasValue && (x.QSTTyp.Value == (int)QSTTyp.Periodisch))
         .ToDictionary(x => x.key.Key_Lohnart);
 
       // Periodic Lohnarten flagged ConsiderCHTageJahr are moved from the periodic set to the

@@ -489,7 +489,7 @@ namespace MIVORIO.BIZ.Validation.Validators
             }
             // Custody is only demanded for single parents whose concubinage type is 0 and who have
             // children liable for withholding tax.
-            if (person.Alleinerziehend && person.KonkubinatsArt == 0 && nrQstChildren > 0)
+            if (person.Alleinerziehend && person.KonkubinatsArt == (int)KonkubinatsArt.Yes && nrQstChildren > 0)
             {
                 if (person.KonkubinatsCustody == null)
                 {
@@ -514,7 +514,7 @@ namespace MIVORIO.BIZ.Validation.Validators
             }
             // Concubinage type 0 requires full partner data. An unset birth date or
             // DateTime.MinValue both count as missing.
-            if (person.KonkubinatsArt == 0)
+            if (person.KonkubinatsArt == (int)KonkubinatsArt.Yes)
             {
                 if (person.fk_partneranrede == null)
                 {
