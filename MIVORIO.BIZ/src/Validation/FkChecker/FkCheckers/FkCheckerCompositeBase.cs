@@ -32,11 +32,11 @@ namespace MIVORIO.BIZ.Validation.FkChecker.FkCheckers
             var success = true;
             foreach (var fkChecker in _registry)
             {
-                var (item1, item2) = fkChecker.CheckFk(fk.Value);
+                var (ok, messages) = fkChecker.CheckFk(fk.Value);
                 // All checkers always run, even after one fails, so the full list of affected
                 // employees is collected.
-                success &= item1;
-                errorMessages.AddRange(item2);
+                success &= ok;
+                errorMessages.AddRange(messages);
             }
             return (success, errorMessages);
         }
