@@ -6,16 +6,16 @@ using System;
 
 namespace MIVORIO.BIZ.SwissDecXml
 {
-    internal sealed class kk<T1, T2, T3> : Tuple<T1, T2, T3>
+    internal sealed class GroupingKey<T1, T2, T3> : Tuple<T1, T2, T3>
     {
-        public kk(T1 item1, T2 item2, T3 item3) : base(item1, item2, item3)
+        public GroupingKey(T1 item1, T2 item2, T3 item3) : base(item1, item2, item3)
         {
         }
     }
 
-    internal sealed class kl<T> : Tuple<T>
+    internal sealed class GroupingKey<T> : Tuple<T>
     {
-        public kl(T item) : base(item)
+        public GroupingKey(T item) : base(item)
         {
         }
     }

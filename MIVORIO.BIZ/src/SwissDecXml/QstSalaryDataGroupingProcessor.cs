@@ -521,7 +521,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                 // keyed on its effective code, number of children and canton, so corrections for
                 // the same payroll run are taken into account.
                 var finals = input.Salaries.OrderBy(d => d.Abrechnungsdatum)
-                    .GroupBy(x => new kk<string, int, int?>(qstCodeFunc(x), qstKinderFunc(x), qstKtFunc(x)))
+                    .GroupBy(x => new GroupingKey<string, int, int?>(qstCodeFunc(x), qstKinderFunc(x), qstKtFunc(x)))
                     .Select(group =>
                     {
                         //group is the new ordered dates
@@ -551,7 +551,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                 // Same as the code-based grouping, but the key is built from the effective canton
                 // only.
                 var finals = input.Salaries.OrderBy(d => d.Abrechnungsdatum)
-                    .GroupBy(x => new kl<int?>(qstKtFunc(x)))
+                    .GroupBy(x => new GroupingKey<int?>(qstKtFunc(x)))
                     .Select(group =>
                     {
                         //group is the new ordered dates
