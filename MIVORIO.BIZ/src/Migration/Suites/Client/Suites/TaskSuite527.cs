@@ -22,11 +22,11 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
                 new SqlMigrationTask(Resources.Client_Schema_527, string.Format(Resources.Datenbank_wird_auf_Version__0__aktualisiert, VersionRenderer(Version)))
             };
 
-           // The four steps keep list order: LcHistoryMappingFix1365, then
+           // The four steps keep list order: LcHistoryMappingFix, then
            // Lohnarten96940_96960_Fix, then OrtschaftenMigration, then FilterMigration.
            Tasks = new List<IMigrationTask>()
             {
-                new ClassMigrationTask(new LcHistoryMappingFix1365(), Resources.TaskSuite527_TaskSuite527_LohncodeHistory_mappings_aktualisieren),
+                new ClassMigrationTask(new LcHistoryMappingFix(), Resources.TaskSuite527_TaskSuite527_LohncodeHistory_mappings_aktualisieren),
                 new ClassMigrationTask(new Lohnarten96940_96960_Fix(), Resources.TaskSuite527_TaskSuite527_Lohnarten_aktualisieren),
                 new ClassMigrationTask(new OrtschaftenMigration(), Resources.TaskSuite527_TaskSuite527_Ortschaften_aktualisieren),
                 new ClassMigrationTask(new FilterMigration(), Resources.TaskSuite527_TaskSuite527_Filter_aktualisieren),

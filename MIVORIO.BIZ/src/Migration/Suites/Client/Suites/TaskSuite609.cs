@@ -1,5 +1,5 @@
 /*
- * Holds three suites. 6.09 wraps Client_Update_609, 6.091 wraps a new LcHistoryMappingFix1365 like
+ * Holds three suites. 6.09 wraps Client_Update_609, 6.091 wraps a new LcHistoryMappingFix like
  * the one 5.27 uses, and 6.092 wraps Client_Update_609_1. As doubles, 6.09 < 6.091 < 6.092, and
  * their versions rise from 2.2.2.1004 to 1007 to 1008.
  */
@@ -21,7 +21,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
         {
             Tasks = new List<IMigrationTask>()
             {
-                new ClassMigrationTask(new LcHistoryMappingFix1365(), Resources.TaskSuite527_TaskSuite527_LohncodeHistory_mappings_aktualisieren)
+                new ClassMigrationTask(new LcHistoryMappingFix(), Resources.TaskSuite527_TaskSuite527_LohncodeHistory_mappings_aktualisieren)
             };
         }
     }

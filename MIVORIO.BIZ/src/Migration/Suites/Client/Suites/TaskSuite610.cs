@@ -120,7 +120,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
                                           Resources.Datenbank_wird_auf_Version__0__aktualisiert,
                                           VersionRenderer(Version)))
                               };
-            // Client_Update_613 is listed ahead of LcHistoryMappingFix1365. If the list is
+            // Client_Update_613 is listed ahead of LcHistoryMappingFix. If the list is
             // processed in order, the mapping fix sees data already changed by that script.
             Tasks = new List<IMigrationTask>
                         {
@@ -130,7 +130,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
                                     Resources.Datenbank_wird_auf_Version__0__aktualisiert,
                                     VersionRenderer(Version))),
                             new ClassMigrationTask(
-                                new LcHistoryMappingFix1365(),
+                                new LcHistoryMappingFix(),
                                 Resources.TaskSuite527_TaskSuite527_LohncodeHistory_mappings_aktualisieren)
                         };
         }
@@ -154,13 +154,13 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 							Resources.Datenbank_wird_auf_Version__0__aktualisiert,
 							VersionRenderer(Version)))
 				};
-            // LcHistoryMappingFix1365 is listed before Client_Update_614, the reverse of 6.13. A
+            // LcHistoryMappingFix is listed before Client_Update_614, the reverse of 6.13. A
             // database upgraded through both 6.13 and 6.14 is handed the same fix twice, so any
-            // change to LcHistoryMappingFix1365 affects both steps.
+            // change to LcHistoryMappingFix affects both steps.
             Tasks = new List<IMigrationTask>
                         {
                             new ClassMigrationTask(
-                                new LcHistoryMappingFix1365(),
+                                new LcHistoryMappingFix(),
                                 Resources.TaskSuite527_TaskSuite527_LohncodeHistory_mappings_aktualisieren),
                             new SqlMigrationTask(
                                 Resources.Client_Update_614,

@@ -13,7 +13,7 @@ using NLog;
 using MIVORIO.BIZ.ioc;
 
 namespace MIVORIO.BIZ.Migration.Suites.Client.Impl {
-    public class LcHistoryMappingFix1365 : ISqlExecutable
+    public class LcHistoryMappingFix : ISqlExecutable
     {
         private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();
 
@@ -24,7 +24,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl {
         private readonly JahrBerechKoordMigrator _jahrBerechKoordMigrator = Bootstrapper.GetInstance<JahrBerechKoordMigrator>();
 
         public void Execute(DevExpress.Xpo.UnitOfWork uow) {
-            Logger.Debug("Start LcHistoryMappingFix1365..");
+            Logger.Debug("Start LcHistoryMappingFix..");
 
             var allMappings = new XPCollection<sal_LohncodeMAHistMapping>(uow).ToList();
             // fk_lchist of 0 or less counts as an empty reference.
