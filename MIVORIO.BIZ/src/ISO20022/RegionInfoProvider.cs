@@ -24,7 +24,7 @@ namespace MIVORIO.BIZ.ISO20022
       if (_countryList.IsNullOrEmpty())
       {
         List<ICountry> countries = ISO3166.Country.List.Select(item => (ICountry)new Country(item.TwoLetterCode, item.Name))
-          .Cast<ICountry>().OrderBy(x => x.ISOCode).ToList();
+          .OrderBy(x => x.ISOCode).ToList();
 
         // Kosovo is added only when the ISO3166 list lacks "XK", so it never appears twice; when
         // added it sits at the end, after the ordered entries.

@@ -108,7 +108,7 @@ namespace MIVORIO.BIZ.Service
                 {
                     var models = x.ToList();
                     //Weil bei AHV tatsächlich Duplikate zurückkommen können, da pro mitarbeiter verschiedene Stellen geändert werden können, muss hier gefiltert werden
-                    var first = models.FirstOrDefault(a => ((ModelBase<int>)a).Id > 0) ?? models.First();
+                    var first = models.FirstOrDefault(a => a.Id > 0) ?? models.First();
                     var ema = new Ema
                                {
                                    //groupby
@@ -139,7 +139,7 @@ namespace MIVORIO.BIZ.Service
                                    Address = first.Address,
                                    FkPlzort = first.FkPlzort
                                };
-                    ((ModelBase<int>)ema).Id = ((ModelBase<int>)first).Id;
+                    ema.Id = first.Id;
                     return ema;
                 })
                 .ToList();

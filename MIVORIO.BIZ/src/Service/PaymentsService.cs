@@ -168,7 +168,7 @@ namespace MIVORIO.BIZ.Service
             
             // Only positions of the net wage type for the current run are loaded; Build rejects
             // any position that carries another type.
-            var calculatedPositions = _jahrDao.GetCurrentData((int)Lohnart.NETTO, _salaryCycle.key_Lohnlauf, session);
+            var calculatedPositions = _jahrDao.GetCurrentData(Lohnart.NETTO, _salaryCycle.key_Lohnlauf, session);
 
             var addresses = _mitarbeiterAdressenDao.BulkLoadLohnblattAdresse(aktiveMitarbeiter, session);
 
@@ -231,7 +231,7 @@ namespace MIVORIO.BIZ.Service
             {
                 // The position must belong to the net wage type; the number is converted because
                 // FK_Lohnart is compared as an integer against the enum value.
-                if (Convert.ToInt32(salaryPositionPayment.FK_Lohnart) != (int)Lohnart.NETTO)
+                if (Convert.ToInt32(salaryPositionPayment.FK_Lohnart) != Lohnart.NETTO)
                 {
                     return CreateErrorPayment(session, employee, new PaymentErrorDescription(
                         PaymentError.SalaryPositionPaymentHasWrongSalaryPosition, string.Format(Resources.PaymentsService_Build_Die_Berechnung__0__ist_nicht_aus_der_Lohnart_70000__sondern__1___bitte_überprüfen, string.Empty, salaryPositionPayment.FK_Lohnart)));

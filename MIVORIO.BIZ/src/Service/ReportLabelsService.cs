@@ -8,7 +8,6 @@
 using System.Collections.Generic;
 using Commons;
 using Commons.API.DAL;
-using IConnectionProviderDevExpress = Commons.API.DAL.IConnectionProvider;
 using Commons.API.Service;
 using Commons.Service;
 using NLog;
@@ -28,9 +27,7 @@ public class ReportLabelsService : BaseModelService<sal_report_label, ReportLabe
         : base(connectionProvider, dao)
     {
         _dao = dao;
-        // The provider must be the DevExpress one; any other provider makes this cast throw when
-        // the service is built.
-        _session = ((IConnectionProviderDevExpress)connectionProvider).GetCurrentSession(Database.Payroll);
+        _session = connectionProvider.GetCurrentSession(Database.Payroll);
     }
 
     public override ReportLabel New()

@@ -100,7 +100,7 @@ namespace MIVORIO.BIZ.SwissDecXml
             if (_orderKeySelector != null)
             {
                 // OrderBy is stable, so records with equal keys keep the order of their groups.
-                var p = ((IEnumerable<T>) salaries).OrderBy<T, TW>((T x) => _orderKeySelector.Invoke(x))
+                var p = salaries.OrderBy<T, TW>((T x) => _orderKeySelector.Invoke(x))
                     .ToList<T>();
                 return p;
             }

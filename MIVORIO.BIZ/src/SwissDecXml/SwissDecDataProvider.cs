@@ -2039,9 +2039,7 @@ namespace MIVORIO.BIZ.SwissDecXml
 
         private List<AHVMitarbeiterHistory> GetAHVHist(List<int> mitSelection)
         {
-            // The cast requires GetCache to return the Dictionary itself at runtime; any other
-            // type throws InvalidCastException.
-            var cache = (Dictionary<int, List<AHVMitarbeiterHistory>>)_ahvHistPerSMappings.GetCache();
+            var cache = _ahvHistPerSMappings.GetCache();
             var resultList = new List<AHVMitarbeiterHistory>();
             foreach (var keyMitarb in mitSelection)
             {

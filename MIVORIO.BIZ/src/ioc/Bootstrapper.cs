@@ -39,8 +39,8 @@ namespace MIVORIO.BIZ.ioc
                 // The e-mail and e-post registries receive a factory rather than a config object,
                 // so SMTPConfig and EPostConfig are resolved from the container each time a config
                 // is requested.
-                c.AddRegistry(new EmailServiceRegistry(context => (IEmailConfig)context.GetInstance<SMTPConfig>()));
-                c.AddRegistry(new EPostServiceRegistry(context => (IEPostRestConfiguration)context.GetInstance<EPostConfig>()));
+                c.AddRegistry(new EmailServiceRegistry(context => context.GetInstance<SMTPConfig>()));
+                c.AddRegistry(new EPostServiceRegistry(context => context.GetInstance<EPostConfig>()));
             });
             _isConfigured = true;
             Logger.Info("IOC configuration finished");

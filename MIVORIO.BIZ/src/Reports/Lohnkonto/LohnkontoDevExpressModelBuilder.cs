@@ -46,7 +46,7 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
         public override LohnkontoModelBuilderBase Year(int year)
         {
             base.Year(year);
-            _stellenCache = (LazyDictionaryCache<int, sal_xxmitarbeiterstelle>)new LazyDictionaryCache<int, sal_xxmitarbeiterstelle>().Load(() =>
+            _stellenCache = new LazyDictionaryCache<int, sal_xxmitarbeiterstelle>().Load(() =>
                 _mitarbeiterStelleDao.AlleAktuelleStellenImJahr(_year));
             return this;
         }

@@ -153,9 +153,9 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
             
             // The loader lambda reads the _year field, so it uses the field's value at the time
             // the cache is first filled.
-            _stellenCache = (LazyDictionaryCache<int, sal_xxmitarbeiterstelle>)((LazyDictionaryCache<int, sal_xxmitarbeiterstelle>)new LazyDictionaryCache<int, sal_xxmitarbeiterstelle>().Load(() => {
+            _stellenCache = new LazyDictionaryCache<int, sal_xxmitarbeiterstelle>().Load(() => {
                 return _mitarbeiterStelleDao.AlleAktuelleStellenImJahr(_year);
-            }));
+            });
 
 
             _dateRange = new Range<DateTime>()

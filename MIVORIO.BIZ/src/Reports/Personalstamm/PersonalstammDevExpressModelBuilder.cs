@@ -149,7 +149,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
 
             // Reserve Lohncodes are grouped per employee position (Key_MaStelle), not per
             // employee.
-            _stelleResLcCache = _mitarbeiterResLohncode.Data((DevExpress.Xpo.Session)null)
+            _stelleResLcCache = _mitarbeiterResLohncode.Data(null)
                 .GroupBy((sal_mitarbeiterreslohncode x) => x.key.fk_Mastelle.Key_MaStelle)
                 .ToDictionary((System.Linq.IGrouping<int, sal_mitarbeiterreslohncode> g) => g.Key, (System.Linq.IGrouping<int, sal_mitarbeiterreslohncode> g) => g.ToList());
             // Base salary and holiday entitlement are keyed per employee position. A missing entry
@@ -232,15 +232,15 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             System.Nullable<int> fK_QSTAustrittGrund = value.FK_QSTAustrittGrund;
             // The nullable FK is cast to QSTMutationsGrund only when it has a value. Otherwise a
             // null enum goes to DescriptionInLanguage.
-            employee.Austrittsgrund = Utils.DescriptionInLanguage((Enum)(fK_QSTAustrittGrund.HasValue ? ((QSTMutationsGrund)fK_QSTAustrittGrund.GetValueOrDefault()) : ((QSTMutationsGrund?)null)), _language);
+            employee.Austrittsgrund = Utils.DescriptionInLanguage(fK_QSTAustrittGrund.HasValue ? ((QSTMutationsGrund)fK_QSTAustrittGrund.GetValueOrDefault()) : ((QSTMutationsGrund?)null), _language);
             // The same local variable is reused for the ID document FK, which is cast to
             // Certificate in the same way.
             fK_QSTAustrittGrund = value.FK_Ausweis;
-            employee.Ausweis = Utils.DescriptionInLanguage((Enum)(fK_QSTAustrittGrund.HasValue ? ((Certificate)fK_QSTAustrittGrund.GetValueOrDefault()) : ((Certificate?)null)), _language);
+            employee.Ausweis = Utils.DescriptionInLanguage(fK_QSTAustrittGrund.HasValue ? ((Certificate)fK_QSTAustrittGrund.GetValueOrDefault()) : ((Certificate?)null), _language);
             employee.AusweisBis = value.Ausweis_bis;
             employee.AusweisVon = value.Ausweis_von;
             employee.Rente = Utils.GetLocalizedBoolean(value.QSTRente);
-            employee.QstAbzug = GetAbzug((int?)obj?.FK_qst);
+            employee.QstAbzug = GetAbzug(obj?.FK_qst);
             employee.Nebenbeschäftigung = Utils.GetLocalizedBoolean(obj?.Nebenerwerb);
             employee.QstCode = obj?.QstCode.SecureTrim();
             // BuildAdresse always returns an object, even when obj or fk_qstort is null. In that
@@ -328,7 +328,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
                 Von = value.Stelle_Eintritt,
                 Bis = value.Stelle_Austritt,
                 Pensum = value.Stelle_Pensum,
-                WorkingType = Utils.GetDescription((Enum)value.WorkingType)
+                WorkingType = Utils.GetDescription(value.WorkingType)
             };
 
             // Weekly hours are reported only when WorkingType is 0. For any other working type the
@@ -360,7 +360,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             stelle.FerienAnspruch = GetFerienAnspruch(value.Key_MaStelle);
             // Lohnzahlung uses the plain enum description, while Statistic.Lohnart uses the
             // description in _language.
-            stelle.Lohnzahlung = ((stelleStatisticModel != null && stelleStatisticModel.Lohnart.HasValue) ? Utils.GetDescription((Enum)stelleStatisticModel.Lohnart.Value) : string.Empty);
+            stelle.Lohnzahlung = ((stelleStatisticModel != null && stelleStatisticModel.Lohnart.HasValue) ? Utils.GetDescription(stelleStatisticModel.Lohnart.Value) : string.Empty);
             stelle.Statistic = GetStatistic(value2);
             Logger.Debug($"Stelle for Employee {mitKey}");
             return stelle;
@@ -379,10 +379,10 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
 
             return new Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model.Statistic
             {
-                Lohnvereinbarung = Utils.DescriptionInLanguage((Enum)stat.Lohnvereinbarung, _language),
-                Lohnart = Utils.DescriptionInLanguage((Enum)stat.Lohnart, _language),
-                Ausbildung = Utils.DescriptionInLanguage((Enum)stat.Ausbildung, _language),
-                BeruflicheStellung = Utils.DescriptionInLanguage((Enum)stat.BeruflicheStellung, _language),
+                Lohnvereinbarung = Utils.DescriptionInLanguage(stat.Lohnvereinbarung, _language),
+                Lohnart = Utils.DescriptionInLanguage(stat.Lohnart, _language),
+                Ausbildung = Utils.DescriptionInLanguage(stat.Ausbildung, _language),
+                BeruflicheStellung = Utils.DescriptionInLanguage(stat.BeruflicheStellung, _language),
                 Vertragsart = GetVertragsArt(stat),
                 Monatslohn = stat.Monatslohn,
                 _13Monatslohn = stat._13Monatslohn,
@@ -416,19 +416,19 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
                         {
                             return string.Empty;
                         }
-                        return Utils.DescriptionInLanguage((Enum)(MonthlyContractType)stat.Vertragsart.Value, _language);
+                        return Utils.DescriptionInLanguage((MonthlyContractType)stat.Vertragsart.Value, _language);
                     case LohnzahlungStatisticType.Stundenlohn:
                         if (!stat.Vertragsart.HasValue)
                         {
                             return string.Empty;
                         }
-                        return Utils.DescriptionInLanguage((Enum)(HourlyContractType)stat.Vertragsart.Value, _language);
+                        return Utils.DescriptionInLanguage((HourlyContractType)stat.Vertragsart.Value, _language);
                     case LohnzahlungStatisticType.OhneZeitkoordination:
                         if (!stat.Vertragsart.HasValue)
                         {
                             return string.Empty;
                         }
-                        return Utils.DescriptionInLanguage((Enum)(EmploymentNoTimeConstraintContract)stat.Vertragsart.Value, _language);
+                        return Utils.DescriptionInLanguage((EmploymentNoTimeConstraintContract)stat.Vertragsart.Value, _language);
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
@@ -551,7 +551,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
                 Name = kind.name.SecureTrim(),
                 SozialVersNr = kind.SozVersNr.SecureTrim(),
                 Geschlecht = Utils.DescriptionInLanguage(Convert.ToBoolean(kind.Maennlich)
-                    ? (Enum)Commons.Geschlecht.Maennlich
+                    ? Commons.Geschlecht.Maennlich
                     : Commons.Geschlecht.Weiblich, _language),
                 Geburtsdatum = kind.gebdatum,
                 Ausbildungzulagen = Utils.GetLocalizedBoolean(kind.az),
@@ -613,7 +613,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             {
                 return string.Empty;
             }
-            return Utils.DescriptionInLanguage((Enum)(Commons.AuszahlungsArt)gutschriftanzeige.Value, _language);
+            return Utils.DescriptionInLanguage((Commons.AuszahlungsArt)gutschriftanzeige.Value, _language);
         }
 
         /// <summary>
@@ -629,7 +629,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
                 return string.Empty;
             }
             ZahlungsArt zahlungsArt = (ZahlungsArt)auszahlung.auszahlungsart.Value;
-            string text = Utils.DescriptionInLanguage((Enum)zahlungsArt, _language);
+            string text = Utils.DescriptionInLanguage(zahlungsArt, _language);
             switch (zahlungsArt)
             {
                 case Commons.ZahlungsArt.Fix:

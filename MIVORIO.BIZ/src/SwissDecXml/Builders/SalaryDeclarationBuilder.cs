@@ -29,7 +29,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
             // handlers before its Build runs in the initializer below.
             var companyBuilder = new CompanyBuilder(DataProvider, _salaryData);
 
-            ((ProgressHandler)companyBuilder).ForwardEventHandlers(NotifyMaxCountHandler, NotifyProgressHandler, NotifyErrorHandler);
+            companyBuilder.ForwardEventHandlers(NotifyMaxCountHandler, NotifyProgressHandler, NotifyErrorHandler);
 
             // AccountingPeriod holds only the year of the range start; the quoted separators keep
             // the CreationDate layout fixed under any culture, with no time zone offset.
