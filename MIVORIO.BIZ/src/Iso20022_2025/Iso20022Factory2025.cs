@@ -337,7 +337,7 @@ namespace MIVORIO.BIZ.Iso20022_2025
             // becomes 1234.5m. The end-to-end id is built from key_zahlung, so key 42 gives
             // "ENDTOENDID-42". The remittance array always has one element, which is null when
             // there is no beguenstigter.
-            var transactionIbanAndQrr =  new Model_Transactions.TransactionIBANandQRR
+            return new Model_Transactions.TransactionIBANandQRR
             {
                 CurrencyCode = payment.Sender.firma_kurzwaehrung.SecureTrim(),
                 Amount = (decimal)((payment.Transaction.betrag)??0),
@@ -347,7 +347,6 @@ namespace MIVORIO.BIZ.Iso20022_2025
                 QRReferenceNumber = payment.Transaction.qrreferencenr,
                 AdditionalRemittanceInformation = new[] { beguenstigter ? payment.Receiver.beguenstigter_dtatext.SecureTrim() : null }
             };
-            return transactionIbanAndQrr;
         }
 
         /// <summary>

@@ -381,8 +381,7 @@ namespace MIVORIO.BIZ.Mail
             {
                 // Setting null and setting an empty list both store the empty string, so both read
                 // back as an empty list.
-                String deliveryChannelPreferences = value == null ? String.Empty : string.Join(",", value);
-                _configItems[ConfigKeys.EPostDeliveryChannelPreferencesKey].Value = deliveryChannelPreferences;
+                _configItems[ConfigKeys.EPostDeliveryChannelPreferencesKey].Value = value == null ? String.Empty : string.Join(",", value);
             }
         }
 

@@ -164,9 +164,7 @@ namespace MIVORIO.BIZ.Service
             set
             {
                 // A null list is stored as an empty string, which reads back as an empty list.
-                var anyDeliveryChannelPreferences = value == null ? string.Empty : string.Join(",", value);
-
-                _configItems[ConfigKeys.EPostDeliveryChannelPreferencesKey].Value = anyDeliveryChannelPreferences;
+                _configItems[ConfigKeys.EPostDeliveryChannelPreferencesKey].Value = value == null ? string.Empty : string.Join(",", value);
             }
         }
 

@@ -102,8 +102,7 @@ namespace MIVORIO.BIZ.SwissDecXml
                 // A provisional period from the first salary's From to the last salary's To is set
                 // before the group is handed to the builder. The built period then replaces it.
                 group.AccountingPeriod = new AccountingPeriod(group.First.From, group.Last.To);
-                var accountingPeriod = new AccountingTimeBuilder(DataProvider).UseSalary(group).Build();
-                group.AccountingPeriod = accountingPeriod;
+                group.AccountingPeriod = new AccountingTimeBuilder(DataProvider).UseSalary(group).Build();
             }
         }
 

@@ -100,9 +100,8 @@ namespace MIVORIO.BIZ.SwissDecXml
             if (_orderKeySelector != null)
             {
                 // OrderBy is stable, so records with equal keys keep the order of their groups.
-                var p = salaries.OrderBy<T, TW>((T x) => _orderKeySelector.Invoke(x))
+                return salaries.OrderBy<T, TW>((T x) => _orderKeySelector.Invoke(x))
                     .ToList<T>();
-                return p;
             }
 
             return salaries;

@@ -228,8 +228,7 @@ namespace MIVORIO.BIZ.SwissDecXml
         {
             // An empty input has zero distinct codes and returns false, as does any input whose
             // records all share one code, e.g. two records both with code 1000.
-            var result = input.Select(x => x.Lohncode).Distinct().Count() > 1;
-            return result;
+            return input.Select(x => x.Lohncode).Distinct().Count() > 1;
         }
     }
 }

@@ -179,8 +179,7 @@ namespace MIVORIO.BIZ.SwissDecXml
         {
             // Adds the per-person value over all persons. A null persons list gives 0 through the
             // null check, and an empty list gives 0 through Sum.
-            var summing = _persons?.Sum(counter) ?? 0;
-            return summing;
+            return _persons?.Sum(counter) ?? 0;
         }
     }
 }

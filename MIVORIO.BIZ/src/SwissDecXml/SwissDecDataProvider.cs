@@ -577,8 +577,7 @@ namespace MIVORIO.BIZ.SwissDecXml
             if (plz == null)
                 return null;
 
-            var land = PLZOrt.Land(plz.Value, (int)InputParams.Language);
-            return land;
+            return PLZOrt.Land(plz.Value, (int)InputParams.Language);
         }
 
         /// <summary>

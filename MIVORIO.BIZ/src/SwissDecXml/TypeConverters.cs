@@ -227,10 +227,9 @@ namespace MIVORIO.BIZ.SwissDecXml
         /// </summary>
         public static Education? ConvertEducation(int? sort)
         {
-            int? num = sort;
-            if (num.HasValue)
+            if (sort.HasValue)
             {
-                switch (num.GetValueOrDefault())
+                switch (sort.GetValueOrDefault())
                 {
                     case 1:
                         return Education.Other;
@@ -265,10 +264,9 @@ namespace MIVORIO.BIZ.SwissDecXml
         /// </summary>
         public static EmploymentContract? ConvertEmploymentContract(int? sort)
         {
-            int? num = sort;
-            if (num.HasValue)
+            if (sort.HasValue)
             {
-                switch (num.GetValueOrDefault())
+                switch (sort.GetValueOrDefault())
                 {
                     case 1:
                         return EmploymentContract.Apprenticeship;
@@ -298,10 +296,9 @@ namespace MIVORIO.BIZ.SwissDecXml
         /// </summary>
         public static Position? ConvertPosition(int? sort)
         {
-            int? num = sort;
-            if (num.HasValue)
+            if (sort.HasValue)
             {
-                switch (num.GetValueOrDefault())
+                switch (sort.GetValueOrDefault())
                 {
                     case 1:
                         return Position.Management;
@@ -526,13 +523,12 @@ namespace MIVORIO.BIZ.SwissDecXml
 
         public static CivilStatus ConvertCivilStatus(int? civilStatusKey)
         {
-            int? num = civilStatusKey;
-            if (num != null)
+            if (civilStatusKey != null)
             {
                 // The stored keys are not in Swissdec order: 3 is widowed, 4 divorced, 5 dissolved
                 // partnership, and 10 and 11 separated and unmarried. Keys 8 and 9, any other
                 // value, and null all give NotSpecified.
-                switch (num.GetValueOrDefault())
+                switch (civilStatusKey.GetValueOrDefault())
                 {
                     case 1:
                         return CivilStatus.Married;

@@ -63,21 +63,18 @@ namespace MIVORIO.BIZ.Reports.Lohnkonto
                 _arbeitsort, _lohnstatus,
                 _showHilfslohnarten));
             NotifyMaxCountHandler?.Invoke(this, new GenericEventArgs<int>(employeeCount + 4));
-            var result = new LohnkontoPersonModel { CreatedOn = DateTime.Now, Data = CreateData() };
-            return result;
+            return new LohnkontoPersonModel { CreatedOn = DateTime.Now, Data = CreateData() };
         }
 
         private Company CreateData()
         {
             var employees = GetEmployees();
-            var lohnkontoDevExpressModelBuilder = this;
-            var company = new Company
+            _company = new Company
             {
                 Name = _firma.bezeichnung.SecureTrim(), Adress = _firma.strasse.SecureTrim(),
                 Zip = _firma.fk_plzortnr?.plz.SecureTrim(), Town = _firma.fk_plzortnr?.ort.SecureTrim(),
                 Employees = employees.OrderBy(i => _selection.IndexOf(i.Id)).ToList()
             };
-            lohnkontoDevExpressModelBuilder._company = company;
             if (_mitRekap)
             {
                 NotifyProgressHandler?.Invoke(this, new ProgressEventArgs { Text = Properties.Resources.LohnkontoReport_Rekap });

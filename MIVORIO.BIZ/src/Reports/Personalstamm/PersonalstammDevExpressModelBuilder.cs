@@ -333,13 +333,11 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
 
             // Weekly hours are reported only when WorkingType is 0. For any other working type the
             // field stays null.
-            double? wochenstundenValue = value.WorkingType != 0 ? (double?)null : value.Wochenstunden;
-            stelle.Wochenstunden = wochenstundenValue;
+            stelle.Wochenstunden = value.WorkingType != 0 ? (double?)null : value.Wochenstunden;
 
             // Lessons follow the same rule as weekly hours: they are filled only when WorkingType
             // is 0.
-            double? lektionen = (value.WorkingType != 0) ? (double?)null : value.AnzahlLektionen;
-            stelle.Lektionen = lektionen;
+            stelle.Lektionen = (value.WorkingType != 0) ? (double?)null : value.AnzahlLektionen;
 
             // The same GetLohnstatus lookup serves three configurable code lists. The
             // LohncodePerson value picks the list and the FK picks the entry within it.

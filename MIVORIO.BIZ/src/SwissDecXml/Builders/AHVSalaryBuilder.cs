@@ -38,7 +38,7 @@ internal class AHVSalaryBuilder : SalaryBuilderBase<AHV_AVS_Salary>
         var alv = GetValue(SalaryGroup, it => it.TypJahresAuswertung == TypJahresAuswertung.ALV_Brutto, true);
         var alvOpen = GetValue(SalaryGroup, it => it.TypJahresAuswertung == TypJahresAuswertung.ALV_AVIG_Basislohn, false);
         var alvz = GetValue(SalaryGroup, it => it.TypJahresAuswertung == TypJahresAuswertung.ALV_Brutto_Abzüge, false);
-        var salary = new AHV_AVS_Salary
+        return new AHV_AVS_Salary
         {
             AHV_AVS_Income = ahv,
             AHV_AVS_Open = ahvOpen,
@@ -48,7 +48,5 @@ internal class AHVSalaryBuilder : SalaryBuilderBase<AHV_AVS_Salary>
             AccountingTime = accountingTime.GetTimePeriod(),
             InstitutionIDRef = institutionIdRef,
         };
-
-        return salary;
     }
 }

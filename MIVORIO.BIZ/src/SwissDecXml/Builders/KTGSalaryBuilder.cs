@@ -36,7 +36,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 			// the two types still gets a value.
 			var income = GetValue(SalaryGroup, x => x.TypJahresAuswertung == TypJahresAuswertung.KTGUVG || x.TypJahresAuswertung == TypJahresAuswertung.UVG, true);
 
-			var rc = new KTG_AMC_Salary
+			return new KTG_AMC_Salary
 			{
 				InstitutionIDRef = DataProvider.GetInstitutionIDRef(SalaryGroup.First.VersicherungKey),
 				AccountingTime = accountingTime.GetTimePeriod(),
@@ -44,8 +44,6 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 				KTG_AMC_ContributorySalary = income,
 				Reference_AHV_AVS_Salary = value
 			};
-
-			return rc;
 		}
 	}
 }

@@ -153,7 +153,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
         var msg = string.Format(Resources.PersonBuilder_Particulars_Kanton_mit_kürzel__0__und_id__1___wurde_nicht_gefunden_, kanton?.Kanton_kurz, adresse?.fk_plzort?.fk_kanton);
         DataProvider.AddValidationError(new XmlErrorData("Particulars", msg, DataProvider.Company().bezeichnung.SecureTrim(), mitarbeiter.Name.SecureTrim() + ", " + mitarbeiter.Vorname.SecureTrim()));
       }
-      var particulars = new Xml.Particulars
+      return new Xml.Particulars
       {
         Address = new Xml.Address
         {
@@ -182,7 +182,6 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
         Sex = sex,
         SocialInsuranceIdentification = SocialInsuranceIdentification(mitarbeiter)
       };
-      return particulars;
     }
 
     /// <summary>

@@ -393,7 +393,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 var taxableEarningCumulative = GetTaxableEarningCumulativeWithRespectNachzahlung(
                     salaryGroupSalaries.Where(x => TypJahresAuswertung.QstCalculation_Value == x.Lohnart.TypJahresAuswertung.GetValueOrDefault()).ToList());
             
-            var recapitulation = new TaxAtSourceRecapitulation
+            return new TaxAtSourceRecapitulation
             {
                 Period = new TimePeriod
                 {
@@ -414,7 +414,6 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 WorkDaysCumulativeCH = GetWorkDaysCumulativeCH(salaryGroupSalaries),
                 LastTax = Utils.FormatZeroIfNull(lastTax)
             };
-            return recapitulation;
         }
 
         /// <summary>
@@ -1055,7 +1054,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
 
             // The confession key is cast to the Konfession enum before conversion; no confession
             // passes null.
-            var additionalParticulars = new AdditionalParticulars
+            return new AdditionalParticulars
             {
                 Denomination = TypeConverters.ConvertDenomination((Commons.Konfession?)_mitarbeiter.FK_Konfession),
                 OtherActivities = TypeConverters.ConvertOtherActivities(_mitarbeiter.QSTandere),
@@ -1065,7 +1064,6 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 Annuity = Convert.ToBoolean(_mitarbeiter.QSTRente) ? String.Empty : null,
                 Concubinage = GetConcubinage(),
             };
-            return additionalParticulars;
         }
 
         /// <summary>
@@ -1166,7 +1164,7 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 };
             }
             
-            var marryPartner = new MarriagePartner
+            return new MarriagePartner
             {
                 Lastname = name,
                 Firstname = vorname,
@@ -1175,7 +1173,6 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
                 SeparateAddress = GetPartnerAddress(),
                 Payment = GetPayment()
             };
-            return marryPartner;
         }
 
         /// <summary>
@@ -1280,14 +1277,13 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
             var beschVon = _isPartnerDataFallbackScenario ? $"{_mitarbeiterOriginal.Partner_BeschVon:yyyy-MM-dd}" : $"{_mitarbeiter.Partner_BeschVon:yyyy-MM-dd}";
             var beschBis = _isPartnerDataFallbackScenario ? $"{_mitarbeiterOriginal.Partner_BeschBis:yyyy-MM-dd}" : $"{_mitarbeiter.Partner_BeschBis:yyyy-MM-dd}";
 
-            var workOrCompensatory = new WorkOrCompensatory
+            return new WorkOrCompensatory
             {
                 Employment = employment,
                 Workplace = GetCanton(),
                 Start = beschVon,
                 End = beschBis,
             };
-            return workOrCompensatory;
         }
 
         /// <summary>

@@ -83,19 +83,17 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
             }
             if (Utils.IsQstCodeSonderfall(korrektur.QSTCode))
             {
-                var e = new TaxAtSourceCategory
+                return new TaxAtSourceCategory
                 {
                     CategoryPredefined = TypeConverters.ConvertCategoryPredefined(korrektur.QSTCode),
                 };
-                return e;
             }
             else
             {
-                var e = new TaxAtSourceCategory
+                return new TaxAtSourceCategory
                 {
                     TaxAtSourceCode = korrektur.QSTCode,
                 };
-                return e;
             }
         }
 
@@ -111,19 +109,17 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
             }
             if (Utils.IsQstCodeSonderfall(korrektur.QSTCodeOld))
             {
-                var e = new TaxAtSourceCategory
+                return new TaxAtSourceCategory
                 {
                     CategoryPredefined = TypeConverters.ConvertCategoryPredefined(korrektur.QSTCodeOld),
                 };
-                return e;
             }
             else
             {
-                var e = new TaxAtSourceCategory
+                return new TaxAtSourceCategory
                 {
                     TaxAtSourceCode = korrektur.QSTCodeOld,
                 };
-                return e;
             }
         }
 

@@ -212,11 +212,10 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
         private List<TaxSalary> TaxSalaryEntries(TaxSalaryData data)
         {
             // There is always exactly one TaxSalary per employee.
-            var list = new List<TaxSalary>
+            return new List<TaxSalary>
             {
                 CreateTaxSalary(data)
             };
-            return list;
         }
 
         private TaxSalary CreateTaxSalary(TaxSalaryData data)

@@ -19,7 +19,7 @@ namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
     public override AHV_AVS_Totals Build(string instIdRef, List<AHV_AVS_Salary> salaries)
     {
       Logger.Debug("Building AHV_AVS_Totals for versicherungsinstitut " + instIdRef);
-      var totalSalaries = new AHV_AVS_Totals
+      return new AHV_AVS_Totals
       {
         InstitutionIDRef = instIdRef,
         Total_AHV_AVS_Incomes = Utils.SumAndFormat(salaries, a => a.AHV_AVS_Income),
@@ -28,8 +28,6 @@ namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
         Total_ALV_AC_Incomes = Utils.SumAndFormat(salaries, a => a.ALV_AC_Income),
         Total_ALV_AC_Open = Utils.SumAndFormat(salaries, a => a.ALV_AC_Open)
       };
-
-      return totalSalaries;
     }
 
     private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();

@@ -56,13 +56,11 @@ namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
       }
 
       // If no salary has a canton, the per-canton list is empty.
-      var totalSalaries = new FAK_CAF_Totals
+      return new FAK_CAF_Totals
       {
         InstitutionIDRef = instIdRef,
         Total_FAK_CAF_PerCanton = totalPerCantonList
       };
-
-      return totalSalaries;
     }
 
     private static readonly ILogger Logger = LogManager.GetCurrentClassLogger();

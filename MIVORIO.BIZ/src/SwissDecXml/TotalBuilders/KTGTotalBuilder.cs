@@ -23,7 +23,7 @@ namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
       // The master total covers every salary, whatever its gender or category.
       var totalMasterTotal = Utils.SumAndFormat(salaries, a => a.KTG_AMC_ContributorySalary);
 
-      var totalSalaries = new KTG_AMC_Totals
+      return new KTG_AMC_Totals
       {
         InstitutionIDRef = instIdRef,
         KTG_AMC_CategoryTotals = new KTG_AMC_CategoryTotals
@@ -32,8 +32,6 @@ namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
         },
         KTG_AMC_MasterTotal = totalMasterTotal
       };
-
-      return totalSalaries;
     }
 
     private static List<GenericCategoryTotal> KTG_AMC_CategoryTotal(IEnumerable<KTG_AMC_Salary_Ext> salaries)

@@ -172,7 +172,7 @@ namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders {
                 // Merges both correction lists so each month appears only once per salary.
                 var combinedCorrections = AggregateCorrections(parsedCorrections, parsedCorrectionsConfirmed);
 
-                var totalData = new QstSalaryTotalData {
+                return new QstSalaryTotalData {
                     Month = salary.CurrentMonth.ParseDate("yyyy-MM"),
                     Ansatz = ansatz,
                     InstitutionIdRef = salary.InstitutionIDRef,
@@ -181,8 +181,6 @@ namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders {
                     Corrections = combinedCorrections,
                     Recapitulations = ParseRecapitulations(salary)
                 };
-
-                return totalData;
             });
 
             return result.ToList();

@@ -98,7 +98,7 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
         {
             // Materialised once here, because each of the ten getters enumerates the list again.
             var lcMaList = lcList.ToList();
-            var result = new IdMappingContainer(lcHistory.key_lohncodeHist)
+            return new IdMappingContainer(lcHistory.key_lohncodeHist)
                 .AddEntry(GetAHV(lcHistory, lcMaList))
                 .AddEntry(GetUVG(lcHistory, lcMaList))
                 .AddEntry(GetUVGZ(lcHistory, lcMaList))
@@ -109,7 +109,6 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Impl
                 .AddEntry(GetBVG2(lcHistory, lcMaList))
                 .AddEntry(GetKK(lcHistory, lcMaList))
                 .AddEntry(GetPK(lcHistory, lcMaList));
-            return result;
         }
 
         /// <summary>
