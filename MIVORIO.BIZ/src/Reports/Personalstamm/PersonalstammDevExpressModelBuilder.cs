@@ -70,11 +70,11 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             _mitarbeiterList = _mitarbeiterDao.AllePersonenData(false, null);
             // Only employees in _selection count towards progress. The full list from
             // AllePersonenData is kept anyway, because InitCaches builds its key list from it.
-            int num = _mitarbeiterList.Count((MIVORIO.BIZ.Model.PersBrowserStruct x) => _selection.Contains(x.key_mitarbeiter));
+            int max = _mitarbeiterList.Count((MIVORIO.BIZ.Model.PersBrowserStruct x) => _selection.Contains(x.key_mitarbeiter));
             // The maximum is one more than the number of selected employees. The extra step covers
             // the database-loading message sent next, and each selected employee then sends one
             // message from BuildEmployee.
-            NotifyMaxCountHandler?.Invoke(this, new GenericEventArgs<int>(num + 1));
+            NotifyMaxCountHandler?.Invoke(this, new GenericEventArgs<int>(max + 1));
             NotifyProgressHandler?.Invoke(this, new Commons.ProgressEventArgs
             {
                 Text = MIVORIO.BIZ.Properties.Resources.LohnkontoReport_DBData
@@ -313,9 +313,9 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             }
 
             StelleStatisticModel stelleStatisticModel = null;
-            if (_lseStelleCache.TryGetValue(value.Key_MaStelle, out var value2))
+            if (_lseStelleCache.TryGetValue(value.Key_MaStelle, out var statistic))
             {
-                stelleStatisticModel = value2;
+                stelleStatisticModel = statistic;
             }
 
             Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model.Stelle stelle = new Payroll.DataAccess.Reports.DataProviders.Personalstamm.Model.Stelle
@@ -359,7 +359,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             // Lohnzahlung uses the plain enum description, while Statistic.Lohnart uses the
             // description in _language.
             stelle.Lohnzahlung = ((stelleStatisticModel != null && stelleStatisticModel.Lohnart.HasValue) ? Utils.GetDescription(stelleStatisticModel.Lohnart.Value) : string.Empty);
-            stelle.Statistic = GetStatistic(value2);
+            stelle.Statistic = GetStatistic(statistic);
             Logger.Debug($"Stelle for Employee {mitKey}");
             return stelle;
         }
