@@ -68,7 +68,7 @@ namespace MIVORIO.BIZ.ISO20022
             // The calculations come from wage type 70000 and are keyed by employee. BuildPayments
             // later looks them up with the grouping keys, so both sides rely on sal_mitarbeiter
             // equality.
-            var mitarbeiterJahrMappings = _jahrDao.GetCurrentData(70000, lohnlauf.key_Lohnlauf);
+            var mitarbeiterJahrMappings = _jahrDao.GetCurrentData(Lohnart.NETTO, lohnlauf.key_Lohnlauf);
             var mitarbeiterAdrMappings = _mitarbeiterAdressenDao.BulkLoadLohnblattAdresse(mitarbeiterList);
 
             var payments = new List<IExtendedPayment>();
@@ -405,7 +405,7 @@ namespace MIVORIO.BIZ.ISO20022
             try
             {
                 var refMitarbeiterSalJahr = salJahr70000.FK_Lohnart;
-                if (!refMitarbeiterSalJahr.Equals(70000))
+                if (!refMitarbeiterSalJahr.Equals(Lohnart.NETTO))
                 {
                     errors.Add(new PaymentErrorDescription(PaymentError.REQUIRED_LOHNART_BERECHNUNG, $"Die Berechnung {salJahr70000} ist nicht aus der Lohnart 70000, sondern:{salJahr70000.FK_Lohnart}, bitte überprüfen"));
                     return EMPTY_PAYMENTS;

@@ -54,18 +54,18 @@ internal class AddresseeBuilder : SwissdecBuilderBase<ISwissdecDataProvider, Add
         // Otherwise every relevant insurance with VersTyp 5011 is used.
         var fakVersicherungen = DataProvider.HasFakVerband()
             ? DataProvider.GetMainFakVersicherung().AsList()
-            : versicherungList.Where(x => x.VersTyp == 5011).ToList();
+            : versicherungList.Where(x => x.VersTyp == (int)LohncodePerson.FAK).ToList();
 
         // Each action filters the relevant insurances by its VersTyp values, for example 5005 or
         // 5017 for KTG_AMC. Statistic and tax addressees carry no institution. Process runs last
         // on an empty Addressees.
         return new InputTypeProcessor<Addressees>(DataProvider).
-            AHVAction(t => t.AHV_AVS = Convert<AHV_AVS>(versicherungList.Where(x => x.VersTyp == 5001).ToList())).
+            AHVAction(t => t.AHV_AVS = Convert<AHV_AVS>(versicherungList.Where(x => x.VersTyp == (int)LohncodePerson.AHV).ToList())).
             FAKAction(t => t.FAK_CAF = GetFak(fakVersicherungen)).
-            KTGAction(t => t.KTG_AMC = Convert<KTG_AMC>(versicherungList.Where(x => x.VersTyp == 5005 || x.VersTyp == 5017).ToList())).
-            QSTAction(t => t.TaxAtSource = Convert<TaxAtSource>(versicherungList.Where(x => x.VersTyp == 5010).ToList())).
-            UVGAction(t => t.UVG_LAA = Convert<UVG_LAA>(versicherungList.Where(x => x.VersTyp == 5002 || x.VersTyp == 5018).ToList())).
-            UVGZAction(t => t.UVGZ_LAAC = Convert<UVGZ_LAAC>(versicherungList.Where(x => x.VersTyp == 5014 || x.VersTyp == 5016).ToList())).
+            KTGAction(t => t.KTG_AMC = Convert<KTG_AMC>(versicherungList.Where(x => x.VersTyp == (int)LohncodePerson.KTG1 || x.VersTyp == (int)LohncodePerson.KTG2).ToList())).
+            QSTAction(t => t.TaxAtSource = Convert<TaxAtSource>(versicherungList.Where(x => x.VersTyp == (int)LohncodePerson.QST).ToList())).
+            UVGAction(t => t.UVG_LAA = Convert<UVG_LAA>(versicherungList.Where(x => x.VersTyp == (int)LohncodePerson.NBU || x.VersTyp == (int)LohncodePerson.SUVA).ToList())).
+            UVGZAction(t => t.UVGZ_LAAC = Convert<UVGZ_LAAC>(versicherungList.Where(x => x.VersTyp == (int)LohncodePerson.UVGZ1 || x.VersTyp == (int)LohncodePerson.UVGZ2).ToList())).
             StatisticSalaryAction(t => t.Statistic = new Controls { ProcessByDistributor = true }).
             TaxSalaryAction(t => t.Tax = new Tax { ProcessByDistributor = true }).
             Process(new Addressees { });

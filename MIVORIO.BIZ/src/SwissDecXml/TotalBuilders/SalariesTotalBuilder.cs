@@ -48,7 +48,7 @@ namespace MIVORIO.BIZ.SwissDecXml.TotalBuilders
       // This branch uses only the builder. The GroupBy settings are never read.
       if (_dataProvider.InputParams.IsAHVEintrittAustrittSelected)
       {
-        var versicherungen = _dataProvider.GetVersicherungen().Where(x => x.VersTyp.HasValue && x.VersTyp.GetValueOrDefault() == 5001);
+        var versicherungen = _dataProvider.GetVersicherungen().Where(x => x.VersTyp.HasValue && x.VersTyp.GetValueOrDefault() == (int)Commons.LohncodePerson.AHV);
         totalSalaries.AddRange(versicherungen.Select(vers => _builder.Build(_dataProvider.GetInstitutionIDRef(vers), null)));
         return totalSalaries;
       }
