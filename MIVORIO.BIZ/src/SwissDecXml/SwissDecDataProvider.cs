@@ -703,28 +703,16 @@ namespace MIVORIO.BIZ.SwissDecXml
                                                            "fk_kanton as KantonKey," +
                                                            "VersTyp from sal_versicherungen where fk_kanton is not null and fk_kanton > 0 and VersTyp is not null");
             var columnNames = ColumnNames(data.ResultSet[0]);
-            return data.ResultSet[1].Rows
-                       .Select(row => new
-                                      {
-                                          row,
-                                          VersKey = (int)row.Values[columnNames["VersicherungKey"]]
-                                      })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        KantonKey = (int)a.row.Values[columnNames["KantonKey"]]
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        VersTyp = (int)a.a.row.Values[columnNames["VersTyp"]]
-                                    })
-                       .Select(a => new VersKantonMapping
-                                    {
-                                        LohncodePerson = (LohncodePerson)a.VersTyp,
-                                        VersicherungKey = a.a.a.VersKey,
-                                        KantonKey = a.a.KantonKey
-                                    }).ToHashSet();
+            return (from row in data.ResultSet[1].Rows
+                    let VersKey = (int)row.Values[columnNames["VersicherungKey"]]
+                    let KantonKey = (int)row.Values[columnNames["KantonKey"]]
+                    let VersTyp = (int)row.Values[columnNames["VersTyp"]]
+                    select new VersKantonMapping
+                    {
+                        LohncodePerson = (LohncodePerson)VersTyp,
+                        VersicherungKey = VersKey,
+                        KantonKey = KantonKey
+                    }).ToHashSet();
         }
 
         /// <summary>
@@ -756,44 +744,22 @@ namespace MIVORIO.BIZ.SwissDecXml
                                                     "and ( sal_xxmitarbeiterstelle.Stelle_Austritt is null " +
                                                     $"or YEAR(sal_xxmitarbeiterstelle.Stelle_Austritt) >= {date.End.Year} )");
             var columnNames = ColumnNames(data.ResultSet[0]);
-            return data.ResultSet[1].Rows
-                       .Select(row => new
-                                          { row, MitarbeiterKey = (int)row.Values[columnNames["MitarbeiterKey"]] })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        StelleKey = (int)a.row.Values[columnNames["StelleKey"]]
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        KantonKey = (int)a.a.row.Values[columnNames["KantonKey"]]
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        Eintritt = (DateTime?)a.a.a.row.Values[columnNames["Eintritt"]]
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        Austritt = (DateTime?)a.a.a.a.row.Values[columnNames["Austritt"]]
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        dateFrom = (DateTime)a.a.a.a.a.row.Values[columnNames["From"]]
-                                    })
-                       .Select(a => new StelleKantonMapping
-                                    {
-                                        StelleKey = a.a.a.a.a.StelleKey,
-                                        MitarbeiterKey = a.a.a.a.a.a.MitarbeiterKey,
-                                        Eintritt = a.a.a.Eintritt.GetValueOrDefault(),
-                                        Austritt = a.a.Austritt.GetValueOrDefault(),
-                                        From = a.dateFrom,
-                                        KantonKey = a.a.a.a.KantonKey
-                                    })
-                       .ToHashSet();
+            return (from row in data.ResultSet[1].Rows
+                    let MitarbeiterKey = (int)row.Values[columnNames["MitarbeiterKey"]]
+                    let StelleKey = (int)row.Values[columnNames["StelleKey"]]
+                    let KantonKey = (int)row.Values[columnNames["KantonKey"]]
+                    let Eintritt = (DateTime?)row.Values[columnNames["Eintritt"]]
+                    let Austritt = (DateTime?)row.Values[columnNames["Austritt"]]
+                    let dateFrom = (DateTime)row.Values[columnNames["From"]]
+                    select new StelleKantonMapping
+                    {
+                        StelleKey = StelleKey,
+                        MitarbeiterKey = MitarbeiterKey,
+                        Eintritt = Eintritt.GetValueOrDefault(),
+                        Austritt = Austritt.GetValueOrDefault(),
+                        From = dateFrom,
+                        KantonKey = KantonKey
+                    }).ToHashSet();
         }
 
         public sal_kantone GetKanton(int kantonId)
@@ -1235,66 +1201,30 @@ namespace MIVORIO.BIZ.SwissDecXml
                                                     $"and sal_versicherungen.VersTyp in ({(int)LohncodePerson.FAK},{(int)LohncodePerson.FAKVerband})" +
                                                     "order by sal_burstelle.Von");
             var columnNames = ColumnNames(data.ResultSet[0]);
-            // The Select chain casts each column into a nested anonymous object and then flattens
-            // them into BurstelleMapping. Stunden and Lektionen are cast to non-nullable double,
-            // so those BUR columns must not be null.
-            var mappings = data.ResultSet[1].Rows
-                       .Select(row => new
-                                      {
-                                          row,
-                                          VersTyp = (int)row.Values[columnNames["VersTyp"]]
-                                      })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        VersicherungKey = (int)a.row.Values[columnNames["VersicherungKey"]]
-                                    }).Select(a => new
-                                                    {
-                                                        a,
-                                                        BurstelleKey = (int)a.a.row.Values[columnNames["BurstelleKey"]]
-                                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        BurKey = (int)a.a.a.row.Values[columnNames["BurKey"]]
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        Von = (DateTime)a.a.a.a.row.Values[columnNames["Von"]],
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        Stunden = (double)a.a.a.a.a.row.Values[columnNames["Stunden"]],
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        Lektionen = (double)a.a.a.a.a.a.row.Values[columnNames["Lektionen"]],
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        KantonKey = (int)a.a.a.a.a.a.a.row.Values[columnNames["KantonKey"]],
-                                    })
-                       .Select(a => new
-                                    {
-                                        a,
-                                        StelleKey = (int)a.a.a.a.a.a.a.a.row.Values[columnNames["StelleKey"]],
-                                    })
-                       .Select(a => new BurstelleMapping
-                                    {
-                                        Von = a.a.a.a.a.Von,
-                                        StelleKey = a.StelleKey,
-                                        KantonKey = a.a.KantonKey,
-                                        BurKey = a.a.a.a.a.a.BurKey,
-                                        BurstelleKey = a.a.a.a.a.a.a.BurstelleKey,
-                                        Lektionen = a.a.a.Lektionen,
-                                        Stunden = a.a.a.a.Stunden,
-                                        VersicherungKey = a.a.a.a.a.a.a.a.VersicherungKey,
-                                        VersicherungTyp = a.a.a.a.a.a.a.a.a.VersTyp,
-                                    }).ToList();
+            // Stunden and Lektionen are cast to non-nullable double, so those BUR columns must not
+            // be null.
+            var mappings = (from row in data.ResultSet[1].Rows
+                            let VersTyp = (int)row.Values[columnNames["VersTyp"]]
+                            let VersicherungKey = (int)row.Values[columnNames["VersicherungKey"]]
+                            let BurstelleKey = (int)row.Values[columnNames["BurstelleKey"]]
+                            let BurKey = (int)row.Values[columnNames["BurKey"]]
+                            let Von = (DateTime)row.Values[columnNames["Von"]]
+                            let Stunden = (double)row.Values[columnNames["Stunden"]]
+                            let Lektionen = (double)row.Values[columnNames["Lektionen"]]
+                            let KantonKey = (int)row.Values[columnNames["KantonKey"]]
+                            let StelleKey = (int)row.Values[columnNames["StelleKey"]]
+                            select new BurstelleMapping
+                            {
+                                Von = Von,
+                                StelleKey = StelleKey,
+                                KantonKey = KantonKey,
+                                BurKey = BurKey,
+                                BurstelleKey = BurstelleKey,
+                                Lektionen = Lektionen,
+                                Stunden = Stunden,
+                                VersicherungKey = VersicherungKey,
+                                VersicherungTyp = VersTyp
+                            }).ToList();
 
             var grouped = mappings
                           .GroupBy(x => x.StelleKey)

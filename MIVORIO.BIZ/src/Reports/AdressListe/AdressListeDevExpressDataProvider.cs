@@ -95,141 +95,46 @@ namespace MIVORIO.BIZ.Reports.AdressListe
             var result = XpoDefault.Session.ExecuteQueryWithMetadata(query);
             var columnNames = result.ResultSet[0].ColumnNames();
 
-            // Each Select wraps the previous anonymous object in a new field named "a", one level
-            // per column. The number of ".a" hops in the final projection must equal how far back
-            // that value was added. For example, emplKey is 23 levels down and emplZusatz is 1
-            // level down. Inserting or removing a step shifts every hop count before it.
-            var data = result.ResultSet[1].Rows.Select(row => new
-                {
-                    row,
-                    emplKey = (int) row.Values[columnNames["EmplKey"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplAddressLine = (string) a.row.Values[columnNames["EmplAddressLine"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    clientCaption = (string) a.a.row.Values[columnNames["ClientCaption"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    clientCity = (string) a.a.a.row.Values[columnNames["ClientCity"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    clientCountry = (string) a.a.a.a.row.Values[columnNames["ClientCountry"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    clientStreet = (string) a.a.a.a.a.row.Values[columnNames["ClientStreet"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    clientZIP = (string) a.a.a.a.a.a.row.Values[columnNames["ClientZIP"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplCity = (string) a.a.a.a.a.a.a.row.Values[columnNames["EmplCity"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplCountry = (string) a.a.a.a.a.a.a.a.row.Values[columnNames["EmplCountry"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplFirstName = (string) a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplFirstName"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplName = (string) a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplName"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplNo = (string) a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplNo"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplNo2 = (string) a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplNo2"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplNo3 = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplNo3"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplPhone1 = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplPhone1"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplPhone2 = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplPhone2"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplShortName = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplShortName"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplTitleL1 = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplTitleL1"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplTitleL2 = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplTitleL2"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplTitleL3 = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplTitleL3"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplTitleL4 = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplTitleL4"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplAddressZip = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplAddressZip"]]
-                })
-                .Select(a => new
-                {
-                    a,
-                    emplZusatz = (string) a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.row.Values[columnNames["EmplZusatz"]]
-                })
-                .Select(a => new AdressModel
-                {
-                    EmplKey = a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.emplKey,
-                    EmplAddress = a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.emplAddressLine,
-                    EmplCity = a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.emplCity,
-                    EmplCountry = a.a.a.a.a.a.a.a.a.a.a.a.a.a.a.emplCountry,
-                    EmplFirstName = a.a.a.a.a.a.a.a.a.a.a.a.a.a.emplFirstName,
-                    EmplName = a.a.a.a.a.a.a.a.a.a.a.a.a.emplName,
-                    EmplNo = a.a.a.a.a.a.a.a.a.a.a.a.emplNo,
-                    EmplPhone1 = a.a.a.a.a.a.a.a.a.emplPhone1,
-                    EmplPhone2 = a.a.a.a.a.a.a.a.emplPhone2,
-                    EmplShortName = a.a.a.a.a.a.a.emplShortName,
-                    EmplTitle = GetEmplTitle(_language, a.a.a.a.a.a.emplTitleL1, a.a.a.a.a.emplTitleL2, a.a.a.a.emplTitleL3, a.a.a.emplTitleL4),
-                    EmplZIP = a.a.emplAddressZip,
-                    EmplZusatz = a.emplZusatz
-                });
+            var data = from row in result.ResultSet[1].Rows
+                       let emplKey = (int) row.Values[columnNames["EmplKey"]]
+                       let emplAddressLine = (string) row.Values[columnNames["EmplAddressLine"]]
+                       let clientCaption = (string) row.Values[columnNames["ClientCaption"]]
+                       let clientCity = (string) row.Values[columnNames["ClientCity"]]
+                       let clientCountry = (string) row.Values[columnNames["ClientCountry"]]
+                       let clientStreet = (string) row.Values[columnNames["ClientStreet"]]
+                       let clientZIP = (string) row.Values[columnNames["ClientZIP"]]
+                       let emplCity = (string) row.Values[columnNames["EmplCity"]]
+                       let emplCountry = (string) row.Values[columnNames["EmplCountry"]]
+                       let emplFirstName = (string) row.Values[columnNames["EmplFirstName"]]
+                       let emplName = (string) row.Values[columnNames["EmplName"]]
+                       let emplNo = (string) row.Values[columnNames["EmplNo"]]
+                       let emplNo2 = (string) row.Values[columnNames["EmplNo2"]]
+                       let emplNo3 = (string) row.Values[columnNames["EmplNo3"]]
+                       let emplPhone1 = (string) row.Values[columnNames["EmplPhone1"]]
+                       let emplPhone2 = (string) row.Values[columnNames["EmplPhone2"]]
+                       let emplShortName = (string) row.Values[columnNames["EmplShortName"]]
+                       let emplTitleL1 = (string) row.Values[columnNames["EmplTitleL1"]]
+                       let emplTitleL2 = (string) row.Values[columnNames["EmplTitleL2"]]
+                       let emplTitleL3 = (string) row.Values[columnNames["EmplTitleL3"]]
+                       let emplTitleL4 = (string) row.Values[columnNames["EmplTitleL4"]]
+                       let emplAddressZip = (string) row.Values[columnNames["EmplAddressZip"]]
+                       let emplZusatz = (string) row.Values[columnNames["EmplZusatz"]]
+                       select new AdressModel
+                       {
+                           EmplKey = emplKey,
+                           EmplAddress = emplAddressLine,
+                           EmplCity = emplCity,
+                           EmplCountry = emplCountry,
+                           EmplFirstName = emplFirstName,
+                           EmplName = emplName,
+                           EmplNo = emplNo,
+                           EmplPhone1 = emplPhone1,
+                           EmplPhone2 = emplPhone2,
+                           EmplShortName = emplShortName,
+                           EmplTitle = GetEmplTitle(_language, emplTitleL1, emplTitleL2, emplTitleL3, emplTitleL4),
+                           EmplZIP = emplAddressZip,
+                           EmplZusatz = emplZusatz
+                       };
             // Each enumeration of this sequence repeats the row mapping over the same fetched
             // rows. It does not run the query again.
             return data;
