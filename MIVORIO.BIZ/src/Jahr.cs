@@ -698,10 +698,11 @@ namespace MIVORIO.BIZ
                 session = XpoDefault.Session;
             }
             // The Reload runs before the Criteria are set. If both keys are given, the employee
-            // filter is combined with the position filter. With neither key, all rows are returned
-            // unfiltered.
+            // filter is combined with the position filter. With neither key, all rows of the
+            // current run that match the fixiert flag are returned.
             var collection = new XPCollection<sal_jahr>(session);
             collection.Reload();
+            collection.Criteria = CriteriaOperator.Parse($"FK_LohnLauf == {Lohnlauf.AktuellerKey}  && Fixiert == {(fixiert ? 1 : 0)}");
 
             if (StellenKey != -1)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Commons;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
@@ -55,6 +56,14 @@ namespace MIVORIO.BIZ.Tests
             Assert.Equal((BarStatus.Closed, BarStatus.Active, BarStatus.Disabled),
                 (service.GetBerechnungsStatus(1, _january), service.GetBerechnungsStatus(1, _february), service.GetBerechnungsStatus(1, _march)));
             Assert.Equal(BarStatus.Active, service.GetBerechnungsStatus(1, new List<sal_firmaLohnlaeufe> { _january, _march, _february }));
+        }
+
+        [Fact]
+        public void DeletingWithoutPositionOrEmployeeDeletesOnlyTheCurrentRunsOpenRows()
+        {
+            Bootstrapper.GetInstance<Jahr>().Delete();
+
+            Assert.Equal(new[] { 1 }, new XPQuery<sal_jahr>(new Session()).Select(j => j.Key_Jahr).ToList());
         }
     }
 }
