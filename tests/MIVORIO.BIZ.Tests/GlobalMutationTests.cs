@@ -150,6 +150,18 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
+        public void PkListLeavesOutTemplateEmployees()
+        {
+            using (var session = new Session())
+            {
+                var template = new sal_mitarbeiter(session) { key_mitarbeiter = 4, PersNr = "4", Name = "Vorlage", template = 1, FK_Firma = session.GetObjectByKey<sal_firma>(1), FK_Anrede = session.GetObjectByKey<sal_anreden>(1) };
+                new sal_xxmitarbeiterstelle(session) { Key_MaStelle = 4, fk_mitarbeiter = template, Stelle_Eintritt = new DateTime(2020, 1, 1), Stelle_Aktiv = 1 }.Save();
+            }
+
+            Assert.Equal(new[] { 1, 2, 3 }, Bootstrapper.GetInstance<GlobalMutationenDao>().GetPKMitarbeiter().Select(m => m.KeyMitarbeiter).OrderBy(k => k));
+        }
+
+        [Fact]
         public void BvgListReadsTheMappingOfTheAskedPlanOnly()
         {
             MapForAnna(LohncodePerson.LcVorsorge1);
