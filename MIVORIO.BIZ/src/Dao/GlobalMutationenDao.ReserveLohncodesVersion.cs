@@ -73,22 +73,23 @@ namespace MIVORIO.BIZ.Dao
 		/// <summary>
 		/// Lists the selected employees together with their reserve wage codes, insurance, pension
 		/// fund and deduction data. The trainee flag is derived from the organisational unit, which
-		/// also selects the connection string. The result is a deferred query, so the rows are only
-		/// mapped when it is enumerated.
+		/// also selects the connection string. The rows are mapped into a list before the unit of
+		/// work and its connection are released.
 		/// </summary>
 		public IEnumerable<MitarbeiterMitLc> GetMitarbeiterWithReserveLohncodes(List<PersBrowserStruct> selectedMitarbeiter, OrganisationsEinheitEnum organisationseinheitEnum)
 		{
 			// Get data
-			var uow = new UnitOfWork(XpoDefault.GetDataLayer(DbConnectionProvider.DEFAULT_CONNECTION_STRINGS_BY_CONTEXT[(int)organisationseinheitEnum], AutoCreateOption.None));
-			// The unit of work created here is never disposed. It has to outlive this method,
-			// because the returned query is evaluated lazily against these rows.
+			var dataLayer = XpoDefault.GetDataLayer(DbConnectionProvider.DEFAULT_CONNECTION_STRINGS_BY_CONTEXT[(int)organisationseinheitEnum], AutoCreateOption.None);
+			using var uow = new UnitOfWork(dataLayer, dataLayer);
+			// The unit of work disposes its data layer, and with it the connection, when the method
+			// ends; the rows are mapped into a list before that.
 			var rows = _reportDataDao.GetGlobaleMutationen(selectedMitarbeiter, organisationseinheitEnum == OrganisationsEinheitEnum.TRAINEE, uow);
 			// Values are read by column name through this map rather than by position, so a
 			// reordering of columns in the result does not shift the fields. A missing column name
-			// fails with a lookup error during enumeration, not here.
+			// fails with a lookup error while the rows are mapped.
 			var columnNames = GetColumnNames(rows);
 
-			return from row in rows
+			return (from row in rows
 				   let keyMitarbeiter = (int)row.Values[columnNames["KeyMitarbeiter"]]
 				   let persNr = (string)row.Values[columnNames["PersNr"]]
 				   let name = (string)row.Values[columnNames["Name"]]
@@ -162,7 +163,7 @@ namespace MIVORIO.BIZ.Dao
 					   AbzugsartEN = Extensions.SecureTrim(abzugsartEN),
 					   AbzugsartIT = Extensions.SecureTrim(abzugsartIT),
 					   VersicherungCode = Extensions.SecureTrim(versCode)
-				   };
+				   }).ToList();
 		}
 
 		/// <summary>
@@ -172,10 +173,11 @@ namespace MIVORIO.BIZ.Dao
 		public IEnumerable<MitarbeiterFak> GetMitarbeiterWithFakAndReserveLohncodes(List<PersBrowserStruct> selectedMitarbeiter, OrganisationsEinheitEnum organisationseinheitEnum)
 		{
 			// Get data
-			var uow = new UnitOfWork(XpoDefault.GetDataLayer(DbConnectionProvider.DEFAULT_CONNECTION_STRINGS_BY_CONTEXT[(int)organisationseinheitEnum], AutoCreateOption.None));
+			var dataLayer = XpoDefault.GetDataLayer(DbConnectionProvider.DEFAULT_CONNECTION_STRINGS_BY_CONTEXT[(int)organisationseinheitEnum], AutoCreateOption.None);
+			using var uow = new UnitOfWork(dataLayer, dataLayer);
 			var rows = _reportDataDao.GetFakGlobaleMutationen(selectedMitarbeiter, organisationseinheitEnum == OrganisationsEinheitEnum.TRAINEE, uow);
 			var columnNames = GetColumnNames(rows);
-			return from row in rows
+			return (from row in rows
 				   let keyMitarbeiter = (int)row.Values[columnNames["KeyMitarbeiter"]]
 				   let persNr = (string)row.Values[columnNames["PersNr"]]
 				   let name = (string)row.Values[columnNames["Name"]]
@@ -216,7 +218,7 @@ namespace MIVORIO.BIZ.Dao
 					   LohncodeIT = Extensions.SecureTrim(lohncodeIT),
 					   FAKCanton = Extensions.SecureTrim(FAKCanton),
 					   FAKId = FAKId
-				   };
+				   }).ToList();
 		}
     }
 }
