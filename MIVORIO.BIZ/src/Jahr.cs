@@ -817,13 +817,12 @@ namespace MIVORIO.BIZ
                 throw new ManagedException(Resources.BerechungenDürfenNichtGelöschtWerdenDaDieKontierungBereitsDurchgeführtWordenIst);
             }
 
-            // The loop runs once only: the withholding tax correction is reset for the position of
-            // the first row alone.
-            foreach (var jahr in jahrList)
+            // The withholding tax correction is reset once per employee, through the position of
+            // the employee's first row; the reset covers all of the employee's positions.
+            foreach (var jahr in jahrList.GroupBy(j => j.FK_Pers?.key_mitarbeiter).Select(g => g.First()))
             {
                 // Die Korrektur Daten für die Qst.      
                 MitarbQSTKorrektur.SetzeAbgerechnet(jahr.FK_PersStelle.Key_MaStelle, Lohnlauf.AktuellerKey, false);
-                break;
             }
 
             // Dependent coordination rows are removed before their sal_jahr rows.

@@ -59,11 +59,24 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
-        public void DeletingWithoutPositionOrEmployeeDeletesOnlyTheCurrentRunsOpenRows()
+        public void DeletingWithoutPositionOrEmployeeDeletesOnlyTheCurrentRunsOpenRowsAndReopensEachEmployeesTaxCorrections()
         {
+            using (var uow = new UnitOfWork())
+            {
+                var february = uow.GetObjectByKey<sal_firmaLohnlaeufe>(2);
+                var other = new sal_mitarbeiter(uow) { key_mitarbeiter = 2, PersNr = "2", Name = "Beispiel" };
+                var position = new sal_xxmitarbeiterstelle(uow) { Key_MaStelle = 4, fk_mitarbeiter = other };
+                new sal_jahr(uow) { Key_Jahr = 3, FK_Pers = other, FK_PersStelle = position, FK_LohnLauf = february, datum = february.abrechnungsdatum, FK_Lohnart = 100, Fixiert = '0' };
+                foreach (var employee in new[] { uow.GetObjectByKey<sal_mitarbeiter>(1), other })
+                    new sal_mitarbQstKorr(uow) { FK_Mitarbeiter = employee, fk_lohnlauf = february, Abgerechnet = true };
+                uow.CommitChanges();
+            }
+
             Bootstrapper.GetInstance<Jahr>().Delete();
 
-            Assert.Equal(new[] { 1 }, new XPQuery<sal_jahr>(new Session()).Select(j => j.Key_Jahr).ToList());
+            var session = new Session();
+            Assert.Equal(new[] { 1 }, new XPQuery<sal_jahr>(session).Select(j => j.Key_Jahr).ToList());
+            Assert.All(new XPQuery<sal_mitarbQstKorr>(session).ToList(), k => Assert.False(k.Abgerechnet));
         }
     }
 }
