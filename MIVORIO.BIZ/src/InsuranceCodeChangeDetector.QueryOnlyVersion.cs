@@ -45,11 +45,11 @@ namespace MIVORIO.BIZ
                 return false;
             }
 
-            // Treats the code as changed only when both last characters parse as digits and the
-            // pair is not 1 and 2 in either order; e.g. "A1" to "A2" counts as unchanged, "A1" to
-            // "A3" as changed.
+            // Treats the code as changed only when both last characters parse as digits that differ
+            // and the pair is not 1 and 2 in either order; e.g. "A1" to "A1" or "A2" counts as
+            // unchanged, "A1" to "A3" as changed.
             return int.TryParse(uvgCode1.Right(1), out var code1) &&
-                   int.TryParse(uvgCode2.Right(1), out var code2) &&
+                   int.TryParse(uvgCode2.Right(1), out var code2) && code1 != code2 &&
                    !(code1 == 1 && code2 == 2 || code1 == 2 && code2 == 1);
         }
 
