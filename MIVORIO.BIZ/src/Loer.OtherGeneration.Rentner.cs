@@ -53,8 +53,8 @@ namespace MIVORIO.BIZ
                            End = dtSte
                          }
                      };
-      // Intersect yields null when the three ranges do not overlap; lMon is then 0 and the cap
-      // stays 0.
+      // Intersect yields null when the three ranges do not overlap; lMon is then 0, the cap stays
+      // 0 and no earlier month is summed as received.
       var res = Commons.Utils.Intersect(lRange);
       Logger.Debug("Relevante Arbeitsbereich  {0:dd.MM.yyyy} -> {1:dd.MM.yyyy}", res?.Start, res?.End);
       lMon = (res != null)
@@ -72,9 +72,7 @@ namespace MIVORIO.BIZ
       // ahvFrei
       dLohnUDiverseFrei = Betrag((int)LohnArtenKeys.Q_AHV_FREI, true, false);
 
-      // res is dereferenced here without the null guard used for lMon, so an empty overlap ends in
-      // an exception at this point.
-      dErhalteneAhvFrei = JahresGesLohn((int)LohnArtenKeys.Q_AHV_FREI, res.Start.Month, res.End.Month, true, 1) +
+      dErhalteneAhvFrei = (res != null ? JahresGesLohn((int)LohnArtenKeys.Q_AHV_FREI, res.Start.Month, res.End.Month, true, 1) : 0) +
                           dLohnUDiverseFrei;
       // A negative received total skips the cap, so the prorated maximum stays in force.
       if (dErhalteneAhvFrei >= 0)
@@ -84,8 +82,8 @@ namespace MIVORIO.BIZ
       Logger.Debug($"Relevant maxahvfrei-> {dMaxAhvFrei}");
 
       //ahvAltFrei
-      dErhalteneAhvAltFrei = JahresGesLohn((int)LohnArtenKeys.Q_AHV_ALT_FREI, res.Start.Month, res.End.Month, true,
-                  1) +
+      dErhalteneAhvAltFrei = (res != null ? JahresGesLohn((int)LohnArtenKeys.Q_AHV_ALT_FREI, res.Start.Month, res.End.Month, true,
+                  1) : 0) +
                           Betrag((int)LohnArtenKeys.Q_AHV_ALT_FREI, true, true);
       dAhvFrei = Betrag((int)LohnArtenKeys.L_AHV_ALTER_FREI, false, false);
       dAhvAltFrei = Betrag((int)LohnArtenKeys.L_AHV_FREI, false, false);
