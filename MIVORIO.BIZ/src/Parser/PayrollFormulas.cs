@@ -1737,10 +1737,9 @@ namespace MIVORIO.BIZ.Parser
 
         private readonly Func<int> QSTABZUG_SFR = delegate
         {
-            // Returns 1 only when the rate is a fixed amount. A missing entry gives 0, but a
-            // missing Ansatz on an existing entry is not null-checked before Type is read.
+            // Returns 1 only when the rate is a fixed amount; a missing entry or rate gives 0.
             return PayrollFormulas.BasisFormulaInt("QSTABZUG_SFR", () => _loer.GetQstModel()
-                ?.FindNode(Lohnlauf.GetAbrechnungsDatum())?.Value.Ansatz.Type == QstAnsatzType.VALUE ? 1 : 0);
+                ?.FindNode(Lohnlauf.GetAbrechnungsDatum())?.Value.Ansatz?.Type == QstAnsatzType.VALUE ? 1 : 0);
         };
 
         private readonly Func<double> QSTABZUG_PROZENT = delegate
