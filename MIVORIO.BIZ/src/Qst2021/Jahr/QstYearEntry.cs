@@ -33,17 +33,17 @@ namespace MIVORIO.BIZ.Qst2021.Jahr
         protected override double CalculateSatzbestimmendesEinkommen()
         {
             var svTage = Model.GetSVTageKumuliert(Date);
-            // Without SV days there is nothing to annualise, and dividing by zero or a negative
-            // count is avoided.
-            if (svTage <= 0)
-                return 0;
-
             // After a canton change inside the annual model, only this entry's own SV days count,
             // not the cumulative days.
             if (HasCantonChangedInYearlyModel())
             {
                 svTage = SvTage;
             }
+
+            // Without SV days there is nothing to annualise, and dividing by zero or a negative
+            // count is avoided.
+            if (svTage <= 0)
+                return 0;
 
             var qstAperiodischLohnKum = Model.GetQstAperiodischLohnKum(Date);
             var qstPeriodischLohnKum = Model.GetQstPeriodischLohnKum(Date);
