@@ -404,7 +404,7 @@ namespace MIVORIO.BIZ.Reports.Personalstamm
             result.LohnzahlungenProJahr =
                 GetLohnstatus(LohncodePerson.AnzLohnzahlungenProJahr, mitarbeiterStelle.FK_AnzLohnzahlungen);
             result.Anstellungsstatus =
-                GetLohnstatus(LohncodePerson.Anstellungsstatus, mitarbeiterStelle.FK_AnzLohnzahlungen);
+                GetLohnstatus(LohncodePerson.Anstellungsstatus, mitarbeiterStelle.FK_Anstellungsstatus);
             result.FARBeitrag = GetMitarbeitestelleResLc(mitarbeiterStelle.Key_MaStelle, ResLohncodes.FARBeitrag);
             result.Parifond = GetMitarbeitestelleResLc(mitarbeiterStelle.Key_MaStelle, ResLohncodes.Parifonds);
             result.Feriengeld = GetMitarbeitestelleResLc(mitarbeiterStelle.Key_MaStelle, ResLohncodes.Feriengeld);
