@@ -24,7 +24,9 @@ namespace MIVORIO.BIZ.DeSerializer
         {
             if (!string.IsNullOrWhiteSpace(toBeDeSerialized))
             {
-                return JsonConvert.DeserializeObject<T>(toBeDeSerialized, _settings);
+                // The type names the text carries are not followed: T and its members' declared types
+                // decide what is built, which reads the text Serialize writes all the same.
+                return JsonConvert.DeserializeObject<T>(toBeDeSerialized, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.None });
             }
             return default(T);
         }
