@@ -94,8 +94,9 @@ namespace Commons
 		[LocalizedDescription("BerechnungErrors_Verbuchungsfehler", typeof(Properties.Resources))]
 		Verbuchungsfehler = 1030,
 
+		// 1030 is the booking error's, which the run stores; this one takes the first code free after 1045.
 		[LocalizedDescription("BerechnungErrors_PK_Not_defined", typeof(Properties.Resources))]
-		PK_Not_defined = 1030,
+		PK_Not_defined = 1046,
 
 		[LocalizedDescription("BerechnungErrors_MissingAustrittsdatum", typeof(Properties.Resources))]
 		MissingAustrittsdatum = 1031,

@@ -85,6 +85,13 @@ namespace Commons.Tests
         }
 
         [Fact]
+        public void CalculationErrorsShowTheirOwnText()
+        {
+            Assert.Equal("Verbuchungsfehler", BerechnungErrors.VerbuchungNichtMoeglich.GetDescription());
+            Assert.Equal("PK Not defined", BerechnungErrors.PK_Not_defined.GetDescription());
+        }
+
+        [Fact]
         public void CultureByLanguage()
         {
             Assert.Equal("fr", CultureInfoProvider.CultureInfoByLanguage(Language.Französisch).TwoLetterISOLanguageName);
