@@ -108,5 +108,14 @@ namespace MIVORIO.BIZ.Tests
                 Assert.Equal(new[] { 6.43, 6.44 }, new XPCollection<sal_app_db_version>(session).Select(x => x.CdbVersion.Value).OrderBy(x => x));
             }
         }
+
+        [Fact]
+        public void SuitesAfter751AskForNoOlderMasterDatabase()
+        {
+            var required = new Migration.Suites.Client.Suites.TaskSuite751().MasterDBVersion;
+
+            Assert.True(new Migration.Suites.Client.Suites.TaskSuite800().MasterDBVersion >= required);
+            Assert.True(new Migration.Suites.Client.Suites.TaskSuite801().MasterDBVersion >= required);
+        }
     }
 }

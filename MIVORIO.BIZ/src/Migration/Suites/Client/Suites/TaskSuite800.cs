@@ -17,9 +17,9 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 	public class TaskSuite800 : TaskSuiteBaseDouble
 	{
 		/// <summary>
-		/// Client suite 8.0; it requires master database 2.5.0, one step below suite 8.01.
+		/// Client suite 8.0; it requires master database 2.6.4, as suite 7.51 before it does.
 		/// </summary>
-		public TaskSuite800() : base(8.0, new Version(4, 0, 0, 1000), new Version(2, 5, 0))
+		public TaskSuite800() : base(8.0, new Version(4, 0, 0, 1000), new Version(2, 6, 4))
 		{
 			// The duplicate cleanup runs after the update script, so it sees the data as that
 			// script leaves it.

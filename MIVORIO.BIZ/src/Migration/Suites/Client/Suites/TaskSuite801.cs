@@ -19,9 +19,9 @@ namespace MIVORIO.BIZ.Migration.Suites.Client.Suites
 	{
 		/// <summary>
 		/// Client suite 8.01, tied to application build 4.0.0.1000 and master database version
-		/// 2.6.0; it runs a single data script.
+		/// 2.6.4; it runs a single data script.
 		/// </summary>
-		public TaskSuite801() : base(8.01, new Version(4, 0, 0, 1000), new Version(2, 6, 0))
+		public TaskSuite801() : base(8.01, new Version(4, 0, 0, 1000), new Version(2, 6, 4))
 		{
 			Tasks = new List<IMigrationTask>
 			{
