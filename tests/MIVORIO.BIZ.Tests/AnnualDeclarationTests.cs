@@ -23,7 +23,8 @@ namespace MIVORIO.BIZ.Tests
     /// <see cref="DeclareSalaryBuilder"/> over <see cref="SwissDecDataProvider"/>. The salary and bonus are typed as the
     /// AHV wage and the gross as the UVG wage, each position gets a workplace, each employee a home address and the
     /// codes of the AHV fund (as its ALV mapping) and of a UVG insurer; the run is then deleted and calculated again,
-    /// so that the calculation links its rows to the insurers (sal_jahrberkoord).
+    /// so that the calculation links its rows to the insurers (sal_jahrberkoord). The withholding-tax builder (internal,
+    /// so made by name) is run for an employee picked in the export selection.
     /// </summary>
     public class AnnualDeclarationTests : IClassFixture<CalculatedRun>
     {
@@ -86,6 +87,24 @@ namespace MIVORIO.BIZ.Tests
             List<IXmlError> reported = null;
             new SwissdecXmlValidator(new ValidationContext()).WhenHasErrors(errors => reported = errors).Validate(xml);
             Assert.Null(reported);
+        }
+
+        [Fact]
+        public void TheTaxAtSourceBuilderTakesAnEmployeeWithAChildAndNoCivilState()
+        {
+            var anna = XpoDefault.Session.GetObjectByKey<sal_mitarbeiter>(_run.AnnaKey);
+            new sal_mitarbeiterkinder(XpoDefault.Session) { key = new MitarbeiterkinderKey(anna, 1), vorname = "Lea", qst = 1, kz = 1 }.Save();
+            new sal_mitarbeiterExport(XpoDefault.Session) { makey_org = _run.AnnaKey, Check = true }.Save();
+            var provider = new SwissDecDataProvider(new SwissdecXmlInputParams
+            {
+                Date = new Range<DateTime>(new DateTime(2024, 1, 1), new DateTime(2024, 12, 31)), RequestID = "1", Language = Language.DE, IsAHVEintrittAustrittSelected = true
+            });
+
+            var builder = (SalaryBuilderBase<List<TaxAtSourceSalary>>)Activator.CreateInstance(typeof(SalaryBuilderBase<>).Assembly.GetType("MIVORIO.BIZ.SwissDecXml.Builders.QstSalaryBuilder"),
+                provider, new List<MIVORIO.BIZ.SwissDecXml.Models.SalaryExtended>(), anna);
+
+            Assert.Null(anna.FK_Zivilstand);
+            Assert.Null(builder.Build()); // the employee has no withholding-tax canton in the year
         }
     }
 }
