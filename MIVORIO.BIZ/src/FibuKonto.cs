@@ -1101,6 +1101,8 @@ namespace MIVORIO.BIZ
             1,
             1,
             1,
+            1,
+            1,
             1
         };
 

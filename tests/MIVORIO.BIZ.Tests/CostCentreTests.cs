@@ -11,8 +11,8 @@ using Xunit;
 namespace MIVORIO.BIZ.Tests
 {
     /// <summary>
-    /// Cost centres of a payroll run through <see cref="Kostenstelle"/> as <see cref="Bootstrapper"/> hands it out,
-    /// on MariaDB in a database of the test's own.
+    /// Cost centres and accounts of a payroll run through <see cref="Kostenstelle"/> and <see cref="FibuKonto"/> as
+    /// <see cref="Bootstrapper"/> hands them out, on MariaDB in a database of the test's own.
     /// </summary>
     public class CostCentreTests : IDisposable
     {
@@ -49,6 +49,20 @@ namespace MIVORIO.BIZ.Tests
             Assert.Equal(created.key.key_kst, copy.key.key_kst);
             Assert.Equal(created.kstnr, copy.kstnr);
             Assert.Equal("tester", created.insertuser.Trim());
+        }
+
+        [Fact]
+        public void StandardChartOfAccountsIsImportedWithEveryAccountAndItsCurrency()
+        {
+            foreach (var key in new[] { 1, 2, 16, 26 })
+                new sal_waehrungen(XpoDefault.Session) { key_waehrung = key }.Save();
+
+            Bootstrapper.GetInstance<FibuKonto>().ImportStandardKontoplan(1);
+
+            var accounts = FibuKonto.DataList2(1);
+            Assert.Equal(185, accounts.Count);
+            Assert.Equal(2, accounts.Single(x => x.fibukontonr == "1001").fk_waehrung.key_waehrung);
+            Assert.Equal(1, accounts.Single(x => x.fibukontonr == "8900").fk_waehrung.key_waehrung);
         }
     }
 }
