@@ -384,9 +384,8 @@ namespace MIVORIO.BIZ
                 return false;
             }
 
-            // Otherwise the number counts as duplicate unless exactly one record carries both this
-            // number and this key.
-            return new XPQuery<sal_mitarbeiter>(XpoDefault.Session).Count(p => p.PersNr == persNr && p.key_mitarbeiter == key) != 1;
+            // Otherwise the number counts as duplicate when a record with another key carries it.
+            return new XPQuery<sal_mitarbeiter>(XpoDefault.Session).Count(p => p.PersNr == persNr && p.key_mitarbeiter != key) != 0;
         }
 
         /// <summary>

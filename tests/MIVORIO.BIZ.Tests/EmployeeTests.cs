@@ -114,5 +114,15 @@ namespace MIVORIO.BIZ.Tests
             Assert.Throws<ManagedException>(() => Bootstrapper.GetInstance<Mitarbeiter>().Delete(1));
             Assert.NotNull(Mitarbeiter.DataClass(1, new Session()));
         }
+
+        [Fact]
+        public void PersonnelNumberOfAnotherEmployeeIsADuplicate()
+        {
+            var employee = SeedEmployee();
+            new sal_mitarbeiter(XpoDefault.Session) { key_mitarbeiter = 2, PersNr = "1", FK_Firma = employee.FK_Firma }.Save();
+
+            Assert.True(Mitarbeiter.CheckHatDuplicatePersNr("1", 1));
+            Assert.False(Mitarbeiter.CheckHatDuplicatePersNr("2", 1));
+        }
     }
 }
