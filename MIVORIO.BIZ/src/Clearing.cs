@@ -190,7 +190,7 @@ namespace MIVORIO.BIZ
                     continue;
                 }
 
-                var bank = uow.FindObject<sal_bankenstamm>(CriteriaOperator.Parse("bcnummer = ?", m.Bcnummer));
+                var bank = uow.FindObject<sal_bankenstamm>(CriteriaOperator.Parse("bcnummer = ? AND Swift = ?", m.Bcnummer, m.Swift));
                 if (bank == null)
                 {
                     Logger.Debug("Keine Bank gefunden mit Bcnummer " + m.Bcnummer);
@@ -216,7 +216,7 @@ namespace MIVORIO.BIZ
             foreach (var m in deleteList)
             {
                 Logger.Debug($"Deleting Bank  {m.Id}-{m.Bank_Institut}");
-                var bank = uow.FindObject<sal_bankenstamm>(CriteriaOperator.Parse("bcnummer = ?", m.Bcnummer));
+                var bank = uow.GetObjectByKey<sal_bankenstamm>(m.Id);
                 if (bank == null)
                 {
                     Logger.Debug($"Keine Bank gefunden mit Bcnummer {m.Id}-{m.Bcnummer}");

@@ -67,5 +67,24 @@ namespace MIVORIO.BIZ.Tests
             XpoDefault.Session = ConnectionFactory.GetSession();
             Assert.Null(Clearing.Data(1).bcart);
         }
+
+        [Fact]
+        public void BanksSharingAClearingNumberAreToldApartByTheirSwiftCode()
+        {
+            using (var layer = XpoDefault.GetDataLayer(_database.ConnectionString, AutoCreateOption.None))
+            using (var uow = new UnitOfWork(layer))
+            {
+                new sal_bankenstamm(uow) { key_bank = 3, bcnummer = "230", Swift = "UBSWCHZH12A", Bank_Institut = "Filiale" };
+                uow.CommitChanges();
+            }
+            var import = new List<IBankenstammModel> { new BankenstammModel { Bcnummer = "230", Swift = "UBSWCHZH12A", Bank_Institut = "Neu" } };
+
+            new Clearing().UpdateOrInsert(import, null);
+
+            XpoDefault.Session = ConnectionFactory.GetSession();
+            Assert.Equal(3, Assert.Single(new Clearing().Data()).key_bank);
+            Assert.Equal("Neu", Clearing.Data(3).Bank_Institut);
+            Assert.Equal("Alt", Clearing.Data(1).Bank_Institut);
+        }
     }
 }
