@@ -457,15 +457,7 @@ namespace MIVORIO.BIZ
                     persadr.qstadresse = 0; // 0 = wohnsitzgemeinde, 1 = arbeitgebergemeinde
                     persadr.strasse = iolepers.GetTFeld(5);
                     Logger.Debug($"Saving adress data:{persadr.adressnr}, {persadr.strasse}");
-                    int hauptIdx = -1;
-                    for (int a = 0; a < adrstruct.Count; a++)
-                    {
-                        if (adrstruct[a].fk_adresstyp == (int)Commons.AdressTyp.Haupt && adrstruct[a].lohnblattadresse == 1)
-                        {
-                            hauptIdx = a;
-                            break;
-                        }
-                    }
+                    int hauptIdx = adrstruct.FindIndex(x => x.fk_adresstyp == (int)Commons.AdressTyp.Haupt && x.lohnblattadresse == 1);
                     if (hauptIdx >= 0)
                     {
                         var existing = adrstruct[hauptIdx];

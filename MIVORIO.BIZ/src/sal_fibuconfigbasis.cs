@@ -295,7 +295,7 @@ namespace MIVORIO.BIZ
         public override string ToString()
         {
             // Shows an empty pay run id while no pay run is assigned.
-            return string.Format("sal_fibuconfigbasis[key_config:'{0}', fk_lohnlauf:'{1}']", key_config, fk_lohnlauf != null ? (object)fk_lohnlauf.Id : null);
+            return string.Format("sal_fibuconfigbasis[key_config:'{0}', fk_lohnlauf:'{1}']", key_config, fk_lohnlauf?.Id);
 
         }
     }
