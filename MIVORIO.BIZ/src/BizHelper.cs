@@ -896,7 +896,7 @@ namespace MIVORIO.BIZ
 
         public class CollectionClonerHelper
         {
-            public static object Clone(Session srcSession, object obj, Session dstSession)
+            public static object Clone(Session srcSession, object obj, Session dstSession, IDictionary clones = null)
             {
                 if (obj == null) return null;
 
@@ -909,7 +909,12 @@ namespace MIVORIO.BIZ
                 // Object may be already loaded...
                 object dobj = dstSession.GetLoadedObjectByKey(dci, key);
                 if (dobj != null) return dobj;
+                // ...or already cloned further up: the copy is registered before its references are
+                // cloned, so an object that references itself or back resolves to it.
+                clones = clones ?? new Hashtable();
+                if (clones[obj] != null) return clones[obj];
                 dobj = dci.CreateObject(dstSession);
+                clones.Add(obj, dobj);
                 IXPObject sxobj = dobj as IXPObject;
                 // OnLoading/OnLoaded bracket the member assignment so the new object treats it as
                 // loading from storage instead of as user changes.
@@ -921,7 +926,7 @@ namespace MIVORIO.BIZ
                     // object to be unmodified too; a null reference returns null at the top.
                     if (pi.ReferenceType != null)
                     {
-                        val = Clone(srcSession, val, dstSession);
+                        val = Clone(srcSession, val, dstSession, clones);
                     }
                     else
                     {

@@ -420,7 +420,7 @@ namespace MIVORIO.BIZ {
 					// 1, it needs a nonzero amount. If b_betrag is 0, it needs a nonzero rate or
 					// unit. Invalid entries are always skipped.
 					if (!objLaData.IsValid
-					    || (objLaData.b_immersichtbar != 1 && (objLaData.b_betrag != 1 || objLaData.dbetrag == 0) && (objLaData.b_betrag.Value != 0 || (objLaData.dansatz == 0 && objLaData.deinheit == 0)))
+					    || (objLaData.b_immersichtbar != 1 && (objLaData.b_betrag != 1 || objLaData.dbetrag == 0) && (objLaData.b_betrag != 0 || (objLaData.dansatz == 0 && objLaData.deinheit == 0)))
 					   ) {
 						continue;
 					}
@@ -560,6 +560,7 @@ namespace MIVORIO.BIZ {
 				ProgressPersonChanged?.Invoke(tmp);
 				if (Berechnen(Lohnlauf.LohnlaufTyp.JAHRESABSCHLUSS, skr.StellKey, skr.PersKey, ValidateJahresAbschlussData, ll.key_Lohnlauf)) {
 					Speichern(skr.StellKey, skr.PersKey);
+				} else {
 					errors.Add(new LohnLaufErrorDao.LohnlaufError {FkLohnlauf = _lohnlaufDao.ByPk(ll.key_Lohnlauf), FkPers = Mitarbeiter.DataClass(skr.PersKey), FkPersStelle = MitarbeiterStelle.DataClass(skr.StellKey)});
 				}
 			}

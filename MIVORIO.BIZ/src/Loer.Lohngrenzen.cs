@@ -526,11 +526,14 @@ namespace MIVORIO.BIZ
                     // data.
                     SetPersStellenKey(bsResult.PersKey.Value, bsResult.StelleKey.Value);
                     LoaKey = bsResult.LohnartKey.Value;
-                    // Parser errors are discarded; the result is converted with the invariant
-                    // culture.
+                    // A parser error fails the booking like the checks above; the result is
+                    // converted with the invariant culture.
                     var retVal =
-                        Convert.ToDouble( _parser.TryGetValue(bsResult.Formula, this, out FormulaError _),
+                        Convert.ToDouble( _parser.TryGetValue(bsResult.Formula, this, out FormulaError error),
                                           CultureInfo.InvariantCulture);
+                    if (error != null) {
+                        throw new BerechnungErrorException(BerechnungErrors.VerbuchungFehlgeschlagen, error.Message);
+                    }
                     Logger.Debug($"RetVal formula: {retVal}");
                     // The field number picks the target: 6501–7000 is a job calculation field at
                     // number - 500 (6600 → 6100), 6001–6500 a job reserve field as is, 5001–6000 a

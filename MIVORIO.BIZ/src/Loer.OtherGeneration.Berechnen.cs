@@ -106,11 +106,14 @@ namespace MIVORIO.BIZ
                 var calcAndSaveCanceled = Berechnen(Lohnlauf.LohnlaufTyp.JAHRESABSCHLUSS, mitarbeiterStelle.StellKey, mitarbeiterStelle.PersKey, ValidateJahresAbschlussData, ll.key_Lohnlauf);
 
                 // Despite its name, the variable holds the success result of the calculation; only
-                // successful positions are saved and added to the list, with no error details set.
+                // successful positions are saved, and failed ones are added to the list with no
+                // error details set.
                 if (calcAndSaveCanceled)
                 {
                     Speichern(mitarbeiterStelle.StellKey, mitarbeiterStelle.PersKey);
-
+                }
+                else
+                {
                     errors.Add(new LohnLaufErrorDao.LohnlaufError
                     {
                         FkLohnlauf = _lohnlaufDao.ByPk(ll.key_Lohnlauf),
@@ -121,7 +124,7 @@ namespace MIVORIO.BIZ
             }
 
             // The errors stored during the run, including validation errors, are appended after
-            // the entries for the saved positions.
+            // the entries for the failed positions.
             var gespeicherteErrors = _lohnLaufErrorDao.DataAll(ll.key_Lohnlauf).ToList();
             errors.AddRange(gespeicherteErrors.ConvertAll(x => new LohnLaufErrorDao.LohnlaufError(x)));
 

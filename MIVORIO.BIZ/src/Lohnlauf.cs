@@ -602,8 +602,8 @@ namespace MIVORIO.BIZ
         /// <summary>
         /// Updates the run with the given Id, or creates a new one when Id is 0 or less. A new run
         /// gets the next key, the year for the settlement date (found or created), and a sortkey
-        /// one above the current maximum. A period covering the whole settlement month, for all
-        /// persons, is always added.
+        /// one above the current maximum. A new run also gets a period covering the whole
+        /// settlement month, for all persons.
         /// </summary>
         public void AddSalaryCycle(LohnLaufStruct newSalaryCycle)
         {
@@ -645,6 +645,12 @@ namespace MIVORIO.BIZ
                 mdo.lohnlauftyp = (int)newSalaryCycle.lohnlauftyp;
                 mdo.FK_lohnlauf_template = newSalaryCycle.fk_template;
                 
+                // An existing run keeps its periods.
+                if (newSalaryCycle.Id > 0)
+                {
+                    return;
+                }
+
                 new sal_firmaLohnperioden(session)
                 {
                     fk_lohnlauf = mdo,

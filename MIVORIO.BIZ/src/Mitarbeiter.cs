@@ -192,9 +192,7 @@ namespace MIVORIO.BIZ
                 .Where(row => row.Values[0] != null)
                 .Select(row => Convert.ToInt32(row.Values[0]))
                 .ToList();
-            // The key list goes through ByPKs on the default session, not on the session passed
-            // in.
-            return ByPKs(perSnrs);
+            return ByPKs(s, perSnrs);
         }
 
         public sal_mitarbeiter ByPK(int mitId, Session session = null)

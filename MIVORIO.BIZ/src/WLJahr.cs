@@ -78,6 +78,7 @@ namespace MIVORIO.BIZ
 			// The wage-type dictionary is loaded once, and its keys drive the lookups for every
 			// person and month.
 			Dictionary<int, string> dictLoa = _lohnartDao.DictData();
+			var fehler = new List<Exception>();
 			foreach (WinlohnPersJahr it in collect)
 			{
 				// Progress is raised before the row is processed, so skipped rows still count.
@@ -138,12 +139,16 @@ namespace MIVORIO.BIZ
 						jahr.FindRecord(pers, 80000);
 					}
 				}
-				catch (Exception)
-				{ }
+				catch (Exception ex)
+				{
+					fehler.Add(ex);
+				}
 			}
 			// wenn gespeichert, ist zugleich jahr und lldaten so akzeptiert, von nun an in ruhe wegschrei-
 			// ben lassen
 			_lohnlaufDao.AktiviereLL(date);
+			if (fehler.Count > 0)
+				throw new AggregateException(fehler);
 		}
 	}
 }

@@ -90,7 +90,7 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
-        public void TheTaxAtSourceBuilderTakesAnEmployeeWithAChildAndNoCivilState()
+        public void TheTaxAtSourceBuilderTakesAnEmployeeWithAChildAndNoCivilStateOrNoConcubinageType()
         {
             var anna = XpoDefault.Session.GetObjectByKey<sal_mitarbeiter>(_run.AnnaKey);
             new sal_mitarbeiterkinder(XpoDefault.Session) { key = new MitarbeiterkinderKey(anna, 1), vorname = "Lea", qst = 1, kz = 1 }.Save();
@@ -105,6 +105,10 @@ namespace MIVORIO.BIZ.Tests
 
             Assert.Null(anna.FK_Zivilstand);
             Assert.Null(builder.Build()); // the employee has no withholding-tax canton in the year
+
+            anna.FK_Zivilstand = (int)Zivilstand.Ledig;
+            Assert.Null(anna.KonkubinatsArt);
+            Assert.Null(builder.Build());
         }
     }
 }

@@ -70,6 +70,18 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
+        public void TheActiveEmployeesArePaidFromTheRunsOwnSession()
+        {
+            using (var session = new Session())
+            {
+                var employees = Bootstrapper.GetInstance<Mitarbeiter>().GetAllAkiveMitarbeiter(session);
+
+                Assert.Equal(2, employees.Count);
+                Assert.All(employees, e => Assert.Same(session, e.Session));
+            }
+        }
+
+        [Fact]
         public void PaymentFileHoldsOneTransferToAnnasIbanWithAmountAndDateAndNoCashPayment()
         {
             var keys = Payouts(AnnaIban).Select(x => x.key_zahlung).ToList();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Commons;
+using Commons.Exceptions;
 using DevExpress.Xpo;
 using MIVORIO.BIZ.Dao;
 using MIVORIO.BIZ.ioc;
@@ -48,6 +49,11 @@ namespace MIVORIO.BIZ.Tests
         [Fact]
         public void CalculatingAPositionAgainInTheSameRunReplacesItsRows()
         {
+            // A wage type with neither the amount flag nor always-visible is not stored.
+            Bootstrapper.GetInstance<Lohnart>().Save(new LoaStruct
+            {
+                Key_Lohnart = 1300, Loa_Nr = "1300", Bezeichnung0 = "Ohne Betragsflag", loastatus = 2, einheit = "1", ansatz = "100", rundung = 2, aufabrundungsdelta = 0.05
+            }, true);
             Bootstrapper.GetInstance<Loer>().BerechneLohnLaufUI(new List<PersBrowserStruct> { new PersBrowserStruct { key_mitarbeiter = _run.AnnaKey } }, _run.RunKey);
 
             var rows = Runs.Rows(_run.RunKey);
@@ -171,15 +177,20 @@ namespace MIVORIO.BIZ.Tests
         public BookingTests(CalculatedRun run) => _run = run;
 
         [Fact]
-        public void BookingAddsTheMonthsSalaryToThePositionsFieldAndFixesTheRun()
+        public void BookingAddsTheMonthsSalaryToThePositionsFieldAndFixesTheRunAndAFailingFormulaBooksNothing()
         {
             // The salary books into calculation field 6501, the numeric value of the position's field 6001: what it holds plus the salary.
             var salary = Lohnart.Data(CalculatedRun.Salary);
             salary.lc_verbuchen_pers = 6501;
+            Resfelder.SetWert(_run.AnnaPosition, 6001, ReserveFeldTyp.Num, 24000);
+            // A formula that fails books nothing and stops the booking.
+            salary.verbuchungsformel = "RESN_S(1) + UNBEKANNT(1000)";
+            salary.Save();
+            Assert.Throws<BerechnungErrorException>(() => Bootstrapper.GetInstance<Lohnlauf>().VerbucheAlle());
+            Assert.Equal(24000.0, Resfelder.GetWert(_run.AnnaPosition, 6001, ReserveFeldTyp.Num));
+
             salary.verbuchungsformel = "RESN_S(1) + B_P(1000)";
             salary.Save();
-            Resfelder.SetWert(_run.AnnaPosition, 6001, ReserveFeldTyp.Num, 24000);
-
             Bootstrapper.GetInstance<Lohnlauf>().VerbucheAlle();
 
             Assert.Equal(30000.0, Resfelder.GetWert(_run.AnnaPosition, 6001, ReserveFeldTyp.Num));
@@ -213,9 +224,10 @@ namespace MIVORIO.BIZ.Tests
 
             // The current run is a monthly one (AktuellerLL); the year-end run is made current through the override.
             Lohnlauf.AktuellerLLOverride = run;
+            List<LohnLaufErrorDao.LohnlaufError> errors;
             try
             {
-                Bootstrapper.GetInstance<Loer>().BerechneJahresLohnlauf(run, new List<StellPersKey>
+                errors = Bootstrapper.GetInstance<Loer>().BerechneJahresLohnlauf(run, new List<StellPersKey>
                 {
                     new StellPersKey(_run.AnnaPosition, _run.AnnaKey), new StellPersKey(_run.BeatPosition, _run.BeatKey)
                 });
@@ -227,6 +239,7 @@ namespace MIVORIO.BIZ.Tests
 
             // Anna: (6'000 + 6'000) / 12, Beat: (15'000 + 15'000) / 12.
             Assert.Equal(new Dictionary<(int, int), double> { [(_run.AnnaKey, Thirteenth)] = 1000, [(_run.BeatKey, Thirteenth)] = 2500 }, Runs.Amounts(run.key_Lohnlauf));
+            Assert.Empty(errors);
         }
     }
 

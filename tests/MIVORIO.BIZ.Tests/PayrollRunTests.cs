@@ -47,6 +47,16 @@ namespace MIVORIO.BIZ.Tests
         }
 
         [Fact]
+        public void SavingTheRunAgainKeepsItsOnePeriod()
+        {
+            var runs = Bootstrapper.GetInstance<Lohnlauf>();
+
+            runs.AddSalaryCycle(runs.GetModel(_run.RunKey));
+
+            Assert.Single(new XPQuery<sal_firmaLohnperioden>(new Session()).Where(p => p.fk_lohnlauf.key_Lohnlauf == _run.RunKey));
+        }
+
+        [Fact]
         public void PositionWithoutEntryDateGetsItsErrorAndTheOtherEmployeeIsStillCalculated()
         {
             // The code saves no position without entry date, so the date is cleared on the row.

@@ -400,7 +400,7 @@ namespace MIVORIO.BIZ.ISO20022
         {
             // One list serves all payments of this employee. CreatePayment assigns this same list
             // instance to every payment, so an error added for a later split is also visible on
-            // earlier payments.
+            // earlier payments; an employee left without payments has the list logged.
             var errors = new List<PaymentErrorDescription>();
             try
             {
@@ -408,6 +408,7 @@ namespace MIVORIO.BIZ.ISO20022
                 if (!refMitarbeiterSalJahr.Equals(Lohnart.NETTO))
                 {
                     errors.Add(new PaymentErrorDescription(PaymentError.REQUIRED_LOHNART_BERECHNUNG, $"Die Berechnung {salJahr70000} ist nicht aus der Lohnart 70000, sondern:{salJahr70000.FK_Lohnart}, bitte überprüfen"));
+                    Logger.Warn(string.Join(", ", errors));
                     return EMPTY_PAYMENTS;
                 }
 
@@ -418,12 +419,14 @@ namespace MIVORIO.BIZ.ISO20022
                 if (!salJahr70000.FK_Pers.Equals(refMitarbeiterSalJahr5998))
                 {
                     errors.Add(new PaymentErrorDescription(PaymentError.DIFFERENT_MITARBEITER, $"Die Auszahlungen {auszahlungen} und Berechnungen {salJahr70000} haben unterschiedliche Mitarbeiter, bitte überprüfen"));
+                    Logger.Warn(string.Join(", ", errors));
                     return EMPTY_PAYMENTS;
                 }
             }
             catch (Exception)
             {
                 errors.Add(new PaymentErrorDescription(PaymentError.DIFFERENT_MITARBEITER, $"Auszahlungen {auszahlungen} haben unterschiedliche Mitarbeiter,  bitte überprüfen"));
+                Logger.Warn(string.Join(", ", errors));
                 return EMPTY_PAYMENTS;
             }
 
@@ -431,6 +434,7 @@ namespace MIVORIO.BIZ.ISO20022
             if (salJahr70000.Betrag <= 0)
             {
                 errors.Add(new PaymentErrorDescription(PaymentError.EMPTY_BERECHNUNG, $"Nettolohn für Mitarbeiter {salJahr70000.FK_Pers.key_mitarbeiter} ist null, keine Auszahlung nötig"));
+                Logger.Warn(string.Join(", ", errors));
                 return EMPTY_PAYMENTS;
             }
 
@@ -442,6 +446,7 @@ namespace MIVORIO.BIZ.ISO20022
             if (restBetragAuszahlungskonto == null)
             {
                 errors.Add(new PaymentErrorDescription(PaymentError.NO_REST_BETRAG, $"Mitarbeiter {salJahr70000.FK_Pers} hat kein Restbetrag-Auszahlungskonto,  bitte überprüfen"));
+                Logger.Warn(string.Join(", ", errors));
                 return EMPTY_PAYMENTS;
             }
 

@@ -1072,8 +1072,9 @@ namespace MIVORIO.BIZ.SwissDecXml.Builders
         private Concubinage? GetConcubinage()
         {
             // Concubinage is reported only for the civil states in ConcubinatRelevant and only
-            // when the employee has at least one child; a null civil state is none of them.
-            if (_mitarbeiter.FK_Zivilstand != null && ConcubinatRelevant.Contains((Zivilstand)_mitarbeiter.FK_Zivilstand.Value) && !_qstData.Children.IsNullOrEmpty())
+            // when the employee has at least one child and a concubinage type; a null civil state
+            // is none of them.
+            if (_mitarbeiter.FK_Zivilstand != null && ConcubinatRelevant.Contains((Zivilstand)_mitarbeiter.FK_Zivilstand.Value) && !_qstData.Children.IsNullOrEmpty() && _mitarbeiter.KonkubinatsArt != null)
             {
                 return TypeConverters.ConvertConcubinage((KonkubinatsArt)_mitarbeiter.KonkubinatsArt.Value);
             }
