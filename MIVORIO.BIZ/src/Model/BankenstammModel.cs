@@ -116,7 +116,7 @@ namespace MIVORIO.BIZ.Model {
     public string Ort { get; set; }
     public string IsoCode { get; set; }
     public string Swift { get; set; }
-    public DateTime? Insertdate { get; set; }
+    public DateTime Insertdate { get; set; }
     public string Insertuser { get; set; }
     public string Insertmachine { get; set; }
     public bool IsDeleted { get; set; }
